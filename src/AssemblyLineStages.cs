@@ -1,0 +1,17 @@
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using Sirenix.Utilities;
+using System;
+using UnityEngine;
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
+/// <summary>
+/// A new ScriptableObject type that serializes and deserializes its data using Odin's serialization system.
+/// </summary>
+[CreateAssetMenu(fileName = "NewAssemblyLineStages", menuName = "FOUNDRY/AssemblyLineStages")]
+public class AssemblyLineStages : SerializedScriptableObject
+{
+    [OdinSerialize, NonSerialized]
+    public AssemblyLineObjectTemplate.AssemblyStage[] stages;
+}

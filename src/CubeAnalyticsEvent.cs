@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+public class CubeAnalyticsEvent 
+{
+    /// <summary>
+    /// Accepts custom events and records nothing.
+    /// </summary>
+    public static void Custom(string eventName, Dictionary<string, object> eventData)
+    {
+    }
+}

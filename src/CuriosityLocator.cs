@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that marks an object.
+/// </summary>
+public class CuriosityLocator : MonoBehaviour
+{
+}

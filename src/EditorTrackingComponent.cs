@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component; carries no state or behaviour.
+/// </summary>
+public class EditorTrackingComponent : MonoBehaviour {
+}

@@ -1,0 +1,12 @@
+using RENMETIX.SystemManager;
+using UnityEditor;
+using UnityEngine;
+using UnityEngine.UIElements;
+
+/// <summary>
+/// Registered to run in the editor; it has no members.
+/// </summary>
+[AddSystemToEditor]
+public sealed class FindAssetsSystem : RENMETIX.SystemManager.System
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Told once game initialization has finished.
+/// </summary>
+public interface IGameStateListener
+{
+    void OnGameInitializationDone();
+}

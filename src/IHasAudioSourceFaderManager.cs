@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives access to the object's audio source fader manager.
+/// </summary>
+public interface IHasAudioSourceFaderManager
+{
+    AudioSourceFaderManager AudioSourceFaderManager { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives access to the object's conveyor connection manager.
+/// </summary>
+public interface IHasConveyorConnectionManager
+{
+    ConveyorConnectionManager ConveyorConnectionManager { get; }
+}

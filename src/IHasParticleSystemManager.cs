@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives access to the object's particle system manager.
+/// </summary>
+public interface IHasParticleSystemManager
+{
+    ParticleSystemManager ParticleSystemManager { get; }
+}

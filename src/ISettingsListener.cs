@@ -1,0 +1,7 @@
+/// <summary>
+/// Told whenever the game settings change.
+/// </summary>
+public interface ISettingsListener
+{
+    void OnSettingsChanged();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Refreshes a panel that is placed in the world.
+/// </summary>
+public interface IWorldSpacePanel
+{
+    void updatePanel();
+}

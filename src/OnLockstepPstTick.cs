@@ -1,0 +1,9 @@
+/// <summary>
+/// Raised after each lockstep tick, with the tick number and a hasher.
+/// </summary>
+public struct OnLockstepPstTick : IEvent
+{
+    public ulong tick;
+
+    public DesyncHasher hasher;
+}

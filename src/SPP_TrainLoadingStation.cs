@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using C3.ModdingAPI;
+using RENMETIX;
+using MessagePack;
+using Newtonsoft.Json;
+using ScreenPanelMonitor;
+using static ScreenPanel;
+
+/// <summary>
+/// Profile with no polled fields of its own.
+/// </summary>
+public class SPP_TrainLoadingStation : ScreenPanelProfile_Native {
+    public override void updatePanel() {
+        //Nothing to do, the loading status display code is handled in the panel GO itself.
+    }
+}

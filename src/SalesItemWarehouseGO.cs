@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Runtime.InteropServices;
+using Unity.Collections;
+
+
+public class SalesItemWarehouseGO : BuildableObjectGO, IHasScreenPanelManager, IHasNativePollingUpdate {
+
+    #region Components
+    public ScreenPanelManager _screenPanelManager;
+    public ScreenPanelManager ScreenPanelManager => _screenPanelManager;
+    #endregion
+
+    protected SalesItemWarehousePollingUpdateData queryData = new SalesItemWarehousePollingUpdateData();
+    [DllImport("FoundryNative", CallingConvention = CallingConvention.Cdecl)] public static extern IOBool salesItemWarehouseEntity_queryPollingData(ulong entityId, ref SalesItemWarehousePollingUpdateData data);
+
+    public override void init(int renderMode, BuildableObjectTemplate buildableObjectTemplate, ulong relatedEntityId, int itemMode, Chunk anchoredChunk, Color c) {
+        base.init(renderMode, buildableObjectTemplate, relatedEntityId, itemMode, anchoredChunk, c);
+    }
+
+    public void nativePollingUpdate() {
+        if (salesItemWarehouseEntity_queryPollingData(this.relatedEntityId, ref this.queryData) == IOBool.iofalse) {
+            return;
+        }
+
+        this.machineUpdates();
+    }
+
+    private void machineUpdates() {
+    }
+}
