@@ -1,0 +1,323 @@
+// Stand-in for the engine's UnityEngine.GameObject: a node of the object tree holding its components and active state.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_Components = new List<Component>();
+		internal Transform m_Transform;
+		internal bool m_ActiveSelf = true;
+		internal int m_SceneHandle;
+		internal LinkedListNode<GameObject> m_Node;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, false) { }
+		public GameObject(string name, params Type[] components) : this(name, false)
+		{
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		internal GameObject(string name, bool rectTransform)
+		{
+			m_Name = name;
+			m_SceneHandle = SceneManager.creationSceneHandle;
+			m_Transform = rectTransform ? new RectTransform() : new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			EngineLoop.Register(this);
+		}
+
+		public Transform transform => m_Transform;
+		public GameObject gameObject => this;
+		public bool activeSelf => m_ActiveSelf;
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (m_Destroyed || !m_ActiveSelf) return false;
+				Transform p = m_Transform.m_Parent;
+				return p == null || p.m_GameObject.activeInHierarchy;
+			}
+		}
+		[Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
+		public bool isStatic { get; set; }
+		public int layer { get; set; }
+		public string tag { get; set; } = "Untagged";
+		public Scene scene => new Scene(m_Transform.root.m_GameObject.m_SceneHandle);
+		public ulong sceneCullingMask => ulong.MaxValue;
+
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value) return;
+			bool was = activeInHierarchy;
+			m_ActiveSelf = value;
+			if (was != activeInHierarchy) EngineLoop.OnActiveChanged(this);
+		}
+
+		public bool CompareTag(string tag) => this.tag == tag;
+
+		// Components
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type componentType)
+		{
+			if (m_Destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+			}
+			if (typeof(RectTransform).IsAssignableFrom(componentType) && !(m_Transform is RectTransform))
+			{
+				// a RectTransform takes the place of the plain Transform
+				var rt = new RectTransform();
+				rt.m_GameObject = this;
+				m_Transform.MoveTo(rt);
+				m_Components[m_Components.IndexOf(m_Transform)] = rt;
+				m_Transform = rt;
+				return rt;
+			}
+			if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
+			Component c = Component.Create(componentType, this);
+			m_Components.Add(c);
+			EngineLoop.OnComponentAdded(c);
+			return c;
+		}
+
+		public T GetComponent<T>()
+		{
+			foreach (Component c in m_Components)
+				if (c is T t && !c.m_Destroyed) return t;
+			return default;
+		}
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_Components)
+				if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
+			return null;
+		}
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components)
+				if (c.GetType().Name == type && !c.m_Destroyed) return c;
+			return null;
+		}
+		public bool TryGetComponent<T>(out T component)
+		{
+			component = GetComponent<T>();
+			return component != null && !(component is Object o && o == null);
+		}
+		public bool TryGetComponent(Type type, out Component component)
+		{
+			component = GetComponent(type);
+			return component != null;
+		}
+		public T[] GetComponents<T>()
+		{
+			var list = new List<T>();
+			GetComponents(list);
+			return list.ToArray();
+		}
+		public void GetComponents<T>(List<T> results)
+		{
+			results.Clear();
+			foreach (Component c in m_Components)
+				if (c is T t && !c.m_Destroyed) results.Add(t);
+		}
+		public Component[] GetComponents(Type type)
+		{
+			var list = new List<Component>();
+			foreach (Component c in m_Components)
+				if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
+			return list.ToArray();
+		}
+		public void GetComponents(Type type, List<Component> results)
+		{
+			results.Clear();
+			results.AddRange(GetComponents(type));
+		}
+
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) return default;
+			T own = GetComponent<T>();
+			if (own != null) return own;
+			foreach (Transform child in m_Transform.m_Children)
+			{
+				T found = child.m_GameObject.GetComponentInChildren<T>(includeInactive);
+				if (found != null) return found;
+			}
+			return default;
+		}
+		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) return null;
+			Component own = GetComponent(type);
+			if (own != null) return own;
+			foreach (Transform child in m_Transform.m_Children)
+			{
+				Component found = child.m_GameObject.GetComponentInChildren(type, includeInactive);
+				if (found != null) return found;
+			}
+			return null;
+		}
+		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var list = new List<T>();
+			GetComponentsInChildren(includeInactive, list);
+			return list.ToArray();
+		}
+		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+		{
+			results.Clear();
+			CollectInChildren(includeInactive, results);
+		}
+		void CollectInChildren<T>(bool includeInactive, List<T> results)
+		{
+			if (!includeInactive && !activeInHierarchy) return;
+			foreach (Component c in m_Components)
+				if (c is T t && !c.m_Destroyed) results.Add(t);
+			foreach (Transform child in m_Transform.m_Children)
+				child.m_GameObject.CollectInChildren(includeInactive, results);
+		}
+		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			var list = new List<Component>();
+			CollectInChildren(includeInactive, list);
+			list.RemoveAll(c => !type.IsInstanceOfType(c));
+			return list.ToArray();
+		}
+
+		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+		public T GetComponentInParent<T>(bool includeInactive)
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				T found = t.m_GameObject.GetComponent<T>();
+				if (found != null) return found;
+			}
+			return default;
+		}
+		public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
+		public Component GetComponentInParent(Type type, bool includeInactive)
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				Component found = t.m_GameObject.GetComponent(type);
+				if (found != null) return found;
+			}
+			return null;
+		}
+		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			var list = new List<T>();
+			GetComponentsInParent(includeInactive, list);
+			return list.ToArray();
+		}
+		public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
+		{
+			results.Clear();
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				foreach (Component c in t.m_GameObject.m_Components)
+					if (c is T x && !c.m_Destroyed) results.Add(x);
+			}
+		}
+
+		// Messages
+
+		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (Component c in m_Components.ToArray())
+				if (c is MonoBehaviour mb && !mb.m_Destroyed) received |= EngineLoop.CallByName(mb, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError($"SendMessage {methodName} has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
+		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			if (!activeInHierarchy) return;
+			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+				child.m_GameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// Finders
+
+		public static GameObject Find(string name)
+		{
+			if (string.IsNullOrEmpty(name)) return null;
+			if (name.Contains("/"))
+			{
+				string path = name.TrimStart('/');
+				int slash = path.IndexOf('/');
+				string rootName = slash < 0 ? path : path.Substring(0, slash);
+				foreach (GameObject go in EngineLoop.AllGameObjects())
+				{
+					if (go.m_Transform.m_Parent != null || go.m_Name != rootName || !go.activeInHierarchy) continue;
+					if (slash < 0) return go;
+					Transform t = go.m_Transform.Find(path.Substring(slash + 1));
+					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
+				}
+				return null;
+			}
+			foreach (GameObject go in EngineLoop.AllGameObjects())
+				if (go.m_Name == name && go.activeInHierarchy) return go;
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in EngineLoop.AllGameObjects())
+				if (go.tag == tag && go.activeInHierarchy) return go;
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var list = new List<GameObject>();
+			foreach (GameObject go in EngineLoop.AllGameObjects())
+				if (go.tag == tag && go.activeInHierarchy) list.Add(go);
+			return list.ToArray();
+		}
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException() { }
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
+	public class UnassignedReferenceException : Exception
+	{
+		public UnassignedReferenceException() { }
+		public UnassignedReferenceException(string message) : base(message) { }
+	}
+
+	public class MissingComponentException : Exception
+	{
+		public MissingComponentException() { }
+		public MissingComponentException(string message) : base(message) { }
+	}
+}

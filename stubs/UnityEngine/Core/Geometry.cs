@@ -1,0 +1,203 @@
+// Stand-in for the engine's UnityEngine.Rect, RectInt, Bounds, BoundsInt, Plane and Ray: geometry, computed for real.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Rect : IEquatable<Rect>
+	{
+		float m_XMin, m_YMin, m_Width, m_Height;
+
+		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+		public Rect(Vector2 position, Vector2 size) { m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y; }
+		public Rect(Rect source) { this = source; }
+
+		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+
+		public float x { get => m_XMin; set => m_XMin = value; }
+		public float y { get => m_YMin; set => m_YMin = value; }
+		public float width { get => m_Width; set => m_Width = value; }
+		public float height { get => m_Height; set => m_Height = value; }
+		public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
+		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
+		public Vector2 center { get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
+		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
+		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
+		public float xMin { get => m_XMin; set { float oldxmax = xMax; m_XMin = value; m_Width = oldxmax - m_XMin; } }
+		public float yMin { get => m_YMin; set { float oldymax = yMax; m_YMin = value; m_Height = oldymax - m_YMin; } }
+		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
+		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
+
+		public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		public bool Contains(Vector3 point) => Contains((Vector2)point);
+		public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+		public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates) => new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
+		public static Vector2 PointToNormalized(Rect rectangle, Vector2 point) => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+
+		public static bool operator ==(Rect lhs, Rect rhs) => lhs.Equals(rhs);
+		public static bool operator !=(Rect lhs, Rect rhs) => !lhs.Equals(rhs);
+		public bool Equals(Rect other) => x == other.x && y == other.y && width == other.width && height == other.height;
+		public override bool Equals(object other) => other is Rect r && Equals(r);
+		public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+	}
+
+	[Serializable]
+	public struct RectInt : IEquatable<RectInt>
+	{
+		public int x, y, width, height;
+
+		public RectInt(int xMin, int yMin, int width, int height) { x = xMin; y = yMin; this.width = width; this.height = height; }
+		public RectInt(Vector2Int position, Vector2Int size) { x = position.x; y = position.y; width = size.x; height = size.y; }
+
+		public int xMin { get => Math.Min(x, x + width); set { int oldxmax = xMax; x = value; width = oldxmax - x; } }
+		public int yMin { get => Math.Min(y, y + height); set { int oldymax = yMax; y = value; height = oldymax - y; } }
+		public int xMax { get => Math.Max(x, x + width); set => width = value - x; }
+		public int yMax { get => Math.Max(y, y + height); set => height = value - y; }
+		public Vector2Int position { get => new Vector2Int(x, y); set { x = value.x; y = value.y; } }
+		public Vector2Int size { get => new Vector2Int(width, height); set { width = value.x; height = value.y; } }
+		public Vector2Int min => new Vector2Int(xMin, yMin);
+		public Vector2Int max => new Vector2Int(xMax, yMax);
+		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+		public bool Contains(Vector2Int position) => position.x >= xMin && position.y >= yMin && position.x < xMax && position.y < yMax;
+		public bool Overlaps(RectInt other) => other.xMin < xMax && other.xMax > xMin && other.yMin < yMax && other.yMax > yMin;
+
+		public bool Equals(RectInt other) => x == other.x && y == other.y && width == other.width && height == other.height;
+		public override bool Equals(object other) => other is RectInt r && Equals(r);
+		public override int GetHashCode() => HashCode.Combine(x, y, width, height);
+		public override string ToString() => $"(x:{x}, y:{y}, width:{width}, height:{height})";
+	}
+
+	[Serializable]
+	public struct Bounds : IEquatable<Bounds>
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+		public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.center - bounds.extents); Encapsulate(bounds.center + bounds.extents); }
+		public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
+		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+		public bool Intersects(Bounds bounds) => min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+		public bool Contains(Vector3 point) => point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
+		public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
+		public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			Vector3 lo = min, hi = max;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i];
+				if (Math.Abs(d) < 1E-12f)
+				{
+					if (o < lo[i] || o > hi[i]) { distance = 0f; return false; }
+					continue;
+				}
+				float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
+				if (t1 > t2) (t1, t2) = (t2, t1);
+				tmin = Math.Max(tmin, t1);
+				tmax = Math.Min(tmax, t2);
+				if (tmin > tmax) { distance = 0f; return false; }
+			}
+			if (tmax < 0f) { distance = 0f; return false; }
+			distance = tmin < 0f ? 0f : tmin;
+			return true;
+		}
+
+		public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
+		public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+		public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+		public override bool Equals(object other) => other is Bounds b && Equals(b);
+		public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+		public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
+	}
+
+	[Serializable]
+	public struct BoundsInt : IEquatable<BoundsInt>
+	{
+		Vector3Int m_Position;
+		Vector3Int m_Size;
+
+		public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ) { m_Position = new Vector3Int(xMin, yMin, zMin); m_Size = new Vector3Int(sizeX, sizeY, sizeZ); }
+		public BoundsInt(Vector3Int position, Vector3Int size) { m_Position = position; m_Size = size; }
+
+		public Vector3Int position { get => m_Position; set => m_Position = value; }
+		public Vector3Int size { get => m_Size; set => m_Size = value; }
+		public Vector3Int min { get => m_Position; set { Vector3Int oldMax = max; m_Position = value; m_Size = oldMax - value; } }
+		public Vector3Int max { get => m_Position + m_Size; set => m_Size = value - m_Position; }
+		public Vector3 center => new Vector3(m_Position.x + m_Size.x / 2f, m_Position.y + m_Size.y / 2f, m_Position.z + m_Size.z / 2f);
+		public int xMin => m_Position.x;
+		public int yMin => m_Position.y;
+		public int zMin => m_Position.z;
+		public int xMax => m_Position.x + m_Size.x;
+		public int yMax => m_Position.y + m_Size.y;
+		public int zMax => m_Position.z + m_Size.z;
+
+		public bool Contains(Vector3Int p) => p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax;
+
+		public bool Equals(BoundsInt other) => m_Position == other.m_Position && m_Size == other.m_Size;
+		public override bool Equals(object other) => other is BoundsInt b && Equals(b);
+		public override int GetHashCode() => m_Position.GetHashCode() ^ (m_Size.GetHashCode() << 2);
+		public override string ToString() => $"Position: {m_Position}, Size: {m_Size}";
+	}
+
+	[Serializable]
+	public struct Ray
+	{
+		Vector3 m_Origin;
+		Vector3 m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+
+		public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+		public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+		public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+		public override string ToString() => $"Origin: {m_Origin}, Dir: {m_Direction}";
+	}
+
+	[Serializable]
+	public struct Plane
+	{
+		Vector3 m_Normal;
+		float m_Distance;
+
+		public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
+		public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
+		public Plane(Vector3 a, Vector3 b, Vector3 c) { m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a)); m_Distance = -Vector3.Dot(m_Normal, a); }
+
+		public Vector3 normal { get => m_Normal; set => m_Normal = value; }
+		public float distance { get => m_Distance; set => m_Distance = value; }
+		public Plane flipped => new Plane(-m_Normal, -m_Distance);
+
+		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
+		public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
+		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
+		public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
+		public bool SameSide(Vector3 inPt0, Vector3 inPt1) => GetSide(inPt0) == GetSide(inPt1);
+		public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float vdot = Vector3.Dot(ray.direction, m_Normal);
+			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+		public override string ToString() => $"(normal:{m_Normal}, distance:{m_Distance})";
+	}
+}

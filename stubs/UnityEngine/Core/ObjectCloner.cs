@@ -1,0 +1,172 @@
+// Stand-in for the engine's Instantiate: clones a GameObject tree with its components, copying the serialized fields and
+// pointing references inside the cloned tree at the clones.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	internal static class ObjectCloner
+	{
+		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		{
+			if (original is null || original.m_Destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject sourceGo = original as GameObject ?? (original as Component)?.m_GameObject;
+			if (sourceGo == null)
+			{
+				var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+				Object copy = (Object)CreateLike(original);
+				map[original] = copy;
+				CopyFields(original, copy, map, typeof(Object));
+				copy.m_Name = original.m_Name + "(Clone)";
+				if (copy is ScriptableObject so) EngineLoop.OnScriptableObjectCreated(so);
+				return copy;
+			}
+
+			var mapping = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject clone = CloneTree(sourceGo.m_Transform, mapping).m_GameObject;
+			clone.m_Name = sourceGo.m_Name + "(Clone)";
+			clone.m_SceneHandle = SceneManager.creationSceneHandle;
+			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(mapping))
+				if (pair.Key is Component src && !(src is Transform))
+					CopyFields(src, pair.Value, mapping, typeof(Component));
+
+			Transform ct = clone.m_Transform;
+			if (parent != null)
+			{
+				if (position.HasValue)
+				{
+					ct.SetParent(parent, false);
+					ct.position = position.Value;
+					ct.rotation = rotation.Value;
+				}
+				else if (worldSpace)
+				{
+					ct.SetParent(parent, false);
+					ct.position = sourceGo.m_Transform.position;
+					ct.rotation = sourceGo.m_Transform.rotation;
+				}
+				else ct.SetParent(parent, false);
+			}
+			else if (position.HasValue)
+			{
+				ct.position = position.Value;
+				ct.rotation = rotation.Value;
+			}
+			EngineLoop.AwakenTree(clone);
+			return (Object)mapping[original];
+		}
+
+		static Transform CloneTree(Transform source, Dictionary<object, object> mapping)
+		{
+			GameObject src = source.m_GameObject;
+			var go = new GameObject(src.m_Name, source is RectTransform);
+			go.m_ActiveSelf = src.m_ActiveSelf;
+			go.tag = src.tag;
+			go.layer = src.layer;
+			go.isStatic = src.isStatic;
+			go.hideFlags = src.hideFlags;
+			Transform t = go.m_Transform;
+			mapping[src] = go;
+			mapping[source] = t;
+			CopyTransform(source, t);
+			foreach (Component c in src.m_Components)
+			{
+				if (c is Transform || c.m_Destroyed) continue;
+				var copy = (Component)CreateLike(c);
+				copy.m_GameObject = go;
+				if (c is Behaviour b) ((Behaviour)copy).m_Enabled = b.m_Enabled;
+				go.m_Components.Add(copy);
+				mapping[c] = copy;
+			}
+			foreach (Transform child in source.m_Children)
+			{
+				Transform ch = CloneTree(child, mapping);
+				ch.m_GameObject.m_Node?.List?.Remove(ch.m_GameObject.m_Node);
+				ch.m_Parent = t;
+				t.m_Children.Add(ch);
+			}
+			return t;
+		}
+
+		static void CopyTransform(Transform source, Transform target)
+		{
+			target.localPosition = source.localPosition;
+			target.localRotation = source.localRotation;
+			target.localScale = source.localScale;
+			if (source is RectTransform rs && target is RectTransform rt)
+			{
+				rt.anchorMin = rs.anchorMin;
+				rt.anchorMax = rs.anchorMax;
+				rt.pivot = rs.pivot;
+				rt.sizeDelta = rs.sizeDelta;
+				rt.localPosition = rs.localPosition;
+			}
+		}
+
+		static object CreateLike(object source)
+		{
+			Type type = source.GetType();
+			object copy = RuntimeHelpers.GetUninitializedObject(type);
+			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (copy is Component comp && source is Component sc) comp.m_GameObject = sc.m_GameObject;
+			try { ctor?.Invoke(copy, null); }
+			catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+			return copy;
+		}
+
+		static bool IsSerialized(FieldInfo f)
+		{
+			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
+			if (f.IsPublic) return true;
+			return f.IsDefined(typeof(SerializeField), true);
+		}
+
+		// copies the serialized fields of source into target, for every class from the concrete type down to stopAt
+		static void CopyFields(object source, object target, Dictionary<object, object> mapping, Type stopAt)
+		{
+			for (Type t = source.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(f)) continue;
+					f.SetValue(target, CloneValue(f.GetValue(source), mapping, 0));
+				}
+			}
+		}
+
+		static object CloneValue(object value, Dictionary<object, object> mapping, int depth)
+		{
+			if (value == null) return null;
+			if (value is Object uo) return mapping.TryGetValue(uo, out object mapped) ? mapped : uo;
+			Type type = value.GetType();
+			if (type.IsPrimitive || type.IsEnum || value is string || depth > 16) return value;
+			if (value is Array array)
+			{
+				Type element = type.GetElementType();
+				if (element.IsPrimitive || element.IsEnum) return array.Clone();
+				var copy = Array.CreateInstance(element, array.Length);
+				for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), mapping, depth + 1), i);
+				return copy;
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var list = (IList)Activator.CreateInstance(type);
+				foreach (object item in (IList)value) list.Add(CloneValue(item, mapping, depth + 1));
+				return list;
+			}
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate) && type.Namespace?.StartsWith("System") != true)
+			{
+				object copy = RuntimeHelpers.GetUninitializedObject(type);
+				for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(copy, IsSerialized(f) ? CloneValue(f.GetValue(value), mapping, depth + 1) : f.GetValue(value));
+				return copy;
+			}
+			return value;
+		}
+	}
+}
