@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 
 public class EnvironmentEffectSpawningSystem : SystemManager.System
 {

@@ -4,7 +4,6 @@ using Unity.Burst;
 using Unity.Collections;
 using UnityEngine;
 using Unity.Jobs;
-using UnityEngine.PlayerLoop;
 
 /// <summary>
 /// Non-generic base, so VisibilityBatchSystem can hold batches of any item type in one set.

@@ -6,7 +6,6 @@ using RENMETIX.Profiling;
 using Unity.Collections;
 using UnityEngine;
 using Unity.Jobs;
-using UnityEngine.PlayerLoop;
 
 public class VisibilityBatchJobQueuingSystem : RENMETIX.SystemManager.System
 {

@@ -1,0 +1,135 @@
+// Stand-in for the engine's UnityEngine.AnimationCurve, Keyframe and Gradient: curves and colour ramps evaluated for real
+// (Hermite segments between keys, clamped outside them; gradient keys blended linearly).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Keyframe
+	{
+		float m_Time, m_Value, m_InTangent, m_OutTangent;
+
+		public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
+
+		public float time { get => m_Time; set => m_Time = value; }
+		public float value { get => m_Value; set => m_Value = value; }
+		public float inTangent { get => m_InTangent; set => m_InTangent = value; }
+		public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? Array.Empty<Keyframe>(); }
+		public AnimationCurve() { m_Keys = Array.Empty<Keyframe>(); }
+
+		public Keyframe[] keys
+		{
+			get => (Keyframe[])m_Keys.Clone();
+			set
+			{
+				var sorted = new List<Keyframe>(value);
+				sorted.Sort((a, b) => a.time.CompareTo(b.time));
+				m_Keys = sorted.ToArray();
+			}
+		}
+		public int length => m_Keys.Length;
+		public Keyframe this[int index] => m_Keys[index];
+
+		public float Evaluate(float time)
+		{
+			if (m_Keys.Length == 0) return 0f;
+			if (time <= m_Keys[0].time) return m_Keys[0].value;
+			Keyframe last = m_Keys[m_Keys.Length - 1];
+			if (time >= last.time) return last.value;
+			int i = 1;
+			while (m_Keys[i].time < time) i++;
+			Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f) return k1.value;
+			float t = (time - k0.time) / dt;
+			float t2 = t * t, t3 = t2 * t;
+			float m0 = k0.outTangent * dt, m1 = k1.inTangent * dt;
+			if (float.IsInfinity(m0) || float.IsInfinity(m1)) return k0.value;
+			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float tangent = timeStart == timeEnd ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+		}
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+			new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+	}
+
+	[Serializable]
+	public struct GradientColorKey
+	{
+		public Color color;
+		public float time;
+		public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+	}
+
+	[Serializable]
+	public struct GradientAlphaKey
+	{
+		public float alpha;
+		public float time;
+		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+	}
+
+	public enum GradientMode { Blend, Fixed, PerceptualBlend }
+
+	[Serializable]
+	public class Gradient
+	{
+		GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+		GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+		public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = Sorted(value, k => k.time); }
+		public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = Sorted(value, k => k.time); }
+		public GradientMode mode { get; set; }
+
+		static T[] Sorted<T>(T[] keys, Func<T, float> time)
+		{
+			var list = new List<T>(keys ?? Array.Empty<T>());
+			list.Sort((a, b) => time(a).CompareTo(time(b)));
+			return list.ToArray();
+		}
+
+		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
+		{
+			this.colorKeys = colorKeys;
+			this.alphaKeys = alphaKeys;
+		}
+
+		float Blend<T>(T[] keys, Func<T, float> time, Func<T, float> value, float t)
+		{
+			if (keys.Length == 0) return 1f;
+			if (t <= time(keys[0])) return value(keys[0]);
+			for (int i = 1; i < keys.Length; i++)
+			{
+				if (t > time(keys[i])) continue;
+				if (mode == GradientMode.Fixed) return value(keys[i]);
+				float span = time(keys[i]) - time(keys[i - 1]);
+				float f = span <= 0f ? 1f : (t - time(keys[i - 1])) / span;
+				return Mathf.LerpUnclamped(value(keys[i - 1]), value(keys[i]), f);
+			}
+			return value(keys[keys.Length - 1]);
+		}
+
+		public Color Evaluate(float time)
+		{
+			return new Color(
+				Blend(m_ColorKeys, k => k.time, k => k.color.r, time),
+				Blend(m_ColorKeys, k => k.time, k => k.color.g, time),
+				Blend(m_ColorKeys, k => k.time, k => k.color.b, time),
+				Blend(m_AlphaKeys, k => k.time, k => k.alpha, time));
+		}
+	}
+}
