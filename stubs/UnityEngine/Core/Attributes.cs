@@ -116,7 +116,7 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
-	public class RuntimeInitializeOnLoadMethodAttribute : Scripting.PreserveAttribute
+	public class RuntimeInitializeOnLoadMethodAttribute : Scripting.Preserve
 	{
 		public RuntimeInitializeOnLoadMethodAttribute() { loadType = RuntimeInitializeLoadType.AfterSceneLoad; }
 		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { this.loadType = loadType; }
@@ -137,4 +137,5 @@ namespace UnityEngine.Serialization
 namespace UnityEngine.Scripting
 {
 	[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Delegate, Inherited = false)]
-	public class PreserveAttribute : Attribute { }}
+	public class Preserve : Attribute { }
+}
