@@ -997,35 +997,4 @@ public partial class GameRoot : MonoBehaviour
         return str;
     }
     #endregion
-    /// <summary>
-    /// One pending save request, held in list_queuedSavegameCreations until LateUpdate can start
-    /// it.
-    /// </summary>
-    public class QueuedSavegameCreation
-    {
-        public enum SavegameType
-        {
-            Player = 0,
-            SpaceCraft = 1,
-            World = 2,
-        }
-
-        public string savegameName;
-        public SavegameType savegameType;
-        public uint clientId;
-        public bool shouldRunAsCoroutine;
-
-        public bool isAutoSave;
-        public bool isCloudSave;
-
-        public QueuedSavegameCreation(string savegameName, SavegameType savegameType, uint clientId, bool shouldRunAsCoroutine, bool isAutosave, bool isCloudSave)
-        {
-            this.savegameName = savegameName;
-            this.savegameType = savegameType;
-            this.clientId = clientId;
-            this.shouldRunAsCoroutine = shouldRunAsCoroutine;
-            this.isAutoSave = isAutosave;
-            this.isCloudSave = isCloudSave;
-        }
-    }
 }

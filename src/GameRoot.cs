@@ -198,7 +198,10 @@ public partial class GameRoot : MonoBehaviour
 		NONE						= 0,
 		CHANGE_PLACEMENT_GRID_SIZE	= 1 << 0,
 		USED_DEBUG_ITEMS			= 1 << 1,
-		CONSOLE_CMD_EXECUTED		= 1 << 2
+		CONSOLE_CMD_EXECUTED		= 1 << 2,
+		ItemSpawn					= 1 << 3,
+		AdvancedDayNightCycle		= 1 << 4,
+		SpawnedBenchmarkFactory		= 1 << 5
 	}
 	/// <summary>
 	/// Bitmask of eUsedDebugToolsFlags, stored as int and cast at use.

@@ -3,10 +3,6 @@ using FixMath.NET;
 using UnityEngine;
 
 
-[StructLayout(LayoutKind.Sequential, Pack = 8)]
-public struct SolarPanelPollingUpdateData {
-    public EntityGenericPollingData genericData;
-}
 
 
 /// <summary>

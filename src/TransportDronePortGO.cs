@@ -1,28 +1,6 @@
 using System.Runtime.InteropServices;
 
 
-/// <summary>
-/// Layout must match the native struct: sequential with 8-byte packing, and the field order cannot
-/// change.
-/// </summary>
-[StructLayout(LayoutKind.Sequential, Pack = 8)]
-public struct TransportDronePortPollingUpdateData {
-  public EntityGenericPollingData queueData;
-  /// <summary>
-  /// Ten fixed slots are used instead of an array so the struct stays blittable for the ref
-  /// marshalling.
-  /// </summary>
-  public ulong pickedCargoEntityId0;
-  public ulong pickedCargoEntityId1;
-  public ulong pickedCargoEntityId2;
-  public ulong pickedCargoEntityId3;
-  public ulong pickedCargoEntityId4;
-  public ulong pickedCargoEntityId5;
-  public ulong pickedCargoEntityId6;
-  public ulong pickedCargoEntityId7;
-  public ulong pickedCargoEntityId8;
-  public ulong pickedCargoEntityId9;
-} //End of struct TransportDronePortPollingUpdateData
 
 /// <summary>
 /// Drone port scene object; it polls native data into queryData, which subclasses can read.

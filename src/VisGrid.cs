@@ -5,6 +5,8 @@ using UnityEngine;
 public interface VisGrid
 {
     int Count {get;}
+
+    public enum VisState { Hidden, NewlyHidden, Visible, NewlyVisible }
 }
 
 /// <summary>

@@ -91,7 +91,3 @@ public sealed class VisibilityGrid_Cell<ItemType> {
     }
 }
 
-public class VisGrid
-{
-    public enum VisState { Hidden, NewlyHidden, Visible, NewlyVisible }
-}
