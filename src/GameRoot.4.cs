@@ -9,7 +9,6 @@ using RENMETIX.ClientSide;
 using RENMETIX.Pathfinding;
 using RENMETIX.Pathfinding.LayerTypes;
 using UnityEngine.Rendering;
-using UnityEngine.Jobs;
 using Unity.Mathematics;
 using static FlightMapFrame;
 using static GlobalStateManager;

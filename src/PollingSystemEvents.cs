@@ -13,7 +13,6 @@ using Rewired.Utils;
 using Rewired.UI.ControlMapper;
 using Renrilix.Services.Factory;
 using Unity.Mathematics;
-using Unity.Burst.CompilerServices;
 using Unity.Profiling;
 
 // MUST MATCH STRUCT LAYOUT IN NATIVE POLLING SYSTEM EVENT UPDATE!
