@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
 using Pathfinding;
-using PDX.SDK.Contracts.Services;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using RENMETIX;
 using RENMETIX.SystemManager;
-using PDX.HandleSystem;
 
 
 public class EntityOwnershipClientSystem : RENMETIX.SystemManager.System

@@ -13,8 +13,6 @@ using Steamworks;
 using System;
 using System.Collections.Generic;
 using Debug = UnityEngine.Debug;
-using PDX.SDK.Contracts.Services.Interfaces;
-using PDX.SDK.Contracts.API;
 
 
 public partial class GameRoot : MonoBehaviour

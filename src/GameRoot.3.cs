@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Reflection;
 using Rewired;
 using MiningSim2.GameplayEvent;
-using PDX.SDK.Components.Aws;
 using System.Linq;
 using RENMETIX;
 using C3.Profiling;

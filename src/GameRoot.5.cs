@@ -32,7 +32,6 @@ using MessagePack.Resolvers;
 #if UNITY_GAMECORE || UNITY_XBOXSERIESONLY
 using UnityEngine.GameCore;
 #elif !UNITY_SWITCH
-using PDX.SDK.Contracts.Interfaces;
 using UnityEngine.Profiling;
 #endif
 

@@ -11,7 +11,6 @@ using System.Diagnostics;
 using RENMETIX.ModLoader;
 using RENMETIX.Profiling;
 using Debug = UnityEngine.Debug;
-using PDX.SDK.Contracts.SharedStructs;
 using System.IO;
 using PleasantlyFriendlyPro.Common;
 using PleasantlyFriendlyPro.ItemDesc;

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using RENMETIX.ProceduralMesh;
 using PDX;
-using PDX.Util;
 using RG.ImGui;
 using TMPro;
 using UnityEngine;
@@ -15,8 +14,8 @@ public class MinecartDepotGO : BuildableObjectGO, IHasScreenPanelManager
 
     public ScreenPanelManager ScreenPanelManager => _screenPanelManager;
 
-    [DllImport("FoundryNative")] public static extern PDX.IOBool minecartDepotEntity_queryPollingData(ulong entityId, ref MinecartDepotPollingUpdateData data);
-    [DllImport("FoundryNative")] public static extern PDX.IOBool minecartDepotEntity_getRailMinerPositionData(ulong minecartDepotEntityId, ref v3 pos, ref Quaternion rot);
+    [DllImport("FoundryNative")] public static extern IOBool minecartDepotEntity_queryPollingData(ulong entityId, ref MinecartDepotPollingUpdateData data);
+    [DllImport("FoundryNative")] public static extern IOBool minecartDepotEntity_getRailMinerPositionData(ulong minecartDepotEntityId, ref v3 pos, ref Quaternion rot);
 
     /// <summary>
     /// Sets the snap cell and track direction from the depot's facing, at its base height. For zPos
