@@ -4,7 +4,6 @@ using Sirenix.Utilities;
 using System;
 using UnityEngine;
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 /// <summary>
 /// A new ScriptableObject type that serializes and deserializes its data using Odin's serialization system.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using RENMETIX;
 using C3.Profiling;
-using Rewired.Utils.Libraries.TinyJson;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -3,7 +3,6 @@ using C3.Profiling;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using UIExtensions;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using Dreamteck.Utilities;
 
 using UnityEngine;
 
@@ -11,7 +10,6 @@ using C3.Voxel;
 
 
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 

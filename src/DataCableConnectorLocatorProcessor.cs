@@ -1,4 +1,3 @@
-using IngameDebugConsole;
 using UnityEngine;
 
 /// <summary>

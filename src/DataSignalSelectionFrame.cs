@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
-using Pathfinding;
 using PDX.SDK.Contracts.Services;
 using Unity.Mathematics;
 using UnityEngine;

@@ -1,6 +1,3 @@
-using Pathfinding;
-using Pathfinding.RVO;
-using RamjetAnvil.Unity.Utility;
 using UnityEngine;
 
 /// <summary>

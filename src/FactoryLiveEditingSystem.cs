@@ -2,8 +2,6 @@ using RENMETIX;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
-using RG.ImGui.Editor;
-using RG.ImGui;
 
 public class FactoryLiveEditingSystem : SystemManager.System
 {

@@ -1,5 +1,4 @@
 using RENMETIX.SystemManager;
-using UnityEditor;
 using UnityEngine;
 using UnityEngine.UIElements;
 

@@ -1,11 +1,9 @@
 using Assets.Code;
 using System;
 using UnityEngine;
-using I2.Loc;
 using static IntoTheDream;
 using UnityEngine.EventSystems;
 using Assets.Code.Serialization;
-using PixeleyeStudios.ServerBrowserSystem;
 using MessagePack;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

@@ -20,7 +20,6 @@ using UnityEngine.Analytics;
 using UnityEngine.Networking;
 using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
-using RG.ImGui;
 using MiningSim2.FogOfWar;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Rendering;

@@ -14,8 +14,6 @@ using Unity.Mathematics;
 using static FlightMapFrame;
 using static GlobalStateManager;
 using SpeechTranslation;
-using UIExtensions;
-using GeNa;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

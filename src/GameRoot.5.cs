@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using Rewired;
 using Beryl;
 using CubeAsset;
-using UIExtensions;
-using New_UI_Widgets;
 using Sirenix.OdinInspector;
 using RENMETIX.Codex;
 using MessagePack;
@@ -37,7 +35,6 @@ using UnityEngine.Profiling;
 #endif
 
 #if UNITY_SWITCH
-using nn.swkbd;
 #endif
 
 unsafe public partial class GameRoot : MonoBehaviour //main game controller

@@ -15,7 +15,6 @@ using PDX.SDK.Contracts.SharedStructs;
 using System.IO;
 using PleasantlyFriendlyPro.Common;
 using PleasantlyFriendlyPro.ItemDesc;
-using RewiredConsts;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
@@ -24,14 +23,9 @@ using RENMETIX.Core;
 using RENMETIX.ProceduralWorlds.Decor.Vegetation;
 using Database;
 using Recipes;
-using RG.ImGui;
-using RG.ImGui.Extensions;
-using RG.ImGui.SpriteAtlas;
 using RENMETIX.Addressable.Blueprint;
 using RENMETIX.Effects;
 using Effects;
-using RG.ImGui.Rendering;
-using RG.ImGui.Utils;
 
 public partial class GameRoot : MonoBehaviour {
 	private static class Markers {

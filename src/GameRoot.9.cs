@@ -15,7 +15,6 @@ using System.IO;
 using NGettext;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
-using RG.ImGui;
 using SpeechGenerationSystem;
 using CameraTool;
 using RENMETIX;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Unity.Mathematics;
-using RG.ImGui;
 using UnityEngine.Events;
 using PDX;
 using TMPro;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System.Runtime.InteropServices;
-using SimpleFileBrowser;
 
 /// <summary>
 /// Builds the world list from the local and cloud save folders and selects the most recently saved

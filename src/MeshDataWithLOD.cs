@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dreamteck.Utilities;
 using UnityEngine;
 using UnityEngine.Rendering;
 

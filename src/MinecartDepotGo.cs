@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using RENMETIX.ProceduralMesh;
 using PDX;
 using PDX.Util;
-using RG.ImGui;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

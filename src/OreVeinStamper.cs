@@ -1,4 +1,3 @@
-using Rewired.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

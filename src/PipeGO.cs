@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using MessagePack;
-using Obvovex.Misc;
 using System.Runtime.InteropServices;
 
 public class PipeGO : BuildableObjectGO, IHasFluidBoxManager

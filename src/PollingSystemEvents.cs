@@ -9,7 +9,6 @@ using System.Runtime;
 using Renrilix.Common.Unity;
 using System.Security.Cryptography;
 using System;
-using Rewired.Utils;
 using Rewired.UI.ControlMapper;
 using Renrilix.Services.Factory;
 using Unity.Mathematics;

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI.Extensions;
-using RG.ImGui;
 using UIWidgets;
 using RENMETIX.ProgressionSystem;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FMODUnity;
 using Unity.Collections;
 using Unity.Mathematics;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using RENMETIX;
-using UIExtensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using RENMETIX;
-using UIExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 

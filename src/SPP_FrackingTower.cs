@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 using CubeInterOp;
 using Object = UnityEngine.Object;
 

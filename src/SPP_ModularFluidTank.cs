@@ -1,7 +1,6 @@
 using RENMETIX;
 using CubeInterOp;
 using System.Runtime.CompilerServices;
-using UIExtensions;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using RENMETIX;
 using CubeInterOp;
-using UIExtensions;
 using UnityEngine;
 
 /// <summary>

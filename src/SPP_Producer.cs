@@ -1,4 +1,3 @@
-using I2.Loc;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RG.ImGui;
 using UnityEngine.UI;
 
 using UnityEngine.Events;
