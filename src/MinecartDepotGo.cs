@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using RENMETIX.ProceduralMesh;
 using PDX;
-using RG.ImGui;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
