@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using C3.Tv.Commands;
 using ImGuiNET;
 using UnityEngine;
 using UtilSystem;

@@ -1,5 +1,4 @@
 using RENMETIX;
-using C3.SystemManager;
 using UnityEngine;
 
 /// <summary>

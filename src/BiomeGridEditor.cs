@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using RENMETIX;
-using RENMETIX.ProceduralAnimation;
 using TMPro;
 using Unity.Mathematics;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using System;
-using RENMETIX.Networking;
-using RENMETIX.Networking.Messages;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RENMETIX;
-using RENMETIX.PropertySystem;
 using ComputeRendering;
 using RENMETIX.Profiling;
 

@@ -1,4 +1,3 @@
-using C3.PaintStudio;
 using UnityEngine;
 using UnityEngine.UI;
 

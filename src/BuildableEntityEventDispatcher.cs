@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AOT;
-using RENMETIX.Serialization;
-using RENMETIX.Utility.MessagePackSerializer.Resolver;
-using RENMETIX.Utility.Serialization;
 using UnityEngine;
 
 /// <summary>

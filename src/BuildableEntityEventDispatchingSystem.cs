@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using RENMETIX;
-using RENMETIX.Memory;
-using RENMETIX.Networking;
-using RENMETIX.Networking.Clients;
 using UnityEngine;
 using AOT;
-using RENMETIX.Serialization;
-using RENMETIX.Utility.MessagePackSerializer.Resolver;
-using RENMETIX.Utility.Serialization;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 

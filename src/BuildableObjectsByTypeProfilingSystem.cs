@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENMETIX;
-using C3.Profiling.CustomBallGraphs;
-using C3.SystemManager;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using C3.SystemManager;
 
 /// <summary>
 /// Lists every buildable template grouped by the concrete BuildableObjectGO type on its prefab.

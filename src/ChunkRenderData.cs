@@ -8,7 +8,6 @@ using UnityEngine.Rendering;
 
 using RENMETIX;
 using C3.Profiling;
-using C3.Voxel;
 
 /// <summary>
 /// Vertex layout used to render a chunk.

@@ -1,4 +1,3 @@
-using RENMETIX.SystemManager;
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Jobs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering;
-using RENMETIX.SystemManager;
 
 
 public class ComputeRendering_LODTestSystem : RENMETIX.SystemManager.System

@@ -7,7 +7,6 @@ using UnityEngine;
 
 using MessagePack;
 
-using C3.Voxel;
 
 
 #if UNITY_EDITOR

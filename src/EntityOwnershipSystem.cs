@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using RENMETIX.SystemManager;
 using PDX.HandleSystem;
 
 

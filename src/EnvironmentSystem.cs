@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using RENMETIX.SystemManager;
 using UnityEngine;
 
 /// <summary>

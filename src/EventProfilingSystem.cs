@@ -1,4 +1,3 @@
-using RENMETIX.SystemManager;
 using UnityEngine;
 
 public class EventProfilingSystem : RENMETIX.SystemManager.System

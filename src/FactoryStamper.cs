@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using C3.Networking;
-using C3.SystemManager;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using RENMETIX.SystemManager;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.UIElements;

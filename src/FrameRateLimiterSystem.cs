@@ -1,4 +1,3 @@
-using C3.SystemManager;
 using UnityEngine;
 
 public class FrameRateLimiterSystem : RENMETIX.SystemManager.System

@@ -1,5 +1,4 @@
 using C3.Profiling;
-using C3.SystemManager;
 using System;
 
 public sealed class GameObjectPoolRegenerationSystem : RENMETIX.SystemManager.System

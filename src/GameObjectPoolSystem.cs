@@ -1,5 +1,4 @@
 using C3.Profiling;
-using C3.SystemManager;
 using System.Collections.Generic;
 
 public sealed class GameObjectPoolSystem : RENMETIX.SystemManager.System

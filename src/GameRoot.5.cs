@@ -10,7 +10,6 @@ using CubeAsset;
 using UIExtensions;
 using New_UI_Widgets;
 using Sirenix.OdinInspector;
-using RENMETIX.Codex;
 using MessagePack;
 using Renrilix;
 using StringExtension;

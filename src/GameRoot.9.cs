@@ -37,7 +37,6 @@ using CubeFactory.World.ShatterCubes;
 using CubeFactory.WorldSpacePanel;
 using Beryl;
 using CubeFactory.World.Streaming;
-using C3.Modules.Data;
 using CubeFactory.DebugKeyToolSystem;
 using ComputeRendering;
 using CubeFactory.Trains;

@@ -1,11 +1,9 @@
 using UnityEngine;
-using RENMETIX.ProceduralMesh;
 using System.Diagnostics;
 using Unity.Mathematics;
 using Unity.Collections;
 using Unity.Burst;
 using Unity.Collections.LowLevel.Unsafe;
-using RENMETIX.ProceduralMesh;
 using TMPro;
 using Sirenix.OdinInspector;
 using PDX;

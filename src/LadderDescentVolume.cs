@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
-using RENMETIX.ProceduralMesh;
 using Unity.Mathematics;
 using PDX;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENMETIX.ProceduralMesh;
 
 /* LadderGOs are expected to be symmetrical, with center pivot slightly to the side */
 public class LadderGO : BuildableObjectGO, ILadderInterface

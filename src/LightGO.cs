@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENMETIX.ProceduralMesh;
 
 public class LightGO : BuildableObjectGO, IHasInteractableObjectManager
 {

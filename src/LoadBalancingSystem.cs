@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using C3.Rendering;
 
 /// <summary>
 /// Runs after the camera finishes rendering, so EndFrame measures nearly the whole frame's CPU

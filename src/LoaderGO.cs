@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RENMETIX.ProceduralMesh;
 using TMPro;
 using PDX;
 

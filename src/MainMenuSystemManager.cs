@@ -1,7 +1,6 @@
 using UnityEngine;
 using RENMETIX;
 using RENMETIX.ModKit;
-using C3.ProceduralWorlds.Voxels;
 
 /// <summary>
 /// Registers the systems that run in the main menu scene.

@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Unity.Collections.LowLevel.Unsafe;
 using RENMETIX;
-using C3.UI;
 using C3.Profiling;
 
 public class MapFrame : UIFrame

@@ -5,7 +5,6 @@ using UnityEngine.Rendering;
 
 using RENMETIX;
 using C3.Profiling;
-using C3.Voxel;
 
 /// <summary>
 /// Keeps one VoxelMeshData per detail level and applies each transform to every level, so all

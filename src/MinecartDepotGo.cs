@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using RENMETIX.ProceduralMesh;
 using PDX;
 using PDX.Util;
 using RG.ImGui;

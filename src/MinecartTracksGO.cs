@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using TMPro;
 using UnityEngine.UI;
 using MessagePack;
-using RENMETIX.ModularEntities;
 using Unity.Mathematics;
 using UnityEngine.EventSystems;
 using  Object = UnityEngine.Object;

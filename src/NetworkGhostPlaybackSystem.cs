@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using C3.SystemManager;
 using UnityEngine;
 
 public class NetworkGhostPlaybackSystem : RENMETIX.SystemManager.System {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using C3.Rendering;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine.UI.Extensions;
 using RG.ImGui;
 using UIWidgets;
-using RENMETIX.ProgressionSystem;
 using System;
 using AOT;
 

@@ -1,4 +1,3 @@
-using RENMETIX.ClientSimulation.Buildable;
 using CubeInterOp;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using MessagePack;
-using RENMETIX.ProgressionSystem;
 using UIWidgets;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RENMETIX;
-using C3.SystemManager;
 using UnityEngine;
 
 

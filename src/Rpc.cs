@@ -3,7 +3,6 @@ using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using C3.SystemManager;
 using System;
 using System.Collections.Generic;
 using System.IO;

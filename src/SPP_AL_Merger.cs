@@ -1,4 +1,3 @@
-using RENMETIX.ProgressDb.DevTools;
 using CubeInterOp;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using RENMETIX.Modding;
 using Cinemachine;
 using CubeInterOp;
 using DevToolsLib;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;

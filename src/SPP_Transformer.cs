@@ -1,5 +1,4 @@
 using UnityEngine;
-using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;

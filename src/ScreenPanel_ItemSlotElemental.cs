@@ -1,5 +1,3 @@
-using RENMETIX.ClientSimulation.Staging;
-using RENMETIX.ProgressDb.DevTools;
 using Cinemachine;
 using CubeInterOp;
 using DevToolsLib;

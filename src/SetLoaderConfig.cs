@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
-using RENMETIX.ProceduralMesh;
 using System.Runtime.InteropServices;
 using Unity.Mathematics;
 using PDX;

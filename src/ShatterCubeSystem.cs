@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using C3.SystemManager;
 using UnityEngine;
 using Unity.Profiling;
 using RENMETIX;

@@ -1,4 +1,3 @@
-using C3.SystemManager;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

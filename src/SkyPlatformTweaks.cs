@@ -1,4 +1,3 @@
-using C3.SystemManager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

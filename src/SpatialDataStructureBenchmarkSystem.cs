@@ -3,7 +3,6 @@ using System.Buffers;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using RENMETIX;
-using RENMETIX.ProceduralAnimation;
 using RENMETIX.Profiling;
 using MessagePack;
 using Sirenix.Utilities;

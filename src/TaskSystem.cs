@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using C3.ProgressionFramework;
 using UnityEngine;
 /// <summary>
 /// Static registry of tutorial tasks. Tasks sharing a priority form one block; only the

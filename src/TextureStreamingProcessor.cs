@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using C3.ProgressLoader;
 using UnityEngine;
 
 public sealed class TextureStreamingProcessor : RENMETIX.AssetProcessor

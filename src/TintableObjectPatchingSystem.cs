@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using RENMETIX;
-using RENMETIX.SystemManager;
 using MessagePack;
 using UnityEngine;
 

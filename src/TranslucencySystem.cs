@@ -1,5 +1,4 @@
 using RENMETIX;
-using RENMETIX.SystemManager;
 using UnityEngine;
 
 public sealed class TranslucencySystem : RENMETIX.SystemManager.System

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MessagePack;
 
-using RENMETIX.SystemManager;
 using UnityEngine;
 
 /*

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RENMETIX;
-using C3.ECS;
 using C3.Profiling;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using RENMETIX;
 using C3.Profiling;
-using C3.SystemManager;
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;

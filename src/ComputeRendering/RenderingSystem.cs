@@ -1,5 +1,4 @@
 using RENMETIX;
-using C3.Console;
 using C3.Profiling;
 using System;
 using System.Collections.Generic;

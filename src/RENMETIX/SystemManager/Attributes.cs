@@ -1,0 +1,45 @@
+using System;
+
+namespace RENMETIX
+{
+	/// <summary>
+	/// Keeps a type or member that is only reached through reflection from being stripped.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.All, Inherited = false)]
+	public sealed class NoStripAttribute : Attribute
+	{
+	}
+
+	/// <summary>
+	/// A system class the game world creates for every game, client or server
+	/// (SystemManager.AddSystemsWithAttribute).
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	public sealed class AddSystemToGameSimulation : Attribute
+	{
+	}
+
+	/// <summary>
+	/// A system class the game world creates except on a dedicated server.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	public sealed class AddSystemToGameClient : Attribute
+	{
+	}
+
+	/// <summary>
+	/// A system class created in the main menu.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	public sealed class AddSystemToMainMenu : Attribute
+	{
+	}
+
+	/// <summary>
+	/// An editor system class, created in the game world and in the main menu.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	public sealed class AddSystemToEditor : Attribute
+	{
+	}
+}
