@@ -1,4 +1,3 @@
-using RENMETIX.SystemManager;
 using UnityEngine;
 using UnityEngine.UIElements;
 

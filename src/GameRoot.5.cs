@@ -8,7 +8,6 @@ using Rewired;
 using Beryl;
 using CubeAsset;
 using Sirenix.OdinInspector;
-using RENMETIX.Codex;
 using MessagePack;
 using Renrilix;
 using StringExtension;
