@@ -7,7 +7,7 @@ namespace MessagePack.Formatters
     /// field is its wire identity, so reordering the writes or the read cases silently shifts
     /// values into the wrong fields of saves that already exist.
     /// </summary>
-    public sealed class LiquidChunkSaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::LiquidChunkSaveData>
+    public sealed class LiquidChunkSaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LiquidChunkSaveData>
     {
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace MessagePack.Formatters
     /// Formatter for LiquidFloodFillEvent: three int coordinates followed by a byte for contents
     /// and a byte for amount.
     /// </summary>
-    public sealed class LiquidFloodFillEventFormatter : global::MessagePack.IMessagePackFormatter<global::LiquidFloodFillEvent>
+    public sealed class LiquidFloodFillEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LiquidFloodFillEvent>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::LiquidFloodFillEvent value, global::MessagePack.MessagePackSerializerOptions options)
@@ -182,7 +182,7 @@ namespace MessagePack.Formatters
     /// Formatter for LiquidSystemSaveData: a version number, then the chunk dictionary, then the
     /// active-region array. The nested types go through their own resolved formatters.
     /// </summary>
-    public sealed class LiquidSystemSaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::LiquidSystemSaveData>
+    public sealed class LiquidSystemSaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LiquidSystemSaveData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::LiquidSystemSaveData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -250,7 +250,7 @@ namespace MessagePack.Formatters
     /// LoaderDataSystemControls is treated as a struct. Serialize has no null branch, and a nil
     /// read throws.
     /// </summary>
-    public sealed class LoaderDataSystemControlsFormatter : global::MessagePack.IMessagePackFormatter<global::LoaderDataSystemControls>
+    public sealed class LoaderDataSystemControlsFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LoaderDataSystemControls>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::LoaderDataSystemControls value, global::MessagePack.MessagePackSerializerOptions options)
@@ -333,7 +333,7 @@ namespace MessagePack.Formatters
     /// The wire format depends on position, not on names, so the two types are compatible only in
     /// shape.
     /// </summary>
-    public sealed class LvgGeneratorDataSystemControlsFormatter : global::MessagePack.IMessagePackFormatter<global::LvgGeneratorDataSystemControls>
+    public sealed class LvgGeneratorDataSystemControlsFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LvgGeneratorDataSystemControls>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::LvgGeneratorDataSystemControls value, global::MessagePack.MessagePackSerializerOptions options)
@@ -395,7 +395,7 @@ namespace MessagePack.Formatters
     /// Formatter for MapLayerSystem.SaveData: a version number, then a per-key map of layer flags.
     /// The outer key is a ulong and the inner key is a C3.HashId.
     /// </summary>
-    public sealed class MapLayerSystem_SaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::MapLayerSystem.SaveData>
+    public sealed class MapLayerSystem_SaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::MapLayerSystem.SaveData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::MapLayerSystem.SaveData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -448,7 +448,7 @@ namespace MessagePack.Formatters
         }
     }
 
-    public sealed class MBMFData_BuildingNodeFormatter : global::MessagePack.IMessagePackFormatter<global::MBMFData_BuildingNode>
+    public sealed class MBMFData_BuildingNodeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::MBMFData_BuildingNode>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::MBMFData_BuildingNode value, global::MessagePack.MessagePackSerializerOptions options)
@@ -516,7 +516,7 @@ namespace MessagePack.Formatters
     /// Formatter for MersenneTwister.MersenneSave: the state array followed by the position within
     /// it. Both must round-trip exactly for the generator to resume the same sequence.
     /// </summary>
-    public sealed class MersenneTwister_MersenneSaveFormatter : global::MessagePack.IMessagePackFormatter<global::MersenneTwister.MersenneSave>
+    public sealed class MersenneTwister_MersenneSaveFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::MersenneTwister.MersenneSave>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::MersenneTwister.MersenneSave value, global::MessagePack.MessagePackSerializerOptions options)
@@ -575,7 +575,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Single-field event: one ulong entity id in a one-element array.
     /// </summary>
-    public sealed class MinecartDepotTransitionEventFormatter : global::MessagePack.IMessagePackFormatter<global::MinecartDepotTransitionEvent>
+    public sealed class MinecartDepotTransitionEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::MinecartDepotTransitionEvent>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::MinecartDepotTransitionEvent value, global::MessagePack.MessagePackSerializerOptions options)
@@ -625,7 +625,7 @@ namespace MessagePack.Formatters
     /// Formatter for ModularBuildingSetStateEvent: character hash, entity id and the wanted on/off
     /// state, in that order.
     /// </summary>
-    public sealed class ModularBuildingSetStateEventFormatter : global::MessagePack.IMessagePackFormatter<global::ModularBuildingSetStateEvent>
+    public sealed class ModularBuildingSetStateEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ModularBuildingSetStateEvent>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ModularBuildingSetStateEvent value, global::MessagePack.MessagePackSerializerOptions options)
@@ -687,7 +687,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Formatter for NarrativeSystemUnlockTriggerEvent: hash, trigger name and a flag.
     /// </summary>
-    public sealed class NarrativeSystemUnlockTriggerEventFormatter : global::MessagePack.IMessagePackFormatter<global::NarrativeSystemUnlockTriggerEvent>
+    public sealed class NarrativeSystemUnlockTriggerEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::NarrativeSystemUnlockTriggerEvent>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::NarrativeSystemUnlockTriggerEvent value, global::MessagePack.MessagePackSerializerOptions options)
@@ -750,7 +750,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Struct with two ulong fields. As with other value types, a nil token on read throws.
     /// </summary>
-    public sealed class NativeCraftingQueue_NativeCraftingLagCompDataFormatter : global::MessagePack.IMessagePackFormatter<global::NativeCraftingQueue.NativeCraftingLagCompData>
+    public sealed class NativeCraftingQueue_NativeCraftingLagCompDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::NativeCraftingQueue.NativeCraftingLagCompData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::NativeCraftingQueue.NativeCraftingLagCompData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -798,7 +798,7 @@ namespace MessagePack.Formatters
     /// Formatter for OreVein.SaveData with seven positions. The point arrays use their own struct
     /// formatters, and isInWater comes last.
     /// </summary>
-    public sealed class OreVein_SaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::OreVein.SaveData>
+    public sealed class OreVein_SaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::OreVein.SaveData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::OreVein.SaveData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -878,7 +878,7 @@ namespace MessagePack.Formatters
     /// OreVeinControlPoint.SaveData is a struct: a position and a radius. Serialize has no null
     /// branch, and a nil read throws.
     /// </summary>
-    public sealed class OreVeinControlPoint_SaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::OreVeinControlPoint.SaveData>
+    public sealed class OreVeinControlPoint_SaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::OreVeinControlPoint.SaveData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::OreVeinControlPoint.SaveData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -927,7 +927,7 @@ namespace MessagePack.Formatters
     /// OreVeinDrillPoint.SaveData holds three Vector3Int values. Their order at positions 1 to 3 is
     /// all that tells the direction, the tangent and the position apart on the wire.
     /// </summary>
-    public sealed class OreVeinDrillPoint_SaveDataFormatter : global::MessagePack.IMessagePackFormatter<global::OreVeinDrillPoint.SaveData>
+    public sealed class OreVeinDrillPoint_SaveDataFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::OreVeinDrillPoint.SaveData>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::OreVeinDrillPoint.SaveData value, global::MessagePack.MessagePackSerializerOptions options)
@@ -995,7 +995,7 @@ namespace MessagePack.Formatters
     /// Same sleep-condition prefix at positions 0 to 3 as the loader controls, with a single extra
     /// IOBool at position 4.
     /// </summary>
-    public sealed class OreVeinMinerDataSystemControlsFormatter : global::MessagePack.IMessagePackFormatter<global::OreVeinMinerDataSystemControls>
+    public sealed class OreVeinMinerDataSystemControlsFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::OreVeinMinerDataSystemControls>
     {
 
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::OreVeinMinerDataSystemControls value, global::MessagePack.MessagePackSerializerOptions options)

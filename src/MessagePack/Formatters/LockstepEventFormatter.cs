@@ -11,7 +11,7 @@ namespace MessagePack.Formatters
     /// numbers. If one machine assigns a different number to a kind, it decodes a different event
     /// type from the same bytes, and the replay diverges.
     /// </summary>
-    public sealed class LockstepEventFormatter : global::MessagePack.IMessagePackFormatter<global::GameRoot.LockstepEvent>
+    public sealed class LockstepEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::GameRoot.LockstepEvent>
     {
         /// <summary>
         /// Maps each registered exact runtime type to a pair: the kind number written on the wire

@@ -9,7 +9,7 @@ namespace MessagePack.Formatters {
 
     using MessagePack;
 
-    public sealed class GameRoot_LockstepEventContainerFormatter : global::MessagePack.IMessagePackFormatter<global::GameRoot.LockstepEventContainer>
+    public sealed class GameRoot_LockstepEventContainerFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::GameRoot.LockstepEventContainer>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::GameRoot.LockstepEventContainer value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -79,7 +79,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class GameRoot_UnlockGlobalInfoDatabasePageEventFormatter : global::MessagePack.IMessagePackFormatter<global::GameRoot.UnlockGlobalInfoDatabasePageEvent>
+    public sealed class GameRoot_UnlockGlobalInfoDatabasePageEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::GameRoot.UnlockGlobalInfoDatabasePageEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::GameRoot.UnlockGlobalInfoDatabasePageEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -129,7 +129,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class GeologicalScannerInitializeScanEventFormatter : global::MessagePack.IMessagePackFormatter<global::GeologicalScannerInitializeScanEvent>
+    public sealed class GeologicalScannerInitializeScanEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::GeologicalScannerInitializeScanEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::GeologicalScannerInitializeScanEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -184,7 +184,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class HotkeyBar_SaveSync_HotkeyBarActiveBarFormatter : global::MessagePack.IMessagePackFormatter<global::HotkeyBar.SaveSync_HotkeyBarActiveBar>
+    public sealed class HotkeyBar_SaveSync_HotkeyBarActiveBarFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::HotkeyBar.SaveSync_HotkeyBarActiveBar>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::HotkeyBar.SaveSync_HotkeyBarActiveBar value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -239,7 +239,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class HotkeyBar_SaveSync_HotkeyBarSlotContentFormatter : global::MessagePack.IMessagePackFormatter<global::HotkeyBar.SaveSync_HotkeyBarSlotContent>
+    public sealed class HotkeyBar_SaveSync_HotkeyBarSlotContentFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::HotkeyBar.SaveSync_HotkeyBarSlotContent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::HotkeyBar.SaveSync_HotkeyBarSlotContent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -299,7 +299,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class InventorySortEventFormatter : global::MessagePack.IMessagePackFormatter<global::InventorySortEvent>
+    public sealed class InventorySortEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::InventorySortEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::InventorySortEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -349,7 +349,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemBufferDestroyEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemBufferDestroyEvent>
+    public sealed class ItemBufferDestroyEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemBufferDestroyEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemBufferDestroyEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -424,7 +424,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemBufferQuickMoveEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemBufferQuickMoveEvent>
+    public sealed class ItemBufferQuickMoveEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemBufferQuickMoveEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemBufferQuickMoveEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -494,7 +494,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemDestroyAllEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemDestroyAllEvent>
+    public sealed class ItemDestroyAllEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemDestroyAllEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemDestroyAllEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -554,7 +554,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemDestroyEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemDestroyEvent>
+    public sealed class ItemDestroyEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemDestroyEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemDestroyEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -619,7 +619,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemDropEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemDropEvent>
+    public sealed class ItemDropEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemDropEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemDropEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -713,7 +713,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemMoveEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemMoveEvent>
+    public sealed class ItemMoveEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemMoveEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemMoveEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -788,7 +788,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemMoveItemBuffer2BufferEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemMoveItemBuffer2BufferEvent>
+    public sealed class ItemMoveItemBuffer2BufferEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemMoveItemBuffer2BufferEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemMoveItemBuffer2BufferEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -863,7 +863,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemMoveItemBufferEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemMoveItemBufferEvent>
+    public sealed class ItemMoveItemBufferEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemMoveItemBufferEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemMoveItemBufferEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -943,7 +943,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemQuickInsertEntityEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemQuickInsertEntityEvent>
+    public sealed class ItemQuickInsertEntityEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemQuickInsertEntityEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemQuickInsertEntityEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -998,7 +998,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemQuickMoveEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemQuickMoveEvent>
+    public sealed class ItemQuickMoveEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemQuickMoveEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemQuickMoveEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -1068,7 +1068,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemQuickTakeEntityEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemQuickTakeEntityEvent>
+    public sealed class ItemQuickTakeEntityEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemQuickTakeEntityEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemQuickTakeEntityEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -1123,7 +1123,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class ItemStackSplitEventFormatter : global::MessagePack.IMessagePackFormatter<global::ItemStackSplitEvent>
+    public sealed class ItemStackSplitEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ItemStackSplitEvent>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::ItemStackSplitEvent value, global::MessagePack.MessagePackSerializerOptions options)
         {
@@ -1198,7 +1198,7 @@ namespace MessagePack.Formatters {
         }
     }
 
-    public sealed class LightDataSystemControlsFormatter : global::MessagePack.IMessagePackFormatter<global::LightDataSystemControls>
+    public sealed class LightDataSystemControlsFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::LightDataSystemControls>
     {
         public void Serialize(ref global::MessagePack.MessagePackWriter writer, global::LightDataSystemControls value, global::MessagePack.MessagePackSerializerOptions options)
         {
