@@ -1,9 +1,6 @@
 using System.Runtime.InteropServices;
 using System;
-using Foundry.Assets;
-using Foundry.IOManagement;
 using UnityEngine;
-using static FoundryBitset;
 
 /// <summary>
 /// Managed side of the native assembly line system; signatures and struct layout here must match

@@ -1,5 +1,4 @@
 using System;
-using GameSystemNS;
 using UnityEngine;
 
 [Serializable]

@@ -4,7 +4,6 @@ using System.Linq;
 using C3.Tv.Commands;
 using ImGuiNET;
 using UnityEngine;
-using UtilSystem;
 
 
 /// <summary>

@@ -4,7 +4,6 @@ using CubeInterOp;
 using UnityEngine;
 using UnityEngine.UI;
 using Unity.Mathematics;
-using ST6 = StackTrace6;
 
 /// <summary>
 /// Panel for the client character's own inventory. It copies native slot data into the UI slots,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UILayout;
 using static ColourUtilities;
 
 /**

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Text;
 
-using static HttpUtil;
 
 
 [DisallowMultipleComponent]

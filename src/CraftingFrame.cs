@@ -1,4 +1,3 @@
-using ST6 = StackTrace6;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

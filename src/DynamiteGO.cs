@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static LootManager;
 
 /// <summary>
 /// Dynamite that exists either as a thrown placeholder driven by physics or as a landed, kinematic

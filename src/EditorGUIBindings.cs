@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UILayout;
 using Object = UnityEngine.Object;
 
 public static class EditorGUIBindings

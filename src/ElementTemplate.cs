@@ -3,7 +3,6 @@ using UnityEngine;
 
 using RENMETIX;
 
-using ExplosionChart;
 
 /// <summary>
 /// Element definition asset; its id hash is built from the "et_" prefix plus the identifier, so the

@@ -1,4 +1,3 @@
-using SpatialAudio;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 

@@ -1,20 +1,15 @@
-using Assets.Code;
 using System;
 using UnityEngine;
 using I2.Loc;
-using static IntoTheDream;
 using UnityEngine.EventSystems;
-using Assets.Code.Serialization;
 using PixeleyeStudios.ServerBrowserSystem;
 using MessagePack;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Rendering.PostProcessing;
-using Assets.Code.UI.Base;
 using Sirenix.OdinInspector;
 using System.Net.Http;
 using HarmonyLib;
-using static Assets.Code.HelperUtilities;
 
 public partial class GameRoot : MonoBehaviour
 {

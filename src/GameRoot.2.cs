@@ -6,7 +6,6 @@ using UIWidgets;
 using System.Runtime.InteropServices;
 using Dreamteck.Splines;
 using E2C;
-using FoundryParadoxBootstrap;
 using Unity.Collections;
 using UnityEngine.Rendering;
 using Steamworks;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Reflection;
 using Rewired;
-using MiningSim2.GameplayEvent;
 using PDX.SDK.Components.Aws;
 using System.Linq;
 using RENMETIX;
@@ -21,7 +20,6 @@ using UnityEngine.Networking;
 using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
 using RG.ImGui;
-using MiningSim2.FogOfWar;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Rendering;
 

@@ -6,23 +6,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using Beryl;
-using CubeAsset;
 using UIExtensions;
 using New_UI_Widgets;
 using Sirenix.OdinInspector;
 using RENMETIX.Codex;
 using MessagePack;
-using Renrilix;
-using StringExtension;
 using NGettext;
 using UnityEngine.Rendering.PostProcessing;
-using static Achievements;
-using NativeCoroutine;
-using Renrilix.native_location;
 using System.Linq;
-using Renrilix.World.Data;
 using Steamworks;
-using Renrilix.Performance;
 using CubeFactory.DayNightCycle;
 
 #if !UNITY_SWITCH

@@ -1,6 +1,3 @@
-using Channel3;
-using Channel3.Markers;
-using Channel3.VisualLog;
 using PDX.SDK;
 using RG.ImGui;
 using System;
@@ -10,7 +7,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ThirdParty;
 using UIExtensions;
 using UnityEngine;
 using UnityEngine.EventSystems;

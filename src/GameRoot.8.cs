@@ -22,14 +22,11 @@ using UnityEngine.SceneManagement;
 using RENMETIX.Addressable;
 using RENMETIX.Core;
 using RENMETIX.ProceduralWorlds.Decor.Vegetation;
-using Database;
-using Recipes;
 using RG.ImGui;
 using RG.ImGui.Extensions;
 using RG.ImGui.SpriteAtlas;
 using RENMETIX.Addressable.Blueprint;
 using RENMETIX.Effects;
-using Effects;
 using RG.ImGui.Rendering;
 using RG.ImGui.Utils;
 

@@ -16,7 +16,6 @@ using NGettext;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using RG.ImGui;
-using SpeechGenerationSystem;
 using CameraTool;
 using RENMETIX;
 using CubeFactory.Research;

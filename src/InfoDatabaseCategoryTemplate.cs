@@ -4,7 +4,6 @@ using UnityEngine;
 
 using RENMETIX;
 
-using ExplosionChart;
 
 
 /// <summary>

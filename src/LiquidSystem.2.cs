@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using AOT;
 using RENMETIX;
 using RENMETIX.Profiling;
-using Lockstep;
 using UnityEngine;
 using Rendering.OpenGL;
 

@@ -1,5 +1,3 @@
-using Externals.StackThreadsWrapper;
-using Renrilix.Common.Unity;
 using MessagePack;
 using System.Security.Cryptography;
 using UnityEngine;

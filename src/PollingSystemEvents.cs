@@ -6,12 +6,10 @@ using static UnityEngine.GraphicsBuffer;
 
 using static ChunkManager;
 using System.Runtime;
-using Renrilix.Common.Unity;
 using System.Security.Cryptography;
 using System;
 using Rewired.Utils;
 using Rewired.UI.ControlMapper;
-using Renrilix.Services.Factory;
 using Unity.Mathematics;
 using Unity.Burst.CompilerServices;
 using Unity.Profiling;

@@ -1,4 +1,3 @@
-using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Framework.Perf;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using RENMETIX;
-using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;

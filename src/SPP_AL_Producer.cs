@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using RENMETIX.Modding;
 using Cinemachine;
 using CubeInterOp;
-using DevToolsLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

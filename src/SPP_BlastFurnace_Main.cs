@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using LockstepEvents;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using UnityEngine.UI;
 using static UnityEngine.UI.Image;
 

@@ -1,4 +1,3 @@
-using Foundry.Networking;
 using MessagePack;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

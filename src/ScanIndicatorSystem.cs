@@ -1,12 +1,10 @@
 using RENMETIX;
-using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using C3.SystemManager;
 using System;
 using System.Collections.Generic;
-using ResourceDBStatics;
 using C3.ProceduralKit;
 using UnityEngine.UI;
 

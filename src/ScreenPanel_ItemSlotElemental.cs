@@ -2,7 +2,6 @@ using RENMETIX.ClientSimulation.Staging;
 using RENMETIX.ProgressDb.DevTools;
 using Cinemachine;
 using CubeInterOp;
-using DevToolsLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Steamworks;
 using System.Collections.Generic;
-using UILayout;
 using Rewired;
 
 public class SteamDistributionPlatform : DistributionPlatform.Implementation

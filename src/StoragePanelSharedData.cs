@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RENMETIX.Profiling;
-using SimpleTimer;
 
 /// <summary>
 /// Reads one building's inventory and keeps its item kinds sorted by total count, most first. The

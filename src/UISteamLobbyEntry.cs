@@ -1,6 +1,4 @@
 using System;
-using CrossEntityLink;
-using Table_Injection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
