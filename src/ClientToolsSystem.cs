@@ -1,5 +1,4 @@
 using System;
-using Beryl.Logging;
 using RENMETIX;
 using UnityEngine;
 

@@ -1189,12 +1189,12 @@ public partial class GameRoot : MonoBehaviour
                         !this.berylServer.initialize(
                             port: serverPort,
                             clientConnectCB: GameRoot.server_clientConnectCB,
-                            clientDisconnectCB: GameRoot.server_clientDisconnectCB,
-                            error: GameRoot.server_logError,
-                            idleTimeout: 10f,
-                            clientSendWindowSize: 0U,
-                            safeLossRadius: 5f,
-                            ackDeltaClamp: 30f
+                            clientRemoveCB: GameRoot.server_clientDisconnectCB,
+                            debugOutputCB: GameRoot.server_logError,
+                            ping_pingIntervalSec: 10f,
+                            ping_opcode: 0U,
+                            timeout_disconnectCheckInterval: 5f,
+                            timeout_disconnectTimeoutSec: 30f
                         )
                     ) {
                     // The error box shows the port from the settings, even when server_port was

@@ -64,7 +64,7 @@ namespace Beryl
 				return ip;
 			}
 			NetworkingIPAddr.ToString(out var pszAddr, bWithPort: false);
-			if (!string.IsNullOrEmpty(ip))
+			if (!string.IsNullOrEmpty(pszAddr))
 			{
 				return pszAddr;
 			}
