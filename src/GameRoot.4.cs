@@ -14,6 +14,7 @@ using Unity.Mathematics;
 using static GlobalStateManager;
 using UIExtensions;
 using GeNa;
+using Game;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

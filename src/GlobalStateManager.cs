@@ -23,6 +23,7 @@ using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Game;
 
 using Random = UnityEngine.Random;
 

@@ -9,6 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using Game;
 using Object = UnityEngine.Object;
 
 /// <summary>

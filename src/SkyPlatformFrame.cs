@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Rewired;
+using Game;
 
 /// <summary>
 /// Singleton UI frame. Awake builds one category panel per upgrade category and one chart per sales

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-namespace Game
-{
     /// <summary>
     /// Lockstep event sent when a character starts a sky platform upgrade; the MessagePack keys fix
     /// the field order on the wire, so keep them stable.
@@ -32,4 +30,3 @@ namespace Game
             SkyPlatformFrame.skyPlatformManager_startUpgrade(upgradeTemplateId);
         }
     }
-}
