@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using RENMETIX;
 using UnityEngine;
 using System.Collections.Generic;
-using CubeSavegame;
+using static CubeSavegame;
 using Unity.Mathematics;
 
 public class Chunk

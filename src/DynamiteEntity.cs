@@ -1,4 +1,4 @@
-using FixedPointMath;
+using static FixedPointMath;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

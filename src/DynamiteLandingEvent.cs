@@ -1,4 +1,4 @@
-using FixedPointMath;
+using static FixedPointMath;
 using MessagePack;
 using UnityEngine;
 

@@ -16,7 +16,7 @@ using NGettext;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using RG.ImGui;
-using CameraTool;
+using static CameraTool;
 using RENMETIX;
 using CubeFactory.Research;
 using CubeFactory.EnergySystem;

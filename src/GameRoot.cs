@@ -14,7 +14,7 @@ using MessagePack;
 using Unity.Collections;
 using UnityEngine.UIElements;
 using UnityEngine.Profiling;
-using ExtensionMethods;
+using static ExtensionMethods;
 
 public partial class GameRoot : MonoBehaviour
 {

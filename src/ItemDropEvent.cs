@@ -1,4 +1,4 @@
-using FixedPointMath;
+using static FixedPointMath;
 using MessagePack;
 using System.Runtime.InteropServices;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System.IO;
 using MessagePack;
-using GameRoot;
+using static GameRoot;
 
 [MessagePackObject(false)]
 public class RunLockstepRPC : GameRoot.LockstepEvent

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using CubeInventory;
+using static CubeInventory;
 using CubeInterOp;
 
 public class ScreenPanel_ItemSlot : MonoBehaviour

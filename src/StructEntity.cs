@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using VisGrid;
+using static VisGrid;
 
 /// <summary>
 /// Entity position and radius used together with its visibility state.

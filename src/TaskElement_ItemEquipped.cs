@@ -1,6 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using CubeSavegame.TaskSystemData;
+using static CubeSavegame.TaskSystemData;
 
 /// <summary>
 /// Done once the character has the given item equipped. The flag is saved so completion outlives

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using CubeSavegame.TaskSystemData;
+using static CubeSavegame.TaskSystemData;
 
 /// <summary>
 /// Task goal met when a counter reaches requiredCount. Which counter is read depends on statType,

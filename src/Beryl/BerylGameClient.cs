@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using RENMETIX.ModKit.ModDataSerialization;
+using static RENMETIX.ModKit.ModDataSerialization;
 using MessagePack;
 using UnityEngine;
 
