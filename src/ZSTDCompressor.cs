@@ -40,7 +40,7 @@ public class ZSTDCompressor
 	/// <summary>
 	/// Sizing dst with compressBound(srcSize) covers the worst case.
 	/// </summary>
-	public int compressCCtx(byte[] dst, int dstCapacity, byte[] src, int srcSize, int compressionLevel)
+	public int compressCCtx(byte[] dst, int dstCapacity, byte[] src, int srcSize, int compressionLevel = 3)
 	{
 		return ZSTDWrapper.compressCCtx(compressCtx, dst, dstCapacity, src, srcSize, compressionLevel);
 	}
