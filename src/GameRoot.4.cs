@@ -7,9 +7,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine.Profiling;
 using UnityEngine.Rendering;
 using Unity.Mathematics;
-using static FlightMapFrame;
 using static GlobalStateManager;
-using SpeechTranslation;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

@@ -14,9 +14,6 @@ using PleasantlyFriendlyPro.ItemDesc;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
-using Database;
-using Recipes;
-using Effects;
 
 public partial class GameRoot : MonoBehaviour {
 	private static class Markers {
