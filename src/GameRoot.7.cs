@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Playables;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Result = PDX.SDK.Contracts.Result;

@@ -1,0 +1,64 @@
+// Stand-in for the engine's fonts, immediate-mode GUI styles, frame timings and microphones: there is no font renderer, GPU or audio input.
+using System;
+
+namespace UnityEngine
+{
+	public class Font : Object
+	{
+		public Font() { }
+
+		public Font(string name)
+		{
+			this.name = name;
+		}
+	}
+
+	public sealed class GUIStyle
+	{
+	}
+
+	public struct FrameTiming
+	{
+		public ulong cpuTimeFrameComplete;
+		public double cpuFrameTime;
+		public double gpuFrameTime;
+		public float heightScale;
+		public float widthScale;
+		public uint syncInterval;
+	}
+
+	// Captures the time of the last frame as the CPU's; there is no GPU to time.
+	public static class FrameTimingManager
+	{
+		static FrameTiming latest;
+		static bool captured;
+
+		public static void CaptureFrameTimings()
+		{
+			latest = new FrameTiming
+			{
+				cpuTimeFrameComplete = (ulong)(Time.realtimeSinceStartupAsDouble * 1e9),
+				cpuFrameTime = Time.unscaledDeltaTime * 1000.0,
+				gpuFrameTime = 0.0,
+				heightScale = 1f,
+				widthScale = 1f,
+				syncInterval = (uint)QualitySettings.vSyncCount,
+			};
+			captured = true;
+		}
+
+		public static uint GetLatestTimings(uint numFrames, FrameTiming[] timings)
+		{
+			if (!captured || numFrames == 0 || timings.Length == 0)
+				return 0;
+			timings[0] = latest;
+			return 1;
+		}
+	}
+
+	// There is no audio input: no device is listed.
+	public static class Microphone
+	{
+		public static string[] devices => new string[0];
+	}
+}
