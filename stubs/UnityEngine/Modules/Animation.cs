@@ -5,17 +5,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
 	public class AnimationClip : Object
 	{
-		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
-		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
-		public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
-		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+		[field: SerializeField] public float length { get; set; }
+		[field: SerializeField] public float frameRate { get; set; } = 60f;
+		[field: SerializeField] public WrapMode wrapMode { get; set; }
 	}
 
 	public struct AnimatorClipInfo
@@ -27,29 +22,22 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public int fullPathHash { get; internal set; }
-		public int shortNameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public float speed { get; internal set; }
 		public bool loop { get; internal set; }
-		public bool IsName(string name) => Animator.StringToHash(name) == fullPathHash || Animator.StringToHash(name) == shortNameHash;
 	}
 
 	public sealed class AnimationEvent
 	{
-		public string functionName { get; set; }
-		public float floatParameter { get; set; }
 		public int intParameter { get; set; }
-		public string stringParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
 		public float time { get; set; }
-		public AnimatorStateInfo animatorStateInfo { get; internal set; }
 		public AnimatorClipInfo animatorClipInfo { get; internal set; }
 	}
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+		[field: SerializeField] public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public class Animator : Behaviour
@@ -59,14 +47,8 @@ namespace UnityEngine
 		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
-		public bool keepAnimatorStateOnDisable { get; set; }
-		public int layerCount => layers.Count;
-		public bool isInitialized => runtimeAnimatorController != null;
+		[field: SerializeField] public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		[field: SerializeField] public float speed { get; set; } = 1f;
 
 		// The engine's hash of a state or parameter name: the CRC-32 of its UTF-8 bytes.
 		public static int StringToHash(string name)
@@ -85,22 +67,16 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
 		public void SetBool(int id, bool value) => parameters[id] = value;
-		public bool GetBool(string name) => Get<bool>(StringToHash(name));
-		public bool GetBool(int id) => Get<bool>(id);
 		public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
 		public void SetFloat(int id, float value) => parameters[id] = value;
 		public float GetFloat(string name) => Get<float>(StringToHash(name));
 		public float GetFloat(int id) => Get<float>(id);
 		public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
 		public void SetInteger(int id, int value) => parameters[id] = value;
-		public int GetInteger(string name) => Get<int>(StringToHash(name));
-		public int GetInteger(int id) => Get<int>(id);
 
-		// A trigger stays set until it is reset; there is no state machine to consume it.
+		// A trigger stays set: there is no state machine to consume it.
 		public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
 		public void SetTrigger(int id) => parameters[id] = true;
-		public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
-		public void ResetTrigger(int id) => parameters[id] = false;
 
 		// Layers are named by the controller asset, which the stand-in has not got: a name gets the next index when first asked for.
 		public int GetLayerIndex(string layerName)
@@ -114,7 +90,6 @@ namespace UnityEngine
 			return index;
 		}
 
-		public string GetLayerName(int layerIndex) => layers[layerIndex];
 		public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float w) ? w : (layerIndex == 0 ? 1f : 0f);
 		public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
 
@@ -136,18 +111,14 @@ namespace UnityEngine
 			states[layer] = new AnimatorStateInfo
 			{
 				fullPathHash = stateNameHash,
-				shortNameHash = stateNameHash,
 				normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime,
 				length = clip != null ? clip.length : 0f,
 				speed = speed,
-				loop = clip != null && clip.isLooping,
+				loop = clip != null && (clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong),
 			};
 		}
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
-
-		public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f) => Play(stateHashName, layer, normalizedTimeOffset);
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f) => Play(stateName, layer, normalizedTimeOffset);
 
 		public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
 		{
@@ -164,14 +135,6 @@ namespace UnityEngine
 			AnimationClip clip = states.TryGetValue(layerIndex, out var info) ? ClipOf(info.fullPathHash) : null;
 			return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip, weight = GetLayerWeight(layerIndex) } };
 		}
-
-		public void Rebind()
-		{
-			parameters.Clear();
-			states.Clear();
-		}
-
-		public void Update(float deltaTime) { }
 	}
 
 	// The legacy Animation component: plays its clip by name, as state.
@@ -179,9 +142,8 @@ namespace UnityEngine
 	{
 		string playing;
 
-		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
+		[field: SerializeField] public AnimationClip clip { get; set; }
+		[field: SerializeField] public WrapMode wrapMode { get; set; }
 		public bool isPlaying => playing != null;
 
 		public bool Play() => Play(clip != null ? clip.name : "");
@@ -192,40 +154,27 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool IsPlaying(string name) => playing == name;
 		public void Stop() => playing = null;
-		public void Stop(string name)
-		{
-			if (playing == name)
-				playing = null;
-		}
 	}
 }
 
 namespace UnityEngine.Animations
 {
+	[Serializable]
 	public struct ConstraintSource
 	{
-		public Transform sourceTransform { get; set; }
-		public float weight { get; set; }
+		[field: SerializeField] public Transform sourceTransform { get; set; }
+		[field: SerializeField] public float weight { get; set; }
 	}
 
 	public sealed class AimConstraint : Behaviour
 	{
-		readonly List<ConstraintSource> sources = new List<ConstraintSource>();
+		[SerializeField] List<ConstraintSource> sources = new List<ConstraintSource>();
 
-		public bool constraintActive { get; set; }
-		public float weight { get; set; } = 1f;
-		public int sourceCount => sources.Count;
-
-		public int AddSource(ConstraintSource source)
-		{
-			sources.Add(source);
-			return sources.Count - 1;
-		}
+		[field: SerializeField] public bool constraintActive { get; set; }
+		[field: SerializeField] public float weight { get; set; } = 1f;
 
 		public ConstraintSource GetSource(int index) => sources[index];
 		public void SetSource(int index, ConstraintSource source) => sources[index] = source;
-		public void RemoveSource(int index) => sources.RemoveAt(index);
 	}
 }

@@ -6,16 +6,11 @@ using UnityEngine.Audio;
 namespace UnityEngine
 {
 	public enum AudioSpeakerMode { Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
 	public struct AudioConfiguration
 	{
 		public AudioSpeakerMode speakerMode;
-		public int dspBufferSize;
 		public int sampleRate;
-		public int numRealVoices;
-		public int numVirtualVoices;
 	}
 
 	public sealed class AudioSettings
@@ -24,11 +19,7 @@ namespace UnityEngine
 
 		public static event AudioConfigurationChangeHandler OnAudioConfigurationChanged;
 
-		static AudioConfiguration configuration = new AudioConfiguration { speakerMode = AudioSpeakerMode.Stereo, dspBufferSize = 1024, sampleRate = 48000, numRealVoices = 32, numVirtualVoices = 512 };
-
-		public static AudioSpeakerMode driverCapabilities => AudioSpeakerMode.Stereo;
-		public static int outputSampleRate => configuration.sampleRate;
-		public static double dspTime => Time.realtimeSinceStartupAsDouble;
+		static AudioConfiguration configuration = new AudioConfiguration { speakerMode = AudioSpeakerMode.Stereo, sampleRate = 48000 };
 
 		public static AudioConfiguration GetConfiguration() => configuration;
 
@@ -43,13 +34,12 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		float[] data = new float[0];
+		[SerializeField] float[] data = new float[0];
 
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
+		[field: SerializeField] public int samples { get; private set; }
+		[field: SerializeField] public int channels { get; private set; }
+		[field: SerializeField] public int frequency { get; private set; }
 		public float length => frequency == 0 ? 0f : (float)samples / frequency;
-		public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -81,9 +71,6 @@ namespace UnityEngine
 			Array.Copy(data, start, destination, 0, Math.Min(destination.Length, data.Length - start));
 			return true;
 		}
-
-		public bool LoadAudioData() => true;
-		public bool UnloadAudioData() => true;
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -96,39 +83,56 @@ namespace UnityEngine
 	{
 		AudioClip playing;
 		bool paused;
+		float startedAt;
+		float playedBefore;
 
-		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public float spatialBlend { get; set; }
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public float dopplerLevel { get; set; } = 1f;
-		public float spread { get; set; }
-		public int priority { get; set; } = 128;
-		public AudioRolloffMode rolloffMode { get; set; }
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
-		public bool ignoreListenerPause { get; set; }
-		public bool ignoreListenerVolume { get; set; }
-		public bool bypassEffects { get; set; }
-		public float time { get; set; }
+		[field: SerializeField] public AudioClip clip { get; set; }
+		[field: SerializeField] public float volume { get; set; } = 1f;
+		[field: SerializeField] public float pitch { get; set; } = 1f;
+		[field: SerializeField] public bool loop { get; set; }
+		[field: SerializeField] public bool mute { get; set; }
+		[field: SerializeField] public float spatialBlend { get; set; }
+		[field: SerializeField] public float maxDistance { get; set; } = 500f;
+		[field: SerializeField] public float spread { get; set; }
+		[field: SerializeField] public int priority { get; set; } = 128;
+		[field: SerializeField] public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-		// A source plays its clip until it is stopped; with no audio output, time does not run on.
-		public bool isPlaying => playing != null && !paused;
+		float elapsed => playedBefore + (playing != null && !paused ? (Time.time - startedAt) * Math.Abs(pitch) : 0f);
+
+		// The position in the clip, in seconds: nothing is heard, but the clip runs in game time.
+		public float time
+		{
+			get
+			{
+				if (playing == null || playing.length <= 0f)
+					return 0f;
+				return loop ? elapsed % playing.length : Math.Min(elapsed, playing.length);
+			}
+			set
+			{
+				playedBefore = value;
+				startedAt = Time.time;
+			}
+		}
+
+		// Playing until the clip has run to its end, or for ever when it loops.
+		public bool isPlaying
+		{
+			get
+			{
+				if (playing != null && !paused && !loop && elapsed >= playing.length)
+					playing = null;
+				return playing != null && !paused;
+			}
+		}
 
 		public void Play()
 		{
 			playing = clip;
 			paused = false;
-			time = 0f;
+			playedBefore = 0f;
+			startedAt = Time.time;
 		}
-
-		public void Play(ulong delay) => Play();
-		public void PlayDelayed(float delay) => Play();
-		public void PlayScheduled(double time) => Play();
 
 		// One-shots overlap whatever the source plays and are not kept.
 		public void PlayOneShot(AudioClip clip) { }
@@ -140,10 +144,23 @@ namespace UnityEngine
 			paused = false;
 		}
 
-		public void Pause() => paused = true;
-		public void UnPause() => paused = false;
+		public void Pause()
+		{
+			if (playing != null && !paused)
+			{
+				playedBefore = elapsed;
+				paused = true;
+			}
+		}
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
+		public void UnPause()
+		{
+			if (paused)
+			{
+				startedAt = Time.time;
+				paused = false;
+			}
+		}
 	}
 }
 
@@ -151,15 +168,11 @@ namespace UnityEngine.Audio
 {
 	public class AudioMixerGroup : Object
 	{
-		public AudioMixer audioMixer { get; internal set; }
 	}
 
 	public class AudioMixer : Object
 	{
 		readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-		readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
-
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
 		public bool SetFloat(string name, float value)
 		{
@@ -168,20 +181,5 @@ namespace UnityEngine.Audio
 		}
 
 		public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-
-		public bool ClearFloat(string name) => parameters.Remove(name);
-
-		// Groups by path: "Master/Music" finds the group named Music.
-		public AudioMixerGroup[] FindMatchingGroups(string subPath)
-		{
-			string last = subPath.Substring(subPath.LastIndexOf('/') + 1);
-			AudioMixerGroup group = groups.Find(g => g.name == last);
-			if (group == null)
-			{
-				group = new AudioMixerGroup { name = last, audioMixer = this };
-				groups.Add(group);
-			}
-			return new[] { group };
-		}
 	}
 }

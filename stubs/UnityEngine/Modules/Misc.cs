@@ -19,12 +19,8 @@ namespace UnityEngine
 
 	public struct FrameTiming
 	{
-		public ulong cpuTimeFrameComplete;
 		public double cpuFrameTime;
 		public double gpuFrameTime;
-		public float heightScale;
-		public float widthScale;
-		public uint syncInterval;
 	}
 
 	// Captures the time of the last frame as the CPU's; there is no GPU to time.
@@ -37,12 +33,8 @@ namespace UnityEngine
 		{
 			latest = new FrameTiming
 			{
-				cpuTimeFrameComplete = (ulong)(Time.realtimeSinceStartupAsDouble * 1e9),
 				cpuFrameTime = Time.unscaledDeltaTime * 1000.0,
 				gpuFrameTime = 0.0,
-				heightScale = 1f,
-				widthScale = 1f,
-				syncInterval = (uint)QualitySettings.vSyncCount,
 			};
 			captured = true;
 		}

@@ -4,39 +4,28 @@ using System;
 namespace UnityEngine
 {
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-	public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
-	public enum ParticleSystemSimulationSpace { Local, World, Custom }
 
+	[Serializable]
 	public struct MinMaxCurve
 	{
-		public ParticleSystemCurveMode mode { get; set; }
-		public float constant { get => constantMax; set { constantMax = value; constantMin = value; } }
-		public float constantMin { get; set; }
-		public float constantMax { get; set; }
-		public float curveMultiplier { get; set; }
+		public float constant;
 
 		public MinMaxCurve(float constant)
 		{
-			mode = ParticleSystemCurveMode.Constant;
-			constantMin = constant;
-			constantMax = constant;
-			curveMultiplier = 1f;
+			this.constant = constant;
 		}
 
 		public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 	}
 
+	[Serializable]
 	public struct MinMaxGradient
 	{
-		public Color color { get; set; }
-		public Color colorMin { get; set; }
-		public Color colorMax { get; set; }
+		public Color color;
 
 		public MinMaxGradient(Color color)
 		{
 			this.color = color;
-			colorMin = color;
-			colorMax = color;
 		}
 
 		public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
@@ -45,17 +34,15 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		// The values of every module, shared by the module structs handed out.
+		[Serializable]
 		sealed class Data
 		{
 			public float duration = 5f;
 			public bool loop = true;
 			public MinMaxCurve startLifetime = 5f;
-			public MinMaxCurve startSpeed = 5f;
-			public MinMaxCurve startSize = 1f;
+			public float startSizeMultiplier = 1f;
 			public MinMaxGradient startColor = Color.white;
-			public float simulationSpeed = 1f;
 			public int maxParticles = 1000;
-			public ParticleSystemSimulationSpace simulationSpace;
 			public bool emissionEnabled = true;
 			public MinMaxCurve rateOverTime = 10f;
 			public MinMaxCurve rateOverDistance = 0f;
@@ -63,18 +50,16 @@ namespace UnityEngine
 			public Transform[] planes = new Transform[8];
 		}
 
-		readonly Data data = new Data();
+		[SerializeField] Data data = new Data();
 		bool playing;
 		bool emitting;
 		bool paused;
 
 		public bool isPlaying => playing && !paused;
 		public bool isEmitting => emitting;
-		public bool isStopped => !playing;
 		public bool isPaused => paused;
 		public int particleCount { get; private set; }
 		public float time { get; set; }
-		public bool useAutoRandomSeed { get; set; } = true;
 
 		public MainModule main => new MainModule(data);
 		public EmissionModule emission => new EmissionModule(data);
@@ -120,14 +105,6 @@ namespace UnityEngine
 				ps.particleCount = 0;
 		}
 
-		public bool IsAlive(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-				if (ps.playing || ps.particleCount > 0)
-					return true;
-			return false;
-		}
-
 		public void Emit(int count) => particleCount = Math.Min(data.maxParticles, particleCount + count);
 
 		public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
@@ -148,22 +125,8 @@ namespace UnityEngine
 			public float duration { get => data.duration; set => data.duration = value; }
 			public bool loop { get => data.loop; set => data.loop = value; }
 			public MinMaxCurve startLifetime { get => data.startLifetime; set => data.startLifetime = value; }
-			public MinMaxCurve startSpeed { get => data.startSpeed; set => data.startSpeed = value; }
-			public MinMaxCurve startSize { get => data.startSize; set => data.startSize = value; }
-			public float startSizeMultiplier
-			{
-				get => data.startSize.constant;
-				set
-				{
-					MinMaxCurve c = data.startSize;
-					c.constant = value;
-					data.startSize = c;
-				}
-			}
+			public float startSizeMultiplier { get => data.startSizeMultiplier; set => data.startSizeMultiplier = value; }
 			public MinMaxGradient startColor { get => data.startColor; set => data.startColor = value; }
-			public float simulationSpeed { get => data.simulationSpeed; set => data.simulationSpeed = value; }
-			public int maxParticles { get => data.maxParticles; set => data.maxParticles = value; }
-			public ParticleSystemSimulationSpace simulationSpace { get => data.simulationSpace; set => data.simulationSpace = value; }
 		}
 
 		public struct EmissionModule
@@ -177,16 +140,7 @@ namespace UnityEngine
 
 			public bool enabled { get => data.emissionEnabled; set => data.emissionEnabled = value; }
 			public MinMaxCurve rateOverTime { get => data.rateOverTime; set => data.rateOverTime = value; }
-			public float rateOverTimeMultiplier
-			{
-				get => data.rateOverTime.constant;
-				set
-				{
-					MinMaxCurve c = data.rateOverTime;
-					c.constant = value;
-					data.rateOverTime = c;
-				}
-			}
+			public float rateOverTimeMultiplier { get => data.rateOverTime.constant; set => data.rateOverTime.constant = value; }
 			public MinMaxCurve rateOverDistance { get => data.rateOverDistance; set => data.rateOverDistance = value; }
 		}
 
@@ -201,13 +155,10 @@ namespace UnityEngine
 
 			public bool enabled { get => data.collisionEnabled; set => data.collisionEnabled = value; }
 			public void SetPlane(int index, Transform transform) => data.planes[index] = transform;
-			public Transform GetPlane(int index) => data.planes[index];
 		}
 	}
 
 	public sealed class ParticleSystemRenderer : Renderer
 	{
-		public Mesh mesh { get; set; }
-		public Material trailMaterial { get; set; }
 	}
 }

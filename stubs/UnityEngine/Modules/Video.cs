@@ -3,18 +3,13 @@ namespace UnityEngine.Video
 {
 	public sealed class VideoClip : Object
 	{
-		public double length { get; set; }
-		public uint width { get; set; }
-		public uint height { get; set; }
+		[field: SerializeField] public double length { get; set; }
 	}
 
 	public sealed class VideoPlayer : Behaviour
 	{
-		public delegate void EventHandler(VideoPlayer source);
 		public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
-		public event EventHandler prepareCompleted;
-		public event EventHandler loopPointReached;
 		public event ErrorEventHandler errorReceived;
 
 		bool playing;
@@ -22,46 +17,29 @@ namespace UnityEngine.Video
 		float startedAt;
 		float playedBefore;
 
-		public VideoClip clip { get; set; }
-		public string url { get; set; }
-		public Camera targetCamera { get; set; }
-		public RenderTexture targetTexture { get; set; }
-		public bool isLooping { get; set; }
-		public bool playOnAwake { get; set; } = true;
+		[field: SerializeField] public VideoClip clip { get; set; }
+		[field: SerializeField] public Camera targetCamera { get; set; }
+		[field: SerializeField] public RenderTexture targetTexture { get; set; }
+		[field: SerializeField] public bool isLooping { get; set; }
 		public bool isPrepared { get; private set; }
 		public Texture texture => isPrepared ? targetTexture : null;
-		public double length => clip != null ? clip.length : 0.0;
 
-		public double time
-		{
-			get
-			{
-				double t = playedBefore + (playing && !paused ? Time.time - startedAt : 0f);
-				return isLooping || length <= 0.0 ? t : System.Math.Min(t, length);
-			}
-		}
+		double played => playedBefore + (playing && !paused ? Time.time - startedAt : 0f);
 
 		// Playing until the clip's length has passed in game time.
 		public bool isPlaying
 		{
 			get
 			{
-				if (playing && !paused && !isLooping && time >= length)
-				{
+				if (playing && !paused && !isLooping && played >= (clip != null ? clip.length : 0.0))
 					playing = false;
-					loopPointReached?.Invoke(this);
-				}
 				return playing && !paused;
 			}
 		}
 
 		public bool isPaused => paused;
 
-		public void Prepare()
-		{
-			isPrepared = true;
-			prepareCompleted?.Invoke(this);
-		}
+		public void Prepare() => isPrepared = true;
 
 		public void Play()
 		{

@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
 
 		public byte[] data => received;
 		public string text => System.Text.Encoding.UTF8.GetString(received);
-		public bool isDone { get; internal set; }
 
 		public void Dispose() { }
 	}
@@ -23,10 +22,6 @@ namespace UnityEngine.Networking
 
 	public sealed class DownloadHandlerTexture : DownloadHandler
 	{
-		public DownloadHandlerTexture() { }
-
-		public DownloadHandlerTexture(bool readable) { }
-
 		// The downloaded bytes decoded as an image, or null where they are none that can be read.
 		public Texture2D texture
 		{
@@ -44,9 +39,6 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] payload = new byte[0];
 
-		public byte[] data => payload;
-		public string contentType { get; set; }
-
 		public void Dispose() { }
 	}
 
@@ -60,15 +52,11 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
 	public class UnityWebRequest : IDisposable
 	{
 		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-
-		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbPOST = "POST";
 
 		static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
@@ -93,10 +81,10 @@ namespace UnityEngine.Networking
 			this.uploadHandler = uploadHandler;
 		}
 
-		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
 
 		public string url { get; set; }
-		public string method { get; set; } = kHttpVerbGET;
+		public string method { get; set; } = "GET";
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
 		public int timeout { get; set; }
@@ -104,19 +92,14 @@ namespace UnityEngine.Networking
 		public Result result { get; private set; } = Result.InProgress;
 		public string error { get; private set; }
 		public bool isDone => result != Result.InProgress;
-		public ulong downloadedBytes => (ulong)(downloadHandler?.received.Length ?? 0);
-		public float downloadProgress => isDone ? 1f : 0f;
 
 		public void SetRequestHeader(string name, string value) => headers[name] = value;
-
-		public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
-		Dictionary<string, string> responseHeaders;
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			if (operation != null)
 				return operation;
-			operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			operation = new UnityWebRequestAsyncOperation();
 			Task.Run(Send);
 			return operation;
 		}
@@ -127,11 +110,7 @@ namespace UnityEngine.Networking
 			{
 				using var message = new HttpRequestMessage(new HttpMethod(method), url);
 				if (uploadHandler != null)
-				{
 					message.Content = new ByteArrayContent(uploadHandler.payload);
-					if (uploadHandler.contentType != null)
-						message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-				}
 				foreach (var h in headers)
 				{
 					if (h.Value == null)
@@ -148,17 +127,9 @@ namespace UnityEngine.Networking
 					cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
 				using HttpResponseMessage response = await client.SendAsync(message, cancel.Token);
 				byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-				responseHeaders = new Dictionary<string, string>();
-				foreach (var h in response.Headers)
-					responseHeaders[h.Key] = string.Join(", ", h.Value);
-				foreach (var h in response.Content.Headers)
-					responseHeaders[h.Key] = string.Join(", ", h.Value);
 				responseCode = (long)response.StatusCode;
 				if (downloadHandler != null)
-				{
 					downloadHandler.received = body;
-					downloadHandler.isDone = true;
-				}
 				if (responseCode >= 400)
 				{
 					error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
@@ -178,14 +149,6 @@ namespace UnityEngine.Networking
 				result = Result.ConnectionError;
 			}
 			operation.Complete();
-		}
-
-		public void Abort()
-		{
-			if (isDone)
-				return;
-			error = "Request aborted";
-			result = Result.ConnectionError;
 		}
 
 		public void Dispose()

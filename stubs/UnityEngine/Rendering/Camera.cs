@@ -50,17 +50,17 @@ namespace UnityEngine
 			cameras.Add(this);
 		}
 
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
-		public RenderTexture targetTexture { get; set; }
-		public bool allowDynamicResolution { get; set; }
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		[field: SerializeField] public float fieldOfView { get; set; } = 60f;
+		[field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
+		[field: SerializeField] public float farClipPlane { get; set; } = 1000f;
+		[field: SerializeField] public bool orthographic { get; set; }
+		[field: SerializeField] public float orthographicSize { get; set; } = 5f;
+		[field: SerializeField] public float depth { get; set; }
+		[field: SerializeField] public int cullingMask { get; set; } = -1;
+		[field: SerializeField] public Color backgroundColor { get; set; }
+		[field: SerializeField] public RenderTexture targetTexture { get; set; }
+		[field: SerializeField] public bool allowDynamicResolution { get; set; }
+		[field: SerializeField] public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public MonoOrStereoscopicEye stereoActiveEye => MonoOrStereoscopicEye.Mono;
 
 		public int pixelWidth => targetTexture != null ? (int)(targetTexture.width * rect.width) : (int)(Screen.width * rect.width);

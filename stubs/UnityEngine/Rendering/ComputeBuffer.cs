@@ -170,9 +170,9 @@ namespace UnityEngine
 
 	public sealed class ComputeShader : Object
 	{
-		readonly List<string> kernels = new List<string>();
-		internal readonly PropertyValues values = new PropertyValues();
-		readonly HashSet<string> keywords = new HashSet<string>();
+		[SerializeField] List<string> kernels = new List<string>();
+		[SerializeField] internal PropertyValues values = new PropertyValues();
+		[SerializeField] List<string> keywords = new List<string>();
 
 		public int FindKernel(string name)
 		{
@@ -206,7 +206,12 @@ namespace UnityEngine
 		public void SetVectorArray(int nameID, Vector4[] val) => values.Set(nameID, val);
 		public void SetMatrix(int nameID, Matrix4x4 val) => values.Set(nameID, val);
 		public void SetMatrix(string name, Matrix4x4 val) => values.Set(Shader.PropertyToID(name), val);
-		public void EnableKeyword(string keyword) => keywords.Add(keyword);
+		public void EnableKeyword(string keyword)
+		{
+			if (!keywords.Contains(keyword))
+				keywords.Add(keyword);
+		}
+
 		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 

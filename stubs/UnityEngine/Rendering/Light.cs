@@ -8,12 +8,12 @@ namespace UnityEngine
 	{
 		readonly Dictionary<LightEvent, List<CommandBuffer>> commandBuffers = new Dictionary<LightEvent, List<CommandBuffer>>();
 
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
-		public LightShadows shadows { get; set; }
-		public int cullingMask { get; set; } = -1;
+		[field: SerializeField] public LightType type { get; set; } = LightType.Point;
+		[field: SerializeField] public Color color { get; set; } = Color.white;
+		[field: SerializeField] public float intensity { get; set; } = 1f;
+		[field: SerializeField] public float range { get; set; } = 10f;
+		[field: SerializeField] public LightShadows shadows { get; set; }
+		[field: SerializeField] public int cullingMask { get; set; } = -1;
 		public int commandBufferCount
 		{
 			get
@@ -41,25 +41,24 @@ namespace UnityEngine
 		}
 
 		public void RemoveAllCommandBuffers() => commandBuffers.Clear();
-		public CommandBuffer[] GetCommandBuffers(LightEvent evt) => commandBuffers.TryGetValue(evt, out var list) ? list.ToArray() : new CommandBuffer[0];
 	}
 
 	public sealed class ReflectionProbe : Behaviour
 	{
-		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
-		public float intensity { get; set; } = 1f;
-		public int resolution { get; set; } = 128;
-		public Texture texture { get; set; }
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
+		[field: SerializeField] public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
+		[field: SerializeField] public float intensity { get; set; } = 1f;
+		[field: SerializeField] public int resolution { get; set; } = 128;
+		[field: SerializeField] public Texture texture { get; set; }
+		[field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
+		[field: SerializeField] public float farClipPlane { get; set; } = 1000f;
 	}
 
 	public sealed class WindZone : Component
 	{
-		public float windMain { get; set; } = 1f;
-		public float windTurbulence { get; set; } = 1f;
-		public float windPulseMagnitude { get; set; } = 0.5f;
-		public float windPulseFrequency { get; set; } = 0.01f;
+		[field: SerializeField] public float windMain { get; set; } = 1f;
+		[field: SerializeField] public float windTurbulence { get; set; } = 1f;
+		[field: SerializeField] public float windPulseMagnitude { get; set; } = 0.5f;
+		[field: SerializeField] public float windPulseFrequency { get; set; } = 0.01f;
 	}
 
 	public sealed class RenderSettings : Object
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public static Color ambientSkyColor { get; set; }
 		public static Color ambientEquatorColor { get; set; }
 		public static Color ambientGroundColor { get; set; }
-		public static float ambientIntensity { get; set; } = 1f;
 		public static Material skybox { get; set; }
 		public static Light sun { get; set; }
 	}

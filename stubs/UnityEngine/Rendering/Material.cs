@@ -1,4 +1,5 @@
 // Stand-in for the engine's Shader, Material and MaterialPropertyBlock: no drawing, the values are kept by property id.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -73,34 +74,55 @@ namespace UnityEngine
 		}
 	}
 
-	// The values of a material, a property block or the globals, by property id.
+	// The values of a material, a property block or the globals, by property id; kept in lists, so that a copy of a material copies them.
+	[Serializable]
 	internal sealed class PropertyValues
 	{
-		readonly Dictionary<int, object> values = new Dictionary<int, object>();
+		public List<int> ids = new List<int>();
+		public List<object> values = new List<object>();
 
-		public void Set(int id, object v) => values[id] = v;
+		public void Set(int id, object v)
+		{
+			int index = ids.IndexOf(id);
+			if (index < 0)
+			{
+				ids.Add(id);
+				values.Add(v);
+			}
+			else
+				values[index] = v;
+		}
 
 		public int[] IdsOf<T>()
 		{
-			var ids = new List<int>();
-			foreach (var kv in values)
-				if (kv.Value is T)
-					ids.Add(kv.Key);
-			return ids.ToArray();
+			var found = new List<int>();
+			for (int i = 0; i < ids.Count; i++)
+				if (values[i] is T)
+					found.Add(ids[i]);
+			return found.ToArray();
 		}
-		public bool Has(int id) => values.ContainsKey(id);
-		public int Count => values.Count;
-		public void Clear() => values.Clear();
+
+		public bool Has(int id) => ids.Contains(id);
+		public int Count => ids.Count;
+
+		public void Clear()
+		{
+			ids.Clear();
+			values.Clear();
+		}
+
 		public void CopyFrom(PropertyValues other)
 		{
-			foreach (var kv in other.values)
-				values[kv.Key] = kv.Value;
+			for (int i = 0; i < other.ids.Count; i++)
+				Set(other.ids[i], other.values[i]);
 		}
 
 		public T Get<T>(int id)
 		{
-			if (!values.TryGetValue(id, out object v))
+			int index = ids.IndexOf(id);
+			if (index < 0)
 				return default;
+			object v = values[index];
 			if (v is T t)
 				return t;
 			if (typeof(T) == typeof(int) && v is float f)
@@ -117,12 +139,12 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		internal readonly PropertyValues values = new PropertyValues();
-		readonly HashSet<string> keywords = new HashSet<string>();
+		[SerializeField] internal PropertyValues values = new PropertyValues();
+		[SerializeField] List<string> keywords = new List<string>();
 
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = -1;
-		public bool enableInstancing { get; set; }
+		[field: SerializeField] public Shader shader { get; set; }
+		[field: SerializeField] public int renderQueue { get; set; } = -1;
+		[field: SerializeField] public bool enableInstancing { get; set; }
 
 		public Material(Shader shader)
 		{
@@ -136,7 +158,7 @@ namespace UnityEngine
 			renderQueue = source.renderQueue;
 			enableInstancing = source.enableInstancing;
 			values.CopyFrom(source.values);
-			keywords.UnionWith(source.keywords);
+			keywords.AddRange(source.keywords);
 		}
 
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
@@ -186,7 +208,12 @@ namespace UnityEngine
 		public bool HasTexture(string name) => HasTexture(Shader.PropertyToID(name));
 		public bool HasProperty(int id) => values.Has(id);
 		public bool HasProperty(string name) => values.Has(Shader.PropertyToID(name));
-		public void EnableKeyword(string keyword) => keywords.Add(keyword);
+		public void EnableKeyword(string keyword)
+		{
+			if (!keywords.Contains(keyword))
+				keywords.Add(keyword);
+		}
+
 		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 		public void CopyPropertiesFromMaterial(Material source) => values.CopyFrom(source.values);

@@ -1,6 +1,7 @@
 // Stand-in for the engine's Mesh: nothing is uploaded; the vertices, attributes, indices, sub-meshes and bounds are kept as data.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Unity.Collections;
 using UnityEngine.Rendering;
@@ -55,7 +56,6 @@ namespace UnityEngine.Rendering
 			this.topology = topology;
 			bounds = default;
 			baseVertex = 0;
-			firstVertex = 0;
 			vertexCount = 0;
 		}
 
@@ -64,23 +64,32 @@ namespace UnityEngine.Rendering
 		public MeshTopology topology { get; set; }
 		public Bounds bounds { get; set; }
 		public int baseVertex { get; set; }
-		public int firstVertex { get; set; }
 		public int vertexCount { get; set; }
 	}
 }
 
 namespace UnityEngine
 {
-	// What a mesh holds: the vertex streams in their layout, the index buffer and the sub-meshes.
+	// What a mesh holds: the vertex streams in their layout, the index buffer and the sub-meshes; kept in managed arrays, so that a copy of the mesh copies them.
+	[Serializable]
 	internal sealed class MeshStore
 	{
 		public VertexAttributeDescriptor[] layout = { new VertexAttributeDescriptor(VertexAttribute.Position) };
 		public int vertexCount;
-		public NativeArray<byte>[] streams = new NativeArray<byte>[0];
+		public byte[][] streams = new byte[0][];
 		public IndexFormat indexFormat = IndexFormat.UInt16;
 		public int indexCount;
-		public NativeArray<byte> indices;
+		public byte[] indices = new byte[0];
 		public List<SubMeshDescriptor> subMeshes = new List<SubMeshDescriptor>();
+		// The arrays handed out as NativeArrays stay pinned until the store is disposed.
+		[NonSerialized] List<GCHandle> pins;
+
+		public unsafe NativeArray<T> View<T>(byte[] bytes) where T : struct
+		{
+			var pin = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+			(pins ??= new List<GCHandle>()).Add(pin);
+			return NativeViews.View<T>((byte*)pin.AddrOfPinnedObject(), bytes.Length / Unsafe.SizeOf<T>());
+		}
 
 		public int Stride(int stream)
 		{
@@ -98,29 +107,26 @@ namespace UnityEngine
 			int streamCount = 0;
 			foreach (var a in layout)
 				streamCount = Math.Max(streamCount, a.stream + 1);
-			Dispose(streams);
-			streams = new NativeArray<byte>[streamCount];
+			streams = new byte[streamCount][];
 			for (int s = 0; s < streamCount; s++)
-				streams[s] = NativeViews.Allocate(count * Stride(s));
+				streams[s] = new byte[count * Stride(s)];
 		}
 
 		public void SetIndexBufferParams(int count, IndexFormat format)
 		{
-			if (indices.IsCreated)
-				indices.Dispose();
 			indexFormat = format;
 			indexCount = count;
-			indices = NativeViews.Allocate(count * (format == IndexFormat.UInt16 ? 2 : 4));
+			indices = new byte[count * (format == IndexFormat.UInt16 ? 2 : 4)];
 		}
 
-		public int GetIndex(int i) => indexFormat == IndexFormat.UInt16 ? NativeViews.View<ushort>(indices)[i] : (int)NativeViews.View<uint>(indices)[i];
+		public int GetIndex(int i) => indexFormat == IndexFormat.UInt16 ? MemoryMarshal.Cast<byte, ushort>(indices)[i] : (int)MemoryMarshal.Cast<byte, uint>(indices)[i];
 
 		public void SetIndex(int i, int value)
 		{
 			if (indexFormat == IndexFormat.UInt16)
-				NativeViews.Items(NativeViews.View<ushort>(indices))[i] = (ushort)value;
+				MemoryMarshal.Cast<byte, ushort>(indices.AsSpan())[i] = (ushort)value;
 			else
-				NativeViews.Items(NativeViews.View<uint>(indices))[i] = (uint)value;
+				MemoryMarshal.Cast<byte, uint>(indices.AsSpan())[i] = (uint)value;
 		}
 
 		// Reads one attribute of every vertex as up to four floats (Float32 attributes only).
@@ -150,7 +156,7 @@ namespace UnityEngine
 			}
 			dimension = found.dimension;
 			int stride = Stride(found.stream);
-			Span<byte> stream = NativeViews.Bytes(streams[found.stream]);
+			Span<byte> stream = streams[found.stream];
 			var result = new Vector4[vertexCount];
 			var c = new float[4];
 			for (int v = 0; v < vertexCount; v++)
@@ -207,7 +213,7 @@ namespace UnityEngine
 				offset += a.size;
 			}
 			int stride = Stride(0);
-			Span<byte> stream = NativeViews.Bytes(streams[0]);
+			Span<byte> stream = streams[0];
 			for (int v = 0; v < vertexCount && v < values.Length; v++)
 			{
 				Vector4 val = values[v];
@@ -219,34 +225,28 @@ namespace UnityEngine
 
 		public void CopyTo(MeshStore other)
 		{
-			other.SetVertexBufferParams(vertexCount, layout);
-			for (int s = 0; s < streams.Length; s++)
-				NativeViews.Bytes(streams[s]).CopyTo(NativeViews.Bytes(other.streams[s]));
-			other.SetIndexBufferParams(indexCount, indexFormat);
-			NativeViews.Bytes(indices).CopyTo(NativeViews.Bytes(other.indices));
+			other.layout = (VertexAttributeDescriptor[])layout.Clone();
+			other.vertexCount = vertexCount;
+			other.streams = Array.ConvertAll(streams, s => (byte[])s.Clone());
+			other.indexFormat = indexFormat;
+			other.indexCount = indexCount;
+			other.indices = (byte[])indices.Clone();
 			other.subMeshes = new List<SubMeshDescriptor>(subMeshes);
-		}
-
-		static void Dispose(NativeArray<byte>[] arrays)
-		{
-			foreach (var a in arrays)
-				if (a.IsCreated)
-					a.Dispose();
 		}
 
 		public void Dispose()
 		{
-			Dispose(streams);
-			streams = new NativeArray<byte>[0];
-			if (indices.IsCreated)
-				indices.Dispose();
+			if (pins != null)
+				foreach (GCHandle pin in pins)
+					pin.Free();
+			pins = null;
 		}
 	}
 
 	public sealed class Mesh : Object
 	{
-		internal MeshStore store = new MeshStore();
-		Bounds meshBounds;
+		[SerializeField] internal MeshStore store = new MeshStore();
+		[SerializeField] Bounds meshBounds;
 
 		public Mesh() { }
 
@@ -483,10 +483,7 @@ namespace UnityEngine
 
 		public void Clear(bool keepVertexLayout = true)
 		{
-			store.Dispose();
-			store.vertexCount = 0;
-			store.indexCount = 0;
-			store.subMeshes.Clear();
+			store = new MeshStore();
 			meshBounds = default;
 		}
 
@@ -510,8 +507,8 @@ namespace UnityEngine
 
 			public void SetVertexBufferParams(int vertexCount, params VertexAttributeDescriptor[] attributes) => store.SetVertexBufferParams(vertexCount, attributes);
 			public void SetIndexBufferParams(int indexCount, IndexFormat format) => store.SetIndexBufferParams(indexCount, format);
-			public NativeArray<T> GetVertexData<T>(int stream = 0) where T : struct => NativeViews.View<T>(store.streams[stream]);
-			public NativeArray<T> GetIndexData<T>() where T : struct => NativeViews.View<T>(store.indices);
+			public NativeArray<T> GetVertexData<T>(int stream = 0) where T : struct => store.View<T>(store.streams[stream]);
+			public NativeArray<T> GetIndexData<T>() where T : struct => store.View<T>(store.indices);
 			public SubMeshDescriptor GetSubMesh(int index) => store.subMeshes[index];
 			public void SetSubMesh(int index, SubMeshDescriptor desc, MeshUpdateFlags flags = MeshUpdateFlags.Default) => store.subMeshes[index] = desc;
 		}

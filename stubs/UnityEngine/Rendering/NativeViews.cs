@@ -13,15 +13,17 @@ namespace UnityEngine
 
 		public static Span<T> Items<T>(NativeArray<T> array) where T : struct => array.IsCreated ? new Span<T>(NativeArrayUnsafeUtility.GetUnsafePtr(array), array.Length) : Span<T>.Empty;
 
-		// A NativeArray over part of the bytes: it frees nothing when disposed.
-		public static NativeArray<T> View<T>(NativeArray<byte> bytes, int byteOffset, int count) where T : struct
+		// A NativeArray over memory it does not own: it frees nothing when disposed.
+		public static NativeArray<T> View<T>(void* memory, int count) where T : struct
 		{
 			var view = new NativeArray<T>();
-			view.m_Buffer = (byte*)NativeArrayUnsafeUtility.GetUnsafePtr(bytes) + byteOffset;
+			view.m_Buffer = memory;
 			view.m_Length = count;
 			view.m_AllocatorLabel = Allocator.None;
 			return view;
 		}
+
+		public static NativeArray<T> View<T>(NativeArray<byte> bytes, int byteOffset, int count) where T : struct => View<T>((byte*)NativeArrayUnsafeUtility.GetUnsafePtr(bytes) + byteOffset, count);
 
 		public static NativeArray<T> View<T>(NativeArray<byte> bytes) where T : struct => View<T>(bytes, 0, bytes.Length / UnsafeUtility.SizeOf<T>());
 

@@ -7,18 +7,18 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		Material[] shared = new Material[0];
+		[SerializeField] Material[] shared = new Material[0];
 		bool instanced;
 		MaterialPropertyBlock block;
-		bool rendererEnabled = true;
+		[SerializeField] bool rendererEnabled = true;
 
 		public bool enabled { get => rendererEnabled; set => rendererEnabled = value; }
 		public bool isVisible => rendererEnabled && gameObject != null && gameObject.activeInHierarchy;
-		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-		public bool receiveShadows { get; set; } = true;
-		public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-		public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-		public int sortingOrder { get; set; }
+		[field: SerializeField] public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+		[field: SerializeField] public bool receiveShadows { get; set; } = true;
+		[field: SerializeField] public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+		[field: SerializeField] public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+		[field: SerializeField] public int sortingOrder { get; set; }
 		public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
 		public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
 
@@ -129,7 +129,7 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh meshShared;
+		[SerializeField] Mesh meshShared;
 		bool meshInstanced;
 
 		public Mesh sharedMesh
@@ -166,7 +166,7 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
+		[field: SerializeField] public Mesh sharedMesh { get; set; }
 
 		public void BakeMesh(Mesh mesh)
 		{
@@ -177,14 +177,14 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Vector2 size { get; set; }
+		[field: SerializeField] public Sprite sprite { get; set; }
+		[field: SerializeField] public Color color { get; set; } = Color.white;
+		[field: SerializeField] public Vector2 size { get; set; }
 	}
 
 	public sealed class LineRenderer : Renderer
 	{
-		Vector3[] points = new Vector3[0];
+		[SerializeField] Vector3[] points = new Vector3[0];
 
 		public int positionCount
 		{
@@ -192,11 +192,11 @@ namespace UnityEngine
 			set => Array.Resize(ref points, value);
 		}
 
-		public bool loop { get; set; }
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
+		[field: SerializeField] public bool loop { get; set; }
+		[field: SerializeField] public float startWidth { get; set; } = 1f;
+		[field: SerializeField] public float endWidth { get; set; } = 1f;
+		[field: SerializeField] public Color startColor { get; set; } = Color.white;
+		[field: SerializeField] public Color endColor { get; set; } = Color.white;
 
 		public void SetPosition(int index, Vector3 position) => points[index] = position;
 
@@ -247,12 +247,12 @@ namespace UnityEngine
 
 	public class LODGroup : Component
 	{
-		LOD[] lods = new LOD[0];
+		[SerializeField] LOD[] lods = new LOD[0];
 
-		public bool enabled { get; set; } = true;
+		[field: SerializeField] public bool enabled { get; set; } = true;
 		public int lodCount => lods.Length;
-		public Vector3 localReferencePoint { get; set; }
-		public float size { get; set; } = 1f;
+		[field: SerializeField] public Vector3 localReferencePoint { get; set; }
+		[field: SerializeField] public float size { get; set; } = 1f;
 
 		public LOD[] GetLODs() => (LOD[])lods.Clone();
 		public void SetLODs(LOD[] value) => lods = (LOD[])value.Clone();

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
+		[field: SerializeField] public Texture2D texture { get; private set; }
+		[field: SerializeField] public Rect rect { get; private set; }
 		public Rect textureRect => rect;
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
+		[field: SerializeField] public Vector2 pivot { get; private set; }
+		[field: SerializeField] public float pixelsPerUnit { get; private set; } = 100f;
 		public Bounds bounds => new Bounds(new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
 		// The pivot is given relative to the rectangle and kept in pixels, as the engine does.
