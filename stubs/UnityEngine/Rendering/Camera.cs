@@ -116,7 +116,7 @@ namespace UnityEngine
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
 			Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-			return new Ray(orthographic ? near : transform.position, (far - near).normalized);
+			return new Ray(near, (far - near).normalized);
 		}
 
 

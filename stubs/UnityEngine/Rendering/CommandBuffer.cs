@@ -64,7 +64,6 @@ namespace UnityEngine.Rendering
 		public void DispatchCompute(ComputeShader computeShader, int kernelIndex, ComputeBuffer indirectBuffer, uint argsOffset) => Record(nameof(DispatchCompute));
 		public void DispatchCompute(ComputeShader computeShader, int kernelIndex, GraphicsBuffer indirectBuffer, uint argsOffset) => Record(nameof(DispatchCompute));
 		public void SetComputeTextureParam(ComputeShader computeShader, int kernelIndex, int nameID, RenderTargetIdentifier rt) => Record(nameof(SetComputeTextureParam));
-		public void SetComputeTextureParam(ComputeShader computeShader, int kernelIndex, string name, RenderTargetIdentifier rt) => Record(nameof(SetComputeTextureParam));
 		public GraphicsFence CreateGraphicsFence(GraphicsFenceType fenceType, SynchronisationStageFlags stage)
 		{
 			Record(nameof(CreateGraphicsFence));
@@ -73,8 +72,7 @@ namespace UnityEngine.Rendering
 		public void WaitOnAsyncGraphicsFence(GraphicsFence fence, SynchronisationStageFlags stage) => Record(nameof(WaitOnAsyncGraphicsFence));
 		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) => Record(nameof(Blit));
 		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) => Record(nameof(Blit));
-		public void Blit(Texture source, RenderTargetIdentifier dest, Material mat) => Record(nameof(Blit));
-		public void CopyTexture(RenderTargetIdentifier src, RenderTargetIdentifier dst) => Record(nameof(CopyTexture));
+		public void CopyTexture(RenderTargetIdentifier src, int srcElement, int srcMip, int srcX, int srcY, int srcWidth, int srcHeight, RenderTargetIdentifier dst, int dstElement, int dstMip, int dstX, int dstY) => Record(nameof(CopyTexture));
 		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex = 0, int shaderPass = -1, MaterialPropertyBlock properties = null) => Record(nameof(DrawMesh));
 		public void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, int shaderPass, ComputeBuffer bufferWithArgs, int argsOffset = 0, MaterialPropertyBlock properties = null) => Record(nameof(DrawMeshInstancedIndirect));
 		public void DrawMeshInstancedIndirect(Mesh mesh, int submeshIndex, Material material, int shaderPass, GraphicsBuffer bufferWithArgs, int argsOffset = 0, MaterialPropertyBlock properties = null) => Record(nameof(DrawMeshInstancedIndirect));
@@ -86,40 +84,18 @@ namespace UnityEngine.Rendering
 
 	public struct AsyncGPUReadbackRequest
 	{
-		internal NativeArray<byte> data;
-		internal bool failed;
 		internal bool finished;
 
 		public bool done => finished;
-		public bool hasError => failed;
-
-		public NativeArray<T> GetData<T>(int layer = 0) where T : struct => NativeViews.View<T>(data);
-
-		public void Update() { }
 	}
 
 	public static class AsyncGPUReadback
 	{
-		static AsyncGPUReadbackRequest Complete(BufferStore store, Action<AsyncGPUReadbackRequest> callback)
-		{
-			var request = new AsyncGPUReadbackRequest { finished = true, failed = store == null };
-			if (store != null)
-				request.data = NativeViews.Copy(store.Bytes);
-			callback?.Invoke(request);
-			return request;
-		}
-
-		public static AsyncGPUReadbackRequest Request(ComputeBuffer src, Action<AsyncGPUReadbackRequest> callback = null) => Complete(src.store, callback);
-		public static AsyncGPUReadbackRequest Request(GraphicsBuffer src, Action<AsyncGPUReadbackRequest> callback = null) => Complete(src.store, callback);
-
+		// The buffer's data is copied into the array at once.
 		public static AsyncGPUReadbackRequest RequestIntoNativeArray<T>(ref NativeArray<T> output, ComputeBuffer src, Action<AsyncGPUReadbackRequest> callback = null) where T : struct
 		{
-			var request = new AsyncGPUReadbackRequest { finished = true, failed = src.store == null };
-			if (src.store != null)
-			{
-				Span<byte> target = System.Runtime.InteropServices.MemoryMarshal.AsBytes(NativeViews.Items(output));
-				src.store.Read(target, 0);
-			}
+			src.store.Read(System.Runtime.InteropServices.MemoryMarshal.AsBytes(NativeViews.Items(output)), 0);
+			var request = new AsyncGPUReadbackRequest { finished = true };
 			callback?.Invoke(request);
 			return request;
 		}
