@@ -13,7 +13,6 @@ namespace UnityEngine
 	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 	public enum ShadowQuality { Disable, HardOnly, All }
 	public enum ShadowResolution { Low, Medium, High, VeryHigh }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 }
 
 namespace UnityEngine.Rendering
