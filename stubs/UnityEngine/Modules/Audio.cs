@@ -6,6 +6,7 @@ using UnityEngine.Audio;
 namespace UnityEngine
 {
 	public enum AudioSpeakerMode { Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
 	public struct AudioConfiguration
 	{
@@ -91,6 +92,8 @@ namespace UnityEngine
 		[field: SerializeField] public float pitch { get; set; } = 1f;
 		[field: SerializeField] public bool loop { get; set; }
 		[field: SerializeField] public bool mute { get; set; }
+		[field: SerializeField] public bool playOnAwake { get; set; } = true;
+		[field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
 		[field: SerializeField] public float spatialBlend { get; set; }
 		[field: SerializeField] public float maxDistance { get; set; } = 500f;
 		[field: SerializeField] public float spread { get; set; }
@@ -181,5 +184,8 @@ namespace UnityEngine.Audio
 		}
 
 		public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
+
+		// The groups are kept in the mixer's asset, which the stand-in does not read: none is found.
+		public AudioMixerGroup[] FindMatchingGroups(string subPath) => new AudioMixerGroup[0];
 	}
 }

@@ -71,11 +71,22 @@ namespace UnityEngine
 		public Matrix4x4 projectionMatrix
 		{
 			get => customProjection ?? (orthographic
-				? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
+				? Ortho(orthographicSize * aspect, orthographicSize, nearClipPlane, farClipPlane)
 				: Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane));
 			set => customProjection = value;
 		}
 
+
+		// A symmetric orthographic projection, in the engine's clip space (z from -1 at near to 1 at far).
+		static Matrix4x4 Ortho(float halfWidth, float halfHeight, float near, float far)
+		{
+			Matrix4x4 m = Matrix4x4.identity;
+			m[0, 0] = 1f / halfWidth;
+			m[1, 1] = 1f / halfHeight;
+			m[2, 2] = -2f / (far - near);
+			m[2, 3] = -(far + near) / (far - near);
+			return m;
+		}
 
 		// The view space looks down -z, as the engine's does.
 		public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
@@ -88,7 +99,7 @@ namespace UnityEngine
 
 		Vector3 WorldToViewportPoint(Vector3 position)
 		{
-			Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
+			Vector3 view = worldToCameraMatrix.MultiplyPoint(position);
 			Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
 			float w = clip.w == 0f ? 1f : clip.w;
 			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);

@@ -102,9 +102,9 @@ namespace UnityEngine
 		{
 			if (positions.Length == 0)
 				return default;
-			var bounds = new Bounds(transform.MultiplyPoint3x4(positions[0]), Vector3.zero);
+			var bounds = new Bounds(transform.MultiplyPoint(positions[0]), Vector3.zero);
 			foreach (Vector3 p in positions)
-				bounds.Encapsulate(transform.MultiplyPoint3x4(p));
+				bounds.Encapsulate(transform.MultiplyPoint(p));
 			return bounds;
 		}
 	}

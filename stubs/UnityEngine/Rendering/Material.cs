@@ -190,6 +190,8 @@ namespace UnityEngine
 		public int GetInt(string name) => values.Get<int>(Shader.PropertyToID(name));
 		public Color GetColor(int id) => values.Get<Color>(id);
 		public Color GetColor(string name) => values.Get<Color>(Shader.PropertyToID(name));
+		public Vector4 GetVector(int id) => values.Get<Vector4>(id);
+		public Vector4 GetVector(string name) => values.Get<Vector4>(Shader.PropertyToID(name));
 		public Texture GetTexture(int id) => values.Get<Texture>(id);
 		public Texture GetTexture(string name) => values.Get<Texture>(Shader.PropertyToID(name));
 		public void SetTextureScale(int id, Vector2 scale)

@@ -31,11 +31,11 @@ namespace UnityEngine
 					return new Bounds(transform.position, Vector3.zero);
 				Bounds local = filter.sharedMesh.bounds;
 				Matrix4x4 m = transform.localToWorldMatrix;
-				Bounds world = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
+				Bounds world = new Bounds(m.MultiplyPoint(local.center), Vector3.zero);
 				for (int i = 0; i < 8; i++)
 				{
 					Vector3 corner = local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-					world.Encapsulate(m.MultiplyPoint3x4(corner));
+					world.Encapsulate(m.MultiplyPoint(corner));
 				}
 				return world;
 			}
@@ -213,8 +213,8 @@ namespace UnityEngine
 				Vector3 side = Vector3.Cross(dir, Vector3.up).normalized;
 				float t = n > 1 ? (float)i / (n - 1) : 0f;
 				float halfWidth = (startWidth + (endWidth - startWidth) * t) * 0.5f;
-				vertices[i * 2] = toLocal.MultiplyPoint3x4(points[i] - side * halfWidth);
-				vertices[i * 2 + 1] = toLocal.MultiplyPoint3x4(points[i] + side * halfWidth);
+				vertices[i * 2] = toLocal.MultiplyPoint(points[i] - side * halfWidth);
+				vertices[i * 2 + 1] = toLocal.MultiplyPoint(points[i] + side * halfWidth);
 				if (i > 0)
 					triangles.AddRange(new[] { i * 2 - 2, i * 2, i * 2 - 1, i * 2 - 1, i * 2, i * 2 + 1 });
 			}
