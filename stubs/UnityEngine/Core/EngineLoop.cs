@@ -77,6 +77,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 				if (mb.m_Callbacks.OnApplicationQuit != null && !mb.m_Destroyed) Call(mb, mb.m_Callbacks.OnApplicationQuit);
 			Application.RaiseQuitting();
+			PlayerPrefs.Save();
 			foreach (GameObject go in new List<GameObject>(s_Roots)) DestroyNow(go);
 			foreach (ScriptableObject so in s_ScriptableObjects.ToArray()) DestroyNow(so);
 		}

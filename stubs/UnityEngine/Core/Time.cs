@@ -49,8 +49,8 @@ namespace UnityEngine
 			double now = s_Clock.Elapsed.TotalSeconds;
 			float real = frameCount == 0 ? 0f : (float)(now - s_LastFrameRealtime);
 			s_LastFrameRealtime = now;
-			float dt = captureDeltaTime > 0f ? captureDeltaTime : Math.Min(real, maximumDeltaTime);
-			if (frameCount == 0 && captureDeltaTime <= 0f) dt = 0f;
+			// the first frame has no previous one to measure from: it counts as one fixed step
+			float dt = captureDeltaTime > 0f ? captureDeltaTime : frameCount == 0 ? fixedDeltaTime : Math.Min(real, maximumDeltaTime);
 			frameCount++;
 			s_UnscaledDeltaTime = dt;
 			s_UnscaledTime += dt;
