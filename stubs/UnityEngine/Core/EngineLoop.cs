@@ -129,7 +129,7 @@ namespace UnityEngine
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) yield return go;
 				foreach (Component c in go.m_Components.ToArray())
-					if (type.IsInstanceOfType(c) && !c.m_Destroyed && (includeInactive || !(c is Behaviour b) || b.m_Enabled)) yield return c;
+					if (type.IsInstanceOfType(c) && !c.m_Destroyed) yield return c;
 			}
 		}
 

@@ -18,7 +18,7 @@ namespace UnityEngine
 			if (sourceGo == null)
 			{
 				var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-				Object copy = (Object)CreateLike(original);
+				Object copy = (Object)CreateLike(original, null);
 				map[original] = copy;
 				CopyFields(original, copy, map, typeof(Object));
 				copy.m_Name = original.m_Name + "(Clone)";
@@ -76,8 +76,7 @@ namespace UnityEngine
 			foreach (Component c in src.m_Components)
 			{
 				if (c is Transform || c.m_Destroyed) continue;
-				var copy = (Component)CreateLike(c);
-				copy.m_GameObject = go;
+				var copy = (Component)CreateLike(c, go);
 				if (c is Behaviour b) ((Behaviour)copy).m_Enabled = b.m_Enabled;
 				go.m_Components.Add(copy);
 				mapping[c] = copy;
@@ -107,14 +106,15 @@ namespace UnityEngine
 			}
 		}
 
-		static object CreateLike(object source)
+		static object CreateLike(object source, GameObject owner)
 		{
 			Type type = source.GetType();
 			object copy = RuntimeHelpers.GetUninitializedObject(type);
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (copy is Component comp && source is Component sc) comp.m_GameObject = sc.m_GameObject;
+			if (copy is Component comp) comp.m_GameObject = owner;
 			try { ctor?.Invoke(copy, null); }
 			catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+			if (copy is Component placed) placed.m_GameObject = owner;
 			return copy;
 		}
 
