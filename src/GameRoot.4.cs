@@ -9,13 +9,10 @@ using RENMETIX.ClientSide;
 using RENMETIX.Pathfinding;
 using RENMETIX.Pathfinding.LayerTypes;
 using UnityEngine.Rendering;
-using UnityEngine.Jobs;
 using Unity.Mathematics;
 using static FlightMapFrame;
 using static GlobalStateManager;
 using SpeechTranslation;
-using UIExtensions;
-using GeNa;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

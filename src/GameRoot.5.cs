@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using Rewired;
 using Beryl;
 using CubeAsset;
-using UIExtensions;
-using New_UI_Widgets;
 using Sirenix.OdinInspector;
 using RENMETIX.Codex;
 using MessagePack;
@@ -32,12 +30,10 @@ using MessagePack.Resolvers;
 #if UNITY_GAMECORE || UNITY_XBOXSERIESONLY
 using UnityEngine.GameCore;
 #elif !UNITY_SWITCH
-using PDX.SDK.Contracts.Interfaces;
 using UnityEngine.Profiling;
 #endif
 
 #if UNITY_SWITCH
-using nn.swkbd;
 #endif
 
 unsafe public partial class GameRoot : MonoBehaviour //main game controller

@@ -9,11 +9,9 @@ using System.Runtime;
 using Renrilix.Common.Unity;
 using System.Security.Cryptography;
 using System;
-using Rewired.Utils;
 using Rewired.UI.ControlMapper;
 using Renrilix.Services.Factory;
 using Unity.Mathematics;
-using Unity.Burst.CompilerServices;
 using Unity.Profiling;
 
 // MUST MATCH STRUCT LAYOUT IN NATIVE POLLING SYSTEM EVENT UPDATE!
