@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Reflection;
 using Rewired;
-using MiningSim2.GameplayEvent;
 using System.Linq;
 using RENMETIX;
 using C3.Profiling;
@@ -19,7 +18,6 @@ using UnityEngine.Analytics;
 using UnityEngine.Networking;
 using UnityEngine.Profiling;
 using UnityEngine.SceneManagement;
-using MiningSim2.FogOfWar;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Rendering;
 

@@ -5,14 +5,9 @@ using Unity.Burst;
 using Unity.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine.Profiling;
-using RENMETIX.ClientSide;
-using RENMETIX.Pathfinding;
-using RENMETIX.Pathfinding.LayerTypes;
 using UnityEngine.Rendering;
 using Unity.Mathematics;
-using static FlightMapFrame;
 using static GlobalStateManager;
-using SpeechTranslation;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

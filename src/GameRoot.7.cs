@@ -1,6 +1,3 @@
-using Channel3;
-using Channel3.Markers;
-using Channel3.VisualLog;
 using PDX.SDK;
 using System;
 using System.Collections;

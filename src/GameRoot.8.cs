@@ -1,14 +1,11 @@
 #undef measure_BC2
 using System;
 using System.Collections.Generic;
-using RENMETIX.AssetManagement;
 using UnityEngine;
-using RENMETIX.ProceduralWorlds;
 using MessagePack;
 using System.Linq;
 using RENMETIX;
 using System.Diagnostics;
-using RENMETIX.ModLoader;
 using RENMETIX.Profiling;
 using Debug = UnityEngine.Debug;
 using System.IO;
@@ -17,14 +14,6 @@ using PleasantlyFriendlyPro.ItemDesc;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
-using RENMETIX.Addressable;
-using RENMETIX.Core;
-using RENMETIX.ProceduralWorlds.Decor.Vegetation;
-using Database;
-using Recipes;
-using RENMETIX.Addressable.Blueprint;
-using RENMETIX.Effects;
-using Effects;
 
 public partial class GameRoot : MonoBehaviour {
 	private static class Markers {

@@ -6,11 +6,9 @@ using static UnityEngine.GraphicsBuffer;
 
 using static ChunkManager;
 using System.Runtime;
-using Renrilix.Common.Unity;
 using System.Security.Cryptography;
 using System;
 using Rewired.UI.ControlMapper;
-using Renrilix.Services.Factory;
 using Unity.Mathematics;
 using Unity.Profiling;
 

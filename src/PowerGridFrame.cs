@@ -4,7 +4,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI.Extensions;
 using UIWidgets;
-using RENMETIX.ProgressionSystem;
 using System;
 using AOT;
 

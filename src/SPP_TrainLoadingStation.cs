@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using static ScreenPanel;
 
 /// <summary>
