@@ -55,14 +55,6 @@ namespace UnityEngine
 		public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>(false);
 		public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
 		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInParent(includeInactive, results);
-
-		public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
-		public void BroadcastMessage(string methodName, object parameter) => m_GameObject.BroadcastMessage(methodName, parameter);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, parameter, options);
 	}
 
 	public class Behaviour : Component
@@ -91,10 +83,6 @@ namespace UnityEngine
 		internal bool m_StartQueued;
 		internal bool m_Started;
 		internal EngineLoop.Callbacks m_Callbacks;
-
-		public bool useGUILayout { get; set; } = true;
-		public bool runInEditMode { get; set; }
-		public System.Threading.CancellationToken destroyCancellationToken => EngineLoop.DestroyToken(this);
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -126,7 +114,5 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
 		public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
 		public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

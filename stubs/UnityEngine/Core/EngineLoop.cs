@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -15,7 +14,7 @@ namespace UnityEngine
 
 		internal sealed class Callbacks
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, OnApplicationFocus;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit;
 			public int order;
 		}
 
@@ -41,7 +40,6 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
 		static readonly Dictionary<Type, Callbacks> s_Callbacks = new Dictionary<Type, Callbacks>();
-		static readonly Dictionary<MonoBehaviour, CancellationTokenSource> s_DestroyTokens = new Dictionary<MonoBehaviour, CancellationTokenSource>();
 		static long s_BehaviourSequence;
 		static readonly Dictionary<MonoBehaviour, long> s_Sequence = new Dictionary<MonoBehaviour, long>();
 
@@ -180,15 +178,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, target); }
 			catch (Exception e) { Debug.LogException(e, target); }
 			return null;
-		}
-
-		internal static bool CallByName(MonoBehaviour mb, string methodName, object value)
-		{
-			MethodInfo m = FindMethod(mb.GetType(), methodName, 1);
-			if (m != null && (value == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(value))) { Call(mb, m, value); return true; }
-			m = FindMethod(mb.GetType(), methodName, 0);
-			if (m != null) { Call(mb, m); return true; }
-			return false;
 		}
 
 		// lifecycle
@@ -405,17 +394,9 @@ namespace UnityEngine
 				s_Behaviours.Remove(mb);
 				s_PendingStarts.Remove(mb);
 				s_Sequence.Remove(mb);
-				if (s_DestroyTokens.Remove(mb, out CancellationTokenSource cts)) cts.Cancel();
 			}
 			c.m_Destroyed = true;
 			if (detach) c.m_GameObject?.m_Components.Remove(c);
-		}
-
-		internal static CancellationToken DestroyToken(MonoBehaviour mb)
-		{
-			if (mb.m_Destroyed) return new CancellationToken(true);
-			if (!s_DestroyTokens.TryGetValue(mb, out CancellationTokenSource cts)) s_DestroyTokens[mb] = cts = new CancellationTokenSource();
-			return cts.Token;
 		}
 
 		internal static void OnScriptableObjectCreated(ScriptableObject so)

@@ -5,11 +5,7 @@ namespace UnityEngine
 {
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge { Left, Right, Top, Bottom }
 		public enum Axis { Horizontal, Vertical }
-
-		public delegate void ReapplyDrivenProperties(RectTransform driven);
-		public static event ReapplyDrivenProperties reapplyDrivenProperties;
 
 		Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
 		Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
@@ -35,11 +31,6 @@ namespace UnityEngine
 		{
 			get { Vector3 lp = localPosition; return new Vector2(lp.x, lp.y) - AnchorReference(); }
 			set { Vector2 p = value + AnchorReference(); localPosition = new Vector3(p.x, p.y, localPosition.z); }
-		}
-		public Vector3 anchoredPosition3D
-		{
-			get { Vector2 ap = anchoredPosition; return new Vector3(ap.x, ap.y, localPosition.z); }
-			set { anchoredPosition = value; Vector3 lp = localPosition; localPosition = new Vector3(lp.x, lp.y, value.z); }
 		}
 		public Vector2 offsetMin
 		{
@@ -69,7 +60,6 @@ namespace UnityEngine
 				return new Rect(-Vector2.Scale(m_Pivot, size), size);
 			}
 		}
-		public Object drivenByObject { get; set; }
 
 		public void GetLocalCorners(Vector3[] fourCornersArray)
 		{
@@ -91,25 +81,5 @@ namespace UnityEngine
 			sd[i] = size - ParentSize()[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
 			m_SizeDelta = sd;
 		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			float anchorValue = end ? 1f : 0f;
-			Vector2 min = m_AnchorMin, max = m_AnchorMax;
-			min[axis] = anchorValue;
-			max[axis] = anchorValue;
-			Vector2 ap = anchoredPosition;
-			m_AnchorMin = min;
-			m_AnchorMax = max;
-			anchoredPosition = ap;
-			Vector2 sd = m_SizeDelta;
-			sd[axis] = size;
-			m_SizeDelta = sd;
-			ap = anchoredPosition;
-			ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
-			anchoredPosition = ap;
-		}
-		public void ForceUpdateRectTransforms() { }
 	}
 }
