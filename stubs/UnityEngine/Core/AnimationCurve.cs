@@ -58,13 +58,6 @@ namespace UnityEngine
 			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
 		}
 
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = timeStart == timeEnd ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-			new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 	}
 
 	[Serializable]
@@ -83,7 +76,6 @@ namespace UnityEngine
 		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
 	}
 
-	public enum GradientMode { Blend, Fixed, PerceptualBlend }
 
 	[Serializable]
 	public class Gradient
@@ -93,7 +85,6 @@ namespace UnityEngine
 
 		public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = Sorted(value, k => k.time); }
 		public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = Sorted(value, k => k.time); }
-		public GradientMode mode { get; set; }
 
 		static T[] Sorted<T>(T[] keys, Func<T, float> time)
 		{
@@ -102,11 +93,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
 
 		float Blend<T>(T[] keys, Func<T, float> time, Func<T, float> value, float t)
 		{
@@ -115,7 +101,6 @@ namespace UnityEngine
 			for (int i = 1; i < keys.Length; i++)
 			{
 				if (t > time(keys[i])) continue;
-				if (mode == GradientMode.Fixed) return value(keys[i]);
 				float span = time(keys[i]) - time(keys[i - 1]);
 				float f = span <= 0f ? 1f : (t - time(keys[i - 1])) / span;
 				return Mathf.LerpUnclamped(value(keys[i - 1]), value(keys[i]), f);

@@ -8,24 +8,14 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition => Vector3.zero;
 		public static Vector2 mouseScrollDelta => Vector2.zero;
-		public static bool anyKey => false;
-		public static bool anyKeyDown => false;
-		public static string inputString => "";
 
 		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKey(string name) => false;
 		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyDown(string name) => false;
 		public static bool GetKeyUp(KeyCode key) => false;
-		public static bool GetKeyUp(string name) => false;
-		public static bool GetMouseButton(int button) => false;
 		public static bool GetMouseButtonDown(int button) => false;
 		public static bool GetMouseButtonUp(int button) => false;
 		public static float GetAxis(string axisName) => 0f;
 		public static float GetAxisRaw(string axisName) => 0f;
-		public static bool GetButton(string buttonName) => false;
-		public static bool GetButtonDown(string buttonName) => false;
-		public static bool GetButtonUp(string buttonName) => false;
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }

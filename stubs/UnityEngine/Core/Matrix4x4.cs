@@ -50,9 +50,7 @@ namespace UnityEngine
 		public static Matrix4x4 identity => new Matrix4x4(new Vector4(1, 0, 0, 0), new Vector4(0, 1, 0, 0), new Vector4(0, 0, 1, 0), new Vector4(0, 0, 0, 1));
 
 		public Matrix4x4 inverse => Inverse(this);
-		public Matrix4x4 transpose => Transpose(this);
 		public bool isIdentity => this == identity;
-		public float determinant => Determinant(this);
 		public Quaternion rotation
 		{
 			get
@@ -65,10 +63,6 @@ namespace UnityEngine
 
 		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-		public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-		public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
 		public Vector3 MultiplyPoint(Vector3 point)
 		{
@@ -79,10 +73,6 @@ namespace UnityEngine
 			w = 1f / w;
 			return new Vector3(x * w, y * w, z * w);
 		}
-		public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
-			m00 * point.x + m01 * point.y + m02 * point.z + m03,
-			m10 * point.x + m11 * point.y + m12 * point.z + m13,
-			m20 * point.x + m21 * point.y + m22 * point.z + m23);
 		public Vector3 MultiplyVector(Vector3 vector) => new Vector3(
 			m00 * vector.x + m01 * vector.y + m02 * vector.z,
 			m10 * vector.x + m11 * vector.y + m12 * vector.z,
@@ -109,21 +99,6 @@ namespace UnityEngine
 		{
 			Vector3 r = q * Vector3.right * s.x, u = q * Vector3.up * s.y, f = q * Vector3.forward * s.z;
 			return new Matrix4x4(new Vector4(r.x, r.y, r.z, 0f), new Vector4(u.x, u.y, u.z, 0f), new Vector4(f.x, f.y, f.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
-		}
-		public static Matrix4x4 Transpose(Matrix4x4 m)
-		{
-			Matrix4x4 r = default;
-			for (int i = 0; i < 4; i++)
-				for (int j = 0; j < 4; j++)
-					r[i, j] = m[j, i];
-			return r;
-		}
-		public static float Determinant(Matrix4x4 m)
-		{
-			float a = m.m00, b = m.m01, c = m.m02, d = m.m03, e = m.m10, f = m.m11, g = m.m12, h = m.m13;
-			float i = m.m20, j = m.m21, k = m.m22, l = m.m23, mm = m.m30, n = m.m31, o = m.m32, p = m.m33;
-			float kp_lo = k * p - l * o, jp_ln = j * p - l * n, jo_kn = j * o - k * n, ip_lm = i * p - l * mm, io_km = i * o - k * mm, in_jm = i * n - j * mm;
-			return a * (f * kp_lo - g * jp_ln + h * jo_kn) - b * (e * kp_lo - g * ip_lm + h * io_km) + c * (e * jp_ln - f * ip_lm + h * in_jm) - d * (e * jo_kn - f * io_km + g * in_jm);
 		}
 		public static Matrix4x4 Inverse(Matrix4x4 m)
 		{
@@ -152,13 +127,6 @@ namespace UnityEngine
 			Matrix4x4 r = default;
 			for (int i = 0; i < 16; i++) r[i] = inv[i] * det;
 			return r;
-		}
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
 		}
 		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random s_Random = new System.Random();
 
-		public static void InitState(int seed) => s_Random = new System.Random(seed);
 
 		public static float value => (float)s_Random.NextDouble();
 

@@ -80,6 +80,5 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		public static int width => s_Current.width;
 		public static int height => s_Current.height;
-		public static float dpi => 96f;
 		public static Resolution currentResolution => s_Current;
 		public static Resolution[] resolutions => new[]
 		{
@@ -28,16 +27,13 @@ namespace UnityEngine
 			new Resolution { width = 1600, height = 900, refreshRate = 60 },
 			new Resolution { width = 1920, height = 1080, refreshRate = 60 },
 		};
-		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-		public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
+		static FullScreenMode fullScreenMode = FullScreenMode.FullScreenWindow;
 
 		public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
 		{
 			s_Current = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate > 0 ? preferredRefreshRate : s_Current.refreshRate };
 			fullScreenMode = fullscreenMode;
 		}
-		public static void SetResolution(int width, int height, FullScreenMode fullscreenMode) => SetResolution(width, height, fullscreenMode, 0);
-		public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
 	}
 
 	[Flags]
@@ -49,11 +45,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
 
 		public static string deviceModel => Environment.MachineName;
-		public static string deviceName => Environment.MachineName;
-		public static string deviceUniqueIdentifier => unsupportedIdentifier;
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static BatteryStatus batteryStatus => BatteryStatus.Unknown;
 		public static string processorType => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
