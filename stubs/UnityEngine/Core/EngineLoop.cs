@@ -131,14 +131,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerable<ScriptableObject> ScriptableObjects() => s_ScriptableObjects.ToArray();
-
-		internal static Type[] TypesOf(Assembly a)
-		{
-			try { return a.GetTypes(); }
-			catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
-		}
-
 		// callbacks by reflection
 
 		internal static Callbacks CallbacksOf(Type type)
