@@ -5,13 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-	}
+	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Application
 	{
@@ -22,7 +16,6 @@ namespace UnityEngine
 		/// <summary>Set by Quit; the host ends its frame loop when it reads true.</summary>
 		public static bool quitRequested { get; private set; }
 
-		public static event Action quitting;
 		public static event LogCallback logMessageReceived;
 
 		// the folder under which the data folders lie by default; UNITY_PLAYER_ROOT moves it
@@ -55,8 +48,6 @@ namespace UnityEngine
 		public static void Quit() => quitRequested = true;
 
 		public static void OpenURL(string url) => Debug.Log($"OpenURL: {url}");
-
-		internal static void RaiseQuitting() => quitting?.Invoke();
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{

@@ -69,12 +69,11 @@ namespace UnityEngine
 			RunDestroys();
 		}
 
-		/// <summary>Ends the run: OnApplicationQuit on the live behaviours, Application.quitting, then every object is destroyed.</summary>
+		/// <summary>Ends the run: OnApplicationQuit on the live behaviours, PlayerPrefs saved, then every object is destroyed.</summary>
 		public static void Shutdown()
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 				if (mb.m_Callbacks.OnApplicationQuit != null && !mb.m_Destroyed) Call(mb, mb.m_Callbacks.OnApplicationQuit);
-			Application.RaiseQuitting();
 			PlayerPrefs.Save();
 			foreach (GameObject go in new List<GameObject>(s_Roots)) DestroyNow(go);
 			foreach (ScriptableObject so in s_ScriptableObjects.ToArray()) DestroyNow(so);
