@@ -62,6 +62,7 @@ struct OreVeinMinerDataSystemControls;
 struct OreVeinMinerPollingUpdateData;
 struct PipeFlowVisualChange;
 struct PipeIntakePollingUpdateData;
+struct PollEvent;
 struct ProducerDataSystemControls;
 struct ProducerPollingUpdateData;
 struct PumpDataSystemControls;
@@ -82,7 +83,16 @@ struct TransformerDataSystemControls;
 struct TransformerPollingUpdateData;
 struct TransportDronePortPollingUpdateData;
 
-struct v3i { int32_t x; int32_t y; int32_t z; };
+struct v3i {
+	int32_t x;
+	int32_t y;
+	int32_t z;
+};
+_Static_assert(sizeof(struct v3i) == 12, "v3i");
+_Static_assert(offsetof(struct v3i, x) == 0, "v3i.x");
+_Static_assert(offsetof(struct v3i, y) == 4, "v3i.y");
+_Static_assert(offsetof(struct v3i, z) == 8, "v3i.z");
+
 struct Quaternion { float x; float y; float z; float w; };
 struct v3 {
 	float x;
@@ -1050,7 +1060,7 @@ uint8_t pipeIntakeEntity_queryPollingData(uint64_t entityId, struct PipeIntakePo
 void EmptyFluidBoxSegmentEvent_renderHandler(uint64_t entityId, void* renderEntityIdArray, int32_t maxRenderIds, int32_t* renderIdsWritten, int32_t* pipesFlushedCounter) { }
 
 // src/PollingSystem.cs
-uint32_t pollingManager_pollEvents(void* eventOut, int32_t eventOutCapacity) { return 0; }
+uint32_t pollingManager_pollEvents(struct PollEvent* eventOut, int32_t eventOutCapacity) { return 0; }
 
 // src/PowerGridFrame.cs
 static cb_PowerGridFrame__nativeHelper_perIteratedTransformerGroup s_energySystem_pfgHelper_perIteratedTransformerGroup_cb;
