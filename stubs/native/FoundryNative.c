@@ -782,7 +782,7 @@ void LiquidSystem_postProcessActiveRegions(struct ActiveRegion* activeRegions, i
 uint8_t LiquidSystem_doesTerrainChunkExist(uint64_t chunkId) { return 0; }
 uint8_t* LiquidSystem_getTerrainArrayForChunkId(uint64_t chunkId) { return 0; }
 uint32_t chunkManager_getTerrainModificationCount(void) { return 0; }
-struct TerrainModification* chunkManager_getTerrainModifications(void) { struct TerrainModification* result = {0}; return result; }
+struct TerrainModification* chunkManager_getTerrainModifications(void) { return 0; }
 void chunkManager_clearTerrainModifications(void) { }
 int32_t LiquidSystem_getChunkCompressedSize(uint64_t chunkId) { return 0; }
 int32_t LiquidSystem_fillTerrainArray(uint64_t chunkId, uint8_t* terrainArray) { return 0; }
@@ -1048,7 +1048,7 @@ void oreVeinSystem_setAdditionalBlockDataByPtr(void* chunkPtr, uint32_t blockIdx
 
 // src/PipeFlowVisualSystem.cs
 void chunkManager_markPipeFlowVisualCachesAsDirty(uint64_t* entityIds, int32_t numEntities) { }
-struct PipeFlowVisualChange* chunkManager_gatherPipeFlowVisualChanges(int32_t* numChanges) { struct PipeFlowVisualChange* result = {0}; return result; }
+struct PipeFlowVisualChange* chunkManager_gatherPipeFlowVisualChanges(int32_t* numChanges) { return 0; }
 
 // src/PipeGO.cs
 void fluidBoxManager_getFluidBoxDbgData(uint64_t entityId, uint32_t fluidBoxIdx, float* fillRate_out, float* content_l_out, float* flowArray_out) { }
