@@ -107,7 +107,7 @@ namespace Steamworks
 			return new Callback<T>(func, true);
 		}
 
-		public Callback(DispatchDelegate func, bool bGameServer = false)
+		Callback(DispatchDelegate func, bool bGameServer)
 		{
 			m_Func = func;
 			m_bGameServer = bGameServer;
@@ -148,7 +148,7 @@ namespace Steamworks
 			return new CallResult<T>(func);
 		}
 
-		public CallResult(APIDispatchDelegate func = null)
+		CallResult(APIDispatchDelegate func)
 		{
 			m_Func = func;
 		}
