@@ -1,0 +1,7 @@
+// Stand-in for PolyFew (mesh simplification tool): the component that the prefab processing strips.
+using UnityEngine;
+
+namespace BrainFailProductions.PolyFew {
+	public class PolyFew : MonoBehaviour {
+	}
+}
