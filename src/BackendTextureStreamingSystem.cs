@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using C3.Tv.Commands;
 using ImGuiNET;
 using UnityEngine;
-using UtilSystem;
 
 
 /// <summary>

@@ -1,9 +1,7 @@
 using RENMETIX;
-using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using C3.SystemManager;
 using System;
 using System.Collections.Generic;
 using System.IO;

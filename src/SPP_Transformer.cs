@@ -1,9 +1,7 @@
 using UnityEngine;
-using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using UnityEngine.UI;
 using static UnityEngine.UI.Image;
 

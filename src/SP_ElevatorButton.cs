@@ -1,10 +1,8 @@
 using UnityEngine;
 using TMPro;
-using C3.ModdingAPI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using UnityEngine.UI;
 using System;
 
