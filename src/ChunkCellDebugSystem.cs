@@ -2,7 +2,6 @@ using System;
 using MessagePack;
 using UnityEngine;
 using RENMETIX;
-using SystemManager;
 
 /// <summary>
 /// Debug tool that marks one terrain cell, shows a visualizer at its center, moves it with arrow

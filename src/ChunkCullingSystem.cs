@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SystemManager;
 
 /// <summary>
 /// Each late update, tests every registered chunk against the camera frustum, the reflection probe

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;
 using RENMETIX;
-using SystemManager;
 
 /// <summary>
 /// Streams finished per-chunk lightmaps, produced on other threads, into one global R8 3D texture

@@ -3,10 +3,11 @@ using System;
 namespace RENMETIX
 {
 	/// <summary>
-	/// Keeps a type or member that is only reached through reflection from being stripped.
+	/// Keeps a type or member that is only reached through reflection from being stripped. The
+	/// attributes read by reflection derive from it, so they are kept too.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.All, Inherited = false)]
-	public sealed class NoStripAttribute : Attribute
+	public class NoStrip : Attribute
 	{
 	}
 
