@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using Dreamteck.Utilities;
 
 using UnityEngine;
 
@@ -10,7 +9,6 @@ using MessagePack;
 
 
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 

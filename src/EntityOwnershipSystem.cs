@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENMETIX;
-using PDX.HandleSystem;
 
 
 public class EntityOwnershipClientSystem : RENMETIX.SystemManager.System

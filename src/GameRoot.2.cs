@@ -6,15 +6,12 @@ using UIWidgets;
 using System.Runtime.InteropServices;
 using Dreamteck.Splines;
 using E2C;
-using FoundryParadoxBootstrap;
 using Unity.Collections;
 using UnityEngine.Rendering;
 using Steamworks;
 using System;
 using System.Collections.Generic;
 using Debug = UnityEngine.Debug;
-using PDX.SDK.Contracts.Services.Interfaces;
-using PDX.SDK.Contracts.API;
 
 
 public partial class GameRoot : MonoBehaviour

@@ -6,13 +6,8 @@ using Unity.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine.Profiling;
 using UnityEngine.Rendering;
-using UnityEngine.Jobs;
 using Unity.Mathematics;
-using static FlightMapFrame;
 using static GlobalStateManager;
-using SpeechTranslation;
-using UIExtensions;
-using GeNa;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

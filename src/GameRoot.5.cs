@@ -6,22 +6,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using Beryl;
-using CubeAsset;
-using UIExtensions;
-using New_UI_Widgets;
 using Sirenix.OdinInspector;
 using MessagePack;
-using Renrilix;
-using StringExtension;
 using NGettext;
 using UnityEngine.Rendering.PostProcessing;
-using static Achievements;
-using NativeCoroutine;
-using Renrilix.native_location;
 using System.Linq;
-using Renrilix.World.Data;
 using Steamworks;
-using Renrilix.Performance;
 using CubeFactory.DayNightCycle;
 
 #if !UNITY_SWITCH
@@ -31,12 +21,10 @@ using MessagePack.Resolvers;
 #if UNITY_GAMECORE || UNITY_XBOXSERIESONLY
 using UnityEngine.GameCore;
 #elif !UNITY_SWITCH
-using PDX.SDK.Contracts.Interfaces;
 using UnityEngine.Profiling;
 #endif
 
 #if UNITY_SWITCH
-using nn.swkbd;
 #endif
 
 unsafe public partial class GameRoot : MonoBehaviour //main game controller

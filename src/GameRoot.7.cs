@@ -1,8 +1,4 @@
-using Channel3;
-using Channel3.Markers;
-using Channel3.VisualLog;
 using PDX.SDK;
-using RG.ImGui;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,8 +6,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ThirdParty;
-using UIExtensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Playables;

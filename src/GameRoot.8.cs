@@ -8,22 +8,12 @@ using RENMETIX;
 using System.Diagnostics;
 using RENMETIX.Profiling;
 using Debug = UnityEngine.Debug;
-using PDX.SDK.Contracts.SharedStructs;
 using System.IO;
 using PleasantlyFriendlyPro.Common;
 using PleasantlyFriendlyPro.ItemDesc;
-using RewiredConsts;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
-using Database;
-using Recipes;
-using RG.ImGui;
-using RG.ImGui.Extensions;
-using RG.ImGui.SpriteAtlas;
-using Effects;
-using RG.ImGui.Rendering;
-using RG.ImGui.Utils;
 
 public partial class GameRoot : MonoBehaviour {
 	private static class Markers {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using static ScreenPanel;
 
 /// <summary>

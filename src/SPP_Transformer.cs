@@ -2,7 +2,6 @@ using UnityEngine;
 using RENMETIX;
 using MessagePack;
 using Newtonsoft.Json;
-using ScreenPanelMonitor;
 using UnityEngine.UI;
 using static UnityEngine.UI.Image;
 

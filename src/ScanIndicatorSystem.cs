@@ -1,11 +1,9 @@
 using RENMETIX;
-using FixedPoints;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ResourceDBStatics;
 using UnityEngine.UI;
 
 /// <summary>

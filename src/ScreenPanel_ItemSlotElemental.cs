@@ -1,6 +1,4 @@
-using Cinemachine;
 using CubeInterOp;
-using DevToolsLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
