@@ -1,17 +1,14 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using Dreamteck.Utilities;
 
 using UnityEngine;
 
 using MessagePack;
 
-using C3.Voxel;
 
 
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using I2.Loc;
 using UnityEngine.EventSystems;
-using PixeleyeStudios.ServerBrowserSystem;
 using MessagePack;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

@@ -5,16 +5,9 @@ using Unity.Burst;
 using Unity.Collections;
 using System.Runtime.CompilerServices;
 using UnityEngine.Profiling;
-using RENMETIX.ClientSide;
-using RENMETIX.Pathfinding;
-using RENMETIX.Pathfinding.LayerTypes;
 using UnityEngine.Rendering;
-using UnityEngine.Jobs;
 using Unity.Mathematics;
 using static GlobalStateManager;
-using UIExtensions;
-using GeNa;
-using Game;
 using static MapFrame;
 
 public partial class GameRoot : MonoBehaviour

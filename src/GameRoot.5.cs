@@ -6,10 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using Beryl;
-using UIExtensions;
-using New_UI_Widgets;
 using Sirenix.OdinInspector;
-using RENMETIX.Codex;
 using MessagePack;
 using NGettext;
 using UnityEngine.Rendering.PostProcessing;
@@ -24,12 +21,10 @@ using MessagePack.Resolvers;
 #if UNITY_GAMECORE || UNITY_XBOXSERIESONLY
 using UnityEngine.GameCore;
 #elif !UNITY_SWITCH
-using PDX.SDK.Contracts.Interfaces;
 using UnityEngine.Profiling;
 #endif
 
 #if UNITY_SWITCH
-using nn.swkbd;
 #endif
 
 unsafe public partial class GameRoot : MonoBehaviour //main game controller

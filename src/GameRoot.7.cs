@@ -1,5 +1,4 @@
 using PDX.SDK;
-using RG.ImGui;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using UIExtensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Playables;

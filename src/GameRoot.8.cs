@@ -1,34 +1,19 @@
 #undef measure_BC2
 using System;
 using System.Collections.Generic;
-using RENMETIX.AssetManagement;
 using UnityEngine;
-using RENMETIX.ProceduralWorlds;
 using MessagePack;
 using System.Linq;
 using RENMETIX;
 using System.Diagnostics;
-using RENMETIX.ModLoader;
 using RENMETIX.Profiling;
 using Debug = UnityEngine.Debug;
-using PDX.SDK.Contracts.SharedStructs;
 using System.IO;
 using PleasantlyFriendlyPro.Common;
 using PleasantlyFriendlyPro.ItemDesc;
-using RewiredConsts;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
-using RENMETIX.Addressable;
-using RENMETIX.Core;
-using RENMETIX.ProceduralWorlds.Decor.Vegetation;
-using RG.ImGui;
-using RG.ImGui.Extensions;
-using RG.ImGui.SpriteAtlas;
-using RENMETIX.Addressable.Blueprint;
-using RENMETIX.Effects;
-using RG.ImGui.Rendering;
-using RG.ImGui.Utils;
 
 public partial class GameRoot : MonoBehaviour {
 	private static class Markers {

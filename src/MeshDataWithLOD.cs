@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using Dreamteck.Utilities;
 using UnityEngine;
 using UnityEngine.Rendering;
 
 using RENMETIX;
 using C3.Profiling;
-using C3.Voxel;
 
 /// <summary>
 /// Keeps one VoxelMeshData per detail level and applies each transform to every level, so all

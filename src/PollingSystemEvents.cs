@@ -8,10 +8,8 @@ using static ChunkManager;
 using System.Runtime;
 using System.Security.Cryptography;
 using System;
-using Rewired.Utils;
 using Rewired.UI.ControlMapper;
 using Unity.Mathematics;
-using Unity.Burst.CompilerServices;
 using Unity.Profiling;
 
 // MUST MATCH STRUCT LAYOUT IN NATIVE POLLING SYSTEM EVENT UPDATE!

@@ -3,9 +3,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI.Extensions;
-using RG.ImGui;
 using UIWidgets;
-using RENMETIX.ProgressionSystem;
 using System;
 using AOT;
 

@@ -2,7 +2,6 @@ using RENMETIX;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using C3.SystemManager;
 using System;
 using System.Collections.Generic;
 using System.IO;

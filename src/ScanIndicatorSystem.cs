@@ -2,10 +2,8 @@ using RENMETIX;
 using Unity.Mathematics;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using C3.SystemManager;
 using System;
 using System.Collections.Generic;
-using C3.ProceduralKit;
 using UnityEngine.UI;
 
 /// <summary>
