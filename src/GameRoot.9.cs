@@ -16,30 +16,10 @@ using NGettext;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using RENMETIX;
-using CubeFactory.Research;
-using CubeFactory.EnergySystem;
-using CubeFactory.World.LiquidInterface;
-using CubeFactory.Characters;
-using CubeFactory.InputHandling;
-using CubeFactory.Narrative;
-using CubeFactory.Decor;
 using CubeFactory.DayNightCycle;
-using CubeFactory.Lighting;
-using CubeFactory.World.Map;
-using CubeFactory.Building;
-using CubeFactory.Popup;
-using CubeFactory.AudioCulling;
-using CubeFactory.TaskSystem;
-using CubeFactory.World.ShatterCubes;
-using CubeFactory.WorldSpacePanel;
 using Beryl;
-using CubeFactory.World.Streaming;
-using CubeFactory.DebugKeyToolSystem;
 using ComputeRendering;
-using CubeFactory.Trains;
-using CubeFactory.World.MainMenuWorld;
 
-using PoMgr = CubeFactory.Po.PoManager;
 using Debug = UnityEngine.Debug;
 
 public partial class GameRoot : MonoBehaviour

@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the player changes the game settings.
+/// </summary>
+public struct OnGameSettingsChanged : IEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks the scanning systems to hide what the scanner revealed (indicators, meshes, screen entries).
+/// </summary>
+public struct OnHideScannedObjects : IEvent
+{
+}
