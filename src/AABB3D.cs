@@ -1,10 +1,11 @@
+using RENMETIX;
 using UnityEngine;
 
 /// <summary>
 /// Integer box with origin (x0, y0, z0) and widths; the far corner (x1, y1, z1) is exclusive.
 /// Additional boxes of the same object hang on next, and the tests here look at this box alone.
 /// </summary>
-public class AABB3D
+public class AABB3D : ISupportsObjectPool
 {
     public int x0;
     public int y0;
@@ -23,6 +24,11 @@ public class AABB3D
 
     public AABB3D(int x, int y, int z, int wx, int wy, int wz, AABB3D next = null)
     {
+        reinitialize(x, y, z, wx, wy, wz, next);
+    }
+
+    public void reinitialize(int x, int y, int z, int wx, int wy, int wz, AABB3D next)
+    {
         this.x0 = x;
         this.y0 = y;
         this.z0 = z;
@@ -33,6 +39,14 @@ public class AABB3D
         this.y1 = y + wy;
         this.z1 = z + wz;
         this.next = next;
+    }
+
+    /// <summary>
+    /// Empties the box before it goes back to its object pool.
+    /// </summary>
+    public void reset()
+    {
+        reinitialize(0, 0, 0, 0, 0, 0, null);
     }
 
     public Vector3 getCenter()

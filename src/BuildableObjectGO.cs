@@ -5,6 +5,14 @@ using UnityEngine;
 
 public abstract class BuildableObjectGO : MonoBehaviour, IHasUlongId, IHasAABB3D {
 	/// <summary>
+	/// The production state that the native polling data reports for the machine sound.
+	/// </summary>
+	public enum ProductionAudioState : byte {
+		OFF = 0,
+		ON = 1,
+	}
+
+	/// <summary>
 	/// Stays -1 until init assigns a render mode. Code that compares against the culling modes
 	/// matches nothing before then.
 	/// </summary>

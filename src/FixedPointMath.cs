@@ -10,6 +10,11 @@ using UnityEngine;
 public static class FixedPointMath
 {
     /// <summary>
+    /// 1.0 in fixed point.
+    /// </summary>
+    public const long FPM_ONE_10k = 10000L;
+
+    /// <summary>
     /// Fixed point multiplication using fixed point factor.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -51,7 +51,7 @@ public class MessageBox : UIFrame
         close( true );
     }
 
-    public override void syteria_triggerFrameClose()
+    public override void iec_triggerFrameClose()
     {
         close( false );
     }
