@@ -33,6 +33,14 @@ public class WaypointMarker : HUDMarker
         fullCanvasGroup.alpha = 0.0f;
     }
 
+    /// <summary>
+    /// Shows the marker only while the waypoint is set visible.
+    /// </summary>
+    public void hideShowWaypointMarker( Waypoint waypoint )
+    {
+        gameObject.SetActive( waypoint.isVisible );
+    }
+
     protected override bool UpdateMarkerPosition( ref Vector3 outPosition )
     {
         // Assumes a client character exists. A waypoint that has been deleted returns false,
