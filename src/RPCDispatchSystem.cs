@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Collections.Generic;
 using UnityEngine;
-using GameRoot.Systems;
 
 class RPCDispatcher_Params3<T0, T1, T2> : RPCDispatcher
 {
