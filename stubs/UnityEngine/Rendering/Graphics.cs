@@ -45,9 +45,10 @@ namespace UnityEngine
 
 		public static void CopyTexture(Texture src, int srcElement, int srcMip, Texture dst, int dstElement, int dstMip)
 		{
-			if (!(src is PixelTexture from) || !(dst is PixelTexture to) || srcMip != 0 || dstMip != 0)
+			PixelStore from = src.Pixels, to = dst.Pixels;
+			if (from == null || to == null || srcMip != 0 || dstMip != 0)
 				return;
-			int slice = PixelTexture.ByteCount(from.width, from.height, 1, from.format);
+			int slice = PixelStore.ByteCount(from.width, from.height, 1, from.format);
 			int srcStart = srcElement * slice, dstStart = dstElement * slice;
 			int n = Math.Min(slice, Math.Min(from.data.Length - srcStart, to.data.Length - dstStart));
 			if (n > 0)

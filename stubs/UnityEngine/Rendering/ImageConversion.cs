@@ -175,7 +175,7 @@ namespace UnityEngine
 				}
 				(prev, cur) = (cur, prev);
 			}
-			tex.Allocate(w, h, 1, TextureFormat.RGBA32, tex.mipmapCount > 1);
+			tex.Allocate(w, h, TextureFormat.RGBA32, tex.mipmapCount > 1);
 			tex.SetPixels32(pixels);
 			tex.Apply(false, markNonReadable);
 			return true;

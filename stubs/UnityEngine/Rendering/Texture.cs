@@ -29,33 +29,32 @@ namespace UnityEngine
 		public int anisoLevel { get; set; } = 1;
 		public virtual bool isReadable => true;
 
+		// The pixels of the textures that hold some on the CPU.
+		internal virtual PixelStore Pixels => null;
+
 		internal static int MipCount(int w, int h, int d) => 1 + (int)Math.Floor(Math.Log(Math.Max(Math.Max(w, h), Math.Max(d, 1)), 2));
 	}
 
-	// The pixels of a texture as bytes, in its format; shared by the 2D, 3D and array textures.
-	public abstract class PixelTexture : Texture
+	// The pixels of a texture as bytes, in its format; held by the 2D, 3D and array textures.
+	internal sealed class PixelStore
 	{
-		internal NativeArray<byte> data;
-		internal TextureFormat format_;
-		internal int depth_ = 1;
-		bool readable = true;
+		public NativeArray<byte> data;
+		public TextureFormat format;
+		public int width, height, depth = 1;
+		public bool readable = true;
 
-		public TextureFormat format => format_;
-		public override bool isReadable => readable;
-
-		internal void Allocate(int w, int h, int d, TextureFormat fmt, bool mipChain)
+		public void Allocate(int w, int h, int d, TextureFormat fmt)
 		{
 			if (data.IsCreated)
 				data.Dispose();
 			width = w;
 			height = h;
-			depth_ = d;
-			format_ = fmt;
-			mipmapCount = mipChain ? MipCount(w, h, 1) : 1;
+			depth = d;
+			format = fmt;
 			data = NativeViews.Allocate(ByteCount(w, h, d, fmt));
 		}
 
-		internal static int ByteCount(int w, int h, int d, TextureFormat fmt)
+		public static int ByteCount(int w, int h, int d, TextureFormat fmt)
 		{
 			switch (fmt)
 			{
@@ -71,7 +70,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static int BytesPerPixel(TextureFormat fmt)
+		static int BytesPerPixel(TextureFormat fmt)
 		{
 			switch (fmt)
 			{
@@ -84,13 +83,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static TextureFormat FormatOf(GraphicsFormat fmt) => fmt == GraphicsFormat.RGBA_DXT1_SRGB ? TextureFormat.DXT1 : TextureFormat.RGBA32;
+		public static TextureFormat FormatOf(GraphicsFormat fmt) => fmt == GraphicsFormat.RGBA_DXT1_SRGB ? TextureFormat.DXT1 : TextureFormat.RGBA32;
 
-		internal Color ReadPixel(int index)
+		public Color ReadPixel(int index)
 		{
-			int bpp = BytesPerPixel(format_);
-			int o = index * bpp;
-			switch (format_)
+			int o = index * BytesPerPixel(format);
+			switch (format)
 			{
 				case TextureFormat.Alpha8: return new Color(1f, 1f, 1f, data[o] / 255f);
 				case TextureFormat.R8: return new Color(data[o] / 255f, 0f, 0f, 1f);
@@ -103,10 +101,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal void WritePixel(int index, Color c)
+		public void WritePixel(int index, Color c)
 		{
-			int o = index * BytesPerPixel(format_);
-			switch (format_)
+			int o = index * BytesPerPixel(format);
+			switch (format)
 			{
 				case TextureFormat.Alpha8: data[o] = ToByte(c.a); break;
 				case TextureFormat.R8: data[o] = ToByte(c.r); break;
@@ -124,57 +122,66 @@ namespace UnityEngine
 
 		void WriteFloat(int o, float v) => BitConverter.TryWriteBytes(NativeViews.Bytes(data).Slice(o, 4), v);
 
-		public NativeArray<T> GetPixelData<T>(int mipLevel) where T : struct
+		public NativeArray<T> View<T>(string textureName) where T : struct
 		{
 			if (!readable)
-				throw new InvalidOperationException("Texture '" + name + "' is not readable.");
+				throw new InvalidOperationException("Texture '" + textureName + "' is not readable.");
 			return NativeViews.View<T>(data);
 		}
 
-		public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct
-		{
-			SetBytes(MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, sourceDataStartIndex, data.Length - sourceDataStartIndex)));
-		}
-
-		public void SetPixelData<T>(NativeArray<T> data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => SetBytes(MemoryMarshal.AsBytes(NativeViews.Items(data).Slice(sourceDataStartIndex)));
-
-		internal void SetBytes(ReadOnlySpan<byte> bytes)
+		public void SetBytes(ReadOnlySpan<byte> bytes)
 		{
 			Span<byte> dst = NativeViews.Bytes(data);
 			bytes.Slice(0, Math.Min(bytes.Length, dst.Length)).CopyTo(dst);
 		}
 
-		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
+		// Once no longer readable, the pixels can't be read or written from the CPU, as the engine's.
+		public void Apply(bool makeNoLongerReadable)
 		{
 			if (makeNoLongerReadable)
 				readable = false;
 		}
 	}
 
-	public class Texture2D : PixelTexture
+	public class Texture2D : Texture
 	{
+		internal readonly PixelStore pixels = new PixelStore();
+
+		internal override PixelStore Pixels => pixels;
+
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear = false)
 		{
-			Allocate(width, height, 1, textureFormat, mipChain);
+			Allocate(width, height, textureFormat, mipChain);
 		}
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, int mipCount, bool linear)
 		{
-			Allocate(width, height, 1, textureFormat, mipCount != 1);
+			Allocate(width, height, textureFormat, mipCount != 1);
 		}
 
 		public Texture2D(int width, int height, GraphicsFormat format, TextureCreationFlags flags)
 		{
-			Allocate(width, height, 1, FormatOf(format), (flags & TextureCreationFlags.MipChain) != 0);
+			Allocate(width, height, PixelStore.FormatOf(format), (flags & TextureCreationFlags.MipChain) != 0);
 			graphicsFormat = format;
 		}
+
+		internal void Allocate(int w, int h, TextureFormat fmt, bool mipChain)
+		{
+			pixels.Allocate(w, h, 1, fmt);
+			width = w;
+			height = h;
+			mipmapCount = mipChain ? MipCount(w, h, 1) : 1;
+		}
+
+		public TextureFormat format => pixels.format;
+		public override bool isReadable => pixels.readable;
 
 		public void SetPixels(Color[] colors)
 		{
 			for (int i = 0; i < colors.Length && i < width * height; i++)
-				WritePixel(i, colors[i]);
+				pixels.WritePixel(i, colors[i]);
 		}
 
 		// A block of pixels, row by row from its lower left corner.
@@ -182,32 +189,38 @@ namespace UnityEngine
 		{
 			for (int by = 0; by < blockHeight; by++)
 				for (int bx = 0; bx < blockWidth; bx++)
-					WritePixel((y + by) * width + x + bx, colors[by * blockWidth + bx]);
+					pixels.WritePixel((y + by) * width + x + bx, colors[by * blockWidth + bx]);
 		}
 
 		public void SetPixels32(Color32[] colors)
 		{
 			for (int i = 0; i < colors.Length && i < width * height; i++)
-				WritePixel(i, colors[i]);
+				pixels.WritePixel(i, colors[i]);
 		}
 
 		public Color[] GetPixels()
 		{
 			var result = new Color[width * height];
 			for (int i = 0; i < result.Length; i++)
-				result[i] = ReadPixel(i);
+				result[i] = pixels.ReadPixel(i);
 			return result;
 		}
 
 		public Color32[] GetPixels32() => Array.ConvertAll(GetPixels(), c => (Color32)c);
 
-		public void LoadRawTextureData(byte[] bytes) => SetBytes(bytes);
+		public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => pixels.SetBytes(MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, sourceDataStartIndex, data.Length - sourceDataStartIndex)));
 
-		public void LoadRawTextureData(NativeArray<byte> bytes) => SetBytes(NativeViews.Bytes(bytes));
+		public void SetPixelData<T>(NativeArray<T> data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => pixels.SetBytes(MemoryMarshal.AsBytes(NativeViews.Items(data).Slice(sourceDataStartIndex)));
+
+		public void LoadRawTextureData(byte[] bytes) => pixels.SetBytes(bytes);
+
+		public void LoadRawTextureData(NativeArray<byte> bytes) => pixels.SetBytes(NativeViews.Bytes(bytes));
+
+		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) => pixels.Apply(makeNoLongerReadable);
 
 		public bool Resize(int width, int height)
 		{
-			Allocate(width, height, 1, format_, mipmapCount > 1);
+			Allocate(width, height, pixels.format, mipmapCount > 1);
 			return true;
 		}
 
@@ -224,26 +237,45 @@ namespace UnityEngine
 			for (int y = 0; y < (int)source.height; y++)
 				for (int x = 0; x < (int)source.width; x++)
 					if (destX + x < width && destY + y < height)
-						WritePixel((destY + y) * width + destX + x, Color.clear);
+						pixels.WritePixel((destY + y) * width + destX + x, Color.clear);
 		}
 	}
 
-	public sealed class Texture3D : PixelTexture
+	public sealed class Texture3D : Texture
 	{
+		readonly PixelStore pixels = new PixelStore();
+
+		internal override PixelStore Pixels => pixels;
+
 		public Texture3D(int width, int height, int depth, TextureFormat format, bool mipChain)
 		{
-			Allocate(width, height, depth, format, mipChain);
+			pixels.Allocate(width, height, depth, format);
+			this.width = width;
+			this.height = height;
+			mipmapCount = mipChain ? MipCount(width, height, depth) : 1;
 		}
 
-		public int depth => depth_;
+		public int depth => pixels.depth;
+		public override bool isReadable => pixels.readable;
+
+		public NativeArray<T> GetPixelData<T>(int mipLevel) where T : struct => pixels.View<T>(name);
+
+		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) => pixels.Apply(makeNoLongerReadable);
 	}
 
-	public sealed class Texture2DArray : PixelTexture
+	public sealed class Texture2DArray : Texture
 	{
+		readonly PixelStore pixels = new PixelStore();
+
+		internal override PixelStore Pixels => pixels;
+
 		public Texture2DArray(int width, int height, int depth, GraphicsFormat format, TextureCreationFlags flags)
 		{
-			Allocate(width, height, depth, FormatOf(format), (flags & TextureCreationFlags.MipChain) != 0);
+			pixels.Allocate(width, height, depth, PixelStore.FormatOf(format));
+			this.width = width;
+			this.height = height;
 			graphicsFormat = format;
+			mipmapCount = (flags & TextureCreationFlags.MipChain) != 0 ? MipCount(width, height, 1) : 1;
 		}
 
 		public Texture2DArray(int width, int height, int depth, GraphicsFormat format, TextureCreationFlags flags, int mipCount) : this(width, height, depth, format, flags)
@@ -251,7 +283,9 @@ namespace UnityEngine
 			mipmapCount = mipCount;
 		}
 
-		public int depth => depth_;
+		public int depth => pixels.depth;
+
+		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) => pixels.Apply(makeNoLongerReadable);
 	}
 
 	public sealed class Cubemap : Texture
