@@ -158,16 +158,6 @@ namespace UnityEngine
 		}
 
 		public void RemoveAllCommandBuffers() => commandBuffers.Clear();
-		public int commandBufferCount
-		{
-			get
-			{
-				int n = 0;
-				foreach (var list in commandBuffers.Values)
-					n += list.Count;
-				return n;
-			}
-		}
 
 		// Draws nothing, but runs the camera callbacks as a render does.
 		public void Render()

@@ -14,16 +14,6 @@ namespace UnityEngine
 		[field: SerializeField] public float range { get; set; } = 10f;
 		[field: SerializeField] public LightShadows shadows { get; set; }
 		[field: SerializeField] public int cullingMask { get; set; } = -1;
-		public int commandBufferCount
-		{
-			get
-			{
-				int n = 0;
-				foreach (var list in commandBuffers.Values)
-					n += list.Count;
-				return n;
-			}
-		}
 
 		public void AddCommandBuffer(LightEvent evt, CommandBuffer buffer)
 		{
@@ -56,9 +46,6 @@ namespace UnityEngine
 	public sealed class WindZone : Component
 	{
 		[field: SerializeField] public float windMain { get; set; } = 1f;
-		[field: SerializeField] public float windTurbulence { get; set; } = 1f;
-		[field: SerializeField] public float windPulseMagnitude { get; set; } = 0.5f;
-		[field: SerializeField] public float windPulseFrequency { get; set; } = 0.01f;
 	}
 
 	public sealed class RenderSettings : Object

@@ -195,8 +195,6 @@ namespace UnityEngine
 		[field: SerializeField] public bool loop { get; set; }
 		[field: SerializeField] public float startWidth { get; set; } = 1f;
 		[field: SerializeField] public float endWidth { get; set; } = 1f;
-		[field: SerializeField] public Color startColor { get; set; } = Color.white;
-		[field: SerializeField] public Color endColor { get; set; } = Color.white;
 
 		public void SetPosition(int index, Vector3 position) => points[index] = position;
 
@@ -222,7 +220,7 @@ namespace UnityEngine
 			mesh.vertices = vertices;
 			mesh.SetTriangles(triangles, 0);
 		}
-		public Vector3 GetPosition(int index) => points[index];
+
 
 		public void SetPositions(Vector3[] positions)
 		{
