@@ -13,7 +13,6 @@ using System;
 using System.Reflection;
 using Sirenix.Utilities;
 using UnityEngine.Serialization;
-using UnityEngine.UIElements;
 using Random = System.Random;
 
 [CreateAssetMenu(fileName = "NewFontAsset", menuName = "FOUNDRY/FontAsset")]

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.TextCore;
 using UnityEngine.TextCore.LowLevel;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Holds the font data that FontAsset loads by name from Resources; the asset must be named

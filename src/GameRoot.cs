@@ -12,7 +12,6 @@ using System.Runtime.ConstrainedExecution;
 using PDX;
 using MessagePack;
 using Unity.Collections;
-using UnityEngine.UIElements;
 using UnityEngine.Profiling;
 using static ExtensionMethods;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using AOT;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 public class LongChunk
 {

@@ -4,8 +4,6 @@ using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Serialization;
-using UnityEngine.UIElements;
-using UnityEngine.UIElements.Experimental;
 
 /// <summary>
 /// Groups meshes by vertex layout and index format so that compatible meshes share one batched

@@ -4,7 +4,6 @@ using System.Linq;
 using Unity.Collections;
 using Unity.Mathematics;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Handheld tool for linking pole-grid objects with high-voltage cables, for the local client
