@@ -73,6 +73,10 @@ namespace UnityEngine
 			w = 1f / w;
 			return new Vector3(x * w, y * w, z * w);
 		}
+		public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
+			m00 * point.x + m01 * point.y + m02 * point.z + m03,
+			m10 * point.x + m11 * point.y + m12 * point.z + m13,
+			m20 * point.x + m21 * point.y + m22 * point.z + m23);
 		public Vector3 MultiplyVector(Vector3 vector) => new Vector3(
 			m00 * vector.x + m01 * vector.y + m02 * vector.z,
 			m10 * vector.x + m11 * vector.y + m12 * vector.z,
@@ -127,6 +131,13 @@ namespace UnityEngine
 			Matrix4x4 r = default;
 			for (int i = 0; i < 16; i++) r[i] = inv[i] * det;
 			return r;
+		}
+		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+		{
+			Matrix4x4 m = identity;
+			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
+			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
+			return m;
 		}
 		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
