@@ -235,6 +235,15 @@ namespace UnityEngine
 			}
 		}
 
+		// A primitive is a mesh filter and renderer over a mesh named after its shape; no shape data is built.
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			var go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+			go.AddComponent<MeshRenderer>();
+			return go;
+		}
+
 		// Finders
 
 		public static GameObject Find(string name)

@@ -26,6 +26,8 @@ namespace UnityEngine
 	{
 		public static bool visible { get; set; } = true;
 		public static CursorLockMode lockState { get; set; }
+
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
 	}
 
 	public enum KeyCode
