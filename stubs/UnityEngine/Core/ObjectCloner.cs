@@ -118,22 +118,32 @@ namespace UnityEngine
 			return copy;
 		}
 
+		// the engine copies a field when it is public or [SerializeField], not readonly or [NonSerialized], and of a type it can serialize
 		static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
-			if (f.IsPublic) return true;
-			return f.IsDefined(typeof(SerializeField), true);
+			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
+			return IsSerializableType(f.FieldType, 0);
+		}
+
+		static bool IsSerializableType(Type t, int depth)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (depth > 0 && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))) return false;
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), depth + 1);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0], depth + 1);
+			return !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+				&& t.Namespace?.StartsWith("System") != true;
 		}
 
 		// copies the serialized fields of source into target, for every class from the concrete type down to stopAt
 		static void CopyFields(object source, object target, Dictionary<object, object> mapping, Type stopAt)
 		{
-			for (Type t = source.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType)
+			for (Type t = source.GetType(); t != null && t != stopAt && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f)) continue;
-					f.SetValue(target, CloneValue(f.GetValue(source), mapping, 0));
+					if (IsSerialized(f)) f.SetValue(target, CloneValue(f.GetValue(source), mapping, 0));
 				}
 			}
 		}
@@ -143,30 +153,33 @@ namespace UnityEngine
 			if (value == null) return null;
 			if (value is Object uo) return mapping.TryGetValue(uo, out object mapped) ? mapped : uo;
 			Type type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || value is string || depth > 16) return value;
+			if (type.IsPrimitive || type.IsEnum || value is string || depth > 10) return value;
 			if (value is Array array)
 			{
-				Type element = type.GetElementType();
-				if (element.IsPrimitive || element.IsEnum) return array.Clone();
-				var copy = Array.CreateInstance(element, array.Length);
+				var copy = Array.CreateInstance(type.GetElementType(), array.Length);
 				for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), mapping, depth + 1), i);
 				return copy;
 			}
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			if (value is IList list && type.IsGenericType)
 			{
-				var list = (IList)Activator.CreateInstance(type);
-				foreach (object item in (IList)value) list.Add(CloneValue(item, mapping, depth + 1));
-				return list;
-			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate) && type.Namespace?.StartsWith("System") != true)
-			{
-				object copy = RuntimeHelpers.GetUninitializedObject(type);
-				for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(copy, IsSerialized(f) ? CloneValue(f.GetValue(value), mapping, depth + 1) : f.GetValue(value));
+				var copy = (IList)Activator.CreateInstance(type);
+				foreach (object item in list) copy.Add(CloneValue(item, mapping, depth + 1));
 				return copy;
 			}
-			return value;
+			// a struct is copied whole (value is already a boxed copy); a serializable class is made fresh
+			object result = type.IsValueType ? value
+				: type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+				? RuntimeHelpers.GetUninitializedObject(type)
+				: Activator.CreateInstance(type, true);
+			CopyFieldsDeep(value, result, mapping, depth + 1);
+			return result;
+		}
+
+		static void CopyFieldsDeep(object source, object target, Dictionary<object, object> mapping, int depth)
+		{
+			for (Type t = source.GetType(); t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (IsSerialized(f)) f.SetValue(target, CloneValue(f.GetValue(source), mapping, depth));
 		}
 	}
 }
