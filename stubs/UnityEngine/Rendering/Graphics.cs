@@ -45,9 +45,10 @@ namespace UnityEngine
 
 		public static void CopyTexture(Texture src, int srcElement, int srcMip, Texture dst, int dstElement, int dstMip)
 		{
-			if (!(src is PixelTexture from) || !(dst is PixelTexture to) || srcMip != 0 || dstMip != 0)
+			PixelStore from = src.Pixels, to = dst.Pixels;
+			if (from == null || to == null || srcMip != 0 || dstMip != 0)
 				return;
-			int slice = PixelTexture.ByteCount(from.width, from.height, 1, from.format);
+			int slice = PixelStore.ByteCount(from.width, from.height, 1, from.format);
 			int srcStart = srcElement * slice, dstStart = dstElement * slice;
 			int n = Math.Min(slice, Math.Min(from.data.Length - srcStart, to.data.Length - dstStart));
 			if (n > 0)
@@ -102,9 +103,9 @@ namespace UnityEngine
 		{
 			if (positions.Length == 0)
 				return default;
-			var bounds = new Bounds(transform.MultiplyPoint3x4(positions[0]), Vector3.zero);
+			var bounds = new Bounds(transform.MultiplyPoint(positions[0]), Vector3.zero);
 			foreach (Vector3 p in positions)
-				bounds.Encapsulate(transform.MultiplyPoint3x4(p));
+				bounds.Encapsulate(transform.MultiplyPoint(p));
 			return bounds;
 		}
 	}

@@ -31,11 +31,11 @@ namespace UnityEngine
 					return new Bounds(transform.position, Vector3.zero);
 				Bounds local = filter.sharedMesh.bounds;
 				Matrix4x4 m = transform.localToWorldMatrix;
-				Bounds world = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
+				Bounds world = new Bounds(m.MultiplyPoint(local.center), Vector3.zero);
 				for (int i = 0; i < 8; i++)
 				{
 					Vector3 corner = local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-					world.Encapsulate(m.MultiplyPoint3x4(corner));
+					world.Encapsulate(m.MultiplyPoint(corner));
 				}
 				return world;
 			}
@@ -195,8 +195,6 @@ namespace UnityEngine
 		[field: SerializeField] public bool loop { get; set; }
 		[field: SerializeField] public float startWidth { get; set; } = 1f;
 		[field: SerializeField] public float endWidth { get; set; } = 1f;
-		[field: SerializeField] public Color startColor { get; set; } = Color.white;
-		[field: SerializeField] public Color endColor { get; set; } = Color.white;
 
 		public void SetPosition(int index, Vector3 position) => points[index] = position;
 
@@ -213,8 +211,8 @@ namespace UnityEngine
 				Vector3 side = Vector3.Cross(dir, Vector3.up).normalized;
 				float t = n > 1 ? (float)i / (n - 1) : 0f;
 				float halfWidth = (startWidth + (endWidth - startWidth) * t) * 0.5f;
-				vertices[i * 2] = toLocal.MultiplyPoint3x4(points[i] - side * halfWidth);
-				vertices[i * 2 + 1] = toLocal.MultiplyPoint3x4(points[i] + side * halfWidth);
+				vertices[i * 2] = toLocal.MultiplyPoint(points[i] - side * halfWidth);
+				vertices[i * 2 + 1] = toLocal.MultiplyPoint(points[i] + side * halfWidth);
 				if (i > 0)
 					triangles.AddRange(new[] { i * 2 - 2, i * 2, i * 2 - 1, i * 2 - 1, i * 2, i * 2 + 1 });
 			}
@@ -222,7 +220,7 @@ namespace UnityEngine
 			mesh.vertices = vertices;
 			mesh.SetTriangles(triangles, 0);
 		}
-		public Vector3 GetPosition(int index) => points[index];
+
 
 		public void SetPositions(Vector3[] positions)
 		{
