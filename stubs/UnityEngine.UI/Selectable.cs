@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 		public Color pressedColor;
 		public Color selectedColor;
 		public Color disabledColor;
-		public float colorMultiplier;
 		public float fadeDuration;
 
 		public static ColorBlock defaultColorBlock => new ColorBlock
@@ -23,7 +22,6 @@ namespace UnityEngine.UI
 			pressedColor = new Color32(200, 200, 200, 255),
 			selectedColor = new Color32(245, 245, 245, 255),
 			disabledColor = new Color32(200, 200, 200, 128),
-			colorMultiplier = 1f,
 			fadeDuration = 0.1f
 		};
 	}
