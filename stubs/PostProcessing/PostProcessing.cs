@@ -39,7 +39,6 @@ namespace UnityEngine.Rendering.PostProcessing
 	public class PostProcessEffectSettings : ScriptableObject
 	{
 		public bool active = true;
-		public BoolParameter enabled = new BoolParameter { value = false };
 	}
 
 	[Serializable]
@@ -81,8 +80,6 @@ namespace UnityEngine.Rendering.PostProcessing
 		public MaterialPropertyBlock properties { get; } = new MaterialPropertyBlock();
 		public Material material { get; }
 
-		public void EnableKeyword(string keyword) => material.EnableKeyword(keyword);
-		public void DisableKeyword(string keyword) => material.DisableKeyword(keyword);
 	}
 
 	public sealed class PropertySheetFactory
@@ -102,19 +99,15 @@ namespace UnityEngine.Rendering.PostProcessing
 
 	public sealed class PostProcessRenderContext
 	{
-		public Camera camera { get; set; }
 		public CommandBuffer command { get; set; }
 		public RenderTargetIdentifier source { get; set; }
 		public RenderTargetIdentifier destination { get; set; }
 		public PropertySheetFactory propertySheets { get; set; } = new PropertySheetFactory();
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public abstract class PostProcessEffectRenderer
 	{
 		public virtual void Init() { }
-		public virtual void Release() { }
 		public abstract void Render(PostProcessRenderContext context);
 	}
 

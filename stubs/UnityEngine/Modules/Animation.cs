@@ -66,17 +66,12 @@ namespace UnityEngine
 		T Get<T>(int id) => parameters.TryGetValue(id, out object v) && v is T t ? t : default;
 
 		public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
-		public void SetBool(int id, bool value) => parameters[id] = value;
 		public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
 		public void SetFloat(int id, float value) => parameters[id] = value;
-		public float GetFloat(string name) => Get<float>(StringToHash(name));
-		public float GetFloat(int id) => Get<float>(id);
 		public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
-		public void SetInteger(int id, int value) => parameters[id] = value;
 
 		// A trigger stays set: there is no state machine to consume it.
 		public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
-		public void SetTrigger(int id) => parameters[id] = true;
 
 		// Layers are named by the controller asset, which the stand-in has not got: a name gets the next index when first asked for.
 		public int GetLayerIndex(string layerName)
@@ -164,7 +159,6 @@ namespace UnityEngine.Animations
 	public struct ConstraintSource
 	{
 		[field: SerializeField] public Transform sourceTransform { get; set; }
-		[field: SerializeField] public float weight { get; set; }
 	}
 
 	public sealed class AimConstraint : Behaviour

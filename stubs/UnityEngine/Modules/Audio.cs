@@ -64,20 +64,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool GetData(float[] destination, int offsetSamples)
-		{
-			int start = offsetSamples * channels;
-			if (start < 0 || start > data.Length)
-				return false;
-			Array.Copy(data, start, destination, 0, Math.Min(destination.Length, data.Length - start));
-			return true;
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -91,13 +82,10 @@ namespace UnityEngine
 		[field: SerializeField] public float volume { get; set; } = 1f;
 		[field: SerializeField] public float pitch { get; set; } = 1f;
 		[field: SerializeField] public bool loop { get; set; }
-		[field: SerializeField] public bool mute { get; set; }
 		[field: SerializeField] public bool playOnAwake { get; set; } = true;
 		[field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
 		[field: SerializeField] public float spatialBlend { get; set; }
 		[field: SerializeField] public float maxDistance { get; set; } = 500f;
-		[field: SerializeField] public float spread { get; set; }
-		[field: SerializeField] public int priority { get; set; } = 128;
 		[field: SerializeField] public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
 		float elapsed => playedBefore + (playing != null && !paused ? (Time.time - startedAt) * Math.Abs(pitch) : 0f);
@@ -183,7 +171,6 @@ namespace UnityEngine.Audio
 			return true;
 		}
 
-		public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
 
 		// The groups are kept in the mixer's asset, which the stand-in does not read: none is found.
 		public AudioMixerGroup[] FindMatchingGroups(string subPath) => new AudioMixerGroup[0];

@@ -5,12 +5,6 @@ namespace UnityEngine
 {
 	public class Font : Object
 	{
-		public Font() { }
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	public sealed class GUIStyle

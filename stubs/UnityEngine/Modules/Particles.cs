@@ -38,12 +38,9 @@ namespace UnityEngine
 		sealed class Data
 		{
 			public float duration = 5f;
-			public bool loop = true;
 			public MinMaxCurve startLifetime = 5f;
 			public float startSizeMultiplier = 1f;
 			public MinMaxGradient startColor = Color.white;
-			public int maxParticles = 1000;
-			public bool emissionEnabled = true;
 			public MinMaxCurve rateOverTime = 10f;
 			public MinMaxCurve rateOverDistance = 0f;
 			public bool collisionEnabled;
@@ -57,7 +54,6 @@ namespace UnityEngine
 
 		public bool isPlaying => playing && !paused;
 		public bool isEmitting => emitting;
-		public bool isPaused => paused;
 		public int particleCount { get; private set; }
 		public float time { get; set; }
 
@@ -93,19 +89,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-				ps.paused = true;
-		}
 
-		public void Clear(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in Systems(withChildren))
-				ps.particleCount = 0;
-		}
 
-		public void Emit(int count) => particleCount = Math.Min(data.maxParticles, particleCount + count);
 
 		public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
 		{
@@ -123,7 +108,6 @@ namespace UnityEngine
 			}
 
 			public float duration { get => data.duration; set => data.duration = value; }
-			public bool loop { get => data.loop; set => data.loop = value; }
 			public MinMaxCurve startLifetime { get => data.startLifetime; set => data.startLifetime = value; }
 			public float startSizeMultiplier { get => data.startSizeMultiplier; set => data.startSizeMultiplier = value; }
 			public MinMaxGradient startColor { get => data.startColor; set => data.startColor = value; }
@@ -138,7 +122,6 @@ namespace UnityEngine
 				this.data = (Data)data;
 			}
 
-			public bool enabled { get => data.emissionEnabled; set => data.emissionEnabled = value; }
 			public MinMaxCurve rateOverTime { get => data.rateOverTime; set => data.rateOverTime = value; }
 			public float rateOverTimeMultiplier { get => data.rateOverTime.constant; set => data.rateOverTime.constant = value; }
 			public MinMaxCurve rateOverDistance { get => data.rateOverDistance; set => data.rateOverDistance = value; }

@@ -10,7 +10,6 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] received = new byte[0];
 
-		public byte[] data => received;
 		public string text => System.Text.Encoding.UTF8.GetString(received);
 
 		public void Dispose() { }
@@ -65,18 +64,10 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequest() { }
 
-		public UnityWebRequest(string url)
+		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 		{
 			this.url = url;
-		}
-
-		public UnityWebRequest(string url, string method) : this(url)
-		{
 			this.method = method;
-		}
-
-		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-		{
 			this.downloadHandler = downloadHandler;
 			this.uploadHandler = uploadHandler;
 		}
@@ -91,7 +82,6 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public Result result { get; private set; } = Result.InProgress;
 		public string error { get; private set; }
-		public bool isDone => result != Result.InProgress;
 
 		public void SetRequestHeader(string name, string value) => headers[name] = value;
 

@@ -33,15 +33,6 @@ namespace UnityEngine
 		// The camera that is rendering now: only while Render runs.
 		public static Camera current { get; private set; }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				cameras.RemoveAll(c => c == null);
-				return cameras.FindAll(c => c.isActiveAndEnabled).ToArray();
-			}
-		}
-
 		readonly Dictionary<CameraEvent, List<CommandBuffer>> commandBuffers = new Dictionary<CameraEvent, List<CommandBuffer>>();
 		Matrix4x4? customProjection;
 

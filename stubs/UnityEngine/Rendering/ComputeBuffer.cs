@@ -57,8 +57,6 @@ namespace UnityEngine
 
 		public int count => store.count;
 		public int stride => store.stride;
-		public string name { get; set; }
-		public bool IsValid() => store != null;
 
 		public void SetData(Array data) => SetData(data, 0, 0, data.Length);
 
@@ -148,16 +146,9 @@ namespace UnityEngine
 		public Target target { get; }
 		public int count => store.count;
 		public int stride => store.stride;
-		public string name { get; set; }
-		public bool IsValid() => store != null;
 
 		public void SetData(Array data) => ComputeBuffer.SetArray(store, data, 0, 0, data.Length);
 		public void SetData(Array data, int managedBufferStartIndex, int graphicsBufferStartIndex, int count) => ComputeBuffer.SetArray(store, data, managedBufferStartIndex, graphicsBufferStartIndex, count);
-		public void SetData<T>(List<T> data) where T : struct => store.Write<T>(CollectionsMarshal.AsSpan(data), 0);
-		public void SetData<T>(NativeArray<T> data) where T : struct => store.Write<T>(NativeViews.Items(data), 0);
-		public void SetData<T>(NativeArray<T> data, int nativeBufferStartIndex, int graphicsBufferStartIndex, int count) where T : struct => store.Write<T>(NativeViews.Items(data).Slice(nativeBufferStartIndex, count), graphicsBufferStartIndex);
-		public void GetData(Array data) => ComputeBuffer.GetArray(store, data, 0, 0, data.Length);
-		public void GetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count) => ComputeBuffer.GetArray(store, data, managedBufferStartIndex, computeBufferStartIndex, count);
 
 		public void Release()
 		{
@@ -187,33 +178,15 @@ namespace UnityEngine
 
 
 		public void SetBuffer(int kernelIndex, int nameID, ComputeBuffer buffer) => values.Set(nameID, buffer);
-		public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) => values.Set(Shader.PropertyToID(name), buffer);
 		public void SetBuffer(int kernelIndex, int nameID, GraphicsBuffer buffer) => values.Set(nameID, buffer);
-		public void SetBuffer(int kernelIndex, string name, GraphicsBuffer buffer) => values.Set(Shader.PropertyToID(name), buffer);
 		public void SetConstantBuffer(int nameID, ComputeBuffer buffer, int offset, int size) => values.Set(nameID, buffer);
-		public void SetConstantBuffer(string name, ComputeBuffer buffer, int offset, int size) => values.Set(Shader.PropertyToID(name), buffer);
-		public void SetTexture(int kernelIndex, int nameID, Texture texture) => values.Set(nameID, texture);
-		public void SetTexture(int kernelIndex, string name, Texture texture) => values.Set(Shader.PropertyToID(name), texture);
-		public void SetTexture(int kernelIndex, int nameID, Texture texture, int mipLevel) => values.Set(nameID, texture);
-		public void SetFloat(int nameID, float val) => values.Set(nameID, val);
-		public void SetFloat(string name, float val) => values.Set(Shader.PropertyToID(name), val);
 		public void SetInt(int nameID, int val) => values.Set(nameID, val);
-		public void SetInt(string name, int val) => values.Set(Shader.PropertyToID(name), val);
-		public void SetBool(int nameID, bool val) => values.Set(nameID, val);
-		public void SetBool(string name, bool val) => values.Set(Shader.PropertyToID(name), val);
-		public void SetVector(int nameID, Vector4 val) => values.Set(nameID, val);
-		public void SetVector(string name, Vector4 val) => values.Set(Shader.PropertyToID(name), val);
-		public void SetVectorArray(int nameID, Vector4[] val) => values.Set(nameID, val);
-		public void SetMatrix(int nameID, Matrix4x4 val) => values.Set(nameID, val);
-		public void SetMatrix(string name, Matrix4x4 val) => values.Set(Shader.PropertyToID(name), val);
 		public void EnableKeyword(string keyword)
 		{
 			if (!keywords.Contains(keyword))
 				keywords.Add(keyword);
 		}
 
-		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
 		public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
 	}

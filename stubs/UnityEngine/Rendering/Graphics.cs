@@ -9,14 +9,6 @@ namespace UnityEngine
 {
 	public struct RenderParams
 	{
-		public RenderParams(Material mat)
-		{
-			this = default;
-			material = mat;
-			receiveShadows = true;
-			shadowCastingMode = ShadowCastingMode.On;
-		}
-
 		public Material material { get; set; }
 		public Camera camera { get; set; }
 		public int layer { get; set; }
@@ -73,12 +65,6 @@ namespace UnityEngine
 
 		public static void CalculateFrustumPlanes(Camera camera, Plane[] planes) => CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix, planes);
 
-		public static Plane[] CalculateFrustumPlanes(Matrix4x4 worldToProjectionMatrix)
-		{
-			var planes = new Plane[6];
-			CalculateFrustumPlanes(worldToProjectionMatrix, planes);
-			return planes;
-		}
 
 		// Left, right, bottom, top, near, far: the rows of the matrix added to and taken from its last row.
 		public static void CalculateFrustumPlanes(Matrix4x4 m, Plane[] planes)

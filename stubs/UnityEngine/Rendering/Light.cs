@@ -13,7 +13,6 @@ namespace UnityEngine
 		[field: SerializeField] public float intensity { get; set; } = 1f;
 		[field: SerializeField] public float range { get; set; } = 10f;
 		[field: SerializeField] public LightShadows shadows { get; set; }
-		[field: SerializeField] public int cullingMask { get; set; } = -1;
 
 		public void AddCommandBuffer(LightEvent evt, CommandBuffer buffer)
 		{
@@ -35,11 +34,6 @@ namespace UnityEngine
 
 	public sealed class ReflectionProbe : Behaviour
 	{
-		[field: SerializeField] public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
-		[field: SerializeField] public float intensity { get; set; } = 1f;
-		[field: SerializeField] public int resolution { get; set; } = 128;
-		[field: SerializeField] public Texture texture { get; set; }
-		[field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
 		[field: SerializeField] public float farClipPlane { get; set; } = 1000f;
 	}
 
@@ -50,7 +44,6 @@ namespace UnityEngine
 
 	public sealed class RenderSettings : Object
 	{
-		public static bool fog { get; set; }
 		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
 		public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static float fogDensity { get; set; } = 0.01f;
@@ -61,7 +54,6 @@ namespace UnityEngine
 		public static Color ambientEquatorColor { get; set; }
 		public static Color ambientGroundColor { get; set; }
 		public static Material skybox { get; set; }
-		public static Light sun { get; set; }
 	}
 
 	public sealed class QualitySettings : Object

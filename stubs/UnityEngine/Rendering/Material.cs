@@ -46,27 +46,19 @@ namespace UnityEngine
 
 		public static void SetGlobalFloat(int id, float v) => globals.Set(id, v);
 		public static void SetGlobalFloat(string name, float v) => globals.Set(PropertyToID(name), v);
-		public static void SetGlobalInt(int id, int v) => globals.Set(id, (float)v);
 		public static void SetGlobalInt(string name, int v) => globals.Set(PropertyToID(name), (float)v);
 		public static void SetGlobalColor(int id, Color v) => globals.Set(id, v);
 		public static void SetGlobalColor(string name, Color v) => globals.Set(PropertyToID(name), v);
 		public static void SetGlobalVector(int id, Vector4 v) => globals.Set(id, v);
 		public static void SetGlobalVector(string name, Vector4 v) => globals.Set(PropertyToID(name), v);
-		public static void SetGlobalVectorArray(int id, Vector4[] v) => globals.Set(id, v);
 		public static void SetGlobalVectorArray(string name, Vector4[] v) => globals.Set(PropertyToID(name), v);
-		public static void SetGlobalMatrix(int id, Matrix4x4 v) => globals.Set(id, v);
 		public static void SetGlobalMatrix(string name, Matrix4x4 v) => globals.Set(PropertyToID(name), v);
 		public static void SetGlobalTexture(int id, Texture v) => globals.Set(id, v);
 		public static void SetGlobalTexture(string name, Texture v) => globals.Set(PropertyToID(name), v);
-		public static float GetGlobalFloat(int id) => globals.Get<float>(id);
 		public static float GetGlobalFloat(string name) => globals.Get<float>(PropertyToID(name));
-		public static Vector4 GetGlobalVector(int id) => globals.Get<Vector4>(id);
 		public static Vector4 GetGlobalVector(string name) => globals.Get<Vector4>(PropertyToID(name));
 		public static Texture GetGlobalTexture(int id) => globals.Get<Texture>(id);
-		public static Texture GetGlobalTexture(string name) => globals.Get<Texture>(PropertyToID(name));
 		public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
-		public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
-		public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
 		public static void SetKeyword(in GlobalKeyword keyword, bool value)
 		{
 			if (value) globalKeywords.Add(keyword.name);
@@ -167,30 +159,16 @@ namespace UnityEngine
 		public void SetFloat(int id, float v) => values.Set(id, v);
 		public void SetFloat(string name, float v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetInt(int id, int v) => values.Set(id, (float)v);
-		public void SetInt(string name, int v) => values.Set(Shader.PropertyToID(name), (float)v);
-		public void SetInteger(int id, int v) => values.Set(id, v);
-		public void SetInteger(string name, int v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetColor(int id, Color v) => values.Set(id, v);
 		public void SetColor(string name, Color v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetVector(int id, Vector4 v) => values.Set(id, v);
 		public void SetVector(string name, Vector4 v) => values.Set(Shader.PropertyToID(name), v);
-		public void SetMatrix(int id, Matrix4x4 v) => values.Set(id, v);
-		public void SetMatrix(string name, Matrix4x4 v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetTexture(int id, Texture v) => values.Set(id, v);
 		public void SetTexture(string name, Texture v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetBuffer(int id, ComputeBuffer v) => values.Set(id, v);
-		public void SetBuffer(string name, ComputeBuffer v) => values.Set(Shader.PropertyToID(name), v);
-		public void SetBuffer(int id, GraphicsBuffer v) => values.Set(id, v);
-		public void SetBuffer(string name, GraphicsBuffer v) => values.Set(Shader.PropertyToID(name), v);
 		public void SetConstantBuffer(int id, ComputeBuffer v, int offset, int size) => values.Set(id, v);
-		public void SetConstantBuffer(string name, ComputeBuffer v, int offset, int size) => values.Set(Shader.PropertyToID(name), v);
-		public float GetFloat(int id) => values.Get<float>(id);
 		public float GetFloat(string name) => values.Get<float>(Shader.PropertyToID(name));
-		public int GetInt(int id) => values.Get<int>(id);
-		public int GetInt(string name) => values.Get<int>(Shader.PropertyToID(name));
-		public Color GetColor(int id) => values.Get<Color>(id);
 		public Color GetColor(string name) => values.Get<Color>(Shader.PropertyToID(name));
-		public Vector4 GetVector(int id) => values.Get<Vector4>(id);
 		public Vector4 GetVector(string name) => values.Get<Vector4>(Shader.PropertyToID(name));
 		public Texture GetTexture(int id) => values.Get<Texture>(id);
 		public Texture GetTexture(string name) => values.Get<Texture>(Shader.PropertyToID(name));
@@ -207,8 +185,6 @@ namespace UnityEngine
 
 		public int[] GetTexturePropertyNameIDs() => values.IdsOf<Texture>();
 		public bool HasTexture(int id) => values.Get<Texture>(id) != null;
-		public bool HasTexture(string name) => HasTexture(Shader.PropertyToID(name));
-		public bool HasProperty(int id) => values.Has(id);
 		public bool HasProperty(string name) => values.Has(Shader.PropertyToID(name));
 		public void EnableKeyword(string keyword)
 		{
@@ -225,8 +201,6 @@ namespace UnityEngine
 	{
 		internal readonly PropertyValues values = new PropertyValues();
 
-		public bool isEmpty => values.Count == 0;
-
 		void Set(int id, object v) => values.Set(id, v);
 
 		public void Clear() => values.Clear();
@@ -238,20 +212,12 @@ namespace UnityEngine
 		public void SetColor(string name, Color v) => Set(Shader.PropertyToID(name), v);
 		public void SetVector(int id, Vector4 v) => Set(id, v);
 		public void SetVector(string name, Vector4 v) => Set(Shader.PropertyToID(name), v);
-		public void SetMatrix(int id, Matrix4x4 v) => Set(id, v);
-		public void SetMatrix(string name, Matrix4x4 v) => Set(Shader.PropertyToID(name), v);
 		public void SetTexture(int id, Texture v) => Set(id, v);
 		public void SetTexture(string name, Texture v) => Set(Shader.PropertyToID(name), v);
+		public void SetMatrix(string name, Matrix4x4 v) => Set(Shader.PropertyToID(name), v);
 		public void SetBuffer(int id, ComputeBuffer v) => Set(id, v);
 		public void SetBuffer(string name, ComputeBuffer v) => Set(Shader.PropertyToID(name), v);
-		public void SetBuffer(int id, GraphicsBuffer v) => Set(id, v);
-		public void SetBuffer(string name, GraphicsBuffer v) => Set(Shader.PropertyToID(name), v);
 		public void SetConstantBuffer(int id, ComputeBuffer v, int offset, int size) => Set(id, v);
-		public void SetConstantBuffer(string name, ComputeBuffer v, int offset, int size) => Set(Shader.PropertyToID(name), v);
-		public float GetFloat(int id) => values.Get<float>(id);
-		public float GetFloat(string name) => values.Get<float>(Shader.PropertyToID(name));
-		public Color GetColor(int id) => values.Get<Color>(id);
-		public Texture GetTexture(int id) => values.Get<Texture>(id);
 	}
 }
 

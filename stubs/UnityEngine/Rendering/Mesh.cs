@@ -299,12 +299,6 @@ namespace UnityEngine
 			set => store.WriteAttribute(VertexAttribute.Tangent, 4, value);
 		}
 
-		public Vector2[] uv
-		{
-			get => Array.ConvertAll(store.ReadAttribute(VertexAttribute.TexCoord0, out _) ?? new Vector4[0], x => new Vector2(x.x, x.y));
-			set => store.WriteAttribute(VertexAttribute.TexCoord0, 2, FromVector2(value));
-		}
-
 		public Color[] colors
 		{
 			get => Array.ConvertAll(store.ReadAttribute(VertexAttribute.Color, out _) ?? new Vector4[0], x => (Color)x);
@@ -323,7 +317,6 @@ namespace UnityEngine
 			set => SetTriangles(value, 0);
 		}
 
-		public void SetVertices(List<Vector3> inVertices) => store.WriteAttribute(VertexAttribute.Position, 3, FromVector3(inVertices));
 		public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
 		public void SetNormals(List<Vector3> inNormals) => store.WriteAttribute(VertexAttribute.Normal, 3, FromVector3(inNormals));
 		public void SetNormals(Vector3[] inNormals) => normals = inNormals;
@@ -332,14 +325,8 @@ namespace UnityEngine
 			result.Clear();
 			result.AddRange(normals);
 		}
-		public void SetTangents(List<Vector4> inTangents) => store.WriteAttribute(VertexAttribute.Tangent, 4, inTangents.ToArray());
 		public void SetTangents(Vector4[] inTangents) => tangents = inTangents;
-		public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
 		public void SetColors(Color[] inColors) => colors = inColors;
-		public void SetColors(List<Color32> inColors) => colors32 = inColors.ToArray();
-		public void SetUVs(int channel, List<Vector2> uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 2, FromVector2(uvs));
-		public void SetUVs(int channel, List<Vector3> uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 3, FromVector3(uvs));
-		public void SetUVs(int channel, List<Vector4> uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 4, uvs.ToArray());
 		public void SetUVs(int channel, Vector2[] uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 2, FromVector2(uvs));
 		public void SetUVs(int channel, Vector3[] uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 3, FromVector3(uvs));
 		public void SetUVs(int channel, Vector4[] uvs) => store.WriteAttribute(VertexAttribute.TexCoord0 + channel, 4, uvs);
@@ -418,9 +405,7 @@ namespace UnityEngine
 		public void SetTriangles(int[] triangles, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(triangles, MeshTopology.Triangles, submesh, calculateBounds, baseVertex);
 		public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(triangles, MeshTopology.Triangles, submesh, calculateBounds, baseVertex);
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(indices, topology, submesh, calculateBounds, baseVertex);
-		public void SetIndices(List<int> indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(indices, topology, submesh, calculateBounds, baseVertex);
 		public void SetIndices(ushort[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(Array.ConvertAll(indices, i => (int)i), topology, submesh, calculateBounds, baseVertex);
-		public void SetIndices(List<ushort> indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(indices.ConvertAll(i => (int)i), topology, submesh, calculateBounds, baseVertex);
 
 		public int[] GetIndices(int submesh) => ReadIndices(store.subMeshes[submesh].indexStart, store.subMeshes[submesh].indexCount);
 		public uint GetIndexCount(int submesh) => (uint)store.subMeshes[submesh].indexCount;
@@ -434,9 +419,7 @@ namespace UnityEngine
 				RecalculateBounds();
 		}
 
-		public void SetVertexBufferParams(int vertexCount, params VertexAttributeDescriptor[] attributes) => store.SetVertexBufferParams(vertexCount, attributes);
 
-		public void SetIndexBufferParams(int indexCount, IndexFormat format) => store.SetIndexBufferParams(indexCount, format);
 
 		public void RecalculateBounds()
 		{
@@ -491,8 +474,6 @@ namespace UnityEngine
 		{
 			internal MeshStore store;
 
-			public int vertexCount => store.vertexCount;
-			public IndexFormat indexFormat => store.indexFormat;
 			public int subMeshCount
 			{
 				get => store.subMeshes.Count;
@@ -509,7 +490,6 @@ namespace UnityEngine
 			public void SetIndexBufferParams(int indexCount, IndexFormat format) => store.SetIndexBufferParams(indexCount, format);
 			public NativeArray<T> GetVertexData<T>(int stream = 0) where T : struct => store.View<T>(store.streams[stream]);
 			public NativeArray<T> GetIndexData<T>() where T : struct => store.View<T>(store.indices);
-			public SubMeshDescriptor GetSubMesh(int index) => store.subMeshes[index];
 			public void SetSubMesh(int index, SubMeshDescriptor desc, MeshUpdateFlags flags = MeshUpdateFlags.Default) => store.subMeshes[index] = desc;
 		}
 
@@ -561,6 +541,5 @@ namespace UnityEngine
 			data.Dispose();
 		}
 
-		public static void ApplyAndDisposeWritableMeshData(MeshDataArray data, List<Mesh> meshes, MeshUpdateFlags flags = MeshUpdateFlags.Default) => ApplyAndDisposeWritableMeshData(data, meshes.ToArray(), flags);
 	}
 }

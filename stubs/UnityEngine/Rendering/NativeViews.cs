@@ -27,11 +27,5 @@ namespace UnityEngine
 
 		public static NativeArray<T> View<T>(NativeArray<byte> bytes) where T : struct => View<T>(bytes, 0, bytes.Length / UnsafeUtility.SizeOf<T>());
 
-		public static NativeArray<byte> Copy(ReadOnlySpan<byte> source)
-		{
-			var copy = Allocate(source.Length);
-			source.CopyTo(Bytes(copy));
-			return copy;
-		}
 	}
 }

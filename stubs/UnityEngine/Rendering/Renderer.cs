@@ -13,14 +13,10 @@ namespace UnityEngine
 		[SerializeField] bool rendererEnabled = true;
 
 		public bool enabled { get => rendererEnabled; set => rendererEnabled = value; }
-		public bool isVisible => rendererEnabled && gameObject != null && gameObject.activeInHierarchy;
 		[field: SerializeField] public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		[field: SerializeField] public bool receiveShadows { get; set; } = true;
 		[field: SerializeField] public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-		[field: SerializeField] public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-		[field: SerializeField] public int sortingOrder { get; set; }
 		public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
-		public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
 
 		public virtual Bounds bounds
 		{
@@ -109,7 +105,6 @@ namespace UnityEngine
 			block.values.CopyFrom(properties.values);
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
 
 		public void GetPropertyBlock(MaterialPropertyBlock dest)
 		{
@@ -118,7 +113,6 @@ namespace UnityEngine
 				dest.values.CopyFrom(block.values);
 		}
 
-		public void GetPropertyBlock(MaterialPropertyBlock dest, int materialIndex) => GetPropertyBlock(dest);
 
 		public bool HasPropertyBlock() => block != null;
 	}
@@ -168,18 +162,12 @@ namespace UnityEngine
 	{
 		[field: SerializeField] public Mesh sharedMesh { get; set; }
 
-		public void BakeMesh(Mesh mesh)
-		{
-			if (sharedMesh != null)
-				sharedMesh.store.CopyTo(mesh.store);
-		}
 	}
 
 	public sealed class SpriteRenderer : Renderer
 	{
 		[field: SerializeField] public Sprite sprite { get; set; }
 		[field: SerializeField] public Color color { get; set; } = Color.white;
-		[field: SerializeField] public Vector2 size { get; set; }
 	}
 
 	public sealed class LineRenderer : Renderer
@@ -192,7 +180,6 @@ namespace UnityEngine
 			set => Array.Resize(ref points, value);
 		}
 
-		[field: SerializeField] public bool loop { get; set; }
 		[field: SerializeField] public float startWidth { get; set; } = 1f;
 		[field: SerializeField] public float endWidth { get; set; } = 1f;
 
@@ -236,18 +223,12 @@ namespace UnityEngine
 		public float screenRelativeTransitionHeight;
 		public Renderer[] renderers;
 
-		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
-		{
-			this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-			this.renderers = renderers;
-		}
 	}
 
 	public class LODGroup : Component
 	{
 		[SerializeField] LOD[] lods = new LOD[0];
 
-		[field: SerializeField] public bool enabled { get; set; } = true;
 		public int lodCount => lods.Length;
 		[field: SerializeField] public Vector3 localReferencePoint { get; set; }
 		[field: SerializeField] public float size { get; set; } = 1f;

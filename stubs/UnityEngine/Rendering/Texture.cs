@@ -27,7 +27,6 @@ namespace UnityEngine
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 		public int anisoLevel { get; set; } = 1;
-		public virtual bool isReadable => true;
 
 		// The pixels of the textures that hold some on the CPU.
 		internal virtual PixelStore Pixels => null;
@@ -161,12 +160,6 @@ namespace UnityEngine
 			Allocate(width, height, textureFormat, mipCount != 1);
 		}
 
-		public Texture2D(int width, int height, GraphicsFormat format, TextureCreationFlags flags)
-		{
-			Allocate(width, height, PixelStore.FormatOf(format), (flags & TextureCreationFlags.MipChain) != 0);
-			graphicsFormat = format;
-		}
-
 		internal void Allocate(int w, int h, TextureFormat fmt, bool mipChain)
 		{
 			pixels.Allocate(w, h, 1, fmt);
@@ -176,7 +169,6 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format => pixels.format;
-		public override bool isReadable => pixels.readable;
 
 		public void SetPixels(Color[] colors)
 		{
@@ -210,19 +202,12 @@ namespace UnityEngine
 
 		public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => pixels.SetBytes(MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, sourceDataStartIndex, data.Length - sourceDataStartIndex)));
 
-		public void SetPixelData<T>(NativeArray<T> data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => pixels.SetBytes(MemoryMarshal.AsBytes(NativeViews.Items(data).Slice(sourceDataStartIndex)));
 
 		public void LoadRawTextureData(byte[] bytes) => pixels.SetBytes(bytes);
 
-		public void LoadRawTextureData(NativeArray<byte> bytes) => pixels.SetBytes(NativeViews.Bytes(bytes));
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) => pixels.Apply(makeNoLongerReadable);
 
-		public bool Resize(int width, int height)
-		{
-			Allocate(width, height, pixels.format, mipmapCount > 1);
-			return true;
-		}
 
 		// Mip streaming: the level asked for is kept; every level is always there.
 		public bool streamingMipmaps => false;
@@ -255,8 +240,6 @@ namespace UnityEngine
 			mipmapCount = mipChain ? MipCount(width, height, depth) : 1;
 		}
 
-		public int depth => pixels.depth;
-		public override bool isReadable => pixels.readable;
 
 		public NativeArray<T> GetPixelData<T>(int mipLevel) where T : struct => pixels.View<T>(name);
 
@@ -283,7 +266,6 @@ namespace UnityEngine
 			mipmapCount = mipCount;
 		}
 
-		public int depth => pixels.depth;
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) => pixels.Apply(makeNoLongerReadable);
 	}
