@@ -200,6 +200,8 @@ namespace UnityEngine
 
 		public Color32[] GetPixels32() => Array.ConvertAll(GetPixels(), c => (Color32)c);
 
+		public NativeArray<T> GetPixelData<T>(int mipLevel) where T : struct => pixels.View<T>(name);
+
 		public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct => pixels.SetBytes(MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, sourceDataStartIndex, data.Length - sourceDataStartIndex)));
 
 
