@@ -31,7 +31,6 @@ namespace UnityEngine
 	public sealed class AnimationEvent
 	{
 		public int intParameter { get; set; }
-		public float time { get; set; }
 		public AnimatorClipInfo animatorClipInfo { get; internal set; }
 	}
 

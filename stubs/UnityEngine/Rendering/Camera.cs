@@ -148,7 +148,6 @@ namespace UnityEngine
 				list.Remove(buffer);
 		}
 
-		public void RemoveAllCommandBuffers() => commandBuffers.Clear();
 
 		// Draws nothing, but runs the camera callbacks as a render does.
 		public void Render()
@@ -167,24 +166,5 @@ namespace UnityEngine
 			}
 		}
 
-		public void CopyFrom(Camera other)
-		{
-			fieldOfView = other.fieldOfView;
-			nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic;
-			orthographicSize = other.orthographicSize;
-			depth = other.depth;
-			cullingMask = other.cullingMask;
-			backgroundColor = other.backgroundColor;
-			targetTexture = other.targetTexture;
-			rect = other.rect;
-			customProjection = other.customProjection;
-			if (other.transform != null && transform != null)
-			{
-				transform.position = other.transform.position;
-				transform.rotation = other.transform.rotation;
-			}
-		}
 	}
 }

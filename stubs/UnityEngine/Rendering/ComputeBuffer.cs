@@ -60,13 +60,10 @@ namespace UnityEngine
 
 		public void SetData(Array data) => SetData(data, 0, 0, data.Length);
 
-		public void SetData<T>(List<T> data) where T : struct => store.Write<T>(CollectionsMarshal.AsSpan(data), 0);
 
-		public void SetData<T>(NativeArray<T> data) where T : struct => store.Write<T>(NativeViews.Items(data), 0);
 
 		public void SetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count) => SetArray(store, data, managedBufferStartIndex, computeBufferStartIndex, count);
 
-		public void SetData<T>(List<T> data, int managedBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => store.Write<T>(CollectionsMarshal.AsSpan(data).Slice(managedBufferStartIndex, count), computeBufferStartIndex);
 
 		public void SetData<T>(NativeArray<T> data, int nativeBufferStartIndex, int computeBufferStartIndex, int count) where T : struct => store.Write<T>(NativeViews.Items(data).Slice(nativeBufferStartIndex, count), computeBufferStartIndex);
 
@@ -74,9 +71,7 @@ namespace UnityEngine
 
 		public void GetData(Array data, int managedBufferStartIndex, int computeBufferStartIndex, int count) => GetArray(store, data, managedBufferStartIndex, computeBufferStartIndex, count);
 
-		public NativeArray<T> BeginWrite<T>(int computeBufferStartIndex, int count) where T : struct => NativeViews.View<T>(store.bytes, computeBufferStartIndex * Unsafe.SizeOf<T>(), count);
 
-		public void EndWrite<T>(int countWritten) where T : struct { }
 
 		public void Release()
 		{

@@ -305,11 +305,6 @@ namespace UnityEngine
 			set => store.WriteAttribute(VertexAttribute.Color, 4, Array.ConvertAll(value, x => (Vector4)x));
 		}
 
-		public Color32[] colors32
-		{
-			get => Array.ConvertAll(colors, x => (Color32)x);
-			set => colors = Array.ConvertAll(value, x => (Color)x);
-		}
 
 		public int[] triangles
 		{

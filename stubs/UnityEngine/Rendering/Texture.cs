@@ -280,8 +280,6 @@ namespace UnityEngine
 	{
 		public static RenderTexture active { get; set; }
 
-		bool created;
-
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
 		{
 			this.width = width;
@@ -301,8 +299,7 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 
-		public bool Create() => created = true;
-		public bool IsCreated() => created;
-		public void Release() => created = false;
+		// There is no GPU: the texture is there as soon as it is made.
+		public bool Create() => true;
 	}
 }
