@@ -33,15 +33,6 @@ namespace UnityEngine
 		// The camera that is rendering now: only while Render runs.
 		public static Camera current { get; private set; }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				cameras.RemoveAll(c => c == null);
-				return cameras.FindAll(c => c.isActiveAndEnabled).ToArray();
-			}
-		}
-
 		readonly Dictionary<CameraEvent, List<CommandBuffer>> commandBuffers = new Dictionary<CameraEvent, List<CommandBuffer>>();
 		Matrix4x4? customProjection;
 
@@ -157,7 +148,6 @@ namespace UnityEngine
 				list.Remove(buffer);
 		}
 
-		public void RemoveAllCommandBuffers() => commandBuffers.Clear();
 
 		// Draws nothing, but runs the camera callbacks as a render does.
 		public void Render()
@@ -176,24 +166,5 @@ namespace UnityEngine
 			}
 		}
 
-		public void CopyFrom(Camera other)
-		{
-			fieldOfView = other.fieldOfView;
-			nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic;
-			orthographicSize = other.orthographicSize;
-			depth = other.depth;
-			cullingMask = other.cullingMask;
-			backgroundColor = other.backgroundColor;
-			targetTexture = other.targetTexture;
-			rect = other.rect;
-			customProjection = other.customProjection;
-			if (other.transform != null && transform != null)
-			{
-				transform.position = other.transform.position;
-				transform.rotation = other.transform.rotation;
-			}
-		}
 	}
 }
