@@ -1,12 +1,15 @@
 // Stand-in for E2Chart (chart widget): keeps its options and data series; nothing is drawn.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace E2C {
+	[Serializable]
 	public class E2ChartData {
 		public List<Series> series = new List<Series>();
 		public List<string> categoriesX = new List<string>();
 
+		[Serializable]
 		public class Series {
 			public string name;
 			public List<float> dataX;
@@ -14,9 +17,11 @@ namespace E2C {
 		}
 	}
 
+	[Serializable]
 	public class E2ChartOptions {
 		public PlotOptions plotOptions = new PlotOptions();
 
+		[Serializable]
 		public class PlotOptions {
 			public Color[] seriesColors = { Color.white };
 		}

@@ -30,11 +30,10 @@ namespace UIWidgets {
 		public TreeGraphDirections Direction = TreeGraphDirections.TopToBottom;
 		public Vector2 Spacing;
 
-		// Built state, not copied into an instantiated graph.
-		[System.NonSerialized] List<TComponent> components = new List<TComponent>();
-		[System.NonSerialized] List<int> levels = new List<int>();
-		[System.NonSerialized] ObservableList<TreeNode<TItem>> nodes;
-		[System.NonSerialized] Vector2 size;
+		readonly List<TComponent> components = new List<TComponent>();
+		readonly List<int> levels = new List<int>();
+		ObservableList<TreeNode<TItem>> nodes;
+		Vector2 size;
 
 		/// <summary>Setting the nodes, or changing the list they are in, rebuilds the graph.</summary>
 		public ObservableList<TreeNode<TItem>> Nodes {
@@ -63,7 +62,6 @@ namespace UIWidgets {
 
 		/// <summary>Lays the components out again: level by level, in node order.</summary>
 		public void RunUpdate() {
-			if (components == null) return;
 			Vector2 itemSize = DefaultItem != null && DefaultItem.transform is RectTransform template ? template.sizeDelta : Vector2.zero;
 			Vector2 step = new Vector2(itemSize.x + Spacing.x, itemSize.y + Spacing.y);
 			List<int> perLevel = new List<int>();
@@ -83,10 +81,6 @@ namespace UIWidgets {
 
 		/// <summary>One component per expanded node; each is told once the whole graph is built.</summary>
 		void Rebuild() {
-			if (components == null) {
-				components = new List<TComponent>();
-				levels = new List<int>();
-			}
 			foreach (TComponent component in components) {
 				if (component != null) Destroy(component.gameObject);
 			}
