@@ -17,7 +17,7 @@ public class RunLockstepRPC : GameRoot.LockstepEvent
 
     public override void processEvent()
     {
-        var dispatchSystem = World.Systems.Get<RPCDispatchSystem>();
+        var dispatchSystem = GameRoot.World.Systems.Get<RPCDispatchSystem>();
         dispatchSystem.copyBufferToDispatchStream(rpcBuffer, 0, rpcBuffer.Length);
         dispatchSystem.dispatchRPCS();
     }

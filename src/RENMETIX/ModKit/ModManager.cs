@@ -443,7 +443,7 @@ namespace RENMETIX.ModKit
                 List<ModDataSerialization.ModData> modDataList = new List<ModDataSerialization.ModData>();
                 // The result of tryDeserialize is ignored. A failed deserialize leaves the list
                 // empty, and every active mod then shows as Disable.
-                ModDataSerialization.tryDeserialize(modData, modDataList);
+                ModDataSerialization.tryDeserialize(modData, modDataList, null);
                 return compareModListToActiveMods(isForServerJoin: false, ignoreModsToDisable, modDataList, out results);
             }
             catch (System.Exception error)
