@@ -19,6 +19,14 @@ namespace RENMETIX.Profiling
 			this.name = name;
 		}
 
+		/// <summary>
+		/// The names of the sections open on this thread, outermost first.
+		/// </summary>
+		internal static string[] getOpenMarkerNames()
+		{
+			return s_openMarkers == null ? Array.Empty<string>() : s_openMarkers.ConvertAll(m => m.name).ToArray();
+		}
+
 		public virtual void Begin()
 		{
 			(s_openMarkers ??= new List<ProfilerMarker>()).Add(this);

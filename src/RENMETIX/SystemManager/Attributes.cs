@@ -43,4 +43,22 @@ namespace RENMETIX
 	public sealed class AddSystemToEditor : Attribute
 	{
 	}
+
+	/// <summary>
+	/// An asset processor class the asset processor manager creates at start
+	/// (AssetProcessorManager.AddProcessorsWithAttribute).
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddProcessorToManager : Attribute
+	{
+	}
+
+	/// <summary>
+	/// A field the game's own serialization leaves out, as it only refers to what is looked up
+	/// again on load.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class DoNotSerializeAttribute : Attribute
+	{
+	}
 }
