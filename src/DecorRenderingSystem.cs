@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Beryl.Logging;
 using RENMETIX;
 using C3.Profiling;
 using ComputeRendering;
