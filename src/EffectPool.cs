@@ -62,8 +62,8 @@ public sealed class EffectPool {
             pooledEffects.Add(activeEffect.effect);
 
             // Freeing waits until the scan ends, so the item array does not change while it is
-            // indexed.
-            completedEffects.Add(i);
+            // indexed; the handles are kept, since each free moves the last item into the gap.
+            completedEffects.Add(activeEffects.ItemIdxToHandle[i]);
         }
         
         foreach (var effectIdx in completedEffects) {
