@@ -5,6 +5,16 @@ using UnityEngine;
 
 public abstract class BuildableObjectGO : MonoBehaviour, IHasUlongId, IHasAABB3D {
 	/// <summary>
+	/// The render modes under the names that the derived objects use (see CullingGroupMode_Base).
+	/// </summary>
+	public static class RenderMode {
+		public const int STANDARD_MODE = CullingGroupMode_Base.RENDER_MODE_FULL_NEW;
+		public const int World = CullingGroupMode_Base.RENDER_MODE_FULL_NEW;
+		public const int Buildings = CullingGroupMode_Base.RENDER_MODE_PLACEMENT_PLACEHOLDER;
+		public const string IMPOSTOR_TAG = "IMPOSTOR";
+	}
+
+	/// <summary>
 	/// The production state that the native polling data reports for the machine sound.
 	/// </summary>
 	public enum ProductionAudioState : byte {

@@ -8,6 +8,16 @@ using UnityEngine.Experimental.Rendering;
 
 public static class ResourceDB
 {
+    /// <summary>
+    /// The render modes that the building code creates objects with (see CullingGroupMode_Base).
+    /// </summary>
+    public static class BuildableObjectRenderMode
+    {
+        public const int Normal = CullingGroupMode_Base.RENDER_MODE_FULL_NEW;
+        public const int DemolitionPlaceholder = CullingGroupMode_Base.RENDER_MODE_DEMOLITION_PLACEHOLDER;
+        public const int DemolitionFadingOut = CullingGroupMode_Base.RENDER_MODE_DISSOLVE_PLACEHOLDER_DESTROY;
+    }
+
     //SOURCE OF TRUTH
     public static ResourceLinker resourceLinker = Resources.Load<ResourceLinker>("ResourceLinker");
 
