@@ -11,7 +11,7 @@ public class NativelyManagedNarrativeCritterGO : NativelyManagedCritterGO {
 
         // Only HATCH critters drive their markers per frame in renderUpdate; every other narrative
         // critter keeps both markers hidden from init onward.
-        if(critterTemplate.critterType != CRITTER_TYPE.HATCH) {
+        if(critterTemplate.critterType != CritterTemplate.CritterType.NarrativeHandler) {
             if(this.questMarker_available != null)
                 this.questMarker_available.SetActive(false);
             if(this.questMarker_complete != null)
@@ -27,7 +27,7 @@ public class NativelyManagedNarrativeCritterGO : NativelyManagedCritterGO {
         base.renderUpdate(data);
 
         // Narrative Critter Specific
-        if(critterTemplate.critterType == CRITTER_TYPE.HATCH) {
+        if(critterTemplate.critterType == CritterTemplate.CritterType.NarrativeHandler) {
             // Complete takes priority: when an accepted quest is complete, the available marker is
             // hidden so both never show together.
             bool isAvail = NarrativeSystem.getQuestSystem().isAnyQuestAvailable();
