@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using RENMETIX;
 using C3.Profiling;
 using ComputeRendering;
-using ComputeShaderUtility.MaterialUtility;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

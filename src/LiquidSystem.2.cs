@@ -5,7 +5,6 @@ using AOT;
 using RENMETIX;
 using RENMETIX.Profiling;
 using UnityEngine;
-using Rendering.OpenGL;
 
 
 public class LiquidSystem : RENMETIX.SystemManager.System {

@@ -1,6 +1,5 @@
 using RENMETIX;
 using System;
-using System.Runtime.InteropServices.WindowsRuntime;
 using UnityEngine;
 
 namespace ComputeRendering
