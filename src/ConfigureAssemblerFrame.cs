@@ -56,7 +56,7 @@ public class ConfigureAssemblerFrame : UIFrame {
             uiHeaderBar.setText(PoMgr._po("CA_CONFIGURE", "Configure {0}", buildableObjectTemplate.parentItemTemplate.name));
             // Only tag-based producers filter the categories. Any other type logs a warning and
             // keeps whatever toggle visibility was left from before.
-            if (buildableObjectTemplate.producerRecipeType == CraftingRecipeDefinitions.TemplateType.TAG_BASED) {
+            if (buildableObjectTemplate.producerRecipeType == BuildableObjectTemplate.ProducerRecipeType.Tags) {
                 checkpoint = "B";
                 List<CraftingRecipeCategory> visibleCategories = new List<CraftingRecipeCategory>();
 

@@ -259,7 +259,7 @@ public class SPP_Producer : ScreenPanelProfile_Native {
 				// input or output slot index, while s_iofbData is indexed by the box position i.
 				// Boxes beyond the recipe's elemental count are counted but not drawn.
 				for (int i = 0; i < relatedBOT.fbm_ioFluidBoxes.Length; i++){
-					if (relatedBOT.fbm_ioFluidBoxes[i].type == BuildableFluidBoxTemplate.Type.Elemental){
+					if (relatedBOT.fbm_ioFluidBoxes[i].type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic){
 						if (relatedBOT.fbm_ioFluidBoxes[i].isInput){
 							if (selectedRecipe.input_elemental.Length > itemSlotsElemental_input_i) {
 								itemSlotsElemental_input[itemSlotsElemental_input_i].slotUpdateNative(
