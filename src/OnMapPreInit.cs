@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised before the map layers are initialized.
+/// </summary>
+public struct OnMapPreInit : IEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised once the native library has been initialized with the game's templates.
+/// </summary>
+public struct OnNativePluginInitialized : IEvent
+{
+}
