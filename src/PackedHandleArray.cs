@@ -148,7 +148,7 @@ public class PackedHandleHalfNativeArray2<T0, T1> : IDisposable where T0 : struc
         {
             Array.Resize(ref items1, items1.Length * 2);
             var grown = new NativeArray<T0>(items1.Length, allocator);
-            NativeArray<T0>.Copy(items0, grown, handles.count);
+            NativeArray<T0>.Copy(items0, 0, grown, 0, handles.count);
             items0.Dispose();
             items0 = grown;
             handles.grow(items1.Length);

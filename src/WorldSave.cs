@@ -1,7 +1,8 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
-/// The saves of a world as the load and save dialogs list them.
+/// A world and its saves as the load and save dialogs list them.
 /// </summary>
 public class WorldSave
 {
@@ -10,5 +11,16 @@ public class WorldSave
         public string savegameName;
         public DateTime lastWriteTime;
         public bool isCloudSave;
+
+        /// <summary>
+        /// The folder that holds the save's world folder: the cloud or the local savegame folder.
+        /// </summary>
+        public string getSaveFolder()
+        {
+            return isCloudSave ? SaveManager.getFolderPathSavegamesCloud() : SaveManager.getFolderPathSavegames();
+        }
     }
+
+    public string worldName;
+    public List<WorldSaveEntry> saves = new List<WorldSaveEntry>();
 }

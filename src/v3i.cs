@@ -37,6 +37,8 @@ public struct v3i
         this.z = unityVector3Int.z;
     }
 
+    public Vector3 ToUnityV3() => new Vector3(x, y, z);
+
     public static implicit operator Vector3Int(v3i v) => new Vector3Int(v.x, v.y, v.z);
 
     public static explicit operator Vector3(v3i v) => new Vector3(v.x, v.y, v.z);
