@@ -14,7 +14,7 @@ namespace ComputeRendering
         private ComputeBufferType computeBufferType;
         private ComputeBufferMode computeBufferMode;
 
-        public ComputeGPUBuffer(ComputeBufferType computeBufferType, ComputeBufferMode computeBufferMode)
+        public ComputeGPUBuffer(ComputeBufferType computeBufferType, ComputeBufferMode computeBufferMode = ComputeBufferMode.Immutable)
         {
             this.computeBufferType = computeBufferType;
             this.computeBufferMode = computeBufferMode;

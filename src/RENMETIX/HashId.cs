@@ -51,6 +51,11 @@ namespace RENMETIX
             }
         }
 
+        /// <summary>
+        /// False for the default HashId, which stands for "none".
+        /// </summary>
+        public bool IsValid() => hash != 0;
+
         public bool Equals(HashId other) => hash == other.hash;
 
         public override bool Equals(object obj) => obj is HashId other && hash == other.hash;
