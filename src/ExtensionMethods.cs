@@ -740,6 +740,14 @@ public static class ExtensionMethods
         int b = Mathf.RoundToInt(color.b * 255f);
         return (addHashInFront ? "#" : "") + string.Format("{0:X2}{1:X2}{2:X2}", r, g, b);
     }
+
+    /// <summary>
+    /// The elapsed time in milliseconds with its fraction.
+    /// </summary>
+    public static float ElapsedMillisecondsFloat(this System.Diagnostics.Stopwatch stopwatch)
+    {
+        return (float)stopwatch.Elapsed.TotalMilliseconds;
+    }
     #endregion
 
     private static string[] floatPrecisionFormatStrings = new string[] { "F0", "F1", "F2", "F3", "F4", "F5", "F6", "F7", "F8", "F9" };
