@@ -46,7 +46,7 @@ public class BitonicSortSystem : SystemManager.System
         // The buffer only grows one item per Allocate, and it is never shrunk here.
         while (buffer.GetAllocatedItemCount() < items.Length)
         {
-            buffer.Allocate();
+            buffer.Allocate(default);
         }
 
         // Unsorted data is uploaded again every frame, so each dispatch sorts the same input.

@@ -138,7 +138,7 @@ public class ConnectToServerFrame : UIFrame
                 bool bool_cancelJoinRequest = ModManager.compareModListToActiveMods(true, false, serverModDataList, out list_compareResults);
 
                 if(bool_cancelJoinRequest == true) {
-                    ModListComparisonFrame.showFrame(list_compareResults, true);
+                    ModListComparisonFrame.showFrame(list_compareResults, true, null, false);
 
                 } else {
                     // Server mod settings are applied before the join request is sent.

@@ -5,6 +5,13 @@ using UnityEngine.UI;
 /// Demo exit dialog with at most one instance. Mode 0 quits to the desktop on exit.
 /// </summary>
 public class DemoExitFrame : UIFrame {
+	/// <summary>
+	/// The modes of showFrame; only MenuToDesktop quits.
+	/// </summary>
+	public enum DemoExitFrameType {
+		MenuToDesktop = 0,
+	}
+
 	private static DemoExitFrame singleton;
 
     private int frameMode;

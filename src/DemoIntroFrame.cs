@@ -12,7 +12,7 @@ public class DemoIntroFrame : UIFrame {
 		// later.
 		if (!BuildInfo.isDemo) this.gameObject.SetActive(false);
 		base.Awake();
-		ScreenFader.StartFade(uiContainer_content.gameObject, 0.5f, 0.2f);
+		ScreenFader.StartFade(uiContainer_content.gameObject, 0.5f, 0.2f, true);
 	}
 
 	public static void showFrame() {

@@ -6,6 +6,15 @@ using UnityEngine;
 /// </summary>
 public class ExitGameConfirmationFrame : UIFrame
 {
+    /// <summary>
+    /// The modes of showFrame.
+    /// </summary>
+    public enum ConfirmationType
+    {
+        MenuToMainMenu = 0,
+        MenuToDesktop = 1,
+    }
+
     private static ExitGameConfirmationFrame singleton;
 
     public UIText uiText_message;

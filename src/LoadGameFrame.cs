@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class LoadGameFrame : UIFrame
 {
+    /// <summary>
+    /// The frame modes of showFrame: 0 loads for a multiplayer host, 1 loads a game as the main menu does.
+    /// </summary>
+    public enum LoadGameFrameState
+    {
+        ShowLoadGame = 1,
+    }
+
     private static LoadGameFrame singleton;
     public LoadGameWorldContainer loadGameWorldContainer;
     public LoadGameContainer loadGameContainer;

@@ -435,7 +435,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 	{
 		sendTriedtoPlayMultiplayerAnalyticsEvent(true);
 		GlobalStateManager.isLANServer = false;
-		HostServerFrame.showFrame(lan: false);
+		HostServerFrame.showFrame(isLANServer: false);
 		// A player still using the default name is asked to choose a multiplayer name before
 		// hosting or joining.
 		if (DistributionPlatform.Instance.GetUserName() == SettingsSaveData.getDefaultPlayerName())
@@ -464,7 +464,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 	{
 		sendTriedtoPlayMultiplayerAnalyticsEvent(true);
 		GlobalStateManager.isLANServer = true;
-		HostServerFrame.showFrame(lan: true);
+		HostServerFrame.showFrame(isLANServer: true);
 		if (DistributionPlatform.Instance.GetUserName() == SettingsSaveData.getDefaultPlayerName())
 		{
 			SetMpNameFrame.showFrame();

@@ -30,7 +30,7 @@ public sealed class OcclusionCullingTestSystem : RENMETIX.SystemManager.System {
 	[EventHandler]
 	void Handle(OnLateUpdate _) {
 		foreach (Occludable occludable in occludables) {
-			visibilityBatch.UpdateItemCullingInfo(visibilityBatchHandle: occludable.visibilityBatchHandle, center: occludable.center + tuning.baseOffset, radius: occludable.radius);
+			visibilityBatch.UpdateItemCullingInfo(registeredItemHandle: occludable.visibilityBatchHandle, pos: occludable.center + tuning.baseOffset, radius: occludable.radius);
 		}
 	}
 

@@ -11,7 +11,7 @@ public class OreVeinRailMinerGO : MonoBehaviour
 
 	void Awake()
 	{
-		asf_drilling = new AudioSourceFader(audioSource_drilling);
+		asf_drilling = new AudioSourceFader(audioSource_drilling, 1f, 1f);
 	}
 
 	public void machineUpdate(bool isDrilling)
