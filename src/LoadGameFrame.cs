@@ -7,7 +7,7 @@ using UnityEngine;
 public class LoadGameFrame : UIFrame
 {
     /// <summary>
-    /// The frame modes of showFrame: 0 loads for a multiplayer host, 1 loads a game as the main menu does.
+    /// The frame modes of showFrame; ShowLoadGame is the one the main menu's load button uses.
     /// </summary>
     public enum LoadGameFrameState
     {
