@@ -95,7 +95,7 @@ public class SessionSettingsEntry : MonoBehaviour
         if (sst.type == SessionSettingsTemplate.SessionSettingsType.Dropdown)
         {
             this.uiDropdown.gameObject.SetActive(true);
-            if (sst.dropdownType == SessionSettingsTemplate.SessionSettingsDropdownType.Int_t_Values)
+            if (sst.dropdownType == SessionSettingsTemplate.SessionSettingsDropDownType.Int)
             {
                 this.uiDropdown.ClearOptions();
                 List<string> options = new List<string>();

@@ -120,12 +120,12 @@ public class SpatialDataStructureBenchmarkSystem : SystemManager.System
                 ref StructEntity entity = ref structEntityArray[i];
                 switch (entity.visState)
                 {
-                    case VisGrid.VisState.None:
-                    case VisGrid.VisState.JustBecameInvisible:
+                    case VisGrid.VisState.Hidden:
+                    case VisGrid.VisState.NewlyHidden:
                         data += entity.entityId;
                         break;
                     case VisGrid.VisState.Visible:
-                    case VisGrid.VisState.JustBecameVisible:
+                    case VisGrid.VisState.NewlyVisible:
                     {
                         data -= entity.entityId;
                         break;
@@ -203,8 +203,8 @@ public class SpatialDataStructureBenchmarkSystem : SystemManager.System
                         visGridIteratedEntityCount++;
                         switch (visDatas[i].visState)
                         {
-                            case VisGrid.VisState.None: break;
-                            case VisGrid.VisState.JustBecameVisible:
+                            case VisGrid.VisState.Hidden: break;
+                            case VisGrid.VisState.NewlyVisible:
                             {
                                 item.testObject = GameObject.CreatePrimitive(PrimitiveType.Sphere);
                                 item.testObject.transform.position = item.pos;
@@ -218,7 +218,7 @@ public class SpatialDataStructureBenchmarkSystem : SystemManager.System
                                 data += item.entityId;
                                 break;
                             }
-                            case VisGrid.VisState.JustBecameInvisible:
+                            case VisGrid.VisState.NewlyHidden:
                             {
                                 UnityEngine.Object.Destroy(item.testObject);
                                 item.testObject = null;
@@ -331,7 +331,7 @@ public class SpatialDataStructureBenchmarkSystem : SystemManager.System
                 ulong entityId = (ulong)i;
                 visibilityGrid_addItems.add(Vector3Int.zero, 5, entityId,
                     new StructEntity
-                        { entityId = entityId, visState = VisGrid.VisState.None, pos = Vector3.zero, radius = 5 });
+                        { entityId = entityId, visState = VisGrid.VisState.Hidden, pos = Vector3.zero, radius = 5 });
             }
         }
 

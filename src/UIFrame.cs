@@ -37,7 +37,7 @@ public abstract class UIFrame : MonoBehaviour, IEscapeCloseable
         GlobalStateManager.emitUIFrameOpenEvent(this);
 
         // Opening any frame dismisses an open context menu.
-        RightClickContextMenu.Close();
+        RightClickContextMenu.Close(null);
     }
 
     public virtual bool IsModal()

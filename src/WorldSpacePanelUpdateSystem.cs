@@ -103,7 +103,7 @@ public class WorldSpacePanelUpdateSystem : SystemManager.System {
 	#region Events
 
 	[EventHandler]
-	void handle(OnLateUpdate _) {
+	void handle(OnLateUpdate evt) {
 		using (var autoScope = loadBalancingSection.Auto()) {
 			var cameraFrustumSystem = World.Systems.Get<CameraFrustumSystem>();
 			var cameraTransform = cameraFrustumSystem.getCamera().transform;
