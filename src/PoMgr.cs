@@ -163,7 +163,7 @@ public class PoMgr {
 
 	public static string _po(string id, string s, params object[] args) {
 		// Formats with the catalog's culture, so number formatting follows the language.
-		return string.Format(singleton.currentDatabase.catalog_base.FormatProvider, _po(id, s), args);
+		return string.Format(singleton.currentDatabase.catalog_base.CultureInfo, _po(id, s), args);
 	}
 	
 	//gettext plural functions (_po + count)
@@ -174,7 +174,7 @@ public class PoMgr {
 	}
 	// (id, singular, plural, n, ...(args))
 	public static string _pop(string id, string s1, string s2, long l1, params object[] args) {
-		return string.Format(singleton.currentDatabase.catalog_base.FormatProvider, _pop(id, s1, s2, l1), args);
+		return string.Format(singleton.currentDatabase.catalog_base.CultureInfo, _pop(id, s1, s2, l1), args);
 	}
 
 	public static KeyValuePair<string,string> _poui(string id, string s){
