@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Beryl.Logging;
 using RENMETIX;
 using C3.Profiling;
 using ComputeRendering;
-using ComputeShaderUtility.MaterialUtility;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -1,23 +1,26 @@
 using System;
 using System.Collections.Generic;
 
-public record WorldSave
+/// <summary>
+/// A world and its saves as the load and save dialogs list them.
+/// </summary>
+public class WorldSave
 {
-    public record WorldSaveEntry
+    public class WorldSaveEntry
     {
         public string savegameName;
         public DateTime lastWriteTime;
         public bool isCloudSave;
 
         /// <summary>
-        /// Picks the cloud or local save folder based on this entry's flag. SaveManager must
-        /// already be initialized.
+        /// The folder that holds the save's world folder: the cloud or the local savegame folder.
         /// </summary>
         public string getSaveFolder()
         {
             return isCloudSave ? SaveManager.getFolderPathSavegamesCloud() : SaveManager.getFolderPathSavegames();
         }
     }
+
     public string worldName;
-    public List<WorldSaveEntry> saves;
+    public List<WorldSaveEntry> saves = new List<WorldSaveEntry>();
 }
