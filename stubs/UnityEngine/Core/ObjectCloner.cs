@@ -118,34 +118,36 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// the engine copies a field when it is public or [SerializeField], not readonly or [NonSerialized], and of a type it can serialize
+		// The engine copies a script's field when it is public or [SerializeField], not readonly or [NonSerialized], and of a type
+		// it can serialize; the engine's own objects (the stand-ins here) copy every field they mark, whatever its type.
 		static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
-			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
-			return IsSerializableType(f.FieldType, 0);
+			if (f.IsStatic || f.IsNotSerialized) return false;
+			bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+			if (f.DeclaringType.Assembly == typeof(Object).Assembly) return marked;
+			return marked && !f.IsInitOnly && IsSerializableType(f.FieldType, 0);
 		}
 
 		static bool IsSerializableType(Type t, int depth)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (depth > 0 && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))) return false;
+			if (depth > 0 && (t.IsArray || IsList(t))) return false;
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), depth + 1);
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0], depth + 1);
-			return !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
-				&& t.Namespace?.StartsWith("System") != true;
+			if (IsList(t)) return IsSerializableType(t.GetGenericArguments()[0], depth + 1);
+			return IsSerializableClassOrStruct(t);
 		}
+
+		static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+
+		static bool IsSerializableClassOrStruct(Type t) => !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t)
+			&& t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true;
 
 		// copies the serialized fields of source into target, for every class from the concrete type down to stopAt
 		static void CopyFields(object source, object target, Dictionary<object, object> mapping, Type stopAt)
 		{
-			for (Type t = source.GetType(); t != null && t != stopAt && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
-			{
+			for (Type t = source.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
 					if (IsSerialized(f)) f.SetValue(target, CloneValue(f.GetValue(source), mapping, 0));
-				}
-			}
 		}
 
 		static object CloneValue(object value, Dictionary<object, object> mapping, int depth)
@@ -160,26 +162,30 @@ namespace UnityEngine
 				for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), mapping, depth + 1), i);
 				return copy;
 			}
-			if (value is IList list && type.IsGenericType)
+			if (IsList(type))
 			{
 				var copy = (IList)Activator.CreateInstance(type);
-				foreach (object item in list) copy.Add(CloneValue(item, mapping, depth + 1));
+				foreach (object item in (IList)value) copy.Add(CloneValue(item, mapping, depth + 1));
 				return copy;
 			}
-			// a struct is copied whole (value is already a boxed copy); a serializable class is made fresh
-			object result = type.IsValueType ? value
-				: type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+			if (type.IsValueType)
+			{
+				// a fresh box holding the struct, its serialized fields cloned and the others as they were
+				object box = RuntimeHelpers.GetUninitializedObject(type);
+				for (Type t = type; t != typeof(ValueType); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(box, IsSerialized(f) ? CloneValue(f.GetValue(value), mapping, depth + 1) : f.GetValue(value));
+				return box;
+			}
+			if (!IsSerializableClassOrStruct(type)) return value;
+			// a serializable class: made fresh, with its serialized fields cloned
+			object result = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
 				? RuntimeHelpers.GetUninitializedObject(type)
 				: Activator.CreateInstance(type, true);
-			CopyFieldsDeep(value, result, mapping, depth + 1);
-			return result;
-		}
-
-		static void CopyFieldsDeep(object source, object target, Dictionary<object, object> mapping, int depth)
-		{
-			for (Type t = source.GetType(); t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (IsSerialized(f)) f.SetValue(target, CloneValue(f.GetValue(source), mapping, depth));
+					if (IsSerialized(f)) f.SetValue(result, CloneValue(f.GetValue(value), mapping, depth + 1));
+			return result;
 		}
 	}
 }
