@@ -1,4 +1,4 @@
-// Stand-in for the engine's web requests (UnityEngine.Networking): a request really goes out through System.Net.Http and its answer comes back.
+// Stand-in for the engine's web requests (UnityEngine.Networking): a request really goes out through System.Net.Http and its answer comes back; a file URL is read from the disk.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -10,6 +10,7 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] received = new byte[0];
 
+		public byte[] data => received;
 		public string text => System.Text.Encoding.UTF8.GetString(received);
 
 		public void Dispose() { }
@@ -98,35 +99,16 @@ namespace UnityEngine.Networking
 		{
 			try
 			{
-				using var message = new HttpRequestMessage(new HttpMethod(method), url);
-				if (uploadHandler != null)
-					message.Content = new ByteArrayContent(uploadHandler.payload);
-				foreach (var h in headers)
+				// A local file is read from the disk, as the engine does for file URLs.
+				if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && uri.IsFile)
 				{
-					if (h.Value == null)
-						continue;
-					if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value))
-					{
-						message.Content ??= new ByteArrayContent(new byte[0]);
-						message.Content.Headers.Remove(h.Key);
-						message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					}
-				}
-				using var cancel = new System.Threading.CancellationTokenSource();
-				if (timeout > 0)
-					cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
-				using HttpResponseMessage response = await client.SendAsync(message, cancel.Token);
-				byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-				responseCode = (long)response.StatusCode;
-				if (downloadHandler != null)
-					downloadHandler.received = body;
-				if (responseCode >= 400)
-				{
-					error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
-					result = Result.ProtocolError;
+					byte[] bytes = await System.IO.File.ReadAllBytesAsync(uri.LocalPath);
+					if (downloadHandler != null)
+						downloadHandler.received = bytes;
+					result = Result.Success;
 				}
 				else
-					result = Result.Success;
+					await SendHttp();
 			}
 			catch (OperationCanceledException)
 			{
@@ -139,6 +121,39 @@ namespace UnityEngine.Networking
 				result = Result.ConnectionError;
 			}
 			operation.Complete();
+		}
+
+		async Task SendHttp()
+		{
+			using var message = new HttpRequestMessage(new HttpMethod(method), url);
+			if (uploadHandler != null)
+				message.Content = new ByteArrayContent(uploadHandler.payload);
+			foreach (var h in headers)
+			{
+				if (h.Value == null)
+					continue;
+				if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value))
+				{
+					message.Content ??= new ByteArrayContent(new byte[0]);
+					message.Content.Headers.Remove(h.Key);
+					message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+				}
+			}
+			using var cancel = new System.Threading.CancellationTokenSource();
+			if (timeout > 0)
+				cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
+			using HttpResponseMessage response = await client.SendAsync(message, cancel.Token);
+			byte[] body = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+			responseCode = (long)response.StatusCode;
+			if (downloadHandler != null)
+				downloadHandler.received = body;
+			if (responseCode >= 400)
+			{
+				error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+				result = Result.ProtocolError;
+			}
+			else
+				result = Result.Success;
 		}
 
 		public void Dispose()
