@@ -5,7 +5,6 @@ using Beryl.Logging;
 using RENMETIX;
 using C3.Profiling;
 using ComputeRendering;
-using ComputeShaderUtility.MaterialUtility;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -9,8 +9,6 @@ using System.Diagnostics;
 using RENMETIX.Profiling;
 using Debug = UnityEngine.Debug;
 using System.IO;
-using PleasantlyFriendlyPro.Common;
-using PleasantlyFriendlyPro.ItemDesc;
 using Sirenix.OdinInspector;
 using Sirenix.Utilities;
 using UnityEngine.SceneManagement;
