@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class LoadGameFrame : UIFrame
 {
+    /// <summary>
+    /// The frame modes of showFrame; ShowLoadGame is the one the main menu's load button uses.
+    /// </summary>
+    public enum LoadGameFrameState
+    {
+        ShowLoadGame = 1,
+    }
+
     private static LoadGameFrame singleton;
     public LoadGameWorldContainer loadGameWorldContainer;
     public LoadGameContainer loadGameContainer;
