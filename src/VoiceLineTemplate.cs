@@ -21,7 +21,7 @@ public class VoiceLineTemplate : RENMETIX.FoundryTemplate
 		[Localize("VoiceLineTemplate/DialogueEntry, Header")]
 		public string text_header;
 		[Multiline]
-		[Localize("VoiceLineTemplate/DialogueEntry, Text", assetRefFieldName: "audioClip")]
+		[Localize("VoiceLineTemplate/DialogueEntry, Text", true, "audioClip")]
 		public string text_content;
 
 		/// <summary>
