@@ -6,7 +6,6 @@ using Unity.Collections;
 using Unity.Collections.LowLevel.Unsafe;
 using Unity.Mathematics;
 using Unity.Jobs;
-using UnityEngine.Jobs;
 using Unity.Burst;
 using UnityEngine;
 
