@@ -27,7 +27,7 @@ public partial class GameRoot : MonoBehaviour
     //========== INITIALIZATION ==========
     IEnumerator InitializeGameRoot()
     {
-        EnterSubState(GameSubState.LoadSavegame);
+        yield return initAfterEveryManagerOptions();
         yield break;
     }
 

@@ -990,7 +990,7 @@ public partial class GameRoot : MonoBehaviour
                             PerFrameTooltip.displayOnce(PoMgr._po("GAME_ROOT_TT_FB_FILTER", "Input/Output: {0}", filterPanel.lastSetElementTemplate.name), false);
                         }
                     }
-                    else if (filterPanel.lastSetIofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Regular)
+                    else if (filterPanel.lastSetIofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
                     {
                         if (filterPanel.lastSetElementTemplate == null)
                         {
@@ -2490,7 +2490,7 @@ public partial class GameRoot : MonoBehaviour
                                                     // and output fluid boxes as the recipe has elemental
                                                     // inputs and outputs.
                                                     ProducerPollingUpdateData ppud = new ProducerPollingUpdateData();
-                                                    if (ProducerGO.producerEntity_queryPollingData(hitGO.relatedEntityId, ref ppud) == IOBool.iotrue && ppud.craftingRecipeId != 0)
+                                                    if (ProducerGO.producerEntity_queryPollingData(hitGO.relatedEntityId, ref ppud, null, 0u, null, 0u) == IOBool.iotrue && ppud.craftingRecipeId != 0)
                                                     {
                                                         CraftingRecipe craftingRecipe = ItemTemplateManager.getCraftingRecipeById(ppud.craftingRecipeId);
 
@@ -2502,7 +2502,7 @@ public partial class GameRoot : MonoBehaviour
                                                             {
                                                                 foreach (var x in boTemplate.fbm_ioFluidBoxes)
                                                                 {
-                                                                    if (x.type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Regular)
+                                                                    if (x.type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
                                                                     {
                                                                         if (x.isInput) maxInFluidBoxes++;
                                                                         else maxOutFluidBoxes++;

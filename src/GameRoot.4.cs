@@ -64,7 +64,7 @@ public partial class GameRoot : MonoBehaviour
     }
 
     public void QueueAutosave() {
-        this.addLockstepEvent(new AutosaveEvent());
+        addLockstepEvent(new AutosaveEvent());
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public partial class GameRoot : MonoBehaviour
         // in. With radius 2 the box is 5 tiles wide per axis, from pos-2 to pos+2.
         Vector3Int charPos = new Vector3Int((int)singleton.clientCharacter.position.x, (int)singleton.clientCharacter.position.y, (int)singleton.clientCharacter.position.z);
 
-        aabb.reinitialize(charPos.x - radius, charPos.y - radius, charPos.z - radius, (radius * 2) + 1, (radius * 2) + 1, (radius * 2) + 1);
+        aabb.reinitialize(charPos.x - radius, charPos.y - radius, charPos.z - radius, (radius * 2) + 1, (radius * 2) + 1, (radius * 2) + 1, null);
     }
 
     void keyHandler_openChat()
@@ -493,7 +493,7 @@ public partial class GameRoot : MonoBehaviour
 
         if (clientCharacter.clientData.buildMode == Character.ClientData.eBuildMode.FREEMODE)
         {
-            clientCharacter.clientData.buildMode = Character.ClientData.eBuildMode.BUILDMODE;
+            clientCharacter.clientData.buildMode = Character.ClientData.eBuildMode.SNAPMODE;
         }
         else
         {
@@ -1210,7 +1210,7 @@ public partial class GameRoot : MonoBehaviour
         singleton.uiText_hotkey_tablet.setText(getHotkeyStringFromAction("Toggle Tablet"));
         singleton.uiText_hotkey_demolitionMode.setText(getHotkeyStringFromAction("Demolish"));
         singleton.uiText_hotkey_infoDB.setText(getHotkeyStringFromAction("Toggle Info Database"));
-        SpeechToTextFrame.refreshKeybind();
+        Game.SpeechToTextFrame.refreshKeybind();
 
         singleton.refreshBottomRightText();
         

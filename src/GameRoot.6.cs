@@ -906,7 +906,7 @@ public partial class GameRoot : MonoBehaviour
             if (setSubState(GameSubState.None))
             {
                 exitCatchupAtNextFrame = false;
-                if (exitGameDestination == GameExitDestination.QuitGame)
+                if (exitGameDestination == GameExitDestination.Desktop)
                 {
                     Application.Quit();
                 }

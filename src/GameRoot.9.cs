@@ -32,7 +32,7 @@ public partial class GameRoot : MonoBehaviour
 
         // The init data is taken and cleared in one call, so it can only be read once per scene
         // load.
-        GameInitializationData gameInitData = GlobalStateManager.getAndClearDataForNextGameSceneLoad();
+        GlobalStateManager.GameSceneLoadData gameInitData = GlobalStateManager.getAndClearDataForNextGameSceneLoad();
         // Debug mode is stored on the instance because the native library receives it later
         // through initializeNativePlugin.
         this.isDebugMode = gameInitData.savegame.isDebug; //required to be delegated especially for native library.
@@ -697,9 +697,9 @@ public partial class GameRoot : MonoBehaviour
         // in newly generated chunks of existing worlds. The same array goes to the ore vein system
         // and to the native generator so both use identical layers.
         this.worldLayers = new[] {
-            new WorldLayer(z:-15, noiseHeight: 10, blockType: "_base_rock_2", freq: .01f, perturb: 0, seedAdd: 13596722),
-            new WorldLayer(z:-52, noiseHeight: 10, blockType: "_base_rock_3", freq: 0.07f, perturb: 0, seedAdd: 9371809),
-            new WorldLayer(z:-93, noiseHeight: 10, blockType: "_base_rock_4", freq: 0.07f, perturb: 0, seedAdd: 3377861)
+            new WorldLayer(level:-15, noiseHeight: 10, blockType: "_base_rock_2", freq: .01f, perturb: 0, seedAdd: 13596722),
+            new WorldLayer(level:-52, noiseHeight: 10, blockType: "_base_rock_3", freq: 0.07f, perturb: 0, seedAdd: 9371809),
+            new WorldLayer(level:-93, noiseHeight: 10, blockType: "_base_rock_4", freq: 0.07f, perturb: 0, seedAdd: 3377861)
         };
         GameRoot.World.Systems.Get<OreVeinSpawningSystem>().SetWorldLayers(this.worldLayers);
 
@@ -885,7 +885,7 @@ public partial class GameRoot : MonoBehaviour
             InfoDatabaseTemplate template = ItemTemplateManager.getInfoDbTemplate(pageId);
             if (template == null) {
                 Debug.LogWarning("Invalid info db template id loaded from list_globallyUnlockedMessages! " + pageId);
-            } else if (template.infoPageType != InfoDatabaseTemplate.InfoPageType.GLOBAL) {
+            } else if (template.infoPageType != InfoDatabaseTemplate.InfoPageType.Global) {
                 Debug.LogWarning("Non-Global info db template id loaded from list_globallyUnlockedMessages! " + pageId);
             } else {
                 this.hs_globallyUnlockedInfoDbPages.Add(pageId);
@@ -901,7 +901,7 @@ public partial class GameRoot : MonoBehaviour
         foreach (ResearchTemplate researchTemplate in ItemTemplateManager.getResearchTemplateDictionary().Values) {
             if (researchTemplate.isResearched(1)) {
                 foreach (InfoDatabaseTemplate dbTemplate in researchTemplate.list_infoDbUnlocks) {
-                    if (dbTemplate.infoPageType != InfoDatabaseTemplate.InfoPageType.GLOBAL) {
+                    if (dbTemplate.infoPageType != InfoDatabaseTemplate.InfoPageType.Global) {
                         Debug.LogError("missing support");
                     } else if (!this.hs_globallyUnlockedInfoDbPages.Contains(dbTemplate.id)) {
                         this.hs_globallyUnlockedInfoDbPages.Add(dbTemplate.id);
@@ -914,7 +914,7 @@ public partial class GameRoot : MonoBehaviour
         // Debug mode unlocks all infodb templates
         if (IsDebugMode) {
             foreach (InfoDatabaseTemplate template in ItemTemplateManager.getAllInfoDbTemplates().Values) {
-                if ((template.infoPageType == InfoDatabaseTemplate.InfoPageType.GLOBAL) && (template.isUnlockedByDefault == false) && (this.hs_globallyUnlockedInfoDbPages.Contains(template.id) == false)) {
+                if ((template.infoPageType == InfoDatabaseTemplate.InfoPageType.Global) && (template.isUnlockedByDefault == false) && (this.hs_globallyUnlockedInfoDbPages.Contains(template.id) == false)) {
                     this.hs_globallyUnlockedInfoDbPages.Add(template.id);
                 }
             }
@@ -1066,7 +1066,7 @@ public partial class GameRoot : MonoBehaviour
 
         ChunkManager.chunkManager_flushCompressionQueue();
 
-        ChunkManager.updateRenderChunksBasedOnPosition(cameraStartPosition, force: true);
+        ChunkManager.updateRenderChunksBasedOnPosition(cameraStartPosition, isGameLoad: true);
 
         /***********************************
          * process queued events
@@ -1121,7 +1121,7 @@ public partial class GameRoot : MonoBehaviour
 
         loadingScreen.advanceStep(PoMgr._po("GAME_ROOT_FINALIZING", "Finalizing..."), "Finalizing...");
 
-        CameraTool.CameraTool.Init();
+        CameraTool.Init();
         CameraToolSaveLoadFrame.Init();
 
         // When the cycle is disabled, the fixed day percentage is applied once here so lighting

@@ -53,7 +53,7 @@ public partial class GameRoot : MonoBehaviour
 	/// </summary>
 	public const int BUILDING_PART_ARRAY_IDX_START = 128;
 
-	private GameSubState subState = GameSubState.NONE;
+	private GameSubState subState = GameSubState.None;
 	private Beryl.BerylGameServer berylServer;
 
 	public static RENMETIX.World World { get; private set; }
