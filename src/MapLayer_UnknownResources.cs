@@ -151,7 +151,7 @@ public class MapLayer_UnknownResources : MapLayer
 			string tooltipText = PoMgr._po("MAP_UNKNOWN_RESOURCE_TOOLTIP", "<u><b>Unknown Resources</b></u>\n\n<i>Continue your research to reveal unknown resources.</i>");
 			MapOreMarker newMarker = markerPool.getObject();
 			newMarker.GetComponent<RectTransform>().SetParent(tileData.tile.transform, worldPositionStays: false);
-			newMarker.init(tooltipText, new Color(0f, 0f, 0f, 0f), markerSize, pos, lastZoomMultiplier, clampToBounds: true);
+			newMarker.init(tooltipText, new Color(0f, 0f, 0f, 0f), markerSize, pos, lastZoomMultiplier, isReachable: true);
 			newMarker.uiImage_oreColor.color = new Color(0f, 0f, 0f, 0f);
 			// New markers follow the layer's enabled state, so nothing shows while the layer is
 			// off.

@@ -30,7 +30,7 @@ namespace RENMETIX
 
 		public abstract bool Float(string txt, ref float value, UnityEngine.Object asset = null);
 
-		public abstract bool Int(string txt, ref int value, UnityEngine.Object asset = null);
+		public abstract bool Int(string label, ref int param, UnityEngine.Object asset = null);
 
 		public abstract bool ObjectField<T>(string txt, ref T obj, UnityEngine.Object asset = null) where T : UnityEngine.Object;
 

@@ -118,3 +118,43 @@ namespace UnityEngine
 		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
 }
+
+namespace UnityEngine
+{
+	// Stand-in for the engine's UnityEngine.ColorUtility: colours to and from HTML hex strings ("#RGB", "#RRGGBB", "#RGBA", "#RRGGBBAA").
+	public static class ColorUtility
+	{
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = new Color(0f, 0f, 0f, 1f);
+			if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#')
+				return false;
+			string hex = htmlString.Substring(1);
+			if (hex.Length == 3 || hex.Length == 4)
+			{
+				string expanded = "";
+				foreach (char c in hex)
+					expanded += new string(c, 2);
+				hex = expanded;
+			}
+			if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint value))
+				return false;
+			if (hex.Length == 6)
+				value = (value << 8) | 0xFF;
+			color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
+			return true;
+		}
+
+		public static string ToHtmlStringRGB(Color color)
+		{
+			Color32 c = color;
+			return $"{c.r:X2}{c.g:X2}{c.b:X2}";
+		}
+
+		public static string ToHtmlStringRGBA(Color color)
+		{
+			Color32 c = color;
+			return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
+		}
+	}
+}

@@ -60,6 +60,8 @@ namespace UnityEngine.Rendering
 		public void SetExecutionFlags(CommandBufferExecutionFlags flags) => Record(nameof(SetExecutionFlags));
 		public void BeginSample(string name) => Record(nameof(BeginSample));
 		public void EndSample(string name) => Record(nameof(EndSample));
+		public void BeginSample(UnityEngine.Profiling.CustomSampler sampler) => Record(nameof(BeginSample));
+		public void EndSample(UnityEngine.Profiling.CustomSampler sampler) => Record(nameof(EndSample));
 		public void DispatchCompute(ComputeShader computeShader, int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) => Record(nameof(DispatchCompute));
 		public void DispatchCompute(ComputeShader computeShader, int kernelIndex, ComputeBuffer indirectBuffer, uint argsOffset) => Record(nameof(DispatchCompute));
 		public void DispatchCompute(ComputeShader computeShader, int kernelIndex, GraphicsBuffer indirectBuffer, uint argsOffset) => Record(nameof(DispatchCompute));

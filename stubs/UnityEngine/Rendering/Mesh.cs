@@ -344,6 +344,7 @@ namespace UnityEngine
 		}
 
 		public VertexAttributeDescriptor[] GetVertexAttributes() => (VertexAttributeDescriptor[])store.layout.Clone();
+		public int GetVertexAttributes(List<VertexAttributeDescriptor> attributes) { attributes.Clear(); attributes.AddRange(store.layout); return store.layout.Length; }
 
 		int[] ReadIndices(int start, int count)
 		{
