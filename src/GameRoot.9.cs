@@ -544,7 +544,7 @@ public partial class GameRoot : MonoBehaviour
             ResourceDB.resourceLinker.version_minor,
             ResourceDB.resourceLinker.version_revision,
             (uint) AppVersion.GetRevision(),
-            (uint) numJobs,
+            numJobs,
             isInPublicReleaseBuildMode ? IOBool.iotrue : IOBool.iofalse,
             isLoadingModAssetsViaReflection ? IOBool.iotrue : IOBool.iofalse,
             (GlobalStateManager.isDedicatedServer ? IOBool.iotrue : IOBool.iofalse),
@@ -850,7 +850,7 @@ public partial class GameRoot : MonoBehaviour
         // savegame owner, which overrides the requested character name.
         if (!this.isMultiplayerEnabled) {
             foreach (CubeSavegame.CharacterData characterData in gameInitData.savegame.list_characters) {
-                if (characterData.usernameHash == gameInitData.savegame.savegameOwnerHash) {
+                if ((ulong)characterData.usernameHash == gameInitData.savegame.savegameOwnerHash) {
                     this.clientUsername = characterData.username;
                 }
             }
@@ -1129,7 +1129,7 @@ public partial class GameRoot : MonoBehaviour
         isDayNightCycleVisualsEnabled = gameInitData.savegame.mixedGeneralData.isDayNightCycleActive;
         this.dayPercentageWhenDayNightCycleDisabled = gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled;
         if (!this.isDayNightCycleVisualsEnabled) {
-            DayNightCycle.updateDayNightCycle(gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled, forceUpdate: false);
+            DayNightCycle.updateDayNightCycle(gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled, setSunAngle: false);
         }
 
         /**********
@@ -1272,7 +1272,7 @@ public partial class GameRoot : MonoBehaviour
             NarrativeManager.singleton.playGameStartAction(gameInitData.savegame.skipTutorial);
         }
 
-        FoundryParadoxWrapper.sendPlaysessionStart(fileWasNotNew: !gameInitData.savegame.isFirstGameStart);
+        FoundryParadoxWrapper.sendPlaysessionStart(isLoad: !gameInitData.savegame.isFirstGameStart);
 
         // A multiplayer client tells the server it has finished loading only after catch-up and
         // all initialization are done.

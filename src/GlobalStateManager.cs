@@ -442,8 +442,10 @@ public class GlobalStateManager : MonoBehaviour
         Debug.Log("Configuration: " + gamebranch);
         Debug.Log("Platform: " + AppVersion.GetPlatform());
 
+        unsafe {
         NativeProfiler.registerNativeCB_nativeProfilerBegin(NativeProfiler.nativeProfilerBegin);
         NativeProfiler.registerNativeCB_nativeProfilerEnd(NativeProfiler.nativeProfilerEnd);
+        }
         registerNativeDebugCallback(GlobalStateManager.nativeDebugCallback);
         registerNativeCB_invokeStaticMethod(GlobalStateManager.nativeStaticMethodCallback);
         registerNativeCB_drawGizmo(GlobalStateManager.nativeDrawGizmos);
