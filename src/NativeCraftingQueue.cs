@@ -25,6 +25,25 @@ public class NativeCraftingQueue : MonoBehaviour
   }
 
   /// <summary>
+  /// Shows one entry per queued action that native code reports for the character; the progress
+  /// belongs to the first entry and its sub-craft.
+  /// </summary>
+  public unsafe void refreshVisualsFromNative(ulong characterHash)
+  {
+    if (NativeCraftingQueue.nativeCraftingQueue_populatePollingData(characterHash, ref this.pollingData) == IOBool.iofalse)
+      this.pollingData.amountEntriesPopulated = 0U;
+    for (int index = 0; index < this.entries.Length; ++index)
+    {
+      bool isShown = (long) index < (long) this.pollingData.amountEntriesPopulated;
+      this.entries[index].gameObject.SetActive(isShown);
+      if (isShown)
+        this.entries[index].setData(index, this.pollingData.entries_actionId[index], this.pollingData.entries_recipeId[index], this.pollingData.entries_amount[index], index == 0 ? this.pollingData.progress : 0.0f, this.pollingData.subEntry_recipeId, this.pollingData.subEntry_amount, this.pollingData.progress);
+    }
+    this.indicator_tooMuchToShow.SetActive(this.pollingData.showIconForAdditionalActions > (byte) 0);
+    this.indicator_inventoryFull.SetActive(this.pollingData.showIconForInventoryFull > (byte) 0);
+  }
+
+  /// <summary>
   /// Explicit 16-byte layout for the native side: two ulongs at offsets 0 and 8.
   /// </summary>
   [Serializable]
