@@ -235,6 +235,9 @@ namespace UnityEngine
 			}
 		}
 
+		// The files call Instantiate on a GameObject with the parameter name of the non-generic form and use the result as a GameObject.
+		public static GameObject Instantiate(GameObject original, Transform parent, bool instantiateInWorldSpace) => Instantiate<GameObject>(original, parent, instantiateInWorldSpace);
+
 		// A primitive is a mesh filter and renderer over a mesh named after its shape; no shape data is built.
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{

@@ -120,7 +120,7 @@ namespace UnityEngine
 
 		// The engine copies a script's field when it is public or [SerializeField], not readonly or [NonSerialized], and of a type
 		// it can serialize; the engine's own objects (the stand-ins here) copy every field they mark, whatever its type.
-		static bool IsSerialized(FieldInfo f)
+		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsNotSerialized) return false;
 			bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
@@ -137,7 +137,7 @@ namespace UnityEngine
 			return IsSerializableClassOrStruct(t);
 		}
 
-		static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+		internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
 		static bool IsSerializableClassOrStruct(Type t) => !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t)
 			&& t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true;

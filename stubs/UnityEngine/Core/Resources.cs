@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Unity.Collections;
+using Unity.Collections.LowLevel.Unsafe;
 
 namespace UnityEngine
 {
@@ -18,6 +20,15 @@ namespace UnityEngine
 		public byte[] bytes => m_Bytes;
 		public long dataSize => m_Bytes.Length;
 		public override string ToString() => text;
+
+		// the bytes read as an array of T, in memory that lives as long as the asset
+		public unsafe NativeArray<T> GetData<T>() where T : struct
+		{
+			int size = UnsafeUtility.SizeOf<T>();
+			var data = new NativeArray<T>(m_Bytes.Length / size, Allocator.Persistent, NativeArrayOptions.UninitializedMemory);
+			fixed (byte* source = m_Bytes) UnsafeUtility.MemCpy(data.GetUnsafePtr(), source, (long)data.Length * size);
+			return data;
+		}
 	}
 
 	public class ResourceRequest : AsyncOperation
