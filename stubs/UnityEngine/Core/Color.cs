@@ -117,4 +117,39 @@ namespace UnityEngine
 		public override int GetHashCode() => r | (g << 8) | (b << 16) | (a << 24);
 		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
+
+	public static class ColorUtility
+	{
+		// "#RGB", "#RGBA", "#RRGGBB" or "#RRGGBBAA"
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = new Color(1f, 1f, 1f, 1f);
+			if (string.IsNullOrEmpty(htmlString)) return false;
+			if (htmlString[0] != '#') return false;
+			string hex = htmlString.Substring(1);
+			if (hex.Length == 3 || hex.Length == 4)
+			{
+				var expanded = new System.Text.StringBuilder();
+				foreach (char c in hex) expanded.Append(c).Append(c);
+				hex = expanded.ToString();
+			}
+			if (hex.Length != 6 && hex.Length != 8) return false;
+			if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
+			if (hex.Length == 6) v = (v << 8) | 0xFF;
+			color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+			return true;
+		}
+
+		public static string ToHtmlStringRGB(Color color)
+		{
+			Color32 c = color;
+			return $"{c.r:X2}{c.g:X2}{c.b:X2}";
+		}
+
+		public static string ToHtmlStringRGBA(Color color)
+		{
+			Color32 c = color;
+			return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
+		}
+	}
 }

@@ -173,10 +173,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
 		{
-			results.Clear();
-			CollectInChildren(includeInactive, results);
+			result.Clear();
+			CollectInChildren(includeInactive, result);
 		}
 		void CollectInChildren<T>(bool includeInactive, List<T> results)
 		{
