@@ -17,7 +17,7 @@ namespace RENMETIX
 		/// </summary>
 		public abstract class System
 		{
-			public World World { get; internal set; }
+			public World World { get; private set; }
 
 			protected SystemManager systemManager { get; private set; }
 
@@ -52,8 +52,6 @@ namespace RENMETIX
 		{
 			World = world;
 		}
-
-		public int Count => m_systems.Count;
 
 		/// <summary>
 		/// Adds the system at the end of the update order, joins its event handlers and tells it and
