@@ -49,6 +49,19 @@ public class AABB3D : ISupportsObjectPool
         reinitialize(0, 0, 0, 0, 0, 0, null);
     }
 
+    /// <summary>
+    /// The origin corner, the cell the object is anchored at.
+    /// </summary>
+    public Vector3Int anchorToV3I()
+    {
+        return new Vector3Int(x0, y0, z0);
+    }
+
+    public v3i anchorToCustomV3I()
+    {
+        return new v3i(x0, y0, z0);
+    }
+
     public Vector3 getCenter()
     {
         return new Vector3(x0 + wx * 0.5f, y0 + wy * 0.5f, z0 + wz * 0.5f);

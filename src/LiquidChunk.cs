@@ -72,6 +72,17 @@ public class LiquidChunk
         amounts = cellAmounts;
     }
 
+    /// <summary>
+    /// Writes one cell directly, x, y and z in chunk cells.
+    /// </summary>
+    public void setLiquidCell(int x, int y, int z, byte liquidType, byte liquidAmount)
+    {
+        getDecompressedArrays(out var contents, out var amounts);
+        int idx = x + z * length + y * length * length;
+        contents[idx] = liquidAmount > 0 ? liquidType : (byte)0;
+        amounts[idx] = liquidAmount;
+    }
+
     public LiquidChunkSaveData serialize()
     {
         return new LiquidChunkSaveData

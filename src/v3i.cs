@@ -39,6 +39,13 @@ public struct v3i
 
     public Vector3 ToUnityV3() => new Vector3(x, y, z);
 
+    [IgnoreMember]
+    public float magnitude => Mathf.Sqrt((float)x * x + (float)y * y + (float)z * z);
+
+    public static v3i operator +(v3i lhs, v3i rhs) => new v3i(lhs.x + rhs.x, lhs.y + rhs.y, lhs.z + rhs.z);
+
+    public static v3i operator -(v3i lhs, v3i rhs) => new v3i(lhs.x - rhs.x, lhs.y - rhs.y, lhs.z - rhs.z);
+
     public static implicit operator Vector3Int(v3i v) => new Vector3Int(v.x, v.y, v.z);
 
     public static explicit operator Vector3(v3i v) => new Vector3(v.x, v.y, v.z);

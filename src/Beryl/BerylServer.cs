@@ -13,6 +13,9 @@ namespace Beryl {
     /// </summary>
     public class BerylServer {
         /* public interface */
+        public int bytesSentThisFrame { get; private set; }
+        public int bytesReceivedThisFrame { get; private set; }
+
         public virtual bool initialize(
             int port,
             Action<uint> clientConnectCB,
@@ -57,6 +60,9 @@ namespace Beryl {
         }
 
         public virtual void renderUpdate(float deltaTime) {
+            bytesSentThisFrame = 0;
+            bytesReceivedThisFrame = 0;
+
             if (!isInitialized)
                 return;
 
@@ -153,6 +159,7 @@ namespace Beryl {
                         if (sentBytes < client.sendBufferWriteIndex)
                             Buffer.BlockCopy(client.sendBuffer, sentBytes, client.sendBuffer, 0, client.sendBufferWriteIndex - sentBytes);
                         client.sendBufferWriteIndex -= sentBytes;
+                        bytesSentThisFrame += sentBytes;
                     }
                 }
 
@@ -162,6 +169,7 @@ namespace Beryl {
                     if (receivedBytes > 0) {
                         client.receiveBufferWriteIndex += receivedBytes;
                         client.dateTime_lastDataReceived = DateTime.Now;
+                        bytesReceivedThisFrame += receivedBytes;
                     }
 
                     while (!set_clientsToDisconnect.Contains(client.id) && tryProcessReceivedData(client, out uint opcode, out uint packetCompleteSize)) {

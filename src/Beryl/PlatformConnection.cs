@@ -40,11 +40,16 @@ namespace Beryl
         protected abstract void InitializeServer();
 
         /// <summary>
-        /// Creates a connection for a client and registers its client-side callbacks. The
-        /// platform's connection options are built first, since connecting passes them.
+        /// Sets up the platform's networking once per process, before any connection is made.
+        /// </summary>
+        public static void NetworkingSystemGlobalInitialization() {
+            SteamPlatformConnection.PerformNetworkingSystemGlobalInitialization();
+        }
+
+        /// <summary>
+        /// Creates a connection for a client and registers its client-side callbacks.
         /// </summary>
         public static PlatformConnection NewClientConnection() {
-            SteamPlatformConnection.PerformNetworkingSystemGlobalInitialization();
             PlatformConnection connection = new SteamPlatformConnection();
             connection.InitializeClient();
             return connection;
@@ -54,7 +59,6 @@ namespace Beryl
         /// Creates the listening connection of a server and registers its server-side callbacks.
         /// </summary>
         public static PlatformConnection NewServerConnection() {
-            SteamPlatformConnection.PerformNetworkingSystemGlobalInitialization();
             PlatformConnection connection = new SteamPlatformConnection();
             connection.InitializeServer();
             return connection;
