@@ -27,7 +27,7 @@ public class ConstructionWarehouseGO : BuildableObjectGO,IHasScreenPanelManager,
     public void nativePollingUpdate() {
         // A False result means no fresh data for this entity, so the machine update is skipped for
         // this tick.
-        if (constructionWarehouseEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.False) {
+        if (constructionWarehouseEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse) {
             return;
         }
 

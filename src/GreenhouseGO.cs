@@ -67,7 +67,7 @@ public class GreenhouseGO : BuildableObjectGO, IHasScreenPanelManager, IHasNativ
     public void nativePollingUpdate() {
         if (greenhouseEntity_queryPollingData(relatedEntityId, ref queryData,
             itemBufferData, (uint)this.itemBufferData.Length,
-            iofbData, (uint)this.iofbData.Length) == IOBool.False) {
+            iofbData, (uint)this.iofbData.Length) == IOBool.iofalse) {
             return;
         }
         machineUpdates();
@@ -77,10 +77,10 @@ public class GreenhouseGO : BuildableObjectGO, IHasScreenPanelManager, IHasNativ
         float targetFadeValue = 0f;
         // The sound fades in only while the machine is enabled, has its foundation, is producing
         // and has no error; any other state fades it to zero.
-        if (queryData.genericData.isEnabled_b() == IOBool.True &&
-            queryData.genericData.isMissingFoundation == IOBool.False &&
-            queryData.isCurrentlyProducing == IOBool.True &&
-            queryData.errorState == IOBool.False) {
+        if (queryData.genericData.isEnabled_b() == IOBool.iotrue &&
+            queryData.genericData.isMissingFoundation == IOBool.iofalse &&
+            queryData.isCurrentlyProducing == IOBool.iotrue &&
+            queryData.errorState == IOBool.iofalse) {
             targetFadeValue = 1f;
         }
 

@@ -10,3 +10,21 @@ public enum IOBool : byte
 
     iotrue
 }
+
+/// <summary>
+/// Reads an IOBool, or the byte of one in native polling data, as a bool.
+/// </summary>
+public static class IOBoolExtensions
+{
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool IsTrue(this IOBool value) => value != IOBool.iofalse;
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool IsFalse(this IOBool value) => value == IOBool.iofalse;
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool IsTrue(this byte value) => value != (byte)IOBool.iofalse;
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool IsFalse(this byte value) => value == (byte)IOBool.iofalse;
+}

@@ -78,7 +78,7 @@ public class OreVeinMinerGO : BuildableObjectGO, IHasScreenPanelManager, IHasNat
 		}
 
 		// Update the miner based on polled data.
-		if (oreVeinMinerEntity_queryPollingData(relatedEntityId, ref queryData, null, 0) == IOBool.False)
+		if (oreVeinMinerEntity_queryPollingData(relatedEntityId, ref queryData, null, 0) == IOBool.iofalse)
 		{
 			return;
 		}
@@ -110,7 +110,7 @@ public class OreVeinMinerGO : BuildableObjectGO, IHasScreenPanelManager, IHasNat
 
 	public void nativePollingUpdate()
 	{
-		if (oreVeinMinerEntity_queryPollingData(relatedEntityId, ref queryData, null, 0) == IOBool.False)
+		if (oreVeinMinerEntity_queryPollingData(relatedEntityId, ref queryData, null, 0) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -35,7 +35,7 @@ public class RadioTowerBaseGO : BuildableObjectGO, IHasScreenPanelManager, IHasM
 	public void nativePollingUpdate ()
 	{
 		// When the query fails, the visuals keep their previous state.
-		if (radioTowerEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.False)
+		if (radioTowerEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse)
 		{
 			return;
 		}

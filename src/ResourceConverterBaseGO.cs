@@ -45,7 +45,7 @@ public class ResourceConverterBaseGO : BuildableObjectGO, IHasScreenPanelManager
 	public void nativePollingUpdate ()
 	{
 		// When the query fails, the previous intensity remains in effect.
-		if (resourceConverterEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.False)
+		if (resourceConverterEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -17,7 +17,7 @@ public class SPP_AL_Splitter : ScreenPanelProfile_Native
 		AL_SplitterUpdateData pollingData = new AL_SplitterUpdateData();
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (AL_SplitterGO.alSplitterEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.False)
+		if (AL_SplitterGO.alSplitterEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.iofalse)
 		{
 			return;
 		}

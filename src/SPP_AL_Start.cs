@@ -33,7 +33,7 @@ public class SPP_AL_Start : ScreenPanelProfile_Native
 		AL_StartPollingUpdateData pollingData = new AL_StartPollingUpdateData();
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (AL_StartGO.alStartEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.False)
+		if (AL_StartGO.alStartEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.iofalse)
 		{
 			return;
 		}

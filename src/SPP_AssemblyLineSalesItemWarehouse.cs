@@ -25,7 +25,7 @@ public class SPP_AssemblyLineSalesItemWarehouse : ScreenPanelProfile_Native
 		AL_EndConsumerPollingUpdateData pollingData = new AL_EndConsumerPollingUpdateData();
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (AL_EndConsumerGO.alEndConsumer_queryPollingData(relatedEntityId, ref pollingData) == IOBool.False)
+		if (AL_EndConsumerGO.alEndConsumer_queryPollingData(relatedEntityId, ref pollingData) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -176,7 +176,7 @@ public class SPP_AutoProducer : ScreenPanelProfile_Native
 		IOFluidBoxPollingData[] ioFluidBoxPollingData = new IOFluidBoxPollingData[8];
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (AutoProducerGO.autoProducerEntity_queryPollingData(relatedEntityId, ref pollingData, outputItemBufferPollingData, (uint)outputItemBufferPollingData.Length, ioFluidBoxPollingData, (uint)ioFluidBoxPollingData.Length) == IOBool.False)
+		if (AutoProducerGO.autoProducerEntity_queryPollingData(relatedEntityId, ref pollingData, outputItemBufferPollingData, (uint)outputItemBufferPollingData.Length, ioFluidBoxPollingData, (uint)ioFluidBoxPollingData.Length) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -68,7 +68,7 @@ public class SPP_BaseStationFurnace : ScreenPanelProfile_Native
 	public override void updatePanel()
 	{
 		// Native call to get the most current dynamic data for this Entity.
-		if (baseStationEntity_queryFurnacePollingData(relatedEntityId, furnacePollingData, (uint)furnacePollingData.Length) == IOBool.False)
+		if (baseStationEntity_queryFurnacePollingData(relatedEntityId, furnacePollingData, (uint)furnacePollingData.Length) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -19,7 +19,7 @@ public class SPP_Battery : ScreenPanelProfile_Native
 		BatteryPollingUpdateData pollingData = new BatteryPollingUpdateData();
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (BatteryGO.batteryEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.False)
+		if (BatteryGO.batteryEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.iofalse)
 		{
 			return;
 		}

@@ -31,7 +31,7 @@ public class SPP_BiomassBurner : ScreenPanelProfile_Native
 		LvgGeneratorPollingUpdateData pollingData = new LvgGeneratorPollingUpdateData();
 
 		// Native call to get the most current dynamic data for this Entity.
-		if (BiomassBurnerGO.lvgGeneratorEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.False)
+		if (BiomassBurnerGO.lvgGeneratorEntity_queryPollingData(relatedEntityId, ref pollingData) == IOBool.iofalse)
 		{
 			return;
 		}
