@@ -27,7 +27,7 @@ public static class FixedPointMath
     /// Fixed point multiplication using fixed point factor with rounding.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static long fpm_mul_r(long a, long b) {
+    public static long fpm_mul_r(this long a, long b) {
         // Adding half the factor rounds positive results to the nearest unit. A negative product
         // still rounds toward zero after the offset.
         return ((a * b) + 5000L) / 10000L;
@@ -47,7 +47,7 @@ public static class FixedPointMath
     /// Fixed point division using fixed point factor with rounding.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static long fpm_div_r(long a, long b) {
+    public static long fpm_div_r(this long a, long b) {
         // The 5000 offset is half of the scale factor, not half of b, so this only rounds to
         // nearest when b equals 10000.
         return (a * 10000L + 5000L) / b;

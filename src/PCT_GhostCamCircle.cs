@@ -6,6 +6,19 @@ using UnityEngine;
 /// </summary>
 public class PCT_GhostCamCircle : PCT_GhostCamBase
 {
+	/// <summary>
+	/// The directions of movePOI.
+	/// </summary>
+	public enum ePOIMoveDir
+	{
+		POSITIVE_X = 0,
+		NEGATIVE_X = 1,
+		POSITIVE_Y = 2,
+		NEGATIVE_Y = 3,
+		POSITIVE_Z = 4,
+		NEGATIVE_Z = 5,
+	}
+
 	private GameObject poiMarker;
 
 	private bool isSavegameLoad;

@@ -225,7 +225,7 @@ public class SPP_OreVeinMiner : ScreenPanelProfile_Native
                 this.uiText_statsText.setText(
                     PoMgr._po("SPP_ORE_VEIN_MINER_STATS", "Vein: {0}\nMining speed: {1}/min\nMined last minute: {2}", 
                     oreVeinTemplate == null ? "" : oreVeinTemplate.mineableBlockType.name,
-                    FixedPointMath.fpm_div_r(36000000L, this.relatedBOT.oreVeinMiner_ticksPerOre_fpm).toFPM(),
+                    FixedPointMath.fpm_div_r(36000000L, this.relatedBOT.oreVeinMiner_ticksPerOre_fpm).toFPM(2),
                     pollingUpdateData.oreMinedLastMinute));
 
                 // When the vein template is unknown, the consumption shows as 0 and the vein name
