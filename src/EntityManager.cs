@@ -6,6 +6,23 @@ using UnityEngine;
 /// </summary>
 public class EntityManager
 {
+	/// <summary>
+	/// Entity types (the top 8 bits of an entity id) that the managed code checks for; see also
+	/// EntityTypes. The native library hands out the ids of these entities.
+	/// </summary>
+	public const ulong ENTITY_TYPE_CONVEYOR = 24;
+	public const ulong ENTITY_TYPE_STORAGE = 25;
+	public const ulong ENTITY_TYPE_POLE = 26;
+	public const ulong ENTITY_TYPE_SIGN = 27;
+	public const ulong ENTITY_TYPE_BEACON = 28;
+	public const ulong ENTITY_TYPE_ELEVATOR_MAIN = 29;
+	public const ulong ENTITY_TYPE_TRAIN_TRACK = 30;
+	public const ulong ENTITY_TYPE_TRAIN_VEHICLE = 31;
+	public const ulong ENTITY_TYPE_OVERFLOW_PORT = 32;
+	public const ulong ENTITY_TYPE_INGO_LOADER_EXPORT = 33;
+	public const ulong ENTITY_TYPE_ASSEMBLY_LINE_MULTI = 34;
+	public const ulong ENTITY_TYPE_COSMETIC_MOD_STATION = 35;
+
 	private ulong[] lastUsedId = new ulong[256];
 
 	private static EntityManager singleton;
