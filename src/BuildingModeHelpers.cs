@@ -261,7 +261,7 @@ public class BuildingModeHelpers
 
 		public void setBuildableTint(bool isBuildable, bool isMultiplayerPreview)
 		{
-			boGO.setBuildableTint(isBuildable ? BuildableObjectGO.eBuildableTint.Green : BuildableObjectGO.eBuildableTint.Red);
+			boGO.setBuildableTint(isBuildable ? BuildableObjectGO.eBuildableTint.BUILDABLE : BuildableObjectGO.eBuildableTint.NOT_BUILDABLE);
 		}
 	}
 

@@ -142,7 +142,7 @@ public class ConfigureAssemblyLineProducerFrame: UIFrame
         {
             // Item producers go on to pick an action from the chosen template, while painters hand
             // over to the painter frame.
-            if(ConfigureAssemblyLineProducerFrame.singleton.currentlyVisibleEntityBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.ItemProducer)
+            if(ConfigureAssemblyLineProducerFrame.singleton.currentlyVisibleEntityBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
             {
                 // Action entries from an earlier selection are destroyed before this template's
                 // actions are listed.

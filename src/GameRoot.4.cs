@@ -493,7 +493,7 @@ public partial class GameRoot : MonoBehaviour
 
         if (clientCharacter.clientData.buildMode == Character.ClientData.eBuildMode.FREEMODE)
         {
-            clientCharacter.clientData.buildMode = Character.ClientData.eBuildMode.BUILDMODE;
+            clientCharacter.clientData.buildMode = Character.ClientData.eBuildMode.SNAPMODE;
         }
         else
         {

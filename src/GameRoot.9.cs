@@ -885,7 +885,7 @@ public partial class GameRoot : MonoBehaviour
             InfoDatabaseTemplate template = ItemTemplateManager.getInfoDbTemplate(pageId);
             if (template == null) {
                 Debug.LogWarning("Invalid info db template id loaded from list_globallyUnlockedMessages! " + pageId);
-            } else if (template.infoPageType != InfoDatabaseTemplate.InfoPageType.GLOBAL) {
+            } else if (template.infoPageType != InfoDatabaseTemplate.InfoPageType.Global) {
                 Debug.LogWarning("Non-Global info db template id loaded from list_globallyUnlockedMessages! " + pageId);
             } else {
                 this.hs_globallyUnlockedInfoDbPages.Add(pageId);
@@ -901,7 +901,7 @@ public partial class GameRoot : MonoBehaviour
         foreach (ResearchTemplate researchTemplate in ItemTemplateManager.getResearchTemplateDictionary().Values) {
             if (researchTemplate.isResearched(1)) {
                 foreach (InfoDatabaseTemplate dbTemplate in researchTemplate.list_infoDbUnlocks) {
-                    if (dbTemplate.infoPageType != InfoDatabaseTemplate.InfoPageType.GLOBAL) {
+                    if (dbTemplate.infoPageType != InfoDatabaseTemplate.InfoPageType.Global) {
                         Debug.LogError("missing support");
                     } else if (!this.hs_globallyUnlockedInfoDbPages.Contains(dbTemplate.id)) {
                         this.hs_globallyUnlockedInfoDbPages.Add(dbTemplate.id);
@@ -914,7 +914,7 @@ public partial class GameRoot : MonoBehaviour
         // Debug mode unlocks all infodb templates
         if (IsDebugMode) {
             foreach (InfoDatabaseTemplate template in ItemTemplateManager.getAllInfoDbTemplates().Values) {
-                if ((template.infoPageType == InfoDatabaseTemplate.InfoPageType.GLOBAL) && (template.isUnlockedByDefault == false) && (this.hs_globallyUnlockedInfoDbPages.Contains(template.id) == false)) {
+                if ((template.infoPageType == InfoDatabaseTemplate.InfoPageType.Global) && (template.isUnlockedByDefault == false) && (this.hs_globallyUnlockedInfoDbPages.Contains(template.id) == false)) {
                     this.hs_globallyUnlockedInfoDbPages.Add(template.id);
                 }
             }

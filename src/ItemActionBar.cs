@@ -239,7 +239,7 @@ public class ItemActionBar : MonoBehaviour
             if (_cache_buildMode_currentMode != clientCharacter.clientData.buildMode)
             {
                 String msg = "";
-                if (clientCharacter.clientData.buildMode == Character.ClientData.eBuildMode.SNAP)
+                if (clientCharacter.clientData.buildMode == Character.ClientData.eBuildMode.SNAPMODE)
                 {
                     msg = PoMgr._po("ITEM_ACTION_BAR_BUILD_MODE_SNAP", "Build Mode: Snap");
                 }

@@ -497,7 +497,7 @@ public class PowerLineHH : HandheldGameObject
             int hitSideIdx = 0;
             bool raycastGotValidTarget = false;
 
-            if (clientData.buildMode == Character.ClientData.eBuildMode.CONSTRUCTION)
+            if (clientData.buildMode == Character.ClientData.eBuildMode.SNAPMODE)
             {
                 if(relatedCharacter.renderCharacter.getConstructionRaycastInteractionTarget(POWER_LINE_INTERACT_MAX_RANGE, out targetBlock, out hitSideIdx, out RaycastHit _, size) != -1)
                 {
@@ -620,7 +620,7 @@ public class PowerLineHH : HandheldGameObject
             bool placementAllowedFinal = false;
             bool placementChecksRun = false;
 
-            if (clientData.buildMode == Character.ClientData.eBuildMode.FREEMODE || (clientData.buildMode == Character.ClientData.eBuildMode.CONSTRUCTION && raycastGotValidTarget == true))
+            if (clientData.buildMode == Character.ClientData.eBuildMode.FREEMODE || (clientData.buildMode == Character.ClientData.eBuildMode.SNAPMODE && raycastGotValidTarget == true))
             {
                 placementChecksRun = true;
 
@@ -639,7 +639,7 @@ public class PowerLineHH : HandheldGameObject
             }
             // The grid tint shows only the placement check; the inventory check below changes
             // placementAllowedFinal after the tint is set.
-            helperGrid.SetTint(placementAllowedFinal == true ? BuildableObjectGO.eBuildableTint.TINT_GREEN : BuildableObjectGO.eBuildableTint.TINT_RED);
+            helperGrid.SetTint(placementAllowedFinal == true ? BuildableObjectGO.eBuildableTint.BUILDABLE : BuildableObjectGO.eBuildableTint.NOT_BUILDABLE);
 
             // The check needs at least one pole item in the inventory to place.
             if(placementAllowedFinal == true && InventoryManager.inventoryManager_hasItem(relatedCharacter.inventoryId, itemTemplate.id, 1, IOBool.iotrue) == IOBool.iofalse)

@@ -224,7 +224,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
         {
             long powerCost = 0;
             
-            if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.AssemblyLine)
+            if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
             {
                 // The template is looked up again only when the polled id differs from the held
                 // one.
@@ -356,7 +356,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
             uiText_powerProgressBar.setText($"{ud.chargedPower.toKiloJoule()}/{(powerCost * 2).toKiloJoule()}");
 
             //refresh Inventory
-            if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.AssemblyLine)
+            if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
             {
                 for (int c = 0; c < actionTemplate.requiredItems.Length; c++)
                 {
@@ -388,7 +388,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
                     var boxTemplate = relatedBOT.fbm_ioFluidBoxes[c];
                     if (boxTemplate.type == BuildableObjectTemplate.FluidBoxType.INPUT)
                     {
-                        if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.AssemblyLine)
+                        if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
                         {
                             itemSlotsElemental_input[c].slotUpdateNative(_fluidSlots[c], actionTemplate.getItemsPerMinute(c, true, relatedBOT));
                         }
@@ -429,7 +429,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
 
     public void onClick_resetConfig()
     {
-        if (relatedBaseBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.AssemblyLine)
+        if (relatedBaseBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
         {
             // Sending zero as the id clears the configuration; the painter uses its own event
             // type.

@@ -153,7 +153,7 @@ public class SPP_DroneTransport : ScreenPanelProfile_Native
         {
             for (int i = 0; i < DroneTransportGO.MAX_ITEM_SLOTS; i++)
             {
-                itemSlots_stationContent[i].slotUpdateNative(itemBufferData[i], 0, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.Neutral);
+                itemSlots_stationContent[i].slotUpdateNative(itemBufferData[i], 0, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.None);
             }
         }
         else

@@ -74,7 +74,7 @@ public class SPP_SalesCurrencyWarehouse : ScreenPanelProfile_Native
         //////////////////////
         ////STORAGE STATUS///
         ////////////////////
-        itemSlot_content.slotUpdateNative(t_data.itemBuffer_content, 0, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.Content);
+        itemSlot_content.slotUpdateNative(t_data.itemBuffer_content, 0, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.None);
     }
 
     public void onClick_configure()

@@ -45,8 +45,8 @@ public class SP_FuelMgrSolid : MonoBehaviour {
     public void resfreshPanel(FuelMgrSolidPollingUpdateData queryData, Button uiButton_extraFlashingBtn) {
         //Set item slot data
         itemSlot_fuel.slotUpdateNative(queryData.itemBufferSlot_fuel, 0d, 
-            false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.FUELMGR_FUEL);
-        itemSlot_fuel_residual.slotUpdateNative(queryData.itemBufferSlot_residual, 0d, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.FUELMGR_RESIDUAL);
+            false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.Fuel);
+        itemSlot_fuel_residual.slotUpdateNative(queryData.itemBufferSlot_residual, 0d, false, BuildableObjectTemplate.ItemBufferUIRow.ItemBufferUISlot.ItemBufferUIFlavorType.Residual);
 
         //Update progress bar as well as status text to reflect when we're out of fuel.
         if(_cache_lastSetFuelCount != queryData.itemBufferSlot_fuel.itemCount || _cache_fuelMgr_pregeneratedPower != queryData.fuelMgr_pregeneratedPower) {
