@@ -8,6 +8,14 @@ using UnityEngine;
  * Manages generation of ui error messages, mostly called by both native and managed code
  */
 public class ErrorMessageSystem : MonoBehaviour {
+  /// <summary>
+  /// Codes of the messages that the managed code raises itself (see ErrorMessages).
+  /// </summary>
+  public const ushort ERROR_MSG_ID_ITEMTEMPLATE_MISSING = 1004;
+  public const ushort ERROR_MSG_ID_BACKPACK_FULL = 1005;
+  public const ushort ERROR_MSG_ID_INSUFFICIENT_MINER_QUALITY = 1006;
+  public const ushort ERROR_MSG_ID_BEACON_TOO_WEAK = 2112;
+
 
   /// <summary>
   /// Lets native code show messages by passing a numeric code to nativeErrorMessageCallback.
