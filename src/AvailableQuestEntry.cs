@@ -4,6 +4,16 @@ using UnityEngine.UI;
 
 public class AvailableQuestEntry : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
+    /// <summary>
+    /// The modes of init: a quest that can be accepted, or one that is accepted and waits to be
+    /// completed.
+    /// </summary>
+    public static class Type
+    {
+        public const int New = 0;
+        public const int Active = 1;
+    }
+
     public UIText uiText_title;
     public Button uiButton;
     public Image uiImage_questMark;

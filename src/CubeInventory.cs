@@ -1,5 +1,16 @@
 public static class CubeInventory
 {
+	/// <summary>
+	/// The flag bits of an item buffer slot, as the native library reports them.
+	/// </summary>
+	[System.Flags]
+	public enum ItemBufferFlags : byte
+	{
+		IsSoftLocked = 1 << 0,
+		IsHardLocked = 1 << 1,
+		IsInvisible = 1 << 2,
+	}
+
 	public enum CategoryLock
 	{
 		None,

@@ -990,7 +990,7 @@ public partial class GameRoot : MonoBehaviour
                             PerFrameTooltip.displayOnce(PoMgr._po("GAME_ROOT_TT_FB_FILTER", "Input/Output: {0}", filterPanel.lastSetElementTemplate.name), false);
                         }
                     }
-                    else if (filterPanel.lastSetIofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Regular)
+                    else if (filterPanel.lastSetIofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
                     {
                         if (filterPanel.lastSetElementTemplate == null)
                         {
@@ -2502,7 +2502,7 @@ public partial class GameRoot : MonoBehaviour
                                                             {
                                                                 foreach (var x in boTemplate.fbm_ioFluidBoxes)
                                                                 {
-                                                                    if (x.type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Regular)
+                                                                    if (x.type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
                                                                     {
                                                                         if (x.isInput) maxInFluidBoxes++;
                                                                         else maxOutFluidBoxes++;

@@ -64,7 +64,7 @@ public class IOFluidBoxFilterControlPanel : MonoBehaviour
 		// early.
 		this.lastSetIsInput = isInput;
 		this.lastFixedElementTemplate = fixedElementTemplate;
-		if (iofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Manual)
+		if (iofbType == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
 		{
 			// ushort.MaxValue means no filter set: a red placeholder icon and a null cached
 			// template.

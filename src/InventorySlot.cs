@@ -130,12 +130,12 @@ public class InventorySlot : MonoBehaviour,
         ItemTemplate lockedTemplate = null;
         // A locked item template only applies when there is no category lock. With a category lock
         // the same field carries other data (see below).
-        if ((slotData.lockedCategory == (byte)BuildableEntity.ItemBufferSlot.LockCategory.None) && (slotData.lockedItemTemplateIdx != UInt16.MaxValue))
+        if ((slotData.lockedCategory == (byte)CubeInventory.CategoryLock.None) && (slotData.lockedItemTemplateIdx != UInt16.MaxValue))
         {
             lockedTemplate = GameRoot.RunningIdxTable_itemTemplates_all.getDataByRunningIdx(slotData.lockedItemTemplateIdx);
         }
 
-        if (slotData.lockedCategory == (byte)BuildableEntity.ItemBufferSlot.LockCategory.AutoProducerCategory)
+        if (slotData.lockedCategory == (byte)CubeInventory.CategoryLock.AutoProducerCategory)
         {
             // For auto producer category locks, lockedItemTemplateIdx holds a crafting tag index,
             // not an item. It is truncated to a byte here, so only tag indices up to 255 come
