@@ -210,6 +210,18 @@ public class Chunk
         }
     }
     
+    /// <summary>
+    /// The kinds of AdditionalBlockData.type, as the native library reports them; 0 is no extra
+    /// data.
+    /// </summary>
+    public static class AdditionalBlockDataTypes
+    {
+        public const byte RawMineable = 1;
+        public const byte Reservoir = 2;
+        public const byte OreVein = 3;
+        public const byte OreVein_requiresFracking = 4;
+    }
+
     [Serializable]
     public struct AdditionalBlockData
     {
