@@ -62,7 +62,7 @@ namespace UnityEngine
 		public static int graphicsShaderLevel => 50;
 		public static RenderingThreadingMode renderingThreadingMode => RenderingThreadingMode.Direct;
 		public static bool supportsAsyncGPUReadback => false;
-		public static bool supportsComputeShaders => false;
+		public static bool supportsComputeShaders => true; // the stand-in graphics device takes compute shaders (dispatching does nothing)
 		public static bool supportsGraphicsFence => false;
 		public static bool supports3DTextures => false;
 		public static int computeSubGroupSize => 0;
