@@ -43,7 +43,7 @@ public class AudioSourceFader
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
 
-	public void renderUpdate( bool state, bool enableSound = true )
+	public void renderUpdate( bool state, bool enableSound = true, bool forceSnap = false )
 	{
 		// Skip if exit is called; avoids a lot of edge case errors:
 		if ( GameRoot.ExitToMainMenuCalled )
@@ -71,7 +71,7 @@ public class AudioSourceFader
 			// full volume is reached in 30 frames.
 			if ( volumePercent <= 1.0f ) 
 			{
-				volumePercent += ( Time.deltaTime / fadeIn_seconds );
+				volumePercent += forceSnap ? 1.0f : ( Time.deltaTime / fadeIn_seconds );
 				volumePercent = Mathf.Min( volumePercent, 1.0f );
 				audioSource.volume = Mathf.Lerp( 0.0f, volumeAtStart, volumePercent ); 
 			}
@@ -105,7 +105,7 @@ public class AudioSourceFader
 			}
 			else
 			{
-				volumePercent -= ( Time.deltaTime / fadeOut_seconds );
+				volumePercent -= forceSnap ? 1.0f : ( Time.deltaTime / fadeOut_seconds );
 				volumePercent = Mathf.Max( volumePercent, 0.0f );
 				audioSource.volume = Mathf.Lerp( 0.0f, volumeAtStart, volumePercent ); 
 			}

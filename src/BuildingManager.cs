@@ -96,7 +96,7 @@ public class BuildingManager
 
     [DllImport("FoundryNative", EntryPoint = "buildingManager_validateConstruction_buildableEntityWrapper")]
     public extern static IOBool buildingManager_validateConstruction_buildableEntityWrapper(v3i pos, byte orientationY, Quaternion orientationUnlocked,
-        ulong buildableObjectTemplateId, ref byte errorCode, IOBool ignoreReservedAreas);
+        ulong buildableObjectTemplateId, ref byte errorCode, IOBool ignoreReservedAreas = IOBool.iofalse);
 
     [DllImport("FoundryNative", EntryPoint = "buildingManager_constructBuildableWrapper")]
     public extern static ulong buildingManager_constructBuildableWrapper(v3i pos, ulong buildableObjectTemplateId, int itemMode, byte orientationY, Quaternion orientationUnlocked,

@@ -1438,6 +1438,21 @@ public class GlobalStateManager : MonoBehaviour
         return true;
     }
 
+    public enum KeyboardModifier
+    {
+        NONE = 0,
+        SHIFT = 1,
+    }
+
+    //The given modifier may be held or not, any other modifier must be up
+    public static bool checkForKeyboardModifier(KeyboardModifier allowedModifier = KeyboardModifier.NONE)
+    {
+        if (allowedModifier != KeyboardModifier.SHIFT && getRewiredPlayer0().GetButton("Modifier 1"))
+            return false;
+
+        return checkForKeyboardModifier(0, 0);
+    }
+
     public static bool getUIActionUp()
     {
         bool last_useController = CursorManager.singleton.WasLastUsedController();

@@ -70,7 +70,7 @@ public class NotificationManager_ResearchComplete : MonoBehaviour
     /// The main research notice uses delayTimer and notificationTimer. Each unlock notice after it
     /// has no delay and shows for notificationTimerSubEntries, so they follow one after another.
     /// </summary>
-    public static void queueResearchCompleteNotification(ResearchTemplate rt, float notificationTimer, float notificationTimerSubEntries, float delayTimer)
+    public static void queueResearchCompleteNotification(ResearchTemplate rt, float notificationTimer = 10f, float notificationTimerSubEntries = 5f, float delayTimer = 0f)
     {
         singleton.queue_researchCompleteNotifications.Enqueue(new QueuedResearchCompleteNotificationData(rt, delayTimer, notificationTimer));
         // One notice for each crafting recipe the research unlocks, in list order.
@@ -114,7 +114,7 @@ public class NotificationManager_ResearchComplete : MonoBehaviour
     /// Endless upgrades add the completed count to the header, for example "Name (3)". Other
     /// upgrades show only the name.
     /// </summary>
-    public static void queueSkyPlatformUpgradeCompleteNotification(SkyPlatformUpgradeTemplate sput, int amountCompletedUpgrades, float notificationTimer, float delayTimer)
+    public static void queueSkyPlatformUpgradeCompleteNotification(SkyPlatformUpgradeTemplate sput, int amountCompletedUpgrades, float notificationTimer = 10f, float delayTimer = 0f)
     {
         string cHeader = sput.name;
         if(sput.isEndless)

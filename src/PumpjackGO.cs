@@ -47,7 +47,7 @@ public class PumpjackGO : BuildableObjectGO, IHasScreenPanelManager, IHasFluidBo
         if (drillDepth > 1) {
             drillGO = UnityEngine.Object.Instantiate(ResourceDB.resourceLinker.gameObject_pumpjackDrill, this.transform, false) as GameObject;
             // Adds half a unit in X and Z to move to the cell centre.
-            drillGO.transform.position = this.template.getWorldPositionByLocalOffset(this.aabb, this.template.pumpjack_drillOffset, this.buildOrientation, this.transform.rotation) + new Vector3(0.5f, 0, 0.5f);
+            drillGO.transform.position = BuildableEntity.getWorldPositionByLocalOffset(this.template, this.aabb, this.template.pumpjack_drillOffset, this.buildOrientation, this.transform.rotation) + new Vector3(0.5f, 0, 0.5f);
             if (drillDepth > 2) {
                 int drillExtendLen = drillDepth - 1;
                 drillGO.transform.localScale = new Vector3Int(1, drillExtendLen, 1);

@@ -56,7 +56,7 @@ public class RailMinerGO : MonoBehaviour {
             resetDissolveEffect();
         }
         foreach (var kvP in dict_materialsByInstanceId) {
-            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.SpawnOut : ResourceDB.DissolveMaterialInstance.DissolveDirection.DespawnIn);
+            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne, ResourceDB.DissolveMaterialInstance.DissolveType.DefaultManual, Color.magenta);
             dict_dissolveMaterialsByInstanceId_dmi.Add(kvP.Key, dmi);
             dict_dissolveMaterialsByInstanceId.Add(kvP.Key, dmi.material);
         }
@@ -66,7 +66,7 @@ public class RailMinerGO : MonoBehaviour {
         int maxKvPIdx = 0;
         foreach (var r in gameObject.GetComponentsInChildren<Renderer>()) { /** @note Unity: SkinnedMeshRenders themselves are components, Renderers are the parent for all Renders including SkinnedMeshRenders */
             if (r is MeshRenderer meshRenderer || r is SkinnedMeshRenderer) {
-                if (r.CompareTag(RenderMode.IMPOSTOR_TAG)) continue;
+                if (r.CompareTag(BuildableObjectGO.RenderMode.IMPOSTOR_TAG)) continue;
                 Material[] materialsListV2 = new Material[r.sharedMaterials.Length];
                 for (int i = 0; i < r.sharedMaterials.Length; i++) {
                     materialsListV2[i] = dict_dissolveMaterialsByInstanceId[dict_materialIdByIdx[maxKvPIdx]];

@@ -114,7 +114,7 @@ public class RecipeSlot : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
                         message = message + ItemTemplateManager.getCraftingTagNameByTagHash(hash);
                     }
                 }
-                ErrorMessageSystem.showCharacterErrorMessage(ErrorMessageTemplate.ErrorCode.CraftingRecipeHasUnequalTags, GameRoot.getClientCharacter(), recipe.name, message);
+                ErrorMessageSystem.showCharacterErrorMessage(1024, GameRoot.getClientCharacter(), recipe.name, message);
             }
             return;
         }
@@ -403,7 +403,7 @@ public class RecipeSlot : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
             {
                 foreach (BuildableObjectTemplate.IOFluidBoxData ioFluidBox in parentBOT.fbm_ioFluidBoxes)
                 {
-                    if (ioFluidBox.type == FluidBoxManager.FluidType.Unset)
+                    if (ioFluidBox.type == BuildableObjectTemplate.IOFluidBoxData.IOFBType.Generic)
                     {
                         if (ioFluidBox.isInput)
                         {

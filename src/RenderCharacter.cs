@@ -598,7 +598,7 @@ public class RenderCharacter : MonoBehaviour
 
     void Update()
     {
-        if (GameRoot.SubState != GameRoot.eGameSubState.CRITICAL_SECTION || !GameRoot.IsGameInitDone)
+        if (GameRoot.SubState != GameRoot.GameSubState.None || !GameRoot.IsGameInitDone)
         {
             return;
         }

@@ -386,7 +386,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
                 for (int c = 0; c < relatedBOT.fbm_ioFluidBoxes.Length; c++)
                 {
                     var boxTemplate = relatedBOT.fbm_ioFluidBoxes[c];
-                    if (boxTemplate.type == BuildableObjectTemplate.FluidBoxType.INPUT)
+                    if (boxTemplate.isInput)
                     {
                         if (relatedBOT.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
                         {

@@ -79,7 +79,7 @@ public class SPP_DroneTransport : ScreenPanelProfile_Native
                 // Passing false for worldPositionStays keeps the slot's local layout, so the
                 // container's layout group positions it.
                 itemSlots_stationContent[i].transform.SetParent(container_itemSlots.transform, false);
-                itemSlots_stationContent[i].applySlotStyle(ItemSlotStyle.standalone);
+                itemSlots_stationContent[i].applySlotStyle((int)ScreenPanel_ItemSlot.ItemSlotStyles.Generic);
             }
         }
 

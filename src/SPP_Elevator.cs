@@ -313,7 +313,7 @@ public class SPP_Elevator : ScreenPanelProfile_Generic
 
                 // The name is a fixed-size inline buffer, so it is pinned and decoded for
                 // stationNameLength bytes only.
-                fixed (byte* ptr = &parentCabin.stations[(int)i].stationName.FixedElementField)
+                fixed (byte* ptr = parentCabin.stations[(int)i].stationName)
                 {
                     list_elevatorButtons[(int)i].set(Encoding.UTF8.GetString(ptr, stationData.stationNameLength), stationData.stationHeight, relatedEntityId);
                 }

@@ -34,7 +34,7 @@ public class SPP_ResearchEntity : ScreenPanelProfile_Native {
 		foreach(var _ in relatedBOT.researchEntity_scienceItemTemplates) {
 			itemSlots[i] = GameRoot.getSppItemSlotSingleTextWithProgressBarObjectPool().getObject().GetComponent<ScreenPanel_ItemSlotWithProgressBar>();
 			itemSlots[i].transform.SetParent(container_itemSlotGrid.transform, false);
-			itemSlots[i].applySlotStyle((int)ScreenPanel_ItemSlot.SlotStyle.FluidBox);
+			itemSlots[i].applySlotStyle((int)ScreenPanel_ItemSlot.ItemSlotStyles.Generic);
 			i++;
 		}
 	}

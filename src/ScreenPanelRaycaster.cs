@@ -68,7 +68,7 @@ public class ScreenPanelRaycaster : MonoBehaviour
         PanelBase currentlyLookingAtPanel = null;
         if (GameRoot.getClientRenderCharacter() != null)
         {
-            if (GameRoot.SubState == GameRoot.SubStateType.Default)
+            if (GameRoot.SubState == GameRoot.GameSubState.None)
             {
                 // The buffer holds 16 hits, so any hits beyond that are dropped. The results come
                 // back unordered, so the nearest one is picked explicitly.
