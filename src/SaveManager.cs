@@ -336,6 +336,12 @@ public class SaveManager
     /// (a save file without the custom header).
     /// Returns false if they could not be found.
     /// </summary>
+    // The serializer's own LZ4 step; the package keeps it to itself.
+    private delegate bool TryDecompressDelegate(ref MessagePackReader reader, IBufferWriter<byte> writer, MessagePackSerializerOptions options);
+    private static readonly TryDecompressDelegate tryDecompress = typeof(MessagePackSerializer)
+        .GetMethod("TryDecompress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+        .CreateDelegate<TryDecompressDelegate>();
+
     public static bool tryExtractLegacySaveFileVersion(byte[] decompressedBuffer, out int versionMajor, out int versionMinor)
     {
         var options = GlobalStateManager.msgp_options_save_game;
@@ -344,13 +350,12 @@ public class SaveManager
 
         var reader = new MessagePackReader(decompressedBuffer.AsMemory()) { CancellationToken = default(CancellationToken) };
 
-        using var scope = SequencePool.Shared.Rent();
-        Sequence<byte> decompressedBuffer2 = scope.Value;
+        using Sequence<byte> decompressedBuffer2 = new Sequence<byte>();
         MessagePackReader scopedReader = reader;
 
         // If the bytes are themselves MessagePack-compressed, the reader is moved onto the
         // decompressed copy. Otherwise it keeps reading the original buffer.
-        if (MessagePackSerializer.TryDecompress(ref reader, decompressedBuffer2))
+        if (tryDecompress(ref reader, decompressedBuffer2, options))
         {
             ReadOnlySequence<byte> data = decompressedBuffer2.AsReadOnlySequence;
             scopedReader = reader.Clone(in data);

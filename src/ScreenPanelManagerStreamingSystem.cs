@@ -48,7 +48,7 @@ public class ScreenPanelManagerStreamingSystem : RENMETIX.SystemManager.System {
 	/// </summary>
 	public void registerBGO(BuildableObjectGO bgo) {
 		int id = bgo.GetInstanceID();
-		ScreenPanelManager manager = bgo.ScreenPanelManager;
+		ScreenPanelManager manager = ((IHasScreenPanelManager)bgo).ScreenPanelManager;
 		// A manager counts as immobile only if every panel is; one mobile panel forces a live
 		// transform read each frame.
 		bool isImmobile = true;

@@ -27,6 +27,11 @@ public class SteamManager : MonoBehaviour
 
 	public static bool SteamAPIFailedToInitialize { get { return !Initialized; } }
 
+	public ModItemState GetModItemStatus(ulong modId)
+	{
+		return new ModItemState((EItemState)SteamUGC.GetItemState(new PublishedFileId_t(modId)));
+	}
+
 	private void Awake()
 	{
 		if (s_instance != null)

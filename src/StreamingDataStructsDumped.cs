@@ -283,7 +283,7 @@ public struct PollEventData_TrainTrackVisibility
 		// Only state 1 counts as visible. Any other value is queued as a destruction.
 		if (visibilityState == 1)
 		{
-			streamingSystem.queueCreationEvent(ref evt, entityId, anchoredPos);
+			streamingSystem.queueCreationEvent(ref evt, entityId, (Vector3)anchoredPos);
 		}
 		else
 		{

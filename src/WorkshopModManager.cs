@@ -27,7 +27,7 @@ public static class WorkshopModManager
     {
         // Without an initialized Steam client every SteamUGC call below would fail, so nothing is
         // fetched.
-        if (!SteamManager.Instance.Initialized)
+        if (!SteamManager.Initialized)
         {
             // steam isn't available
             yield break;

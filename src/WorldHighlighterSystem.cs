@@ -13,10 +13,10 @@ public class WorldHighlighterSystem
 	{
 		// Query buildings in player area
 		AABB3D characterArea = ObjectPoolManager.aabb3ds.getObject();
-		GameRoot.setClientCharacterAreaAABB(streamingRadius_ID: 8, players_outAABB3D: characterArea);
+		GameRoot.setClientCharacterAreaAABB(radius: 8, aabb: characterArea);
 		// Only buildings inside streaming radius 8 around the player are checked, so indicators
 		// outside that area are always destroyed.
-		StreamingSystem.getBuildableObjectGOQuadtreeArray().queryAABB3D(box3D: characterArea, list_out: list_queryResult_characterWorldHighlighter, requireHasColliders: true);
+		StreamingSystem.getBuildableObjectGOQuadtreeArray().queryAABB3D(aabb: characterArea, list_queryResult: list_queryResult_characterWorldHighlighter, removeDuplicates: true);
 		ObjectPoolManager.aabb3ds.returnObject(characterArea);
 		
 		// Reset to-remove lists
@@ -236,12 +236,12 @@ public class WorldHighlighterSystem
 				float posY = 116f;
 				if (ce.lastSetConveyorType == 4)
 				{
-					indicator.transform.position = ceData.outputOriginPos + new Vector3(0.5f, 0.5f + 0.05f, 0.5f);
+					indicator.transform.position = (Vector3)ceData.outputOriginPos + new Vector3(0.5f, 0.5f + 0.05f, 0.5f);
 					posY = 64;
 				}
 				else
 				{
-					indicator.transform.position = ceData.outputOriginPos + new Vector3(0.5f, 0.05f, 0.5f);
+					indicator.transform.position = (Vector3)ceData.outputOriginPos + new Vector3(0.5f, 0.05f, 0.5f);
 				}
 				// Yaw follows the build direction so the indicator lies on the slope surface.
 				if (ce.buildOrientation == BuildingManager.BuildOrientation.zNeg)
@@ -264,7 +264,7 @@ public class WorldHighlighterSystem
 			else
 			{
 				// A flat belt gets its indicator centred on the cell, just above the belt top.
-				indicator.transform.position = ceData.outputOriginPos + new Vector3(0.5f, 0.255f, 0.5f);
+				indicator.transform.position = (Vector3)ceData.outputOriginPos + new Vector3(0.5f, 0.255f, 0.5f);
 			}
 			
 			dict_worldHighlighters.Add(ce.relatedEntityId, indicator);

@@ -193,6 +193,7 @@ namespace Steamworks
 		}
 
 		public static bool DownloadItem(PublishedFileId_t nPublishedFileID, bool bHighPriority) { return false; }
+		public static uint GetItemState(PublishedFileId_t nPublishedFileID) { return (uint)EItemState.k_EItemStateNone; }
 		public static SteamAPICall_t SubscribeItem(PublishedFileId_t nPublishedFileID) { return SteamAPICall_t.Invalid; }
 	}
 

@@ -56,6 +56,14 @@ namespace Unity.Collections
 			UnsafeUtility.MemCpy((byte*)dst.m_Buffer + (long)dstIndex * size, (byte*)src.m_Buffer + (long)srcIndex * size, (long)length * size);
 		}
 
+		public T[] ToArray()
+		{
+			T[] array = new T[m_Length];
+			for (int i = 0; i < m_Length; i++)
+				array[i] = UnsafeUtility.ReadArrayElement<T>(m_Buffer, i);
+			return array;
+		}
+
 		private void CheckIndex(int index)
 		{
 			if ((uint)index >= (uint)m_Length)
