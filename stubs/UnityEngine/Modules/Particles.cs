@@ -1,4 +1,4 @@
-// Stand-in for the engine's particle module: nothing is simulated or drawn; the modules are kept as data, Play/Stop/Emit as state.
+// Stand-in for the engine's particle module: nothing is simulated or drawn; the modules are kept as data, Play/Stop as state.
 using System;
 
 namespace UnityEngine
