@@ -9,6 +9,7 @@ using UnityEngine.Rendering;
 using Unity.Mathematics;
 using static GlobalStateManager;
 using static MapFrame;
+using Game;
 
 public partial class GameRoot : MonoBehaviour
 {
