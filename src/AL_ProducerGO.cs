@@ -123,7 +123,7 @@ public class AL_ProducerGO : AL_ObjectGO, IHasNativePollingUpdate, IHasFluidBoxM
     {
         // Assembly-line producers show the action template's icon; all other types use the painter
         // id and show only configured or not.
-        if (template.al_producer_machineType == AL_ProducerType.AssemblyLine)
+        if (template.al_producer_machineType == BuildableObjectTemplate.AL_ProducerMachineType.Producer)
         {
             if (_cache_actionTemplateId != queryData.actionTemplateId)
             {

@@ -154,7 +154,7 @@ public class CritterInteractionFrame : MonoBehaviour, IEscapeCloseable
 		singleton.frameOpenTimer = 500f;
 		singleton.uiButton_chat.gameObject.SetActive(critterTemplate.chat_vlt_identifier.Length != 0);
 		singleton.uiButton_pickUp.gameObject.SetActive(critterTemplate.canBePickedUp);
-		if (critterTemplate.critterType == CritterType.IndependentInteraction)
+		if (critterTemplate.critterType == CritterTemplate.CritterType.Generic)
 		{
 			singleton.container_activeQuests_element.SetActive(value: true);
 			singleton.container_availableQuests_element.SetActive(value: true);
@@ -266,7 +266,7 @@ public class CritterInteractionFrame : MonoBehaviour, IEscapeCloseable
 			frameOpenTimer = 0f;
 		}
 		frameOpenTimer += Time.deltaTime;
-		if (lastSetCritterTemplate.critterType == CritterType.IndependentInteraction)
+		if (lastSetCritterTemplate.critterType == CritterTemplate.CritterType.Generic)
 		{
 			int uiUpdateCounter = NarrativeSystem.getQuestSystem().getUiUpdateCounter();
 			if (_cache_uiUpdateCounterQuestManager != uiUpdateCounter)
