@@ -16,7 +16,7 @@ public class LoaderAssetProcessor : RENMETIX.AssetProcessor
 
 		/** the beam is disabled by default on the prefab -- we have to destroy it to avoid this, as. it's serializable,
 		 * it end up serializing itself to being disabled by default */
-		Object.Destroy(loaderGO.loaderBeamMeshRenderer.gameObject);
-		Object.Destroy(loaderGO.loaderStripMeshRenderer.gameObject);
+		UnityEngine.Object.Destroy(loaderGO.loaderBeamMeshRenderer.gameObject);
+		UnityEngine.Object.Destroy(loaderGO.loaderStripMeshRenderer.gameObject);
 	}
 }
