@@ -1013,7 +1013,7 @@ public class GlobalStateManager : MonoBehaviour
         DistributionPlatform.Shutdown();
     }
 
-    public static void startNewGame(bool isMultiplayer, ulong mapSeed, string worldName, int worldIdentifier, bool isDebug, Dictionary<ulong, long> dict_sessionSettings)
+    public static void startNewGame(bool isMultiplayer, ulong mapSeed, string worldName, int worldIdentifier, bool isDebug, Dictionary<ulong, long> dict_sessionSettings = null)
     {
         CubeSavegame newGame = new CubeSavegame();
         newGame.isFirstGameStart = true;

@@ -125,7 +125,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 			else
 			{
 				GlobalStateManager.isLANServer = AppCFG.is_lan_host;
-				GlobalStateManager.loadSaveGame(AppCFG.is_host || AppCFG.is_lan_host, AppCFG.savefile, flag, null);
+				GlobalStateManager.loadSaveGame(AppCFG.is_host || AppCFG.is_lan_host, AppCFG.savefile, flag);
 			}
 		}
 		else if (AppCFG.quickstartdbg)
@@ -181,7 +181,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 			// file again.
 			removeSavegameParameterFromAPPCfg();
 			// The path is relative to the savegames folder: world folder, separator, file name.
-			GlobalStateManager.loadSaveGame(isHost: true, worldSaveName + Path.DirectorySeparatorChar + value, false, null);
+			GlobalStateManager.loadSaveGame(isMultiplayer: true, worldSaveName + Path.DirectorySeparatorChar + value, false);
 			GlobalStateManager.setDedicatedServerWorldPath(SaveManager.getFolderPathSavegames() + worldSaveName);
 		}
 		else
