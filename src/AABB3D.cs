@@ -27,7 +27,7 @@ public class AABB3D : ISupportsObjectPool
         reinitialize(x, y, z, wx, wy, wz, next);
     }
 
-    public void reinitialize(int x, int y, int z, int wx, int wy, int wz, AABB3D next)
+    public void reinitialize(int x, int y, int z, int wx, int wy, int wz, AABB3D next = null)
     {
         this.x0 = x;
         this.y0 = y;

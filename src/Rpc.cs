@@ -214,7 +214,7 @@ public class RPCSystem : RENMETIX.SystemManager.System
 					// are sent to clients.
 					dispatcher.queueRPCs(writer.BaseStream, (int)writer.BaseStream.Length);
 					writer.BaseStream.Position = 0; // no reason to seek to the end since we're only appending data in write.
-					GameRoot.getSingleton().GameServer?.sendRunRPCSOnAllClients(writer.BaseStream, (int)writer.BaseStream.Length);
+					GameRoot.getSingleton().GameServer?.sendRunRPCSOnAllClients(writer.BaseStream, (int)writer.BaseStream.Length, 0);
 					break;
 				}
 				case RPCTarget.AllClientsExcept:
@@ -264,7 +264,7 @@ public class RPCSystem : RENMETIX.SystemManager.System
 				}
 				case RPCTarget.AllClients:
 				{
-					GlobalStateManager.singleton.berylClient.sendRunRPCSOnAllClients(writer.BaseStream);
+					GlobalStateManager.singleton.berylClient.sendRunRPCSOnAllClients(writer.BaseStream, 0);
 					break;
 				}
 				case RPCTarget.AllClientsExcept:

@@ -13,10 +13,10 @@ public class WorldHighlighterSystem
 	{
 		// Query buildings in player area
 		AABB3D characterArea = ObjectPoolManager.aabb3ds.getObject();
-		GameRoot.setClientCharacterAreaAABB(streamingRadius_ID: 8, players_outAABB3D: characterArea);
+		GameRoot.setClientCharacterAreaAABB(radius: 8, aabb: characterArea);
 		// Only buildings inside streaming radius 8 around the player are checked, so indicators
 		// outside that area are always destroyed.
-		StreamingSystem.getBuildableObjectGOQuadtreeArray().queryAABB3D(box3D: characterArea, list_out: list_queryResult_characterWorldHighlighter, requireHasColliders: true);
+		StreamingSystem.getBuildableObjectGOQuadtreeArray().queryAABB3D(aabb: characterArea, list_queryResult: list_queryResult_characterWorldHighlighter, removeDuplicates: true);
 		ObjectPoolManager.aabb3ds.returnObject(characterArea);
 		
 		// Reset to-remove lists

@@ -48,7 +48,7 @@ public struct v3i
 
     public static implicit operator Vector3Int(v3i v) => new Vector3Int(v.x, v.y, v.z);
 
-    public static explicit operator Vector3(v3i v) => new Vector3(v.x, v.y, v.z);
+    public static implicit operator Vector3(v3i v) => new Vector3(v.x, v.y, v.z);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static bool operator ==(v3i lhs, v3i rhs)
