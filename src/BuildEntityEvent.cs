@@ -144,7 +144,7 @@ public class BuildEntityEvent : GameRoot.LockstepEvent
 			return;
 		}
 		// Not enough items: drop the builder's placeholder and stop before validation or charging.
-		if (InventoryManager.inventoryManager_hasItem(byUsernameHash.inventoryId, itemTemplate.id, (uint)requiredItems) == IOBool.iofalse)
+		if (InventoryManager.inventoryManager_hasItem(byUsernameHash.inventoryId, itemTemplate.id, (uint)requiredItems, IOBool.iofalse) == IOBool.iofalse)
 		{
 			BuildingManager.client_placeholderCancel(characterHash, clientPlaceholderId);
 			return;
@@ -185,7 +185,7 @@ public class BuildEntityEvent : GameRoot.LockstepEvent
 			return;
 		}
 		// Items are removed only after validation succeeds.
-		InventoryManager.inventoryManager_tryRemoveItem(byUsernameHash.inventoryId, itemTemplate.id, (uint)requiredItems);
+		InventoryManager.inventoryManager_tryRemoveItem(byUsernameHash.inventoryId, itemTemplate.id, (uint)requiredItems, IOBool.iofalse);
 		Vector3Int vector3Int;
 		// Footprint size depends on orientation: fixed 90 degree steps use orientationY, freely
 		// rotatable objects use the quaternion.

@@ -37,7 +37,7 @@ public class DestroyItemConfirmationFrame : UIFrame {
             if (relatedInventoryType == InventoryFrame.UISlotType.ItemBufferSlot) {
                 countItemTemplate = InventoryManager.itemBuffer_countByItemTemplate(relatedParentEntityId, itemTemplate.id);
             } else {
-                countItemTemplate = InventoryManager.inventoryManager_countByItemTemplateById(inventoryId, itemTemplate.id);
+                countItemTemplate = InventoryManager.inventoryManager_countByItemTemplateById(inventoryId, itemTemplate.id, IOBool.iotrue);
             }
             singleton.uiText_message.setText(PoMgr._po("DESTROY_ALL_ITEMS_CONFIRMATION", "Destroy the following items?\n<b>{0} x {1}</b>", countItemTemplate, itemTemplate.name));
         }

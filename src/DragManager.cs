@@ -341,7 +341,7 @@ public class DragManager : MonoBehaviour
                 }
                 else
                 {
-                    if (crtlModifier || InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id) == 1u)
+                    if (crtlModifier || InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id, IOBool.iotrue) == 1u)
                     {
                         GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1027u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;
@@ -409,7 +409,7 @@ public class DragManager : MonoBehaviour
                 }
                 else
                 {
-                    if (InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id) == 1u)
+                    if (InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id, IOBool.iotrue) == 1u)
                     {
                         GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1028u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;

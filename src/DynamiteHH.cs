@@ -63,7 +63,7 @@ public class DynamiteHH : HandheldGameObject
             !objectIsInteractible &&
             !relatedCharacter.clientData.isAnyDemolitionModeActive())
         {
-            if (InventoryManager.inventoryManager_hasItem(relatedCharacter.inventoryId, relatedItemTemplate.id, 1) ==
+            if (InventoryManager.inventoryManager_hasItem(relatedCharacter.inventoryId, relatedItemTemplate.id, 1, IOBool.iotrue) ==
                 IOBool.iotrue)
             {
                 // Throw only, don't detonate.

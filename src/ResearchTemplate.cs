@@ -326,7 +326,7 @@ public class ResearchTemplate : FoundryTemplate
 	/// Progress is held by ResearchSystem, not by this template. For endless research the level
 	/// selects which repetition is checked.
 	/// </summary>
-	public bool isResearched(int endlessResearchLevel)
+	public bool isResearched(int endlessResearchLevel = -1)
 	{
 		return ResearchSystem.isFinished(this, endlessResearchLevel);
 	}
