@@ -241,7 +241,7 @@ public class BuildEntityEvent : GameRoot.LockstepEvent
 			}
 			foreach (ulong item in hashSet_chunksToUpdate)
 			{
-				ChunkManager.flagChunkVisualsAsDirty(item, updateTerrain: true, updateWater: true);
+				ChunkManager.flagChunkVisualsAsDirty(item, refreshMesh: true, refreshLighting: true);
 			}
 			hashSet_chunksToUpdate.Clear();
 			return;

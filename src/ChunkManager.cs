@@ -1224,7 +1224,7 @@ public class ChunkManager{
 	
 	#region quick references to chunks and chunk data
 	
-	public static void flagChunkVisualsAsDirty(ulong chunkId,bool refreshMesh,bool refreshLighting){
+	public static void flagChunkVisualsAsDirty(ulong chunkId,bool refreshMesh = true,bool refreshLighting = true){
 		if(refreshMesh){
 			singleton.chunksWithDirtyMeshes.Add(chunkId);
 		}
