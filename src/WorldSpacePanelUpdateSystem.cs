@@ -59,7 +59,7 @@ public class WorldSpacePanelUpdateSystem : SystemManager.System {
 	}
 
 	public void RegisterPanel(IWorldSpacePanel panel, Canvas canvas, Mask playerMask, Image playerMaskImage,
-		bool isImmobile) {
+		bool isImmobile = true) {
 		var transform = canvas.transform;
 		// Every panel is culled as a sphere of radius 1 around the canvas position, whatever the
 		// canvas size.
