@@ -107,7 +107,7 @@ public class AL_ProducerGO : AL_ObjectGO, IHasNativePollingUpdate, IHasFluidBoxM
         var a = alProducerEntity_queryPollingData(relatedEntityId, ref queryData,
             itemBufferData, (uint) itemBufferData.Length,
             iofbData, (uint) iofbData.Length);
-        if (a == false)
+        if (a == IOBool.iofalse)
         {
             return;
         }

@@ -69,7 +69,7 @@ public class ClientAction_DemolishBuilding : ClientAction
         {
             BuildableEntity.BuildableEntityGeneralData data = new BuildableEntity.BuildableEntityGeneralData();
             // If the general data can't be fetched, nothing is sent at all.
-            if (BuildingManager.buildingManager_getBuildableEntityGeneralData(this.entityId, ref data) == false)
+            if (BuildingManager.buildingManager_getBuildableEntityGeneralData(this.entityId, ref data) == IOBool.iofalse)
             {
                 return;
             }

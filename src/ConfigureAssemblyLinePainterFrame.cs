@@ -36,7 +36,7 @@ public class ConfigureAssemblyLinePainterFrame: UIFrame
     private void _showFrame(ulong entityId, BuildableObjectTemplate buildableObjectTemplate, AssemblyLineObjectTemplate alot)
     {
         AL_ProducerPollingUpdateData incomingData = new AL_ProducerPollingUpdateData();
-        byte success = AL_ProducerGO.alProducerEntity_queryPollingData(entityId, ref incomingData);
+        byte success = (byte)AL_ProducerGO.alProducerEntity_queryPollingData(entityId, ref incomingData, null, 0u, null, 0u);
         // Nothing is opened if the entity's data can't be read, or if the machine is not a
         // painter.
         if(success == 0)

@@ -70,7 +70,7 @@ public class ConfigureAssemblyLineProducerFrame: UIFrame
         if (mode == Mode.AssemblyLineProducer)
         {
             AL_ProducerPollingUpdateData incomingData = new AL_ProducerPollingUpdateData();
-            byte success = AL_ProducerGO.alProducerEntity_queryPollingData(entityId, ref incomingData);
+            byte success = (byte)AL_ProducerGO.alProducerEntity_queryPollingData(entityId, ref incomingData, null, 0u, null, 0u);
             if (success == 0)
             {
                 return;

@@ -2490,7 +2490,7 @@ public partial class GameRoot : MonoBehaviour
                                                     // and output fluid boxes as the recipe has elemental
                                                     // inputs and outputs.
                                                     ProducerPollingUpdateData ppud = new ProducerPollingUpdateData();
-                                                    if (ProducerGO.producerEntity_queryPollingData(hitGO.relatedEntityId, ref ppud) == IOBool.iotrue && ppud.craftingRecipeId != 0)
+                                                    if (ProducerGO.producerEntity_queryPollingData(hitGO.relatedEntityId, ref ppud, null, 0u, null, 0u) == IOBool.iotrue && ppud.craftingRecipeId != 0)
                                                     {
                                                         CraftingRecipe craftingRecipe = ItemTemplateManager.getCraftingRecipeById(ppud.craftingRecipeId);
 

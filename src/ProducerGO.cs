@@ -73,7 +73,7 @@ public class ProducerGO: BuildableObjectGO, IHasScreenPanelManager, IHasNativePo
     /// sync.
     /// </summary>
     protected virtual void machineUpdates() {
-        bool isOn = queryData.genericData.isEnabled_b() == IOBool.iotrue && 
+        bool isOn = queryData.genericData.isEnabled_b().IsTrue() && 
                     queryData.genericData.isMissingFoundation == 0 && 
                     queryData.currentState == (byte)ProductionAudioState.ON;
         float volume = isOn ? 1 : 0;

@@ -70,9 +70,9 @@ public class PumpjackGO : BuildableObjectGO, IHasScreenPanelManager, IHasFluidBo
 
     private void machineUpdates() {
         // forceSnap applies the volume change immediately instead of fading.
-        asf.renderUpdate(queryData.genericData.isEnabled_b() == IOBool.iotrue && queryData.currentState == (byte)ProductionAudioState.ON, forceSnap: true);
+        asf.renderUpdate(queryData.genericData.isEnabled_b().IsTrue() && queryData.currentState == (byte)ProductionAudioState.ON, forceSnap: true);
 
-        if (queryData.genericData.isEnabled_b() == IOBool.iotrue && queryData.currentState == (byte)ProductionAudioState.ON) {
+        if (queryData.genericData.isEnabled_b().IsTrue() && queryData.currentState == (byte)ProductionAudioState.ON) {
             // Speed is only written when it actually changes, to avoid redundant Animator writes
             // each frame.
             if (!Mathf.Approximately(this.animator.speed, 3)) {

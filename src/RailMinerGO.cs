@@ -193,7 +193,7 @@ public class RailMinerGO : MonoBehaviour {
 
             currentRailMinerVisibilityState = queryData.railMinerVisualState;
         }
-        setRailMinerAnimation(queryData.railMiner_isDrilling == IOBool.iotrue);
+        setRailMinerAnimation(queryData.railMiner_isDrilling.IsTrue());
     }
 
     public void setRailMinerAnimation(bool newState) {

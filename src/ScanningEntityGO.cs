@@ -27,7 +27,7 @@ public class ScanningEntityGO : BuildableObjectGO, IHasModularEntityBaseManager,
         // Either grid being not Off counts as powered. The machine also has to be enabled and
         // actually scanning a chunk, where ulong.MaxValue means none.
         bool isOn = queryData.genericData.poleGridState != (byte)GridConnectionState.Off || queryData.genericData.energyGridState != (byte)GridConnectionState.Off;
-        isOn = queryData.genericData.isEnabled_b() == IOBool.iotrue && isOn && queryData.currentChunkBeingScanned != ulong.MaxValue;
+        isOn = queryData.genericData.isEnabled_b().IsTrue() && isOn && queryData.currentChunkBeingScanned != ulong.MaxValue;
 
         float powerLevel = (isOn) ? 1 : 0;
         ModularEntityBaseManager.container_spawnedGOs.machineUpdates(isOn, powerLevel);
