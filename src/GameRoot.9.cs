@@ -32,7 +32,7 @@ public partial class GameRoot : MonoBehaviour
 
         // The init data is taken and cleared in one call, so it can only be read once per scene
         // load.
-        GameInitializationData gameInitData = GlobalStateManager.getAndClearDataForNextGameSceneLoad();
+        GlobalStateManager.GameSceneLoadData gameInitData = GlobalStateManager.getAndClearDataForNextGameSceneLoad();
         // Debug mode is stored on the instance because the native library receives it later
         // through initializeNativePlugin.
         this.isDebugMode = gameInitData.savegame.isDebug; //required to be delegated especially for native library.
@@ -544,7 +544,7 @@ public partial class GameRoot : MonoBehaviour
             ResourceDB.resourceLinker.version_minor,
             ResourceDB.resourceLinker.version_revision,
             (uint) AppVersion.GetRevision(),
-            (uint) numJobs,
+            numJobs,
             isInPublicReleaseBuildMode ? IOBool.iotrue : IOBool.iofalse,
             isLoadingModAssetsViaReflection ? IOBool.iotrue : IOBool.iofalse,
             (GlobalStateManager.isDedicatedServer ? IOBool.iotrue : IOBool.iofalse),
@@ -697,9 +697,9 @@ public partial class GameRoot : MonoBehaviour
         // in newly generated chunks of existing worlds. The same array goes to the ore vein system
         // and to the native generator so both use identical layers.
         this.worldLayers = new[] {
-            new WorldLayer(z:-15, noiseHeight: 10, blockType: "_base_rock_2", freq: .01f, perturb: 0, seedAdd: 13596722),
-            new WorldLayer(z:-52, noiseHeight: 10, blockType: "_base_rock_3", freq: 0.07f, perturb: 0, seedAdd: 9371809),
-            new WorldLayer(z:-93, noiseHeight: 10, blockType: "_base_rock_4", freq: 0.07f, perturb: 0, seedAdd: 3377861)
+            new WorldLayer(level:-15, noiseHeight: 10, blockType: "_base_rock_2", freq: .01f, perturb: 0, seedAdd: 13596722),
+            new WorldLayer(level:-52, noiseHeight: 10, blockType: "_base_rock_3", freq: 0.07f, perturb: 0, seedAdd: 9371809),
+            new WorldLayer(level:-93, noiseHeight: 10, blockType: "_base_rock_4", freq: 0.07f, perturb: 0, seedAdd: 3377861)
         };
         GameRoot.World.Systems.Get<OreVeinSpawningSystem>().SetWorldLayers(this.worldLayers);
 
@@ -850,7 +850,7 @@ public partial class GameRoot : MonoBehaviour
         // savegame owner, which overrides the requested character name.
         if (!this.isMultiplayerEnabled) {
             foreach (CubeSavegame.CharacterData characterData in gameInitData.savegame.list_characters) {
-                if (characterData.usernameHash == gameInitData.savegame.savegameOwnerHash) {
+                if ((ulong)characterData.usernameHash == gameInitData.savegame.savegameOwnerHash) {
                     this.clientUsername = characterData.username;
                 }
             }
@@ -1066,7 +1066,7 @@ public partial class GameRoot : MonoBehaviour
 
         ChunkManager.chunkManager_flushCompressionQueue();
 
-        ChunkManager.updateRenderChunksBasedOnPosition(cameraStartPosition, force: true);
+        ChunkManager.updateRenderChunksBasedOnPosition(cameraStartPosition, isGameLoad: true);
 
         /***********************************
          * process queued events
@@ -1121,7 +1121,7 @@ public partial class GameRoot : MonoBehaviour
 
         loadingScreen.advanceStep(PoMgr._po("GAME_ROOT_FINALIZING", "Finalizing..."), "Finalizing...");
 
-        CameraTool.CameraTool.Init();
+        CameraTool.Init();
         CameraToolSaveLoadFrame.Init();
 
         // When the cycle is disabled, the fixed day percentage is applied once here so lighting
@@ -1129,7 +1129,7 @@ public partial class GameRoot : MonoBehaviour
         isDayNightCycleVisualsEnabled = gameInitData.savegame.mixedGeneralData.isDayNightCycleActive;
         this.dayPercentageWhenDayNightCycleDisabled = gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled;
         if (!this.isDayNightCycleVisualsEnabled) {
-            DayNightCycle.updateDayNightCycle(gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled, forceUpdate: false);
+            DayNightCycle.updateDayNightCycle(gameInitData.savegame.mixedGeneralData.dayPercentageWhenDayNightCycleDisabled, setSunAngle: false);
         }
 
         /**********
@@ -1272,7 +1272,7 @@ public partial class GameRoot : MonoBehaviour
             NarrativeManager.singleton.playGameStartAction(gameInitData.savegame.skipTutorial);
         }
 
-        FoundryParadoxWrapper.sendPlaysessionStart(fileWasNotNew: !gameInitData.savegame.isFirstGameStart);
+        FoundryParadoxWrapper.sendPlaysessionStart(isLoad: !gameInitData.savegame.isFirstGameStart);
 
         // A multiplayer client tells the server it has finished loading only after catch-up and
         // all initialization are done.

@@ -181,7 +181,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 			// file again.
 			removeSavegameParameterFromAPPCfg();
 			// The path is relative to the savegames folder: world folder, separator, file name.
-			GlobalStateManager.loadSaveGame(isMultiplayer: true, worldSaveName + Path.DirectorySeparatorChar + value, false);
+			GlobalStateManager.loadSaveGame(true, worldSaveName + Path.DirectorySeparatorChar + value, false);
 			GlobalStateManager.setDedicatedServerWorldPath(SaveManager.getFolderPathSavegames() + worldSaveName);
 		}
 		else

@@ -173,10 +173,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
 		{
-			results.Clear();
-			CollectInChildren(includeInactive, results);
+			result.Clear();
+			CollectInChildren(includeInactive, result);
 		}
 		void CollectInChildren<T>(bool includeInactive, List<T> results)
 		{
@@ -234,6 +234,9 @@ namespace UnityEngine
 					if (c is T x && !c.m_Destroyed) results.Add(x);
 			}
 		}
+
+		// The files call Instantiate on a GameObject with the parameter name of the non-generic form and use the result as a GameObject.
+		public static GameObject Instantiate(GameObject original, Transform parent, bool instantiateInWorldSpace) => Instantiate<GameObject>(original, parent, instantiateInWorldSpace);
 
 		// A primitive is a mesh filter and renderer over a mesh named after its shape; no shape data is built.
 		public static GameObject CreatePrimitive(PrimitiveType type)
