@@ -86,7 +86,7 @@ public class ConfigureAssemblyLineProducerFrame: UIFrame
         else //AssemblyLineStart
         {
             AL_StartPollingUpdateData incomingData = new AL_StartPollingUpdateData();
-            byte success = AL_StartGO.alStartEntity_queryPollingData(entityId, ref incomingData);
+            byte success = (byte)AL_StartGO.alStartEntity_queryPollingData(entityId, ref incomingData);
             if (success == 0)
             {
                 return;

@@ -37,7 +37,7 @@ public class PowerLineStreamingSystem : RENMETIX.SystemManager.System
         int numPowerlineRenderPoints = 0;
         // Fills the shared buffer; a zero result means no visual is created and nothing is
         // registered.
-        byte result = StreamingSystem.buildingManager_populatePowerlineRenderPoints(entityId, powerlineRenderPointQueryArray.GetUnsafePtr(), powerlineRenderPointQueryArray.Length, ref numPowerlineRenderPoints);
+        byte result = (byte)StreamingSystem.buildingManager_populatePowerlineRenderPoints(entityId, powerlineRenderPointQueryArray.GetUnsafePtr(), powerlineRenderPointQueryArray.Length, ref numPowerlineRenderPoints);
 
         if (result == 0) return;
 

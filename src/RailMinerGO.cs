@@ -66,7 +66,7 @@ public class RailMinerGO : MonoBehaviour {
         int maxKvPIdx = 0;
         foreach (var r in gameObject.GetComponentsInChildren<Renderer>()) { /** @note Unity: SkinnedMeshRenders themselves are components, Renderers are the parent for all Renders including SkinnedMeshRenders */
             if (r is MeshRenderer meshRenderer || r is SkinnedMeshRenderer) {
-                if (r.CompareTag(RenderMode.IMPOSTOR_TAG)) continue;
+                if (r.CompareTag(BuildableObjectGO.RenderMode.IMPOSTOR_TAG)) continue;
                 Material[] materialsListV2 = new Material[r.sharedMaterials.Length];
                 for (int i = 0; i < r.sharedMaterials.Length; i++) {
                     materialsListV2[i] = dict_dissolveMaterialsByInstanceId[dict_materialIdByIdx[maxKvPIdx]];

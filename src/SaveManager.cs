@@ -522,7 +522,7 @@ public class SaveManager
         var output_buffer = new byte[buffer_size];
         uint errorCode = 0;
         decompressedDataSizeOut = 0;
-        int status = GameRoot.decompressZSTD(data, (ulong)data.Length, output_buffer, buffer_size, ref errorCode, ref decompressedDataSizeOut);
+        int status = (int)GameRoot.decompressZSTD(data, (ulong)data.Length, output_buffer, buffer_size, ref errorCode, ref decompressedDataSizeOut);
 
         // A failure is only logged. The zero-filled buffer is still returned, so the later
         // deserialize step then fails on it.

@@ -62,6 +62,8 @@ namespace RENMETIX
 
         public override int GetHashCode() => hash.GetHashCode();
 
+        public static explicit operator HashId(string name) => new HashId(name);
+
         public static bool operator ==(HashId lhs, HashId rhs) => lhs.hash == rhs.hash;
 
         public static bool operator !=(HashId lhs, HashId rhs) => lhs.hash != rhs.hash;
