@@ -106,7 +106,7 @@ public class SPP_BlastFurnace_Main: ScreenPanelProfile_Native
     public override void updatePanel()
     {
         BlastFurnacePollingUpdateData queryData = new BlastFurnacePollingUpdateData();
-        if (BlastFurnaceBaseGO.blastFurnaceEntity_queryPollingData(relatedEntityId, out queryData) == IOBool.iofalse)
+        if (BlastFurnaceBaseGO.blastFurnaceEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse)
             return;
 
         // Sized lazily because relatedBOT is not used before the first update; the length follows
@@ -200,7 +200,7 @@ public class SPP_BlastFurnace_Main: ScreenPanelProfile_Native
                     this.moduleCountArray,
                     this.moduleCountArray.Length,
                     this._cache_lastHash,
-                    out hash) == IOBool.iotrue)
+                    ref hash) == IOBool.iotrue)
             {
                 this._cache_lastHash = hash;
                 this.uiText_moduleOverview.setText(

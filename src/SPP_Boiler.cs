@@ -75,7 +75,7 @@ public class SPP_Boiler: ScreenPanelProfile_Native
     public override void updatePanel()
     {
         BoilerPollingUpdateData queryData = new BoilerPollingUpdateData();
-        if (BoilerGO.boilerEntity_queryPollingData(relatedEntityId, out queryData) == IOBool.iofalse)
+        if (BoilerGO.boilerEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse)
             return;
 
 

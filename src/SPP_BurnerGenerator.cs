@@ -48,7 +48,7 @@ public class SPP_BurnerGenerator : ScreenPanelProfile_Native
     public override void updatePanel()
     {
         BurnerGeneratorPollingUpdateData queryData = new BurnerGeneratorPollingUpdateData();
-        if (BurnerGeneratorGO.burnerGeneratorEntity_queryPollingData(this.relatedEntityId,out queryData) == IOBool.iofalse)
+        if (BurnerGeneratorGO.burnerGeneratorEntity_queryPollingData(this.relatedEntityId,ref queryData) == IOBool.iofalse)
             return;
 
         //generic

@@ -46,7 +46,7 @@ public class SPP_ConstructionDronePort : ScreenPanelProfile_Native
     public override void updatePanel()
     {
         ConstructionDronePortPollingUpdateData queryData = new ConstructionDronePortPollingUpdateData();
-        if (ConstructionDronePortGO.constructionDronePortEntity_queryPollingData(this.relatedEntityId, out queryData) == IOBool.iofalse)
+        if (ConstructionDronePortGO.constructionDronePortEntity_queryPollingData(this.relatedEntityId, ref queryData) == IOBool.iofalse)
             return;
 
         //generic
@@ -179,7 +179,7 @@ public class SPP_ConstructionDronePort : ScreenPanelProfile_Native
                 BuildableEntity.BuildableEntityGeneralData data = new BuildableEntity.BuildableEntityGeneralData();
                 // If the site data cannot be read, the site name is left out but the state line is
                 // still added.
-                if (BuildingManager.buildingManager_getBuildableEntityGeneralData(queryData.currentConstructionTargetId, out data) == IOBool.iotrue)
+                if (BuildingManager.buildingManager_getBuildableEntityGeneralData(queryData.currentConstructionTargetId, ref data) == IOBool.iotrue)
                 {
 
                     BuildableObjectTemplate bot = ItemTemplateManager.getBuildableObjectTemplate(data.buildableObjectTemplateId);
