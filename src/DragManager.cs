@@ -58,7 +58,7 @@ public class DragManager : MonoBehaviour
             // The alternate action cancels the drag only when no keyboard modifier is held. The
             // drag is also dropped as soon as the UI stops needing a cursor, so it cannot outlive
             // the frame that started it.
-            if (GlobalStateManager.checkForKeyboardModifier(0u, 0u) && GlobalStateManager.getUIAlternateActionUp() || !GlobalStateManager.checkIfCursorIsRequired())
+            if (GlobalStateManager.checkForKeyboardModifier(0, 0) && GlobalStateManager.getUIAlternateActionUp() || !GlobalStateManager.checkIfCursorIsRequired())
             {
                 cleanUp();
             }
@@ -322,7 +322,7 @@ public class DragManager : MonoBehaviour
 
             if (singleton.relatedItemTemplate.itemDestroyFlags == ItemTemplate.ItemDestroyFlags.Disallow)
             {
-                GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1025u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1025, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                 showConfirmationFrame = false;
             }
 
@@ -335,7 +335,7 @@ public class DragManager : MonoBehaviour
                     // in the source.
                     if (crtlModifier || InventoryManager.itemBuffer_countByItemTemplate(singleton.relatedParentEntityId, singleton.relatedItemTemplate.id) == 1u)
                     {
-                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1027u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1027, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;
                     }
                 }
@@ -343,7 +343,7 @@ public class DragManager : MonoBehaviour
                 {
                     if (crtlModifier || InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id, IOBool.iotrue) == 1u)
                     {
-                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1027u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1027, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;
                     }
                 }
@@ -393,7 +393,7 @@ public class DragManager : MonoBehaviour
 
             if (singleton.relatedItemTemplate.itemDestroyFlags == ItemTemplate.ItemDestroyFlags.Disallow)
             {
-                GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1026u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1026, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                 showConfirmationFrame = false;
             }
 
@@ -403,7 +403,7 @@ public class DragManager : MonoBehaviour
                 {
                     if (InventoryManager.itemBuffer_countByItemTemplate(singleton.relatedParentEntityId, singleton.relatedItemTemplate.id) == 1u)
                     {
-                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1028u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1028, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;
                     }
                 }
@@ -411,7 +411,7 @@ public class DragManager : MonoBehaviour
                 {
                     if (InventoryManager.inventoryManager_countByItemTemplateById(singleton.relatedInventoryId, singleton.relatedItemTemplate.id, IOBool.iotrue) == 1u)
                     {
-                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1028u, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
+                        GlobalStateManager.createPopupErrorMessage(ErrorMessageSystem._generateErrorMessage(1028, singleton.relatedItemTemplate.name), PopupErrorMessage.PopupErrorMessageType.Error);
                         showConfirmationFrame = false;
                     }
                 }
