@@ -9,7 +9,7 @@ public class ColorUtilities
 	/// Tint all renderers with the given tint, called when tints need to be set more than once so we don't leak materials.
 	/// Optionally check each one for a FixedFovRenderer.
 	/// </summary>
-	public static void TintRendererList ( Renderer[] renderers , Color tint , bool check_tag , string tag , bool tint_optional_fixed_fov_renderer = false )
+	public static void TintRendererList ( Renderer[] renderers , Color tint , bool check_tag = false , string tag = null , bool tint_optional_fixed_fov_renderer = false )
 	{
 		// tint units
 		if ( renderers != null )

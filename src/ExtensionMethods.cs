@@ -245,7 +245,7 @@ public static class ExtensionMethods
 
     /// With format specifier
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static string toKiloJoule(this long l, int digitsToRoundKJ, int digitsToRoundMJ, string formatStringKJ, string formatStringMJ, bool addUnitText)
+    public static string toKiloJoule(this long l, int digitsToRoundKJ, int digitsToRoundMJ, string formatStringKJ, string formatStringMJ, bool addUnitText = true)
     {
         if (Mathf.Abs(l) >= 10000000)
         {

@@ -461,7 +461,7 @@ public class InventorySlot : MonoBehaviour,
             }
             else if (GlobalStateManager.getRewiredPlayer0().GetButton("Modifier 3"))
             {
-                InventoryFrame.triggerQuickMove(this, moveMaxStack: true);
+                InventoryFrame.triggerQuickMove(this, moveAll: true);
             }
             else
             {

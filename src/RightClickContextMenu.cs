@@ -96,7 +96,7 @@ public class RightClickContextMenu : MonoBehaviour, IPointerExitHandler {
 	}
 
 
-	public static UIButton AddItem( string button_label, RightClickAction callback, object data, bool interactable ) {
+	public static UIButton AddItem( string button_label, RightClickAction callback, object data, bool interactable = true ) {
 
 		UIButton button = Instantiate<UIButton>( singleton.buttonTemplate, singleton.contextContainer );
 		button.button.interactable = interactable;

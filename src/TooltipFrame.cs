@@ -763,7 +763,7 @@ public class TooltipFrame : MonoBehaviour
         singleton.gameObject.SetActive(true);
     }
 
-    public static void displayCraftingRecipe(CraftingRecipe recipe, Character character, BuildableObjectTemplate producerBOT, bool forResearchRecipeUnlockEntry)
+    public static void displayCraftingRecipe(CraftingRecipe recipe, Character character, BuildableObjectTemplate producerBOT, bool forResearchRecipeUnlockEntry = false)
     {
         // Returns with a warning when no context is given at all (no character, no producer, not a
         // research entry), or when all three are given at once.
