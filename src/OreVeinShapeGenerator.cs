@@ -16,8 +16,8 @@ public sealed class OreVeinShapeGenerator {
 
 	public OreVeinShapeGenerator(OreVeinTuning tuning) {
 		this.tuning = tuning;
-		this.radiusNoise = new NoiseGenerator(seed: 0, tuning: tuning.radiusNoiseSettings);
-		this.centerNoise = new NoiseGenerator(seed: 0, tuning: tuning.centerNoiseSettings);
+		this.radiusNoise = new NoiseGenerator(seed: 0, settings: tuning.radiusNoiseSettings);
+		this.centerNoise = new NoiseGenerator(seed: 0, settings: tuning.centerNoiseSettings);
 	}
 
 	public void RefreshNoise() {
@@ -40,13 +40,13 @@ public sealed class OreVeinShapeGenerator {
 	/// Radius is veinRadius plus noise within veinRadiusNoiseRange; it can fall to zero or below.
 	/// </summary>
 	public int SampleRadius(int y) {
-		return tuning.veinRadius + radiusNoise.getScaledNoise(x: oreVeinPosition.x, y: y, range: tuning.veinRadiusNoiseRange);
+		return tuning.veinRadius + radiusNoise.getScaledNoise(x: oreVeinPosition.x, y: y, noiseScale: tuning.veinRadiusNoiseRange);
 	}
 
 	public Vector2Int SampleCenter(int y) {
-		int xCenterOffset = centerNoise.getScaledNoise(x: oreVeinPosition.x, y: y, range: tuning.centerNoiseRange);
+		int xCenterOffset = centerNoise.getScaledNoise(x: oreVeinPosition.x, y: y, noiseScale: tuning.centerNoiseRange);
 		// Sampling at x+2048 gives z an offset independent of x from the same noise generator.
-		int zCenterOffset = centerNoise.getScaledNoise(x: oreVeinPosition.x + 2048, y: y, range: tuning.centerNoiseRange);
+		int zCenterOffset = centerNoise.getScaledNoise(x: oreVeinPosition.x + 2048, y: y, noiseScale: tuning.centerNoiseRange);
 		return new Vector2Int(x: oreVeinPosition.x + xCenterOffset, y: oreVeinPosition.z + zCenterOffset);
 	}
 }

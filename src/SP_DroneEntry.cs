@@ -68,9 +68,9 @@ public class SP_DroneEntry : MonoBehaviour {
         }
 
         if(_cache_itemRunningIdx != queryData.itemRunningIdx || _cache_itemCount != queryData.itemCount) {
-            itemSlot._slotUpdateManual(itemTemplate: queryData.itemRunningIdx == UInt16.MaxValue ? null : GameRoot.RunningIdxTable_itemTemplates_all.getDataByRunningIdx(queryData.itemRunningIdx),
-                itemCount: queryData.itemCount, color: null,
-                lockColor: CubeInventory.CategoryLock.None, durabilityPercentage: 0d, highlight: false);
+            itemSlot._slotUpdateManual(template: queryData.itemRunningIdx == UInt16.MaxValue ? null : GameRoot.RunningIdxTable_itemTemplates_all.getDataByRunningIdx(queryData.itemRunningIdx),
+                itemCount: queryData.itemCount, lockedTemplate: null,
+                categoryLock: CubeInventory.CategoryLock.None, itemsPerMinute: 0d, isPercentageBased: false);
 
             _cache_itemRunningIdx = queryData.itemRunningIdx;
             _cache_itemCount = queryData.itemCount;
