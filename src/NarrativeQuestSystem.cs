@@ -168,7 +168,7 @@ public class NarrativeQuestSystem
         // validate condition
         switch (condition.type)
         {
-            case QuestTemplate.QuestConditionType.ResearchCompleted:
+            case QuestTemplate.QuestConditionType.ResearchComplete:
                 {
                     // requires to validate the research template AND the count
                     if (!ResearchSystem.isFinished(condition.researchTemplate, (int)condition.additionalData01))

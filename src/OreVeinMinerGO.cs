@@ -102,7 +102,7 @@ public class OreVeinMinerGO : BuildableObjectGO, IHasScreenPanelManager, IHasNat
 			_cache_railMinerEmptySlotsInFront = (int)queryData.emptySlotsInFrontOfRailMiner;
 		}
 
-		if (queryData.miningStepState == (byte) SPP_OreVeinMiner.MiningStepState.CoreMiningFinished)
+		if (queryData.miningStepState == (byte) SPP_OreVeinMiner.MiningStepState.CoreMiningMode)
 		{
 			_cache_isAtCoreMiningPosition = true;
 		}

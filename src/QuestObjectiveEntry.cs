@@ -16,7 +16,7 @@ public class QuestObjectiveEntry : MonoBehaviour
 	/// </summary>
 	public void init(QuestTemplate.QuestCondition condition)
 	{
-		if (condition.type == QuestTemplate.QuestConditionType.Research)
+		if (condition.type == QuestTemplate.QuestConditionType.ResearchComplete)
 		{
 			if (!condition.researchTemplate._isEndlessResearch())
 			{
