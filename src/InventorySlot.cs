@@ -483,7 +483,7 @@ public class InventorySlot : MonoBehaviour,
             {
                 // Instant build mode is only offered from the player's own inventory and only when
                 // the slot holds at least one item.
-                if (type == InventoryFrame.UISlotType.PlayerInventorySlot)
+                if (type == InventoryFrame.UISlotType.CharacterInventory)
                 {
                     //initiate instant buildingMode
                     if (currentItemTemplate == null)
