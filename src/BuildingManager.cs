@@ -96,11 +96,11 @@ public class BuildingManager
 
     [DllImport("FoundryNative", EntryPoint = "buildingManager_validateConstruction_buildableEntityWrapper")]
     public extern static IOBool buildingManager_validateConstruction_buildableEntityWrapper(v3i pos, byte orientationY, Quaternion orientationUnlocked,
-        ulong buildableObjectTemplateId, ref byte errorCode, IOBool ignoreReservedAreas);
+        ulong buildableObjectTemplateId, ref byte errorCode, IOBool ignoreReservedAreas = IOBool.iofalse);
 
     [DllImport("FoundryNative", EntryPoint = "buildingManager_constructBuildableWrapper")]
     public extern static ulong buildingManager_constructBuildableWrapper(v3i pos, ulong buildableObjectTemplateId, int itemMode, byte orientationY, Quaternion orientationUnlocked,
-         int placeholderId, ulong additionalData01, IOBool usePasteConfigSettings, ulong pasteConfigSettings_01, ulong pasteConfigSettings_02);
+         int placeholderId, ulong additionalData01, IOBool usePasteConfigSettings = IOBool.iofalse, ulong pasteConfigSettings_01 = 0, ulong pasteConfigSettings_02 = 0);
 
     [DllImport("FoundryNative", EntryPoint = "buildingManager_validateDemolitionWrapper")]
     public extern static IOBool buildingManager_validateDemolitionWrapper(ulong characterHash, ulong entityId, IOBool printErrorMessage, ulong upgradeInventoryId, ref ulong out_data01);

@@ -2095,7 +2095,7 @@ public class Character
                 if (equipmentMode != 0) setEquipmentMode(0);
                 equippedItem = itemTemplate;
 
-                for (int i = 0; i < equippedItem.list_infoDbUnlocks.Length; i++)
+                for (int i = 0; i < equippedItem.list_infoDbUnlocks.Count; i++)
                 {
                     GameRoot.triggerInfoDbUnlock(equippedItem.list_infoDbUnlocks[i], GameRoot.getClientCharacter());
                 }
