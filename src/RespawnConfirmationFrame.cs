@@ -53,6 +53,6 @@ public class RespawnConfirmationFrame : UIFrame {
 	public override void applyStyle(bool isManualRefresh = false) {
 		base.applyStyle(isManualRefresh);
 
-		UIPreset preset = GlobalStateManager.getUIPreset();
+		UIPresetTemplate preset = GlobalStateManager.getUIPreset();
 	}	
 }
