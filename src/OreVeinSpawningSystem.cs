@@ -538,8 +538,8 @@ public sealed class OreVeinSpawningSystem : RENMETIX.SystemManager.System
         for (int i = groundHeightLevelOffset; i >= 0; i--)
         {
             var radius = shapeGenerator.SampleRadius(i);
-            var pos = shapeGenerator.SampleCenter(i);
-            workingData.AddControlPoint(new Vector3Int(pos.x, i, pos.y), radius);
+            var center = shapeGenerator.SampleCenter(i);
+            workingData.AddControlPoint(new Vector3Int(center.x, i, center.y), radius);
         }
 
         OreVeinControlPoint[] abstractPathControlPoints = workingData.controlPoints.ToArray();

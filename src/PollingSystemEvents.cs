@@ -76,7 +76,7 @@ public struct PollEventData_DroppedItemVisibility {
             }
         } else if(visibilityState == 2) { // refresh
             if(streamingSystem.dict_droppedItemGOs.TryGetValue(entityId, out var go)) {
-                go.refreshTooltip(ItemTemplateManager.getItemTemplate(itemTemplateId), (int)itemCount);
+                go.refreshTooltip(ItemTemplateManager.getItemTemplate(itemTemplateId), (uint)itemCount);
             }
         } else {
             throw new System.Exception($"Unhandled visibility state {visibilityState}");
