@@ -839,7 +839,7 @@ public class ModularBuildingManagerFrame : UIFrame
             return;
 
         // Action code 1 stops construction and sends no tree.
-        SetModularEntityConstructionStateDataEvent bee = new SetModularEntityConstructionStateDataEvent(GameRoot.getClientCharacter().usernameHash, 1, singleton.relatedEntityId, null);
+        SetModularEntityConstructionStateDataEvent bee = new SetModularEntityConstructionStateDataEvent(GameRoot.getClientCharacter().usernameHash, 1, singleton.relatedEntityId, (MBMFData_BuildingNode)null);
         GameRoot.addLockstepEvent(bee);
 
         setInteractionBlockerState(true);
@@ -852,7 +852,7 @@ public class ModularBuildingManagerFrame : UIFrame
     public void onClick_dismantle_final()
     {
         // Action code 2 dismantles the building and sends no tree.
-        SetModularEntityConstructionStateDataEvent bee = new SetModularEntityConstructionStateDataEvent(GameRoot.getClientCharacter().usernameHash, 2, relatedEntityId, null);
+        SetModularEntityConstructionStateDataEvent bee = new SetModularEntityConstructionStateDataEvent(GameRoot.getClientCharacter().usernameHash, 2, relatedEntityId, (MBMFData_BuildingNode)null);
         GameRoot.addLockstepEvent(bee);
 
         setInteractionBlockerState(true);

@@ -268,14 +268,14 @@ public class SkyPlatformFrame : UIFrame
 		sky_platform_viz_preview = instanceGo.GetComponent<SkyPlatformViz>();
 		sky_platform_viz_preview.enabled = true;
 
-		GlobalStaticCache.SetLayerRecursively(instanceGo, GlobalStaticCache.s_Layer_AlternateCameraMask);
+		GlobalStaticCache.SetLayerRecursively<Transform>(instanceGo, GlobalStaticCache.s_Layer_AlternateCameraMask);
 	}
 
 
 	void refreshViz()
 	{
 		sky_platform_viz_preview.rebuildSkyPlatform();
-		GlobalStaticCache.SetLayerRecursively(sky_platform_viz_preview.gameObject, GlobalStaticCache.s_Layer_AlternateCameraMask);
+		GlobalStaticCache.SetLayerRecursively<Transform>(sky_platform_viz_preview.gameObject, GlobalStaticCache.s_Layer_AlternateCameraMask);
 
 		// because the platform's height can change, we have to adapt
 		uiModelPreview_ModelPreview.AdjustCameraToFitContent(true);
