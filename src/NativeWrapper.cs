@@ -2685,7 +2685,7 @@ public static class NativeWrapper
             {
                 // Items without toggleable modes link at mode index 0; toggleable items link one
                 // template per mode, with indices in list order.
-                if (kvpItTemplate.toggleableModeType == ItemTemplate.ItemTemplateMode.None)
+                if (kvpItTemplate.toggleableModeType == ItemTemplate.ItemTemplateToggleableModeTypes.Default)
                 {
                     templateManager_setBuildableObjectTemplate(kvpItTemplate.id, kvpItTemplate.buildableObjectTemplate.id, 0);
                 }

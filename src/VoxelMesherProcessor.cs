@@ -14,7 +14,7 @@ public class VoxelMesherProcessor
 	GameObject quadsAsset = Resources.Load<GameObject>(@"Mesh/VoxelQuads");
 
 	HashSet<GameObject> materialsInProgress = new HashSet<GameObject>();
-	Dictionary<string, TerrainBlockType> terrains = RENMETIX.AssetManager.getAllAssetsOfType<TerrainBlockType>();
+	Dictionary<ulong, TerrainBlockType> terrains = RENMETIX.AssetManager.getAllAssetsOfType<TerrainBlockType>();
 	foreach (var terrain in terrains.Values)
 	{
 		if (!(terrain.voxelMeshCorner == null))
