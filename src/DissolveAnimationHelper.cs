@@ -44,7 +44,7 @@ public class DissolveAnimationHelper : MonoBehaviour
 		}
 		foreach (KeyValuePair<int, Material> dict_materialsByInstanceId in this.dict_materialsByInstanceId)
 		{
-			ResourceDB.DissolveMaterialInstance manualDissolveMaterial = ResourceDB.getManualDissolveMaterial(dict_materialsByInstanceId.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.forward : ResourceDB.DissolveMaterialInstance.DissolveDirection.backward, ResourceDB.DissolveMaterialInstance.DissolveType.DefaultManual, Color.magenta);
+			ResourceDB.DissolveMaterialInstance manualDissolveMaterial = ResourceDB.getManualDissolveMaterial(dict_materialsByInstanceId.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne, ResourceDB.DissolveMaterialInstance.DissolveType.DefaultManual, Color.magenta);
 			dict_dissolveMaterialsByInstanceId_dmi.Add(dict_materialsByInstanceId.Key, manualDissolveMaterial);
 			dict_dissolveMaterialsByInstanceId.Add(dict_materialsByInstanceId.Key, manualDissolveMaterial.material);
 		}

@@ -56,7 +56,7 @@ public class RailMinerGO : MonoBehaviour {
             resetDissolveEffect();
         }
         foreach (var kvP in dict_materialsByInstanceId) {
-            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.SpawnOut : ResourceDB.DissolveMaterialInstance.DissolveDirection.DespawnIn);
+            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne);
             dict_dissolveMaterialsByInstanceId_dmi.Add(kvP.Key, dmi);
             dict_dissolveMaterialsByInstanceId.Add(kvP.Key, dmi.material);
         }
