@@ -130,6 +130,39 @@ public partial class ElevatorEditFrame : UIFrame
         }
     }
 
+    /// <summary>
+    /// Opens the frame for a segment with one entry per station that the segment reports. Nothing
+    /// opens if the segment can't be queried.
+    /// </summary>
+    public static unsafe void showFrame(ulong segmentId, BuildableObjectTemplate bot_station)
+    {
+        if (ElevatorCabinGO.elevatorSegmentEntity_queryPollingData(segmentId, ref singleton.queryData) == 0)
+        {
+            return;
+        }
+
+        singleton.relatedEntityId = segmentId;
+        singleton.bot_station = bot_station;
+        singleton.lastConstructionModeValidationResult = true;
+        singleton.uiText_errorMsg_constructionValidation.gameObject.SetActive(false);
+
+        // The buffer holds at most 24 stations, see Init.
+        singleton.refreshStationData();
+        NativeElevatorStationData* stations = (NativeElevatorStationData*)singleton.stationDataBuffer;
+        uint count = Math.Min(singleton.stationCount, 24u);
+        for (int i = 0; i < count; i++)
+        {
+            string stationName = Encoding.UTF8.GetString(stations[i].stationName, stations[i].stationNameLength);
+            singleton.generateNewElevatorStationEntry(stations[i].entityId, bot_station.size.y, stationName, stations[i].stationHeight);
+        }
+        resortEntriesByHeight();
+
+        singleton.gameObject.SetActive(true);
+        singleton.transform.SetAsLastSibling();
+        GlobalStateManager.addCursorRequirement();
+        AudioManager.playUISoundEffect(ResourceDB.resourceLinker.audioClip_UIOpen);
+    }
+
     void Update()
     {
         // Tab moves focus right, or left if nothing lies to the right, so focus wraps between

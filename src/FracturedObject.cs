@@ -38,7 +38,7 @@ public class FracturedObject : MonoBehaviour
 				Object.Destroy(base.gameObject);
 				break;
 			}
-			GameRoot.World.Systems.Get<DecorationSystem>().OnDestroy(meshRenderers[hideIdx].transform, forceDestroy: true);
+			GameRoot.World.Systems.Get<DecorationSystem>().OnDestroy(meshRenderers[hideIdx].transform, pooled: false);
 			hideIdx++;
 			timer -= despawnTime;
 		}
@@ -74,7 +74,7 @@ public class FracturedObject : MonoBehaviour
 		MeshRenderer[] array = onEnableDespawn;
 		foreach (MeshRenderer meshRenderer in array)
 		{
-			GameRoot.World.Systems.Get<DecorationSystem>().OnDestroy(meshRenderer.transform, forceDestroy: true);
+			GameRoot.World.Systems.Get<DecorationSystem>().OnDestroy(meshRenderer.transform, pooled: false);
 		}
 	}
 

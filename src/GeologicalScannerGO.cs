@@ -113,9 +113,9 @@ public class GeologicalScannerGO : BuildableObjectGO, IHasScreenPanelManager {
 
         if (asf != null) {
             if (state_go == 1) {
-                asf.renderUpdate(lockFadeToMax: true, bypassFastLodCheck: true);
+                asf.renderUpdate(true, true);
             } else {
-                asf.renderUpdate(lockFadeToMax: false, bypassFastLodCheck: true);
+                asf.renderUpdate(false, true);
             }
         }
 

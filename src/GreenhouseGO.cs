@@ -77,10 +77,10 @@ public class GreenhouseGO : BuildableObjectGO, IHasScreenPanelManager, IHasNativ
         float targetFadeValue = 0f;
         // The sound fades in only while the machine is enabled, has its foundation, is producing
         // and has no error; any other state fades it to zero.
-        if (queryData.genericData.isEnabled_b() == IOBool.iotrue &&
-            queryData.genericData.isMissingFoundation == IOBool.iofalse &&
-            queryData.isCurrentlyProducing == IOBool.iotrue &&
-            queryData.errorState == IOBool.iofalse) {
+        if (queryData.genericData.isEnabled_b().IsTrue() &&
+            queryData.genericData.isMissingFoundation.IsFalse() &&
+            queryData.isCurrentlyProducing.IsTrue() &&
+            queryData.errorState.IsFalse()) {
             targetFadeValue = 1f;
         }
 

@@ -63,7 +63,7 @@ public class HostServerFrame : UIFrame
             hideFrame();
         }
 
-        singleton = Instantiate(ResourceDB.ui_hostServerFrame, GlobalStateManager.getDefaultUICanvasTransform(endscreen: false)).GetComponent<HostServerFrame>();
+        singleton = Instantiate(ResourceDB.ui_hostServerFrame, GlobalStateManager.getDefaultUICanvasTransform(alwaysOnTop: false)).GetComponent<HostServerFrame>();
         singleton.init(isLANServer);
         // Starts on the choice view with a fresh random seed each time the frame opens.
         singleton.onClick_reset();

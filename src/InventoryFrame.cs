@@ -373,7 +373,7 @@ public class InventoryFrame : MonoBehaviour {
         return;
     }
 
-    public static void triggerQuickMove(InventorySlot slot, bool moveAll) {
+    public static void triggerQuickMove(InventorySlot slot, bool moveAll = false) {
         if (slot.currentItemTemplate == null) {
             return;
         }

@@ -461,7 +461,7 @@ public class InventorySlot : MonoBehaviour,
             }
             else if (GlobalStateManager.getRewiredPlayer0().GetButton("Modifier 3"))
             {
-                InventoryFrame.triggerQuickMove(this, moveMaxStack: true);
+                InventoryFrame.triggerQuickMove(this, moveAll: true);
             }
             else
             {
@@ -483,7 +483,7 @@ public class InventorySlot : MonoBehaviour,
             {
                 // Instant build mode is only offered from the player's own inventory and only when
                 // the slot holds at least one item.
-                if (type == InventoryFrame.UISlotType.PlayerInventorySlot)
+                if (type == InventoryFrame.UISlotType.CharacterInventory)
                 {
                     //initiate instant buildingMode
                     if (currentItemTemplate == null)

@@ -71,7 +71,7 @@ public class ItemActionBar : MonoBehaviour
     /// </summary>
     public void renderUpdate(Character clientCharacter)
     {
-        Character.ClientData.eEquipmentMode equipmentMode = clientCharacter.clientData.getEquipmentMode();
+        int equipmentMode = clientCharacter.clientData.getEquipmentMode();
         ItemTemplate equippedItemTemplate = clientCharacter.clientData.getEquippedItemTemplate();
 
         int itemMode = 0;

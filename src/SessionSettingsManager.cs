@@ -6,6 +6,15 @@ public class SessionSettingsManager
 {
 	public static SessionSettingsManager singleton;
 
+	/// <summary>
+	/// The values of an on/off session setting such as creative mode, stored as 0 and 1.
+	/// </summary>
+	public enum EditMode
+	{
+		Disabled,
+		Enabled
+	}
+
 	public Dictionary<ulong, long> dict_sessionSettings = new Dictionary<ulong, long>();
 	/// <summary>
 	/// Order matters: defaults are filled first, then savegame values override them, then
