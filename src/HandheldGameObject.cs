@@ -48,7 +48,7 @@ public abstract class HandheldGameObject : MonoBehaviour
     private void Update()
     {
         // NOTE: Only update when the game is running, some shit breaks otherwise.
-        if (GameRoot.SubState != GameRoot.GameSubState.InGame)
+        if (GameRoot.SubState != GameRoot.GameSubState.None)
             return;
 
         if (relatedCharacter.renderCharacter == null)

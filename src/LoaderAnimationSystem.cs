@@ -98,7 +98,7 @@ public sealed class LoaderAnimationSystem : RENMETIX.SystemManager.System {
 
         // Tick ages are unsigned differences; a moved tick above curTick would wrap to a large
         // age.
-        ulong curTick = GameRoot.Instance.Simulation.LastProcessedTickId;
+        ulong curTick = GameRoot.LastProcessedLockstepTickId;
 
         using(Markers.gatherActivatingLoaders.Auto()) {
             Camera cam = World.Systems.Get<CameraFrustumSystem>().getCamera();
