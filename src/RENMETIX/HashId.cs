@@ -68,8 +68,6 @@ namespace RENMETIX
 
         public static bool operator !=(HashId lhs, HashId rhs) => lhs.hash != rhs.hash;
 
-        public static explicit operator HashId(string name) => new HashId(name);
-
         public override string ToString()
         {
             string name;
