@@ -56,7 +56,7 @@ public class RailMinerGO : MonoBehaviour {
             resetDissolveEffect();
         }
         foreach (var kvP in dict_materialsByInstanceId) {
-            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne, ResourceDB.DissolveMaterialInstance.DissolveType.DefaultManual, Color.magenta);
+            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne);
             dict_dissolveMaterialsByInstanceId_dmi.Add(kvP.Key, dmi);
             dict_dissolveMaterialsByInstanceId.Add(kvP.Key, dmi.material);
         }
@@ -193,7 +193,7 @@ public class RailMinerGO : MonoBehaviour {
 
             currentRailMinerVisibilityState = queryData.railMinerVisualState;
         }
-        setRailMinerAnimation(queryData.railMiner_isDrilling == IOConstants.TRUE);
+        setRailMinerAnimation(queryData.railMiner_isDrilling.IsTrue());
     }
 
     public void setRailMinerAnimation(bool newState) {
