@@ -659,11 +659,11 @@ public abstract class BuildableObjectGO : MonoBehaviour, IHasUlongId, IHasAABB3D
 	/// the prefab.
 	/// </summary>
 	public virtual void processElementFilterRefreshUpdate(uint filterIdx, ulong elementTemplateId, bool isFixed) {
-		filterControlPanels[filterIdx].updatePanel(FilterControlPanel.FilterControlPanelMode.Element, elementTemplateId, isFixed);
+		filterControlPanels[filterIdx].updatePanel((int)FilterControlPanel.FilterControlPanelMode.Element, elementTemplateId, isFixed);
 	}
 	
 	public virtual void processItemFilterRefreshUpdate(uint filterIdx, ulong itemTemplateId, bool isFixed) {
-		filterControlPanels[filterIdx].updatePanel(FilterControlPanel.FilterControlPanelMode.Item, itemTemplateId, isFixed);
+		filterControlPanels[filterIdx].updatePanel((int)FilterControlPanel.FilterControlPanelMode.Item, itemTemplateId, isFixed);
 	}
 
 	public virtual void createPlaceholderHelperGeometry() {}

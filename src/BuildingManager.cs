@@ -541,7 +541,7 @@ public class BuildingManager
                             // For the fade-out, fade-in and destroy operation, the real building
                             // hidden behind the ghost is shown again when the ghost finishes, but
                             // only if an entity was linked to it.
-                            if (subTuple.Value.dissolveType == ResourceDB.DissolveMaterialOperationType.PlaceFadeOutFadeInAndDestroy && foundPlaceholderGO.relatedEntityId != 0)
+                            if (subTuple.Value.dissolveType == ResourceDB.DissolveMaterialInstance.DissolveType.Default && foundPlaceholderGO.relatedEntityId != 0)
                             {
                                 StreamingSystem.showHiddenBuildingAfterPlaceholderFinish(foundPlaceholderGO.relatedEntityId);
                             }
@@ -974,7 +974,7 @@ public class BuildingManager
         else if (buildableObject.type == BuildableObjectTemplate.BuildableObjectType.BuildingPart ||
                  buildableObject.type == BuildableObjectTemplate.BuildableObjectType.TerrainBlock)
         {
-            ErrorMessageSystem.showCharacterErrorMessage(ErrorMessageCodes.NotEnoughResources, player, "", "", false);
+            ErrorMessageSystem.showCharacterErrorMessage(1003, player, "", "", false);
         }
     }
 

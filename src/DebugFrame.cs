@@ -186,6 +186,17 @@ public class DebugFrame : UIFrame {
         return DebugFrame.debugModeState[id];
     }
 
+    /// <summary>
+    /// Named debug toggles, beside the render modes 0 to 7 and the map options at 9, 10 and 12.
+    /// </summary>
+    public enum eState {
+        DEBUG_JP = 8
+    }
+
+    public static bool checkDebugState(eState state) {
+        return checkDebugState((int)state);
+    }
+
     public void refreshButtonStates() {
         // The highlight follows the native state, not the last button clicked, so it stays correct
         // after the lockstep event has been applied.

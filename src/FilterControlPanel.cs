@@ -6,6 +6,11 @@ public class FilterControlPanel : MonoBehaviour {
     public Textpad textPad;
     public InteractableSingleButton interactableSingleButton;
 
+    public enum FilterControlPanelMode {
+        Item = 0,
+        Element = 1
+    }
+
     /// <summary>
     /// Sets button interactivity, icon and label from the filter; templateId 0 means no filter.
     /// Mode 0 reads item templates, mode 1 element templates.

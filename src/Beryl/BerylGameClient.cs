@@ -437,7 +437,7 @@ namespace Beryl
 			CubeSavegame save = new CubeSavegame();
 			SaveManager.deserializeSavegame(ref save, array);
 			currentSaveTransfer = null;
-			GlobalStateManager.setDataForNextGameSceneLoad(gameStartUp: false, isMP: true, usernameToControl, new Vector3(nextLoginPos[0], nextLoginPos[1], nextLoginPos[2]), save, b == 1, b2 == 1, data == 1);
+			GlobalStateManager.setDataForNextGameSceneLoad(isHost: false, isMultiplayer: true, usernameToControl, new Vector3(nextLoginPos[0], nextLoginPos[1], nextLoginPos[2]), save, b == 1, b2 == 1, data == 1);
 			GlobalStateManager.setState(GlobalStateManager.GameState.Game);
 		}
 

@@ -465,9 +465,9 @@ namespace Beryl
                 username,
                 QueuedSavegameCreation.SavegameType.ServerJoin,
                 client.id,
-                excludeModInfo: true,
-                excludeMetaInfo: false,
-                excludeAppVersion: false);
+                shouldRunAsCoroutine: true,
+                isAutoSave: false,
+                isCloudSave: false);
 
             SavegameCreation sgc = new SavegameCreation();
             sgc.clientId = client.id;
