@@ -56,7 +56,7 @@ public class RailMinerGO : MonoBehaviour {
             resetDissolveEffect();
         }
         foreach (var kvP in dict_materialsByInstanceId) {
-            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne);
+            var dmi = ResourceDB.getManualDissolveMaterial(kvP.Value, isSpawn ? ResourceDB.DissolveMaterialInstance.DissolveDirection.OneToZero : ResourceDB.DissolveMaterialInstance.DissolveDirection.ZeroToOne, ResourceDB.DissolveMaterialInstance.DissolveType.DefaultManual, Color.magenta);
             dict_dissolveMaterialsByInstanceId_dmi.Add(kvP.Key, dmi);
             dict_dissolveMaterialsByInstanceId.Add(kvP.Key, dmi.material);
         }
