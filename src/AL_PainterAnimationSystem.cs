@@ -96,7 +96,7 @@ public sealed class AL_PainterAnimationSystem : RENMETIX.SystemManager.System {
                     var visState = visDataSpan[i].visState;
                     // Hidden painters are skipped, and their stored progress stays stale until
                     // they are visible again.
-                    if (visState != VisGrid.VisState.VisibleAndActive && visState != VisGrid.VisState.VisibleButInactive) {
+                    if (visState != VisGrid.VisState.Visible && visState != VisGrid.VisState.NewlyVisible) {
                         continue;
                     }
 

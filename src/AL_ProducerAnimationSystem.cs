@@ -239,7 +239,7 @@ public sealed class AL_ProducerAnimationSystem : RENMETIX.SystemManager.System {
                 var visDataSpan = cell.ItemsVisData;
                 for (int i = 0, n = itemsSpan.Length; i < n; ++i) {
                     var visState = visDataSpan[i].visState;
-                    if (visState != VisGrid.VisState.VisibleAndActive && visState != VisGrid.VisState.VisibleButInactive) {
+                    if (visState != VisGrid.VisState.Visible && visState != VisGrid.VisState.NewlyVisible) {
                         continue;
                     }
 

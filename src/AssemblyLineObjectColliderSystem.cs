@@ -33,7 +33,7 @@ public class AssemblyLineObjectColliderSystem : RENMETIX.SystemManager.System {
     [EventHandler]
     unsafe void handle(OnUpdate a) {
         // Collider syncing only runs in the None sub-state.
-        if(GameRoot.SubState != GameRoot.SubStateType.None) {
+        if(GameRoot.SubState != GameRoot.GameSubState.None) {
             return;
         }
 

@@ -523,7 +523,7 @@ public class CharacterJetpack : MonoBehaviour
 
             // Fuel is sent to others at most every 5 s of accumulated changing time, and only
             // outside any substate.
-            if (!Mathf.Approximately(relatedCharacter.clientData.preConsumedFuel_kj, lastSaveSyncJetpackPreConsumedFuelValue) && GameRoot.SubState == GameRoot.eSubState.NO_SUBSTATE)
+            if (!Mathf.Approximately(relatedCharacter.clientData.preConsumedFuel_kj, lastSaveSyncJetpackPreConsumedFuelValue) && GameRoot.SubState == GameRoot.GameSubState.None)
             {
                 timeSinceLastSaveSyncJetpackPreConsumedFuelValue += Time.deltaTime;
 
