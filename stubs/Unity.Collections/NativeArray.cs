@@ -79,24 +79,6 @@ namespace Unity.Collections
 			UnsafeUtility.MemCpy((byte*)dst.m_Buffer + (long)dstIndex * size, (byte*)src.m_Buffer + (long)srcIndex * size, (long)length * size);
 		}
 
-		public static void Copy(T[] src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
-		{
-			if (length < 0 || srcIndex < 0 || srcIndex + length > src.Length || dstIndex < 0 || dstIndex + length > dst.m_Length)
-				throw new ArgumentOutOfRangeException(nameof(length));
-			for (int i = 0; i < length; i++)
-				UnsafeUtility.WriteArrayElement(dst.m_Buffer, dstIndex + i, src[srcIndex + i]);
-		}
-
-		public void CopyFrom(T[] array) => Copy(array, 0, this, 0, array.Length);
-
-		public T[] ToArray()
-		{
-			T[] array = new T[m_Length];
-			for (int i = 0; i < m_Length; i++)
-				array[i] = UnsafeUtility.ReadArrayElement<T>(m_Buffer, i);
-			return array;
-		}
-
 		private void CheckIndex(int index)
 		{
 			if ((uint)index >= (uint)m_Length)
