@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour
 	{
 		public float minWidth { get; set; } = -1f;
@@ -11,6 +12,7 @@ namespace UnityEngine.UI
 		public float preferredHeight { get; set; } = -1f;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
@@ -40,6 +42,7 @@ namespace UnityEngine.UI
 		public int constraintCount { get; set; } = 2;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ContentSizeFitter : UIBehaviour
 	{
 		public enum FitMode
@@ -59,6 +62,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
 		public enum ScaleMode
@@ -105,6 +109,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster
 	{
 		// Nothing is drawn, so no graphic is hit.
@@ -113,6 +118,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour
 	{
 	}
