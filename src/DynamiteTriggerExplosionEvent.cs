@@ -65,7 +65,7 @@ public class DynamiteTriggerExplosionEvent : GameRoot.LockstepEvent
 									num2++;
 									if (num2 >= 20 && ChunkManager.isChunkVisible(outChunk.chunkId))
 									{
-										ChunkManager.queueDelayedVisualObjectSpawn(new ChunkManager.DelayedVisualObjectSpawn(0, ResourceDB.lowShatterCube, new Vector3((float)worldCoord.x + 0.5f, (float)worldCoord.y + 0.5f, (float)worldCoord.z + 0.5f), Quaternion.identity, Vector3.one, hasExplosionForce: true, 100f, worldCoord, 10f, terrainBlockTemplateByByteIdx));
+										ChunkManager.queueDelayedVisualObjectSpawn(new ChunkManager.DelayedVisualObjectSpawn(0, ResourceDB.lowShatterCube, new Vector3((float)worldCoord.x + 0.5f, (float)worldCoord.y + 0.5f, (float)worldCoord.z + 0.5f), Quaternion.identity, Vector3.one, hasExplosionForce: true, 100f, worldCoord, 10f, terrainBlockTemplateByByteIdx, null));
 										num2 = 0;
 									}
 								}
