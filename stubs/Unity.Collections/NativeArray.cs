@@ -48,12 +48,11 @@ namespace Unity.Collections
 			m_Length = 0;
 		}
 
-		public static void Copy(NativeArray<T> src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
+		public void CopyFrom(T[] array)
 		{
-			if (length < 0 || srcIndex < 0 || srcIndex + length > src.m_Length || dstIndex < 0 || dstIndex + length > dst.m_Length)
-				throw new ArgumentOutOfRangeException(nameof(length));
-			int size = UnsafeUtility.SizeOf<T>();
-			UnsafeUtility.MemCpy((byte*)dst.m_Buffer + (long)dstIndex * size, (byte*)src.m_Buffer + (long)srcIndex * size, (long)length * size);
+			if (array.Length != m_Length)
+				throw new ArgumentException("source and destination length must be the same");
+			Copy(array, 0, this, 0, m_Length);
 		}
 
 		public static void Copy(T[] src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
@@ -77,6 +76,22 @@ namespace Unity.Collections
 			for (int i = 0; i < m_Length; i++)
 				array[i] = UnsafeUtility.ReadArrayElement<T>(m_Buffer, i);
 			return array;
+		}
+
+		public static void Copy(T[] src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
+		{
+			if (length < 0 || srcIndex < 0 || srcIndex + length > src.Length || dstIndex < 0 || dstIndex + length > dst.m_Length)
+				throw new ArgumentOutOfRangeException(nameof(length));
+			for (int i = 0; i < length; i++)
+				UnsafeUtility.WriteArrayElement(dst.m_Buffer, dstIndex + i, src[srcIndex + i]);
+		}
+
+		public static void Copy(NativeArray<T> src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
+		{
+			if (length < 0 || srcIndex < 0 || srcIndex + length > src.m_Length || dstIndex < 0 || dstIndex + length > dst.m_Length)
+				throw new ArgumentOutOfRangeException(nameof(length));
+			int size = UnsafeUtility.SizeOf<T>();
+			UnsafeUtility.MemCpy((byte*)dst.m_Buffer + (long)dstIndex * size, (byte*)src.m_Buffer + (long)srcIndex * size, (long)length * size);
 		}
 
 		private void CheckIndex(int index)
