@@ -55,21 +55,6 @@ namespace Unity.Collections
 			Copy(array, 0, this, 0, m_Length);
 		}
 
-		public static void Copy(T[] src, int srcIndex, NativeArray<T> dst, int dstIndex, int length)
-		{
-			if (length < 0 || srcIndex < 0 || srcIndex + length > src.Length || dstIndex < 0 || dstIndex + length > dst.m_Length)
-				throw new ArgumentOutOfRangeException(nameof(length));
-			for (int i = 0; i < length; i++)
-				UnsafeUtility.WriteArrayElement(dst.m_Buffer, dstIndex + i, src[srcIndex + i]);
-		}
-
-		public void CopyFrom(T[] array)
-		{
-			if (array.Length != m_Length)
-				throw new ArgumentException("source and destination length must be the same");
-			Copy(array, 0, this, 0, m_Length);
-		}
-
 		public T[] ToArray()
 		{
 			T[] array = new T[m_Length];
