@@ -92,6 +92,16 @@ public static class WorkshopModManager
 
         // wait for steam to finish downloading the mods...
         yield return new WaitForSeconds(3f);
+
+        // hand the installed mods' folders on to the mod manager
+        dict_workshopModFolders = new Dictionary<ulong, string>();
+        foreach (PublishedFileId_t value in array)
+        {
+            if (SteamUGC.GetItemInstallInfo(value, out ulong sizeOnDisk, out string folder, 1024u, out uint timeStamp))
+            {
+                dict_workshopModFolders[value.m_PublishedFileId] = folder;
+            }
+        }
     }
 
     /// <summary>
@@ -165,7 +175,7 @@ public static class WorkshopModManager
 
     private static bool currentWorkshopDownloadCompleted = false;
     private static PublishedFileId_t currentWorkshopDownload = PublishedFileId_t.Invalid;
-    private static HashSet<PublishedFileId_t> set_installedWorkshopMods = null;
+    private static HashSet<PublishedFileId_t> set_installedWorkshopMods = new HashSet<PublishedFileId_t>();
     private static Dictionary<PublishedFileId_t, uint> dict_workshopModTimestamps = null;
     private static Dictionary<ulong, string> dict_workshopModFolders = null;
 }

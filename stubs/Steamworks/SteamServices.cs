@@ -194,6 +194,13 @@ namespace Steamworks
 
 		public static bool DownloadItem(PublishedFileId_t nPublishedFileID, bool bHighPriority) { return false; }
 		public static uint GetItemState(PublishedFileId_t nPublishedFileID) { return (uint)EItemState.k_EItemStateNone; }
+		public static bool GetItemInstallInfo(PublishedFileId_t nPublishedFileID, out ulong punSizeOnDisk, out string pchFolder, uint cchFolderSize, out uint punTimeStamp)
+		{
+			punSizeOnDisk = 0;
+			pchFolder = null;
+			punTimeStamp = 0;
+			return false;
+		}
 		public static SteamAPICall_t SubscribeItem(PublishedFileId_t nPublishedFileID) { return SteamAPICall_t.Invalid; }
 	}
 
