@@ -51,7 +51,13 @@ namespace UnityEngine
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
-			logMessageReceived?.Invoke(condition, stackTrace, type);
+			// as in the engine, an exception in a log handler is printed and does not reach the caller
+			if (logMessageReceived == null) return;
+			foreach (LogCallback handler in logMessageReceived.GetInvocationList())
+			{
+				try { handler(condition, stackTrace, type); }
+				catch (Exception e) { Console.Error.WriteLine(e); }
+			}
 		}
 	}
 }

@@ -41,6 +41,9 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, List<Object>> s_Assets = new Dictionary<string, List<Object>>(StringComparer.OrdinalIgnoreCase);
 
+		/// <summary>Set by the host: a blank placeholder for an asset that the build would have packed; null leaves the load empty.</summary>
+		public static Func<string, Type, Object> onMissingAsset;
+
 		static string Normalize(string path) => (path ?? "").Replace('\\', '/').Trim('/');
 
 		/// <summary>Makes an asset loadable under a Resources path, as the build would have packed it.</summary>
@@ -58,6 +61,11 @@ namespace UnityEngine
 			if (s_Assets.TryGetValue(Normalize(path), out List<Object> list))
 				foreach (Object o in list)
 					if (o && systemTypeInstance.IsInstanceOfType(o)) return o;
+			if (onMissingAsset?.Invoke(Normalize(path), systemTypeInstance) is Object placeholder && placeholder)
+			{
+				Register(path, placeholder);
+				return placeholder;
+			}
 			return null;
 		}
 

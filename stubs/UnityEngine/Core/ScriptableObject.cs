@@ -5,9 +5,11 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+		public static ScriptableObject CreateInstance(Type type)
 		{
-			var so = (T)Activator.CreateInstance(typeof(T), true);
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			EngineLoop.OnScriptableObjectCreated(so);
 			return so;
 		}
