@@ -58,10 +58,12 @@ public static class Player
 		if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = ScriptableObject.CreateInstance(type);
 		else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{
-			var prefab = new GameObject(name);
-			Object.DontDestroyOnLoad(prefab);
+			GameObject prefab = Resources.CreatePrefabAsset(name);
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
 		}
+		else if (type == typeof(Material)) asset = new Material((Shader)null);
+		else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(1, 1);
+		else if (type == typeof(Sprite)) asset = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 		else if (type.GetConstructor(Type.EmptyTypes) != null) asset = (Object)Activator.CreateInstance(type);
 		else return null;
 		asset.name = name;

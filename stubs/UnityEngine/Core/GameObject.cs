@@ -12,6 +12,7 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal Transform m_Transform;
 		internal bool m_ActiveSelf = true;
+		internal bool m_PrefabAsset;
 		internal int m_SceneHandle;
 		internal LinkedListNode<GameObject> m_Node;
 

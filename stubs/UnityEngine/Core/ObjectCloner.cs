@@ -29,6 +29,7 @@ namespace UnityEngine
 			var mapping = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneTree(sourceGo.m_Transform, mapping).m_GameObject;
 			clone.m_Name = sourceGo.m_Name + "(Clone)";
+			if (sourceGo.m_PrefabAsset) clone.m_ActiveSelf = true;
 			clone.m_SceneHandle = SceneManager.creationSceneHandle;
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(mapping))
 				if (pair.Key is Component src && !(src is Transform))

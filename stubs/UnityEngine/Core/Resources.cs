@@ -44,6 +44,15 @@ namespace UnityEngine
 		/// <summary>Set by the host: a blank placeholder for an asset that the build would have packed; null leaves the load empty.</summary>
 		public static Func<string, Type, Object> onMissingAsset;
 
+		/// <summary>A prefab asset for the host's placeholders: it lies inactive outside the scenes, and its clones are active.</summary>
+		public static GameObject CreatePrefabAsset(string name)
+		{
+			var prefab = new GameObject(name) { m_PrefabAsset = true };
+			prefab.SetActive(false);
+			Object.DontDestroyOnLoad(prefab);
+			return prefab;
+		}
+
 		static string Normalize(string path) => (path ?? "").Replace('\\', '/').Trim('/');
 
 		/// <summary>Makes an asset loadable under a Resources path, as the build would have packed it.</summary>
