@@ -54,9 +54,9 @@ namespace Steamworks
 		static readonly ConcurrentQueue<Action> s_serverQueue = new ConcurrentQueue<Action>();
 		static long s_lastAPICall;
 
-		internal static void Post<T>(T data, bool gameServer)
+		internal static void Post<T>(T data, bool gameServer, Callback<T> target = null)
 		{
-			(gameServer ? s_serverQueue : s_userQueue).Enqueue(() => Callback<T>.Raise(data, gameServer));
+			(gameServer ? s_serverQueue : s_userQueue).Enqueue(() => Callback<T>.Raise(data, gameServer, target));
 		}
 
 		internal static void Post(Action action, bool gameServer)
@@ -121,16 +121,25 @@ namespace Steamworks
 				s_registered.Remove(this);
 		}
 
-		internal static void Raise(T data, bool gameServer)
+		/// <summary>
+		/// Raised on the target alone while it is registered, else on every callback of the side.
+		/// </summary>
+		internal static void Raise(T data, bool gameServer, Callback<T> target = null)
 		{
 			Callback<T>[] targets;
 			lock (s_registered)
-				targets = s_registered.ToArray();
+				targets = target != null && s_registered.Contains(target) ? new[] { target } : s_registered.ToArray();
 			foreach (Callback<T> cb in targets)
 			{
 				if (cb.m_bGameServer == gameServer)
 					cb.m_Func(data);
 			}
+		}
+
+		internal static Callback<T> Newest(bool gameServer)
+		{
+			lock (s_registered)
+				return s_registered.FindLast(cb => cb.m_bGameServer == gameServer);
 		}
 	}
 

@@ -291,6 +291,9 @@ namespace Steamworks
 	/// Each connection is one TCP stream on this machine carrying frames of [kind][length][bytes]: the
 	/// connecting side says hello with its id, the listening side answers accept once the program
 	/// accepts, then data frames follow until one side sends close or the stream ends.
+	/// A connection reports its status changes to the status callback that was newest when it (or its
+	/// listen socket) was opened, as a per-connection status callback does, so that a server and a
+	/// client in one process each hear only their own connections.
 	/// </summary>
 	static class NetSockets
 	{
@@ -301,6 +304,7 @@ namespace Steamworks
 			public TcpListener tcp;
 			public bool gameServer;
 			public int virtualPort = -1;
+			public Callback<SteamNetConnectionStatusChangedCallback_t> statusCallback;
 		}
 
 		class Connection
@@ -309,6 +313,7 @@ namespace Steamworks
 			public bool gameServer;
 			public bool incoming;
 			public HSteamListenSocket listenSocket;
+			public Callback<SteamNetConnectionStatusChangedCallback_t> statusCallback;
 			public SteamNetworkingIdentity remote;
 			public volatile ESteamNetworkingConnectionState state;
 			public volatile bool closedLocally;
@@ -330,7 +335,7 @@ namespace Steamworks
 		public static HSteamListenSocket Listen(SteamNetworkingIPAddr localAddress, int virtualPort, bool gameServer)
 		{
 			IPAddress address = localAddress.GetIPv4() == 0 ? IPAddress.Loopback : localAddress.ToIPAddress();
-			Listener listener = new Listener { tcp = new TcpListener(address, localAddress.m_port), gameServer = gameServer, virtualPort = virtualPort };
+			Listener listener = new Listener { tcp = new TcpListener(address, localAddress.m_port), gameServer = gameServer, virtualPort = virtualPort, statusCallback = Callback<SteamNetConnectionStatusChangedCallback_t>.Newest(gameServer) };
 			try
 			{
 				listener.tcp.Start();
@@ -373,7 +378,7 @@ namespace Steamworks
 
 		static HSteamNetConnection StartConnect(IPEndPoint endPoint, SteamNetworkingIdentity remote, bool gameServer)
 		{
-			Connection conn = new Connection { handle = NextHandle(), gameServer = gameServer, remote = remote, state = ESteamNetworkingConnectionState.k_ESteamNetworkingConnectionState_Connecting };
+			Connection conn = new Connection { handle = NextHandle(), gameServer = gameServer, statusCallback = Callback<SteamNetConnectionStatusChangedCallback_t>.Newest(gameServer), remote = remote, state = ESteamNetworkingConnectionState.k_ESteamNetworkingConnectionState_Connecting };
 			s_connections[conn.handle] = conn;
 			CSteamID self = gameServer ? SteamGameServer.GetSteamID() : SteamUser.GetSteamID();
 			new Thread(() => {
@@ -427,7 +432,7 @@ namespace Steamworks
 						byte[] hello = ReadFrame(stream, out byte kind);
 						if (kind != kHello || hello.Length != 8)
 							throw new IOException("no hello");
-						Connection conn = new Connection { handle = NextHandle(), gameServer = listener.gameServer, incoming = true, listenSocket = handle, stream = stream, state = ESteamNetworkingConnectionState.k_ESteamNetworkingConnectionState_Connecting };
+						Connection conn = new Connection { handle = NextHandle(), gameServer = listener.gameServer, statusCallback = listener.statusCallback, incoming = true, listenSocket = handle, stream = stream, state = ESteamNetworkingConnectionState.k_ESteamNetworkingConnectionState_Connecting };
 						conn.remote.SetSteamID(new CSteamID(BitConverter.ToUInt64(hello, 0)));
 						s_connections[conn.handle] = conn;
 						PostStatus(conn, ESteamNetworkingConnectionState.k_ESteamNetworkingConnectionState_None);
@@ -494,7 +499,7 @@ namespace Steamworks
 			data.m_info.m_eState = conn.state;
 			data.m_info.m_identityRemote = conn.remote;
 			data.m_info.m_hListenSocket = conn.listenSocket;
-			CallbackDispatcher.Post(data, conn.gameServer);
+			CallbackDispatcher.Post(data, conn.gameServer, conn.statusCallback);
 		}
 
 		public static EResult Accept(HSteamNetConnection hConn)
