@@ -3,7 +3,10 @@
 // Application.Quit or for the number of frames given before "--" on the command line.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using RENMETIX;
+using RENMETIX.ModKit.Yaml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -17,11 +20,33 @@ public static class Player
 			{
 				var manager = root.AddComponent<GlobalStateManager>();
 				manager.controlMapper = root.AddComponent<Rewired.UI.ControlMapper.ControlMapper>();
+				manager.progressCanvas = Child<Canvas>(root);
+				manager.controlMapperCanvas = Child<Canvas>(root);
+				manager.uiText_progress = Text(root);
+				manager.splashScreenManager = Child<Game.SplashScreenManager>(root);
+				manager.splashScreenManager.uiText_escapeInfoText = Text(root);
+				manager.splashScreenManager.canvasGroup = Child<CanvasGroup>(root);
+				manager.audioManager = Child<AudioManager>(root);
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); root.AddComponent<MainMenuManager>(); } },
 		{ "GameScene", root => root.AddComponent<GameRoot>() },
 	};
+
+	static T Child<T>(GameObject root) where T : Component
+	{
+		var child = new GameObject(typeof(T).Name);
+		child.transform.SetParent(root.transform, false);
+		return child.AddComponent<T>();
+	}
+
+	static UIText Text(GameObject root)
+	{
+		var text = Child<TMPro.TextMeshProUGUI>(root).gameObject.AddComponent<UIText>();
+		text.tmp = text.GetComponent<TMPro.TextMeshProUGUI>();
+		text.fontAssetSO = ScriptableObject.CreateInstance<FontAsset>();
+		return text;
+	}
 
 	public static int Main(string[] args)
 	{
@@ -41,17 +66,73 @@ public static class Player
 			root.SetActive(true);
 		};
 		Resources.onMissingAsset = Placeholder;
+		AssetBundle.onLoadAssets = LoadAssets;
+		// the packed resources: each file Data/Resources/<folder>.yaml holds the templates of that folder, other files are text assets
+		string resources = Path.Combine(Application.dataPath, "Resources");
+		if (Directory.Exists(resources))
+			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+			{
+				string path = Path.ChangeExtension(Path.GetRelativePath(resources, file), null);
+				if (file.EndsWith(".yaml"))
+					foreach (Object asset in LoadAssets(file))
+						Resources.Register(path + "/" + asset.name, asset);
+				else
+					Resources.Register(path, new TextAsset(File.ReadAllBytes(file)));
+			}
 		RunInitializeOnLoadMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
 		new GameObject("FoundryBootStrapper").AddComponent<FoundryBootStrapper>();
 		RunInitializeOnLoadMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 0; frame < frames && !Application.quitRequested; frame++)
+		{
 			EngineLoop.RunFrame();
+			// the frame rate that the game asks for is held
+			if (Application.targetFrameRate > 0)
+				System.Threading.Thread.Sleep(Math.Max(0, (int)((frame + 1) * 1000L / Application.targetFrameRate - clock.ElapsedMilliseconds)));
+		}
 		EngineLoop.Shutdown();
 		return 0;
 	}
 
+	// the packed assets are not here: a data file lists templates in the mod kit's tweak format (type name: identifier: fields)
+	static Object[] LoadAssets(string path)
+	{
+		var assets = new List<Object>();
+		var converter = new YamlConverter();
+		YamlObject types;
+		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
+			types = reader.Read();
+		foreach (KeyValuePair<string, YamlToken> type in types)
+			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
+			{
+				var template = (FoundryTemplate)ScriptableObject.CreateInstance(typeof(GlobalStateManager).Assembly.GetType(type.Key, true));
+				template.name = template.identifier = entry.Key;
+				typeof(YamlConverter).GetMethod("Populate", 1, new[] { typeof(YamlToken), Type.MakeGenericMethodParameter(0).MakeByRefType() })
+					.MakeGenericMethod(template.GetType()).Invoke(converter, new object[] { entry.Value, template });
+				assets.Add(template);
+			}
+		return assets.ToArray();
+	}
+
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
 	static Object Placeholder(string path, Type type)
+	{
+		Object asset = Blank(path, type);
+		// as the engine loads an asset: the art it references is blank too, its lists and values are empty rather than null
+		if (asset is ScriptableObject)
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Type fieldType = field.FieldType;
+				if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly) continue;
+				if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
+				else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
+				else if (fieldType == typeof(string)) field.SetValue(asset, "");
+				else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, Activator.CreateInstance(fieldType));
+			}
+		return asset;
+	}
+
+	static Object Blank(string path, Type type)
 	{
 		string name = System.IO.Path.GetFileName(path);
 		Object asset;
@@ -64,6 +145,7 @@ public static class Player
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
 		else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(1, 1);
 		else if (type == typeof(Sprite)) asset = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		else if (type == typeof(TextAsset)) return null; // data, not art: what isn't shipped is missing
 		else if (type.GetConstructor(Type.EmptyTypes) != null) asset = (Object)Activator.CreateInstance(type);
 		else return null;
 		asset.name = name;

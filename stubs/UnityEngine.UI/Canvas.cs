@@ -32,7 +32,9 @@ namespace UnityEngine
 
 	public sealed class CanvasGroup : Behaviour
 	{
-		public float alpha { get; set; } = 1f;
+		float m_Alpha = 1f;
+		// the engine keeps a group's alpha between 0 and 1
+		public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
 	}
 
 	public static class RectTransformUtility

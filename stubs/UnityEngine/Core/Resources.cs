@@ -15,6 +15,7 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? Array.Empty<byte>(); }
+		public TextAsset(ReadOnlySpan<byte> bytes) { m_Bytes = bytes.ToArray(); }
 
 		public string text => Encoding.UTF8.GetString(m_Bytes);
 		public byte[] bytes => m_Bytes;
