@@ -27,6 +27,11 @@ public static class Player
 				manager.splashScreenManager.uiText_escapeInfoText = Text(root);
 				manager.splashScreenManager.canvasGroup = Child<CanvasGroup>(root);
 				manager.audioManager = Child<AudioManager>(root);
+				var cursor = Child<CursorManager>(root);
+				cursor.cursorCanvas = Child<Canvas>(root);
+				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
+				cursor.rewiredPointerInputModule = Child<Rewired.Integration.UnityUI.RewiredPointerInputModule>(root);
+				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); root.AddComponent<MainMenuManager>(); } },
@@ -107,8 +112,10 @@ public static class Player
 			{
 				var template = (FoundryTemplate)ScriptableObject.CreateInstance(typeof(GlobalStateManager).Assembly.GetType(type.Key, true));
 				template.name = template.identifier = entry.Key;
-				typeof(YamlConverter).GetMethod("Populate", 1, new[] { typeof(YamlToken), Type.MakeGenericMethodParameter(0).MakeByRefType() })
-					.MakeGenericMethod(template.GetType()).Invoke(converter, new object[] { entry.Value, template });
+				if (entry.Value is YamlObject)
+					typeof(YamlConverter).GetMethod("Populate", 1, new[] { typeof(YamlToken), Type.MakeGenericMethodParameter(0).MakeByRefType() })
+						.MakeGenericMethod(template.GetType()).Invoke(converter, new object[] { entry.Value, template });
+				Fill(template, path + "/" + entry.Key);
 				assets.Add(template);
 			}
 		return assets.ToArray();
@@ -118,18 +125,22 @@ public static class Player
 	static Object Placeholder(string path, Type type)
 	{
 		Object asset = Blank(path, type);
-		// as the engine loads an asset: the art it references is blank too, its lists and values are empty rather than null
-		if (asset is ScriptableObject)
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				Type fieldType = field.FieldType;
-				if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly) continue;
-				if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
-				else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
-				else if (fieldType == typeof(string)) field.SetValue(asset, "");
-				else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, Activator.CreateInstance(fieldType));
-			}
+		if (asset is ScriptableObject) Fill(asset, path);
 		return asset;
+	}
+
+	// as the engine loads an asset: the art it references is blank (templates, which are data, and prefabs stay unset), its lists and values are empty rather than null
+	static void Fill(Object asset, string path)
+	{
+		foreach (FieldInfo field in asset.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type fieldType = field.FieldType;
+			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType) || fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType)) continue;
+			if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
+			else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
+			else if (fieldType == typeof(string)) field.SetValue(asset, "");
+			else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, Activator.CreateInstance(fieldType));
+		}
 	}
 
 	static Object Blank(string path, Type type)

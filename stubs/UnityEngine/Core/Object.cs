@@ -15,7 +15,9 @@ namespace UnityEngine
 	{
 		static int s_NextInstanceID;
 
-		internal string m_Name = "";
+		// private, as the engine's own fields are: the game's reflection over a template's fields doesn't see it
+		string m_NameValue = "";
+		internal string m_Name { get => m_NameValue; set => m_NameValue = value; }
 		internal bool m_Destroyed;
 		internal bool m_DestroyQueued;
 		readonly int m_InstanceID = --s_NextInstanceID;
