@@ -34,15 +34,32 @@ public static class Player
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); root.AddComponent<MainMenuManager>(); } },
+		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>(), 1); } },
 		{ "GameScene", root => root.AddComponent<GameRoot>() },
 	};
 
-	static T Child<T>(GameObject root) where T : Component
+	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
+
+	static Component Child(GameObject root, Type type)
 	{
-		var child = new GameObject(typeof(T).Name);
+		var child = new GameObject(type.Name);
 		child.transform.SetParent(root.transform, false);
-		return child.AddComponent<T>();
+		return type == typeof(Transform) ? child.transform : child.AddComponent(type);
+	}
+
+	// the scene's objects that a component refers to, as blank ones: each unset field of an object or component type gets a child
+	// that holds one; the game's own components there wait inactive until the game shows them
+	static void Blanks(Component owner, int depth)
+	{
+		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
+			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
+			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
+			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
+			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
+			if (depth > 0) Blanks(blank, depth - 1);
+		}
 	}
 
 	static UIText Text(GameObject root)
@@ -152,6 +169,9 @@ public static class Player
 		{
 			GameObject prefab = Resources.CreatePrefabAsset(name);
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
+			// a prefab that bears the name of one of the game's components holds it
+			if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named) && named != type)
+				Blanks(prefab.AddComponent(named), 1);
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
 		else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(1, 1);

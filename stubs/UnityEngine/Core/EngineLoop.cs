@@ -124,6 +124,7 @@ namespace UnityEngine
 			foreach (GameObject go in AllGameObjects())
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
+				if (go.transform.root.gameObject.m_PrefabAsset) continue; // assets are not in a scene
 				if (type.IsInstanceOfType(go)) yield return go;
 				foreach (Component c in go.m_Components.ToArray())
 					if (type.IsInstanceOfType(c) && !c.m_Destroyed) yield return c;
