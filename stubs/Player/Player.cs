@@ -35,7 +35,7 @@ public static class Player
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>(), 1); } },
-		{ "GameScene", root => root.AddComponent<GameRoot>() },
+		{ "GameScene", root => Blanks(root.AddComponent<GameRoot>(), 1) },
 	};
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
