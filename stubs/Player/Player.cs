@@ -35,7 +35,7 @@ public static class Player
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>(), 1); } },
-		{ "GameScene", root => Blanks(root.AddComponent<GameRoot>(), 1) },
+		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>(), 1); } },
 	};
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
@@ -51,6 +51,7 @@ public static class Player
 	// that holds one; the game's own components there wait inactive until the game shows them
 	static void Blanks(Component owner, int depth)
 	{
+		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
 		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
@@ -89,17 +90,17 @@ public static class Player
 		};
 		Resources.onMissingAsset = Placeholder;
 		AssetBundle.onLoadAssets = LoadAssets;
-		// the packed resources: each file Data/Resources/<folder>.yaml holds the templates of that folder, other files are text assets
+		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other files are text assets
 		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
 			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
 			{
-				string path = Path.ChangeExtension(Path.GetRelativePath(resources, file), null);
+				string path = Path.GetRelativePath(resources, file);
 				if (file.EndsWith(".yaml"))
 					foreach (Object asset in LoadAssets(file))
-						Resources.Register(path + "/" + asset.name, asset);
+						Resources.Register(Path.Combine(Path.GetDirectoryName(path), asset.name), asset);
 				else
-					Resources.Register(path, new TextAsset(File.ReadAllBytes(file)));
+					Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
 			}
 		RunInitializeOnLoadMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
 		new GameObject("FoundryBootStrapper").AddComponent<FoundryBootStrapper>();
@@ -116,7 +117,7 @@ public static class Player
 		return 0;
 	}
 
-	// the packed assets are not here: a data file lists templates in the mod kit's tweak format (type name: identifier: fields)
+	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
 	static Object[] LoadAssets(string path)
 	{
 		var assets = new List<Object>();
@@ -127,13 +128,20 @@ public static class Player
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				var template = (FoundryTemplate)ScriptableObject.CreateInstance(typeof(GlobalStateManager).Assembly.GetType(type.Key, true));
-				template.name = template.identifier = entry.Key;
-				if (entry.Value is YamlObject)
-					typeof(YamlConverter).GetMethod("Populate", 1, new[] { typeof(YamlToken), Type.MakeGenericMethodParameter(0).MakeByRefType() })
-						.MakeGenericMethod(template.GetType()).Invoke(converter, new object[] { entry.Value, template });
-				Fill(template, path + "/" + entry.Key);
-				assets.Add(template);
+				ScriptableObject asset = ScriptableObject.CreateInstance(typeof(GlobalStateManager).Assembly.GetType(type.Key, true));
+				asset.name = entry.Key;
+				if (asset is FoundryTemplate template) template.identifier = entry.Key;
+				// each field as the mod kit's converter populates a template's
+				if (entry.Value is YamlObject fields)
+					foreach (KeyValuePair<string, YamlToken> field in fields)
+						if (asset.GetType().GetField(field.Key) is FieldInfo info)
+						{
+							object value = info.GetValue(asset);
+							converter.Populate(field.Value, info.FieldType, ref value);
+							info.SetValue(asset, value);
+						}
+				Fill(asset, path + "/" + entry.Key);
+				assets.Add(asset);
 			}
 		return assets.ToArray();
 	}
@@ -169,8 +177,9 @@ public static class Player
 		{
 			GameObject prefab = Resources.CreatePrefabAsset(name);
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
+			if (asset is Component component) Blanks(component, 1);
 			// a prefab that bears the name of one of the game's components holds it
-			if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named) && named != type)
+			else if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named))
 				Blanks(prefab.AddComponent(named), 1);
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
