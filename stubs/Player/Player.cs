@@ -52,10 +52,11 @@ public static class Player
 	static void Blanks(Component owner, int depth)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
-		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		foreach (FieldInfo field in SerializedFields(owner))
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
-			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
+			// a field named for a prefab refers to an asset, not to one of the scene's objects
+			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || field.Name.Contains("prefab", StringComparison.OrdinalIgnoreCase)) continue;
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
 			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
@@ -117,6 +118,14 @@ public static class Player
 		return 0;
 	}
 
+	// the fields that the engine keeps with an asset or a scene object: the public ones and those marked [SerializeField]
+	static IEnumerable<FieldInfo> SerializedFields(Object owner)
+	{
+		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
+				yield return field;
+	}
+
 	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
 	static Object[] LoadAssets(string path)
 	{
@@ -154,13 +163,13 @@ public static class Player
 		return asset;
 	}
 
-	// as the engine loads an asset: the art it references is blank (templates, which are data, and prefabs stay unset), its lists and values are empty rather than null
+	// as the engine loads an asset: the art it references is blank (templates, which are data, and a template's prefabs stay unset), its lists and values are empty rather than null
 	static void Fill(Object asset, string path)
 	{
-		foreach (FieldInfo field in asset.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		foreach (FieldInfo field in SerializedFields(asset))
 		{
 			Type fieldType = field.FieldType;
-			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType) || fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType)) continue;
+			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType) || !(asset is ScriptableObject && !(asset is FoundryTemplate)) && (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))) continue;
 			if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
 			else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
 			else if (fieldType == typeof(string)) field.SetValue(asset, "");

@@ -18,9 +18,13 @@ namespace UnityEngine.UI
 
 		public virtual bool raycastTarget { get; set; } = true;
 
+		// a graphic without its own material draws with the default one, as the engine's do
+		static Material s_DefaultGraphicMaterial;
+		public static Material defaultGraphicMaterial => s_DefaultGraphicMaterial ? s_DefaultGraphicMaterial : s_DefaultGraphicMaterial = new Material((Shader)null) { name = "Default UI Material" };
+
 		public virtual Material material
 		{
-			get { return m_Material; }
+			get { return m_Material ? m_Material : defaultGraphicMaterial; }
 			set { m_Material = value; }
 		}
 
