@@ -55,8 +55,8 @@ public static class Player
 		foreach (FieldInfo field in SerializedFields(owner))
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
-			// a field named for a prefab refers to an asset, not to one of the scene's objects
-			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || field.Name.Contains("prefab", StringComparison.OrdinalIgnoreCase)) continue;
+			// an object field named for a prefab refers to an asset, not to one of the scene's objects
+			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || field.FieldType == typeof(GameObject) && field.Name.Contains("prefab", StringComparison.OrdinalIgnoreCase)) continue;
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
 			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
