@@ -35,7 +35,7 @@ public static class Player
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>(), 1); } },
-		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>(), 1); } },
+		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>(), 1); Blanks(Child<TaskFrame>(root), 1); Blanks(Child<RotationDisplay>(root), 1); } },
 	};
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
@@ -52,11 +52,11 @@ public static class Player
 	static void Blanks(Component owner, int depth)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
+		if (!(owner.transform is RectTransform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
 		foreach (FieldInfo field in SerializedFields(owner))
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
-			// an object field named for a prefab refers to an asset, not to one of the scene's objects
-			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || field.FieldType == typeof(GameObject) && field.Name.Contains("prefab", StringComparison.OrdinalIgnoreCase)) continue;
+			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
 			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
@@ -137,19 +137,23 @@ public static class Player
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				ScriptableObject asset = ScriptableObject.CreateInstance(typeof(GlobalStateManager).Assembly.GetType(type.Key, true));
+				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset
+				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key, true);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
+				if (asset is Component component) Blanks(component, 1);
 				// each field as the mod kit's converter populates a template's
 				if (entry.Value is YamlObject fields)
-					foreach (KeyValuePair<string, YamlToken> field in fields)
-						if (asset.GetType().GetField(field.Key) is FieldInfo info)
+					foreach (FieldInfo info in SerializedFields(asset))
+						if (fields.TryGetValue(info.Name, out YamlToken token))
 						{
 							object value = info.GetValue(asset);
-							converter.Populate(field.Value, info.FieldType, ref value);
+							converter.Populate(token, info.FieldType, ref value);
 							info.SetValue(asset, value);
 						}
-				Fill(asset, path + "/" + entry.Key);
+				if (asset is Component prefab) asset = prefab.gameObject;
+				else Fill(asset, path + "/" + entry.Key);
 				assets.Add(asset);
 			}
 		return assets.ToArray();
