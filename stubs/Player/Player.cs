@@ -34,8 +34,8 @@ public static class Player
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>(), 1); } },
-		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>(), 1); Blanks(Child<TaskFrame>(root), 1); Blanks(Child<RotationDisplay>(root), 1); } },
+		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
+		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>()); Blanks(Child<TaskFrame>(root)); Blanks(Child<RotationDisplay>(root)); } },
 	};
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
@@ -49,7 +49,7 @@ public static class Player
 
 	// the scene's objects that a component refers to, as blank ones: each unset field of an object or component type gets a child
 	// that holds one; the game's own components there wait inactive until the game shows them
-	static void Blanks(Component owner, int depth)
+	static void Blanks(Component owner, int depth = 2)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
 		if (!(owner.transform is RectTransform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
@@ -142,7 +142,7 @@ public static class Player
 				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
-				if (asset is Component component) Blanks(component, 1);
+				if (asset is Component component) Blanks(component);
 				// each field as the mod kit's converter populates a template's
 				if (entry.Value is YamlObject fields)
 					foreach (FieldInfo info in SerializedFields(asset))
@@ -190,10 +190,10 @@ public static class Player
 		{
 			GameObject prefab = Resources.CreatePrefabAsset(name);
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
-			if (asset is Component component) Blanks(component, 1);
+			if (asset is Component component) Blanks(component);
 			// a prefab that bears the name of one of the game's components holds it
 			else if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named))
-				Blanks(prefab.AddComponent(named), 1);
+				Blanks(prefab.AddComponent(named));
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
 		else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(1, 1);
