@@ -263,9 +263,8 @@ namespace RENMETIX.ModKit.Yaml
 		{
 			while (!reader.EndOfStream)
 			{
-				// Any character other than CR consumes only that one character and returns,
-				// swallowing a following LF if there is one.
-				if (reader.Peek() != '\r')
+				// A CR ends the line, swallowing a following LF if there is one.
+				if (reader.Peek() == '\r')
 				{
 					reader.Read();
 
