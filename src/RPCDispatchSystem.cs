@@ -105,7 +105,7 @@ public class RPCDispatchSystem : RENMETIX.SystemManager.System
 	[EventHandler]
 	void handle(RENMETIX.OnSystemAddedToWorld evt)
 	{
-		var methods = evt.system.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+		var methods = evt.system.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
 		foreach(var method in methods)
 		{
 			// If this is an rpc, create its callback
