@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using MessagePack;
+using MessagePack.Resolvers;
+using MessagePack.Unity;
+using MessagePack.Unity.Extension;
+using UnityEngine;
+using Xunit;
+
+public class LockstepTests
+{
+	// The resolvers in the order GlobalStateManager registers them, compressed as its msgp_options_fast.
+	static readonly MessagePackSerializerOptions options = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, UnityResolver.Instance, UnityBlitWithPrimitiveArrayResolver.Instance, StandardResolver.Instance)).WithCompression(MessagePackCompression.Lz4BlockArray);
+
+	[Fact]
+	public void TickContainerRoundTripsItsEvents()
+	{
+		var events = new LinkedList<GameRoot.LockstepEvent>();
+		events.AddLast(new ToggleBuildableEntity(0x1234UL, 987654321UL));
+		events.AddLast(new Character.RemoveTerrainEvent(7UL, new Vector3Int(-3, 40, -70000), 99UL));
+		events.AddLast((GameRoot.LockstepEvent)null);
+		var sent = new GameRoot.LockstepEventContainer(512UL, 0xDEADBEEFUL, events);
+
+		var back = MessagePackSerializer.Deserialize<GameRoot.LockstepEventContainer>(MessagePackSerializer.Serialize(sent, options), options);
+
+		Assert.Equal(512UL, back.tickId);
+		Assert.Equal(0xDEADBEEFUL, back.desyncHash);
+		var list = back.list_events.ToList();
+		Assert.Equal(3, list.Count);
+		var toggle = Assert.IsType<ToggleBuildableEntity>(list[0]);
+		Assert.Equal((0x1234UL, 987654321UL), (toggle.characterHash, toggle.entityId));
+		var terrain = Assert.IsType<Character.RemoveTerrainEvent>(list[1]);
+		Assert.Equal((7UL, new Vector3Int(-3, 40, -70000), 99UL), (terrain.characterHash, terrain.worldPos, terrain.terrainRemovalPlaceholderId));
+		Assert.Null(list[2]);
+	}
+
+	// An instance whose arrays (three long, as the events' positions are), strings and objects are set.
+	static object filled(Type type, int depth)
+	{
+		if (type.IsArray)
+			return Array.CreateInstance(type.GetElementType(), 3);
+		if (type == typeof(string))
+			return "";
+		object value = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
+		foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (depth > 0 && field.GetValue(value) == null && !field.FieldType.IsAbstract && !field.FieldType.IsInterface)
+				field.SetValue(value, filled(field.FieldType, depth - 1));
+		}
+		return value;
+	}
+
+	[Fact]
+	public void EveryLockstepEventKindComesBackAsItself()
+	{
+		var kinds = typeof(GameRoot.LockstepEvent).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(GameRoot.LockstepEvent).IsAssignableFrom(t)).ToList();
+		var failed = new List<string>();
+		foreach (var kind in kinds)
+		{
+			try
+			{
+				var sent = (GameRoot.LockstepEvent)filled(kind, 2);
+				var back = MessagePackSerializer.Deserialize<GameRoot.LockstepEvent>(MessagePackSerializer.Serialize(sent, options), options);
+				if (back.GetType() != kind)
+					failed.Add(kind + " came back as " + back.GetType());
+			}
+			catch (Exception e)
+			{
+				failed.Add(kind + ": " + e.GetBaseException());
+			}
+		}
+		Assert.True(kinds.Count > 100);
+		Assert.True(failed.Count == 0, string.Join("\n", failed));
+	}
+}
