@@ -48,9 +48,8 @@ public static class FixedPointMath
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static long fpm_div_r(this long a, long b) {
-        // The 5000 offset is half of the scale factor, not half of b, so this only rounds to
-        // nearest when b equals 10000.
-        return (a * 10000L + 5000L) / b;
+        // Adding half of b rounds positive results to the nearest unit.
+        return (a * 10000L + b / 2) / b;
     }
 
     /// <summary>
