@@ -7,6 +7,7 @@ using MessagePack.Unity;
 using MessagePack.Unity.Extension;
 using RENMETIX;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 public class SaveFileTests
@@ -54,7 +55,8 @@ public class SaveFileTests
 	[Fact]
 	public void SaveFileHeaderAndTableOfContentsReadBack()
 	{
-		ResourceDB.resourceLinker = ScriptableObject.CreateInstance<ResourceLinker>();
+		// ResourceDB loads its assets once; the host's blank ones, as at the start, so a later start finds them.
+		Resources.onMissingAsset ??= typeof(Player).GetMethod("Placeholder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate<System.Func<string, System.Type, Object>>();
 		ResourceDB.resourceLinker.version_major = 1;
 		ResourceDB.resourceLinker.version_minor = 2;
 		ResourceDB.resourceLinker.version_revision = 3;
