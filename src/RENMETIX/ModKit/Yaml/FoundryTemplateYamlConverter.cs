@@ -32,14 +32,13 @@ namespace RENMETIX.ModKit.Yaml
                 return null;
             }
 
-            // getAsset is non-public and found by name, so renaming or overloading it breaks this
-            // lookup.
+            // getAsset is found by name and its string parameter, so renaming it breaks this lookup.
             return getAssetMethod.MakeGenericMethod(objectType).Invoke(null, new object[] { value });
         }
 
         /// <summary>
         /// Resolved once per type load; null here makes every template reference throw.
         /// </summary>
-        static readonly MethodInfo getAssetMethod = typeof(AssetManager).GetMethod("getAsset", BindingFlags.Static | BindingFlags.NonPublic);
+        static readonly MethodInfo getAssetMethod = typeof(AssetManager).GetMethod("getAsset", 1, BindingFlags.Static | BindingFlags.Public, null, new[] { typeof(string) }, null);
     }
 }
