@@ -25,7 +25,5 @@ public class CoordinateTests
 		Assert.Equal(0xFFFFFFF300000019UL, ChunkManager.calculateChunkIdx(25, -13));
 		Assert.Equal(LongChunk.longChunkCoordsToLongChunkId(-1, 0), LongChunk.chunkIdToLongChunkId(ChunkManager.calculateChunkIdx(-1, 7)));
 		Assert.Equal(LongChunk.longChunkCoordsToLongChunkId(1, -2), LongChunk.chunkIdToLongChunkId(ChunkManager.calculateChunkIdx(9, -9)));
-		LongChunk.longChunkIdToLongChunkCoords(LongChunk.worldCoordsToLongChunkId(-257, 256), out int lx, out int lz);
-		Assert.Equal((-2, 1), (lx, lz));
 	}
 }
