@@ -8,6 +8,7 @@ struct AL_ProducerPollingUpdateData;
 struct AL_SplitterUpdateData;
 struct AL_StartPollingUpdateData;
 struct ActiveRegion;
+struct AssemblyLineObjectColliderSystem_AssembyLineObjectCollider;
 struct AssemblyLineSystem_AlItemDetailsPollingData;
 struct AutoProducerDataSystemControls;
 struct AutoProducerPollingUpdateData;
@@ -47,6 +48,7 @@ struct GreenhousePollingUpdateData;
 struct IOFluidBoxPollingData;
 struct ItemBufferPollingUpdateData;
 struct LightDataSystemControls;
+struct LiquidMapUpdatingSystem_LiquidMapChange;
 struct LoaderDataSystemControls;
 struct LvgGeneratorDataSystemControls;
 struct LvgGeneratorPollingUpdateData;
@@ -76,6 +78,7 @@ struct SalesCurrencyWarehousePollingUpdateData;
 struct SalesItemWarehousePollingUpdateData;
 struct ScanningEntityPollingUpdateData;
 struct SolarPanelDataSystemControls;
+struct SolarPanelPollingUpdateData;
 struct SuperBuildingConstructionUpdateData;
 struct TankPollingUpdateData;
 struct TerrainModification;
@@ -261,6 +264,10 @@ uint8_t alStartEntity_queryPollingData(uint64_t entityId, struct AL_StartPolling
 // src/AL_StartSetAlotEvent.cs
 void alStartEntity_setAlot(uint64_t entityId, uint64_t characterId, uint64_t alotId) { }
 
+// src/AssemblyLineObjectColliderSystem.cs
+int32_t buildingManager_queryAssemblyLineObjectColliders(struct v3i characterPos) { return 0; }
+int32_t buildingManager_populateAssemblyLineColliderData(uint32_t idx, struct AssemblyLineObjectColliderSystem_AssembyLineObjectCollider* dataOut, uint32_t dataOutSize, uint64_t* alotIdOut, uint32_t* amountCopiedOut) { return 0; }
+
 // src/AssemblyLineSystem.cs
 uint8_t AssemblyLineSystem_getAlItemDetails(uint64_t alItemId, struct AssemblyLineSystem_AlItemDetailsPollingData* out_pollData) { return 0; }
 uint8_t AssemblyLineSystem_populateFinishedAlItemActions(uint64_t alItemId, uint64_t* out_array, uint32_t arraySize) { return 0; }
@@ -380,6 +387,10 @@ void characterManager_setClientCharacter(uint64_t characterNameHash) { }
 void characterManager_setLastCharacterPosition(uint64_t characterId, struct v3 lastPos) { }
 uint8_t characterManager_validateItemRequirementTask(uint64_t itemTemplateId, int32_t amount, int32_t* amountProgress) { return 0; }
 void characterManager_setCharacterCraftingSpeedDecrementPercentage(int64_t newValue) { }
+
+// src/CharacterTabletUsabilityManager.cs
+uint8_t fluidBoxManager_getHandheldData(uint64_t entityId, uint64_t* elementTemplateIdOut, float* amountOut, uint32_t* additionalElementCountOut, float* additionalElementAmountOut, uint32_t* amountDifferentElementsInSegment, uint64_t* elementInSegment01, uint64_t* elementInSegment02) { return 0; }
+uint8_t dataCableEntity_querySignalData(uint64_t entityId, uint64_t lastProcessedTickId, int32_t* out_signalData, uint32_t signalDataSize) { return 0; }
 
 // src/ChunkManager.cs
 uint8_t chunks_getTerrainData(uint64_t chunkIdx, uint32_t blockIdx) { return 0; }
@@ -538,6 +549,9 @@ void solarPanelEntity_modifyDSC(uint64_t entityId, uint8_t isRead, struct SolarP
 // src/DSF_Transformer.cs
 void transformerEntity_modifyDSC(uint64_t entityId, uint8_t isRead, struct TransformerDataSystemControls* dsc) { }
 
+// src/DebugFillPipeEvent.cs
+uint8_t DebugFillPipeEvent_processEvent(uint64_t entityId, uint64_t elementTemplateId) { return 0; }
+
 // src/DebugFrame.cs
 void _dbg_reservedAreas(void) { }
 void _dbg_dronePaths(void) { }
@@ -598,6 +612,12 @@ void ElevatorTriggerMoveEvent_processEvent(uint64_t entityId, int32_t height) { 
 
 // src/EmergencyBeaconGO.cs
 uint8_t emergencyBeaconEntity_queryPollingData(uint64_t entityId, struct EmergencyBeaconPollingUpdateData* data) { return 0; }
+
+// src/EmptyPipeEvent.cs
+uint8_t EmptyFluidBoxEntityEvent_processEvent(uint64_t entityId, uint64_t elementTemplateFilterId) { return 0; }
+
+// src/EmptyPipeSegmentEvent.cs
+uint8_t EmptyFluidBoxSegmentEvent_processEvent(uint64_t entityId, uint64_t elementTemplateFilterId, int32_t* entitiesFlushedOut) { return 0; }
 
 // src/EnergySystemManager.2.cs
 uint8_t energySystem_getUIDataForEnergyGrid(uint64_t energySystemId, uint16_t* enabledBuildingsOut, uint16_t* disabledBuildingsOut, int64_t* energyProducerOut, int64_t* energyProvidedTotalOut, int64_t* powerDrawOut, int64_t* maxTotalOutput, int64_t* totalRequested, int64_t* satisfaction) { return 0; }
@@ -776,6 +796,9 @@ void buildableEntity_quickInsertHandler(uint64_t entityId, uint64_t characterHas
 
 // src/ItemQuickTakeEntityEvent.cs
 void buildableEntity_quickTakeHandler(uint64_t entityId, uint64_t characterHash) { }
+
+// src/LiquidMapUpdatingSystem.cs
+void chunkManager_updateLiquidMap(uint64_t chunkId, int32_t numMapChanges, struct LiquidMapUpdatingSystem_LiquidMapChange* mapChanges) { }
 
 // src/LiquidSystem.2.cs
 void LiquidSystem_postProcessActiveRegions(struct ActiveRegion* activeRegions, int32_t activeRegionCount) { }
@@ -1066,6 +1089,14 @@ uint32_t pollingManager_pollEvents(struct PollEvent* eventOut, int32_t eventOutC
 static cb_PowerGridFrame__nativeHelper_perIteratedTransformerGroup s_energySystem_pfgHelper_perIteratedTransformerGroup_cb;
 void energySystem_pfgHelper_perIteratedTransformerGroup(cb_PowerGridFrame__nativeHelper_perIteratedTransformerGroup cb) { s_energySystem_pfgHelper_perIteratedTransformerGroup_cb = cb; }
 
+// src/PowerLineHH.cs
+uint8_t buildingManager_powerlineHandheld_generateSplineAndValidate(struct v3i e1, struct v3i e2, uint64_t entityId01, uint64_t entityId02, int32_t* firstInvalidBlockIdx, struct v3i* v3iArrayOut, int32_t v3iArrayOutSize, int32_t* v3iAmountWritten) { return 0; }
+uint8_t buildingManager_powerlineHandheld_generateSplinePreview(struct v3 e1, struct v3 e2, void* renderPointOutArray, int32_t renderPointOutArraySize, int32_t* renderPointsWritten) { return 0; }
+uint8_t buildingManager_powerlineHandheld_getPgmConnectionData(uint64_t entityId, int32_t* connectedPowerlineCount, int32_t* internalPowerlineCounter) { return 0; }
+uint8_t buildingManager_powerlineHandheld_checkIfAlreadyConnected(uint64_t entityId01, uint64_t entityId02) { return 0; }
+uint8_t buildingManager_powerlineDemolish_getLineAnchors(uint64_t powerlineEntityId, struct v3i* e1_lineAnchor, struct v3i* e2_lineAnchor) { return 0; }
+uint8_t buildingManager_powerlineHandheld_checkDistance(uint64_t entityId01, uint64_t entityId02, int64_t* smallerConnectionRange, int64_t* distanceSquared, struct v3i* e1_lineAnchor, struct v3i* e2_lineAnchor) { return 0; }
+
 // src/ProducerGO.cs
 uint8_t producerEntity_queryPollingData(uint64_t entityId, struct ProducerPollingUpdateData* data, struct ItemBufferPollingUpdateData* itemBufferPollingData, uint32_t itemBufferPollingDataArraySize, struct IOFluidBoxPollingData* iofbData, uint32_t iofbDataArraySize) { return 0; }
 uint8_t producerEntity_setTask(uint64_t entityId, uint64_t craftingRecipeId, uint64_t characterId) { return 0; }
@@ -1144,6 +1175,14 @@ uint32_t modularEntityBase_startConstruction(uint64_t entityId) { return 0; }
 uint32_t modularEntityBase_stopConstruction(uint64_t entityId) { return 0; }
 uint32_t modularEntityBase_dismantleConstruction(uint64_t entityId) { return 0; }
 
+// src/SetPipeLoaderConfig.cs
+void pipeLoaderEntity_processSetConfigEvent(uint64_t characterHash, uint64_t entityId, uint64_t filterItemTemplateId, uint8_t isInput) { }
+
+// src/SignGo.cs
+uint8_t signEntity_setSignText(uint64_t entityId, uint8_t* newText, int32_t newTextLength, uint8_t useAutoTextSize, float textMinSize, float textMaxSize) { return 0; }
+int32_t signEntity_getSignTextLength(uint64_t entityId) { return 0; }
+void signEntity_getSignText(uint64_t entityId, uint8_t* signText, int32_t signTextSize, uint8_t* useAutoTextSize, float* textMinSize, float* textMaxSize) { }
+
 // src/SkyPlatformFrame.cs
 uint8_t skyPlatformManager_isUpgradeCompleted(uint64_t upgradeTemplateId, int32_t* out_amountCompleted) { return 0; }
 uint8_t skyPlatformManager_areUpgradeRequirementsMet(uint64_t upgradeTemplateId) { return 0; }
@@ -1154,6 +1193,9 @@ int64_t skyPlatformManager_getStoredItemCount(uint64_t itemTemplateId) { return 
 void statManager_getPerDayData(uint64_t uniqueId, int64_t* out_total, int64_t* out_array, uint32_t arraySize) { }
 static cb_SkyPlatformFrame__nativeOnSkyPlatformUpgradeCompleteCallback s_registerOnSkyPlatformUpgradeCompleteCBCallback_cb_onSkyPlatformUpgradeCompleteCallback;
 void registerOnSkyPlatformUpgradeCompleteCBCallback(cb_SkyPlatformFrame__nativeOnSkyPlatformUpgradeCompleteCallback cb_onSkyPlatformUpgradeCompleteCallback) { s_registerOnSkyPlatformUpgradeCompleteCBCallback_cb_onSkyPlatformUpgradeCompleteCallback = cb_onSkyPlatformUpgradeCompleteCallback; }
+
+// src/SolarPanelGO.cs
+uint8_t solarPanelEntity_queryPollingData(uint64_t entityId, struct SolarPanelPollingUpdateData* data) { return 0; }
 
 // src/StreamingSystem.cs
 uint8_t buildingManager_populatePowerlineRenderPoints(uint64_t entityId, void* renderPointOutArray, int32_t renderPointOutArraySize, int32_t* renderPointsWritten) { return 0; }
@@ -1176,6 +1218,12 @@ void SuperBuildingStartOrFinishConstructionEvent_processEvent(uint64_t entityId,
 
 // src/TankGO.cs
 uint8_t tankEntity_queryPollingData(uint64_t entityId, struct TankPollingUpdateData* data) { return 0; }
+
+// src/TaskElement_StatsRequirement.cs
+int64_t statManager_getStatCounter(uint64_t identifierHash) { return 0; }
+int64_t statManager_getProducerCreatedItemCounter(uint32_t runningIdx) { return 0; }
+int64_t statManager_getWorldDecorDropCounter(uint32_t runningIdx) { return 0; }
+int64_t statManager_getPlayerCreatedItemCounter(uint32_t runningIdx) { return 0; }
 
 // src/TintableObjectPatchingSystem.cs
 void buildingManager_fixupEntityColors(uint64_t templateId, uint8_t red, uint8_t green, uint8_t blue) { }
