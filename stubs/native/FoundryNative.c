@@ -1269,4 +1269,4 @@ int32_t ZSTDWrapper_compressCCtx(void* cctxPtr, uint8_t* dst, int32_t dstCapacit
 void* ZSTDWrapper_createDCTx(void) { return 0; }
 void ZSTDWrapper_freeDCtx(void* cctxPtr) { }
 int32_t ZSTDWrapper_decompressDCtx(void* dctxPtr, uint8_t* dst, int32_t dstCapacity, uint8_t* src, int32_t srcSize) { return 0; }
-int32_t ZSTDWrapper_compressBound(int32_t srcSize) { return 0; }
+int32_t ZSTDWrapper_compressBound(int32_t srcSize) { return srcSize + (srcSize >> 8) + 64; } /* a worst-case size, as callers size their buffers with it */
