@@ -1,0 +1,110 @@
+using System.Buffers;
+using System.Collections.Generic;
+using System.IO;
+using MessagePack;
+using MessagePack.Resolvers;
+using MessagePack.Unity;
+using MessagePack.Unity.Extension;
+using RENMETIX;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+public class SaveFileTests
+{
+	static SaveFileTests()
+	{
+		// As GlobalStateManager sets it up at the start.
+		GlobalStateManager.msgp_options_save_game ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, UnityResolver.Instance, UnityBlitWithPrimitiveArrayResolver.Instance, StandardResolver.Instance));
+	}
+
+	[Fact]
+	public void SavegameRoundTripsThroughSaveManager()
+	{
+		var sent = new CubeSavegame { gameVersion_major = 1, gameVersion_cl = 16455, timeInTicks = 123456789L, savegameOwnerHash = ulong.MaxValue };
+		sent.list_chunks.Add(new CubeSavegame.ChunkData { id = -42L, x = -3, z = 7 });
+		sent.serializedSections[new HashId("TestSection")] = new byte[] { 1, 2, 3 };
+		sent.camToolData = null;
+
+		CubeSavegame back = null;
+		SaveManager.deserializeSavegame(ref back, SaveManager.serializeSavegame(sent));
+
+		Assert.Equal((1, 16455, 123456789L, ulong.MaxValue), (back.gameVersion_major, back.gameVersion_cl, back.timeInTicks, back.savegameOwnerHash));
+		Assert.Equal((-42L, -3, 7), (back.list_chunks[0].id, back.list_chunks[0].x, back.list_chunks[0].z));
+		Assert.Equal(new byte[] { 1, 2, 3 }, back.serializedSections[new HashId("TestSection")]);
+		Assert.Null(back.camToolData);
+		Assert.True(back.mixedGeneralData.isDayNightCycleActive);
+	}
+
+	[Fact]
+	public void HashIdsStayTheSameAcrossRunsAndTheirNamesComeBackFromASave()
+	{
+		Assert.Equal(0xaf63dc4c8601ec8cUL, new HashId("a").hash);
+		var named = new HashId("OrePatch");
+		Assert.Equal("OrePatch", HashId.serializeStrings()[named.hash]);
+		var saved = new HashId { hash = 0x5EED5EED5EED5EEDUL };
+		Assert.Equal("5EED5EED5EED5EED", saved.ToString());
+		HashId.deserializeStrings(new Dictionary<ulong, string> { { saved.hash, "FromSave" } });
+		Assert.Equal("FromSave", saved.ToString());
+		Assert.False(default(HashId).IsValid());
+	}
+
+	static byte[] legacyHeader(string firstKey, int firstValue, string secondKey, int secondValue, MessagePackCompression compression)
+	{
+		var map = new Dictionary<string, int> { { firstKey, firstValue }, { secondKey, secondValue } };
+		return MessagePackSerializer.Serialize(map, MessagePackSerializerOptions.Standard.WithCompression(compression));
+	}
+
+	[Fact]
+	public void LegacySaveVersionIsReadFromItsFirstKeys()
+	{
+		Assert.True(SaveManager.tryExtractLegacySaveFileVersion(legacyHeader("gameVersion_major", 0, "gameVersion_minor", 3, MessagePackCompression.None), out int major, out int minor));
+		Assert.Equal((0, 3), (major, minor));
+		Assert.True(SaveManager.tryExtractLegacySaveFileVersion(legacyHeader("gameVersion_major", 0, "gameVersion_minor", 4, MessagePackCompression.Lz4Block), out major, out minor));
+		Assert.Equal((0, 4), (major, minor));
+		Assert.False(SaveManager.tryExtractLegacySaveFileVersion(legacyHeader("isFirstGameStart0", 1, "gameVersion_minor", 3, MessagePackCompression.None), out major, out _));
+		Assert.Equal(-1, major);
+	}
+	[Fact]
+	public void SaveFileHeaderAndTableOfContentsReadBack()
+	{
+		// ResourceDB loads its assets once; the host's blank ones, as at the start, so a later start finds them.
+		Resources.onMissingAsset ??= typeof(Player).GetMethod("Placeholder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate<System.Func<string, System.Type, Object>>();
+		ResourceDB.resourceLinker.version_major = 1;
+		ResourceDB.resourceLinker.version_minor = 2;
+		ResourceDB.resourceLinker.version_revision = 3;
+		var stream = new MemoryStream();
+		var game = new byte[] { 9, 8, 7, 6, 5 };
+		var mods = new byte[] { 42, 43 };
+		SaveManager.writeSaveFile(new BinaryWriter(stream), game, 4, true, 3600UL, -1234567890123L, mods, 2);
+		byte[] file = stream.ToArray();
+
+		SaveManager.loadCustomHeaderData(false, false, file, out int major, out int minor, out int revision, out int cl, out bool isAutoSave, out byte[] gameBack, out ulong playtime, out long seed, out byte[] modsBack);
+		Assert.Equal((1, 2, 3, BuildInfo.kRevision, true), (major, minor, revision, cl, isAutoSave));
+		Assert.Equal(new byte[] { 9, 8, 7, 6 }, gameBack);
+		Assert.Equal(3600UL, playtime);
+		Assert.Equal(-1234567890123L, seed);
+		Assert.Equal(mods, modsBack);
+
+		string path = Path.Combine(Path.GetTempPath(), "savefile-test-" + System.Guid.NewGuid() + ".dat");
+		try
+		{
+			File.WriteAllBytes(path, file);
+			Assert.True(SaveManager.tryGetHeaderInformation(path, out major, out minor, out _, out _, out isAutoSave, out playtime, out seed));
+			Assert.Equal((1, 2, true, 3600UL, -1234567890123L), (major, minor, isAutoSave, playtime, seed));
+			Assert.True(SaveManager.tryGetModData(path, out modsBack));
+			Assert.Equal(mods, modsBack);
+
+			file[68 + 4] = 200; // the game data's offset now points past the end of the file
+			Assert.Throws<InvalidDataException>(() => SaveManager.loadCustomHeaderData(false, true, file, out _, out _, out _, out _, out _, out _, out _, out _, out _));
+
+			File.WriteAllBytes(path, new byte[] { (byte)'N', (byte)'O', (byte)'T', 0, 0, 0, 0, 0, 0, 0 });
+			Assert.False(SaveManager.tryGetHeaderInformation(path, out major, out _, out _, out _, out _, out playtime, out _));
+			Assert.Equal((0, 0UL), (major, playtime));
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+}
