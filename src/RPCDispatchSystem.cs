@@ -118,7 +118,7 @@ public class RPCDispatchSystem : RENMETIX.SystemManager.System
 
 				RPCDispatcher dispatcher;
 				if(rpcDispatchers.TryGetValue(rpcId, out dispatcher))
-					dispatcher.createMethodCallback(method.IsStatic ? null : evt.system, method);
+					dispatcher.createMethodCallback(evt.system, method);
 			}
 		}
 	}
