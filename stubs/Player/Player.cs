@@ -35,7 +35,18 @@ public static class Player
 			}
 		},
 		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
-		{ "GameScene", root => { root.AddComponent<RaycastQueueManager>(); Blanks(root.AddComponent<GameRoot>()); Blanks(Child<TaskFrame>(root)); Blanks(Child<RotationDisplay>(root)); } },
+		{ "GameScene", root =>
+			{
+				root.AddComponent<RaycastQueueManager>();
+				var game = root.AddComponent<GameRoot>();
+				Blanks(game);
+				game.postProcessingVolume.profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
+				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.Vignette>());
+				game.mainCamera.gameObject.AddComponent<GameCamera>();
+				Blanks(Child<TaskFrame>(root));
+				Blanks(Child<RotationDisplay>(root));
+			}
+		},
 	};
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));

@@ -724,7 +724,7 @@ void lockstepSimulation_getDesyncDebugString(uint8_t* buffer, int32_t bufferLeng
 void nativeRenderUpdate(void) { }
 void setSunAngle(int64_t sunAngle_fpm) { }
 uint32_t registerInteropString(uint8_t* str, uint32_t strLength) { return 0; }
-uint8_t waitUntilAllChunksForInitialStartup(int32_t amountOfChunksRequired) { return 0; }
+uint8_t waitUntilAllChunksForInitialStartup(int32_t amountOfChunksRequired) { return 1; } // no chunk generation runs here, so none is still expected
 void buildingManager_conveyorSystemUpgradeHandler(uint64_t lookTargetEntityId, int32_t mode, uint64_t selectedItem_buildableObjectTemplateId, uint8_t* out_hasItemForInitialReplace, int32_t* out_straightCount, int32_t* out_slopeCount, int32_t* out_missingStraights, int32_t* out_missingSlopes, uint8_t* out_hasEnoughItems) { }
 void buildingManager_escalatorSystemUpgradeHandler(uint64_t lookTargetEntityId, int32_t mode, uint64_t selectedItem_buildableObjectTemplateId, uint8_t* out_hasItemForInitialReplace, int32_t* out_itemCount, int32_t* out_missingItems, uint8_t* out_hasEnoughItems) { }
 void _dbg_createBenchmarkFactory(int32_t subfactoryId, int32_t amountX, int32_t amountY, int32_t amountZ) { }
