@@ -42,7 +42,7 @@ public static class Player
 				Blanks(game);
 				game.postProcessingVolume.profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
 				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.Vignette>());
-				game.mainCamera.gameObject.AddComponent<GameCamera>();
+				game.mainCamera.gameObject.AddComponent<GameCamera>().tag = "MainCamera";
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
 			}
