@@ -40,6 +40,7 @@ public static class Player
 				root.AddComponent<RaycastQueueManager>();
 				var game = root.AddComponent<GameRoot>();
 				Blanks(game);
+				foreach (GameObjectPool pool in root.GetComponentsInChildren<GameObjectPool>(true)) pool.gameObject.SetActive(true); // the scene's pools are live
 				game.postProcessingVolume.profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
 				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.Vignette>());
 				game.mainCamera.gameObject.AddComponent<GameCamera>().tag = "MainCamera";
