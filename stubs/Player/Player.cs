@@ -46,6 +46,8 @@ public static class Player
 				game.mainCamera.gameObject.AddComponent<GameCamera>().tag = "MainCamera";
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
+				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
+				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
 			}
 		},
 	};
