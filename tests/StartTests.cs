@@ -1,7 +1,6 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 // the start drives the engine stand-in's one player loop, which the other tests must not share at the same time
@@ -9,36 +8,42 @@ using Xunit;
 
 public class StartTests
 {
+	// the game reads its command line and its statics from the process, so each start runs as the player program itself, its log and errors in one stream
+	static string RunPlayer(int frames, string gameArguments, out int exitCode)
+	{
+		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
+		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
+		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		using var process = Process.Start(start);
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		exitCode = process.ExitCode;
+		return output;
+	}
+
 	[Fact]
 	public void BootstrapperStartsTheGameThroughToTheMainMenu()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N")));
-		var log = new List<string>();
-		var exceptions = new List<string>();
-		Application.logMessageReceived += (condition, stackTrace, type) => { log.Add(condition); if (type == LogType.Exception) exceptions.Add(condition); };
-
 		// the splash screen and the mods' wait for the publisher's service take some seconds at 60 frames a second
-		Player.Run(900);
+		string output = RunPlayer(900, "", out int exitCode);
 
-		Assert.StartsWith("Time until GlobalStateManager.Awake()", log[0]);
-		Assert.Contains("Parsing Command Line.", log);
-		Assert.Contains("Loading language: _base_en", log);
-		Assert.Contains("Running Splash Screen...", log);
-		Assert.Contains(log, line => line.StartsWith("Applied graphic settings!"));
-		Assert.Equal(GlobalStateManager.GameState.MainMenu, GlobalStateManager.getCurrentGameState());
-		Assert.Empty(exceptions);
+		Assert.StartsWith("Time until GlobalStateManager.Awake()", output);
+		Assert.Contains("Parsing Command Line.", output);
+		Assert.Contains("Loading language: _base_en", output);
+		Assert.Contains("Running Splash Screen...", output);
+		Assert.Contains("Finished registering 3 assets from asset bundle:", output);
+		Assert.Contains("Applied graphic settings!", output);
+		// the main menu loads after the audio settings are applied, and its manager starts and runs with no exception
+		Assert.Contains("Applying audio settings", output.Substring(output.IndexOf("Applied graphic settings!")));
+		Assert.DoesNotContain("\nException: ", output);
+		Assert.DoesNotContain("couldn't be loaded", output);
+		Assert.Equal(0, exitCode);
 	}
 
 	[Fact]
 	public void DedicatedServerLoadsANewWorldAndTicks()
 	{
-		// the game reads its command line from the process, so the server runs as the player program itself, its log and errors in one stream
-		var start = new System.Diagnostics.ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" 1500 -- -batchmode -savefile newworld 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-		using var process = System.Diagnostics.Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
+		string output = RunPlayer(1500, "-batchmode -savefile newworld", out int exitCode);
 
 		int running = output.IndexOf("Loading (19/19): Done! Dedicated server is now running!");
 		Assert.True(running >= 0, output);
@@ -46,6 +51,6 @@ public class StartTests
 		Assert.Contains("Server listening on port", output);
 		// after the world has loaded, the server ticks its frames with no exception until the frame count ends it
 		Assert.DoesNotContain("\nException: ", output.Substring(running));
-		Assert.Equal(0, process.ExitCode);
+		Assert.Equal(0, exitCode);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the engine's player: runs the [RuntimeInitializeOnLoadMethod] methods, creates the first scene's
 // bootstrapper, builds the root object of each scene that the game loads, and runs the frame loop until
-// Application.Quit or for the number of frames given before "--" on the command line.
+// Application.Quit or for the number of frames given before "--" on the command line. The packed assets are read
+// from the data files under Data/ (YAML in the mod kit's tweak format); missing art is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,13 +182,16 @@ public static class Player
 		return asset;
 	}
 
-	// as the engine loads an asset: the art it references is blank (templates, which are data, and a template's prefabs stay unset), its lists and values are empty rather than null
+	// as the engine loads an asset: the art it references is blank, its lists and values are empty rather than null; the templates
+	// it refers to are data and stay unset, and so do a template's prefabs and a scene object's objects (Blanks makes those)
 	static void Fill(Object asset, string path)
 	{
 		foreach (FieldInfo field in SerializedFields(asset))
 		{
 			Type fieldType = field.FieldType;
-			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType) || !(asset is ScriptableObject && !(asset is FoundryTemplate)) && (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))) continue;
+			bool prefab = fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType);
+			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType)) continue;
+			if (prefab && (asset is FoundryTemplate || asset is Component)) continue;
 			if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
 			else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
 			else if (fieldType == typeof(string)) field.SetValue(asset, "");
