@@ -16,21 +16,11 @@ namespace MessagePack.Unity.Extension
 		// Each element type has its own extension type code, so a block is never read as another type.
 		static readonly Dictionary<Type, object> s_formatters = new Dictionary<Type, object>
 		{
-			{ typeof(Vector2[]), new BlitArrayFormatter<Vector2>(30) },
-			{ typeof(Vector3[]), new BlitArrayFormatter<Vector3>(31) },
-			{ typeof(Vector4[]), new BlitArrayFormatter<Vector4>(32) },
-			{ typeof(Quaternion[]), new BlitArrayFormatter<Quaternion>(33) },
-			{ typeof(Color[]), new BlitArrayFormatter<Color>(34) },
-			{ typeof(Color32[]), new BlitArrayFormatter<Color32>(35) },
-			{ typeof(Bounds[]), new BlitArrayFormatter<Bounds>(36) },
-			{ typeof(Rect[]), new BlitArrayFormatter<Rect>(37) },
-			{ typeof(Vector2Int[]), new BlitArrayFormatter<Vector2Int>(38) },
 			{ typeof(Vector3Int[]), new BlitArrayFormatter<Vector3Int>(39) },
 			{ typeof(short[]), new BlitArrayFormatter<short>(40) },
 			{ typeof(int[]), new BlitArrayFormatter<int>(41) },
 			{ typeof(long[]), new BlitArrayFormatter<long>(42) },
 			{ typeof(float[]), new BlitArrayFormatter<float>(43) },
-			{ typeof(double[]), new BlitArrayFormatter<double>(44) },
 		};
 
 		UnityBlitWithPrimitiveArrayResolver()
