@@ -438,6 +438,7 @@ namespace UnityEngine
 					Finish(co);
 					return;
 				}
+				if (co.m_Done) return; // the routine stopped itself, or deactivated or destroyed its owner
 				if (!more)
 				{
 					co.m_Stack.Pop();
