@@ -135,7 +135,7 @@ public class MainMenuManager : MonoBehaviour, IUIFrameListener
 		}
 		else if (!string.IsNullOrWhiteSpace(AppCFG.connect_to))
 		{
-			onClick_joinGame();
+			onClick_IPDirectConnect();
 		}
 		else if (AppCFG.worldgentest)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Steamworks user, friends, store, workshop, stats and matchmaking services: one fixed local user, nothing owned, empty lists.
+// Stand-in for the Steamworks user, friends, store, workshop, stats and matchmaking services: one local user a process, nothing owned, auth tickets checked against those this process issued, lobbies within the process, other lists empty.
 using System;
 using System.Collections.Generic;
 
@@ -6,8 +6,13 @@ namespace Steamworks
 {
 	public static class SteamUser
 	{
-		// The one local user that this machine signs in as.
-		internal static readonly CSteamID s_localUser = new CSteamID(76561197960265729UL);
+		// The local user that this process signs in as: STEAMWORKS_USER_ID and STEAMWORKS_USER_NAME set it, else
+		// each process is a user of its own, so two players on this machine are two users.
+		internal static readonly CSteamID s_localUser = new CSteamID(ulong.TryParse(Environment.GetEnvironmentVariable("STEAMWORKS_USER_ID"), out ulong id) ? id : 76561197960265728UL + (uint)Environment.ProcessId);
+		internal static readonly string s_localName = Environment.GetEnvironmentVariable("STEAMWORKS_USER_NAME") is string name && name.Length > 0 ? name : Environment.UserName + "-" + Environment.ProcessId;
+
+		// the tickets that this process issued and has not cancelled, by handle: the user and the ticket's bytes
+		internal static readonly Dictionary<uint, KeyValuePair<CSteamID, byte[]>> s_issuedTickets = new Dictionary<uint, KeyValuePair<CSteamID, byte[]>>();
 		static uint s_lastTicket;
 
 		public static CSteamID GetSteamID()
@@ -16,20 +21,43 @@ namespace Steamworks
 		}
 
 		/// <summary>
-		/// The ticket holds the user's id; the response callback follows on the next RunCallbacks.
+		/// The ticket holds the user's id and random bytes; the response callback follows on the next RunCallbacks.
 		/// </summary>
 		public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket, ref SteamNetworkingIdentity pSteamNetworkingIdentity)
 		{
-			byte[] id = BitConverter.GetBytes(s_localUser.m_SteamID);
-			pcbTicket = (uint)Math.Min(id.Length, cbMaxTicket);
-			Array.Copy(id, pTicket, pcbTicket);
-			HAuthTicket ticket = new HAuthTicket(++s_lastTicket);
-			CallbackDispatcher.Post(new GetAuthSessionTicketResponse_t { m_hAuthTicket = ticket, m_eResult = EResult.k_EResultOK }, false);
-			return ticket;
+			byte[] ticket = new byte[16];
+			BitConverter.GetBytes(s_localUser.m_SteamID).CopyTo(ticket, 0);
+			Random.Shared.NextBytes(new Span<byte>(ticket, 8, 8));
+			pcbTicket = (uint)Math.Min(ticket.Length, cbMaxTicket);
+			Array.Copy(ticket, pTicket, pcbTicket);
+			HAuthTicket handle;
+			lock (s_issuedTickets)
+			{
+				handle = new HAuthTicket(++s_lastTicket);
+				s_issuedTickets[handle.m_HAuthTicket] = new KeyValuePair<CSteamID, byte[]>(s_localUser, ticket[..(int)pcbTicket]);
+			}
+			CallbackDispatcher.Post(new GetAuthSessionTicketResponse_t { m_hAuthTicket = handle, m_eResult = EResult.k_EResultOK }, false);
+			return handle;
 		}
 
 		public static void CancelAuthTicket(HAuthTicket hAuthTicket)
 		{
+			lock (s_issuedTickets)
+				s_issuedTickets.Remove(hAuthTicket.m_HAuthTicket);
+		}
+
+		// Whether this process issued the ticket to the user and has not cancelled it.
+		internal static bool Issued(byte[] ticket, int size, CSteamID user)
+		{
+			lock (s_issuedTickets)
+			{
+				foreach (KeyValuePair<CSteamID, byte[]> issued in s_issuedTickets.Values)
+				{
+					if (issued.Key == user && size == issued.Value.Length && new ReadOnlySpan<byte>(ticket, 0, size).SequenceEqual(issued.Value))
+						return true;
+				}
+			}
+			return false;
 		}
 	}
 
@@ -69,8 +97,17 @@ namespace Steamworks
 		public static void SetAdvertiseServerActive(bool bActive) { }
 		public static void SetKeyValue(string pKey, string pValue) { }
 
+		/// <summary>
+		/// The store's answer follows through GameServer.RunCallbacks: a ticket that this process did not issue to
+		/// the user is invalid, and a user holds no licence to the game unless a test made it owned.
+		/// </summary>
 		public static EBeginAuthSessionResult BeginAuthSession(byte[] pAuthTicket, int cbAuthTicket, CSteamID steamID)
 		{
+			if (pAuthTicket == null || cbAuthTicket <= 0 || cbAuthTicket > pAuthTicket.Length)
+				return EBeginAuthSessionResult.k_EBeginAuthSessionResultInvalidTicket;
+			EAuthSessionResponse response = !SteamUser.Issued(pAuthTicket, cbAuthTicket, steamID) ? EAuthSessionResponse.k_EAuthSessionResponseAuthTicketInvalid
+				: SteamApps.BIsSubscribedApp(SteamApps.s_runningApp) ? EAuthSessionResponse.k_EAuthSessionResponseOK : EAuthSessionResponse.k_EAuthSessionResponseNoLicenseOrExpired;
+			CallbackDispatcher.Post(new ValidateAuthTicketResponse_t { m_SteamID = steamID, m_eAuthSessionResponse = response, m_OwnerSteamID = steamID }, true);
 			return EBeginAuthSessionResult.k_EBeginAuthSessionResultOK;
 		}
 
@@ -83,7 +120,7 @@ namespace Steamworks
 	{
 		public static string GetPersonaName()
 		{
-			return Environment.UserName;
+			return SteamUser.s_localName;
 		}
 
 		public static bool SetRichPresence(string pchKey, string pchValue) { return true; }
@@ -152,6 +189,9 @@ namespace Steamworks
 	{
 		static readonly HashSet<uint> s_ownedForTest = new HashSet<uint>();
 
+		// The app that this process runs as: the game's own id, which the game leaves at 0.
+		internal static readonly AppId_t s_runningApp = new AppId_t(0);
+
 		/// <summary>
 		/// Nothing is owned; only a test's own call to SetSubscribedAppForTest makes an app owned.
 		/// </summary>
@@ -205,13 +245,15 @@ namespace Steamworks
 	}
 
 	/// <summary>
-	/// Lobbies live in this process only: a lobby that is created here can be joined here and tells
-	/// its game server. The public lobby list answers empty.
+	/// Lobbies live in this process only: a lobby that is created here can be joined here, tells
+	/// its game server, and is listed until its last member leaves.
 	/// </summary>
 	public static class SteamMatchmaking
 	{
 		class Lobby
 		{
+			public CSteamID owner;
+			public readonly List<CSteamID> members = new List<CSteamID>();
 			public int memberLimit;
 			public uint serverIP;
 			public ushort serverPort;
@@ -221,22 +263,40 @@ namespace Steamworks
 
 		static readonly Dictionary<ulong, Lobby> s_lobbies = new Dictionary<ulong, Lobby>();
 		static ulong s_lastLobby = 109775240917057536UL;
+		static readonly List<ulong> s_lobbyList = new List<ulong>();
 
 		public static SteamAPICall_t CreateLobby(ELobbyType eLobbyType, int cMaxMembers)
 		{
 			ulong id = ++s_lastLobby;
+			Lobby lobby = new Lobby { owner = SteamUser.GetSteamID(), memberLimit = cMaxMembers };
+			lobby.members.Add(lobby.owner);
 			lock (s_lobbies)
-				s_lobbies[id] = new Lobby { memberLimit = cMaxMembers };
+				s_lobbies[id] = lobby;
 			return CallbackDispatcher.PostCallResult(new LobbyCreated_t { m_eResult = EResult.k_EResultOK, m_ulSteamIDLobby = id });
 		}
 
 		public static SteamAPICall_t JoinLobby(CSteamID steamIDLobby)
 		{
+			Lobby lobby = Find(steamIDLobby);
+			if (lobby != null)
+			{
+				lock (s_lobbies)
+					lobby.members.Add(SteamUser.GetSteamID());
+			}
 			return CallbackDispatcher.PostCallResult(new LobbyEnter_t { m_ulSteamIDLobby = steamIDLobby.m_SteamID });
 		}
 
 		public static void LeaveLobby(CSteamID steamIDLobby)
 		{
+			Lobby lobby = Find(steamIDLobby);
+			if (lobby == null)
+				return;
+			lock (s_lobbies)
+			{
+				lobby.members.Remove(SteamUser.GetSteamID());
+				if (lobby.members.Count == 0)
+					s_lobbies.Remove(steamIDLobby.m_SteamID);
+			}
 		}
 
 		public static void SetLobbyGameServer(CSteamID steamIDLobby, uint unGameServerIP, ushort unGameServerPort, CSteamID steamIDGameServer)
@@ -261,7 +321,13 @@ namespace Steamworks
 		}
 
 		public static string GetLobbyData(CSteamID steamIDLobby, string pchKey) { return ""; }
-		public static int GetNumLobbyMembers(CSteamID steamIDLobby) { return 0; }
+
+		public static int GetNumLobbyMembers(CSteamID steamIDLobby)
+		{
+			Lobby lobby = Find(steamIDLobby);
+			lock (s_lobbies)
+				return lobby != null ? lobby.members.Count : 0;
+		}
 
 		public static int GetLobbyMemberLimit(CSteamID steamIDLobby)
 		{
@@ -269,14 +335,30 @@ namespace Steamworks
 			return lobby != null ? lobby.memberLimit : 0;
 		}
 
-		public static CSteamID GetLobbyOwner(CSteamID steamIDLobby) { return CSteamID.Nil; }
-
-		public static SteamAPICall_t RequestLobbyList()
+		public static CSteamID GetLobbyOwner(CSteamID steamIDLobby)
 		{
-			return CallbackDispatcher.PostCallResult(new LobbyMatchList_t { m_nLobbiesMatching = 0 });
+			Lobby lobby = Find(steamIDLobby);
+			return lobby != null ? lobby.owner : CSteamID.Nil;
 		}
 
-		public static CSteamID GetLobbyByIndex(int iLobby) { return CSteamID.Nil; }
+		/// <summary>
+		/// The list is taken when the request is made; GetLobbyByIndex reads it.
+		/// </summary>
+		public static SteamAPICall_t RequestLobbyList()
+		{
+			lock (s_lobbies)
+			{
+				s_lobbyList.Clear();
+				s_lobbyList.AddRange(s_lobbies.Keys);
+				return CallbackDispatcher.PostCallResult(new LobbyMatchList_t { m_nLobbiesMatching = (uint)s_lobbyList.Count });
+			}
+		}
+
+		public static CSteamID GetLobbyByIndex(int iLobby)
+		{
+			lock (s_lobbies)
+				return iLobby >= 0 && iLobby < s_lobbyList.Count ? new CSteamID(s_lobbyList[iLobby]) : CSteamID.Nil;
+		}
 
 		static Lobby Find(CSteamID steamIDLobby)
 		{

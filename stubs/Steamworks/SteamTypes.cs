@@ -207,6 +207,8 @@ namespace Steamworks
 	public enum EAuthSessionResponse
 	{
 		k_EAuthSessionResponseOK = 0,
+		k_EAuthSessionResponseNoLicenseOrExpired = 6,
+		k_EAuthSessionResponseAuthTicketInvalid = 8,
 	}
 
 	public enum EMatchMakingServerResponse
@@ -251,6 +253,7 @@ namespace Steamworks
 	{
 		public CSteamID m_SteamID;
 		public EAuthSessionResponse m_eAuthSessionResponse;
+		public CSteamID m_OwnerSteamID;
 	}
 
 	public struct UserStatsReceived_t
