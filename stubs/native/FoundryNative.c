@@ -1,6 +1,7 @@
 // Plain stand-in for the native library that the [DllImport]s of src/ name (the game's simulation core): every imported function with its signature, returning neutral values and keeping the callbacks that the game registers.
 #include <stddef.h>
 #include <stdint.h>
+#include <string.h>
 
 struct AL_EndConsumerPollingUpdateData;
 struct AL_MergerUpdateData;
@@ -409,9 +410,9 @@ void chunks_populateVegetationDespawnData(uint64_t chunkIdx, struct Chunk_Vegeta
 uint8_t chunks_getReservoirData(uint64_t chunkIdx, uint64_t reservoirId, struct Chunk_ReservoirData* reservoirData) { return 0; }
 int32_t chunks_getReservoirCount(uint64_t chunkIdx) { return 0; }
 uint32_t chunks_getOrePatchCount(uint64_t chunkIdx) { return 0; }
-uint32_t chunks_toSavegame_getRequiredByteSizeForLibData(void) { return 0; }
-uint8_t chunks_toSavegame_writeLibData(uint8_t* data, uint32_t dataSize) { return 0; }
-uint8_t chunks_fromSavegame_readLibData(uint8_t* data, uint32_t dataSize) { return 0; }
+uint32_t chunks_toSavegame_getRequiredByteSizeForLibData(void) { return 0; } /* no chunk state is kept, so none is saved: the 0 bytes asked for are written and read back */
+uint8_t chunks_toSavegame_writeLibData(uint8_t* data, uint32_t dataSize) { return 1; }
+uint8_t chunks_fromSavegame_readLibData(uint8_t* data, uint32_t dataSize) { return 1; }
 void chunks_populateMapArray(uint64_t chunkIdx, void* mapArray, void* mapArray_buildings, void* mapArray_liquid_depth, void* mapArray_liquid_type, uint32_t tileX, uint32_t tileZ, uint32_t chunksPerTile, uint32_t lastMapUpdateId, uint32_t lastMapUpdateId_buildings, uint32_t* out_lastMapUpdateId, uint32_t* out_lastMapUpdateId_buildings, uint32_t* out_chunkExists) { }
 uint8_t chunks_canPushMeshGenerationJob(uint64_t chunkId) { return 0; }
 void chunks_pushMeshGenerationJob(uint64_t chunkId, int32_t jobSubPriority, uint8_t lightOnly) { }
@@ -702,17 +703,25 @@ void chunks_registerFixedOrePatchData(uint64_t id, int32_t startChunkPosX, int32
 void chunks_registerReservoirType(uint64_t id, uint64_t elementId, int64_t maxContent, uint8_t terrainByteIdx, int64_t minContent, uint32_t minHeight, uint32_t maxHeight, uint32_t minSizeX, uint32_t minSizeY, uint32_t minSizeZ, uint32_t maxSizeX, uint32_t maxSizeY, uint32_t maxSizeZ, int64_t contentIncreasePerTile, uint32_t oreSpawnFlags, uint32_t chancePerChunk_ground, uint32_t chancePerChunk_surface, int32_t oreStartChunkX, int32_t oreStartChunkZ) { }
 void chunks_registerBuildingPartType(uint64_t buildableObjectTemplateId, uint8_t byteIdx, uint8_t texIdx_default, uint8_t texIdx_side, uint8_t texIdx_bottom) { }
 void chunks_createVoxelTiler(uint8_t byteIdx, int32_t* textureMapping, uint32_t textureMappingCount) { }
-uint64_t decompressZSTD_getRequiredBufferSize(uint8_t* data, uint64_t dataSize) { return 0; }
-uint8_t decompressZSTD(uint8_t* data, uint64_t dataSize, uint8_t* zstdBuffer, uint64_t zstdBufferSize, uint32_t* errorCodeOut, uint64_t* decompressedDataSizeOut) { return 0; }
+/* "compressed" data is stored as it is (see savegameManager_serializeInPlace), so it decompresses to a copy of itself */
+uint64_t decompressZSTD_getRequiredBufferSize(uint8_t* data, uint64_t dataSize) { return dataSize; }
+uint8_t decompressZSTD(uint8_t* data, uint64_t dataSize, uint8_t* zstdBuffer, uint64_t zstdBufferSize, uint32_t* errorCodeOut, uint64_t* decompressedDataSizeOut)
+{
+	*errorCodeOut = dataSize > zstdBufferSize;
+	if (*errorCodeOut) return 0;
+	memcpy(zstdBuffer, data, dataSize);
+	*decompressedDataSizeOut = dataSize;
+	return 1;
+}
 void chunks_registerMapColorPriority(uint8_t priority, uint8_t a, uint8_t r, uint8_t g, uint8_t b) { }
 void unmanagedSpinlock_acquire(uint32_t idx) { }
 void unmanagedSpinlock_release(uint32_t idx) { }
 void savegameManager_prepareSavegame(void) { }
-uint8_t savegameManager_populateSavegame(void) { return 0; }
+uint8_t savegameManager_populateSavegame(void) { return 1; } /* done at once: no global state is kept, so its raw data is 0 bytes */
 uint32_t savegameManager_finalizeSavegame(void) { return 0; }
 void savegameManager_populateByteData(uint8_t* data, uint32_t size) { }
 void savegameManager_loadData(uint8_t* data, uint32_t size, uint32_t savegameVersion_major, uint32_t savegameVersion_minor, uint32_t savegameVersion_revision, int32_t savegameVersion_cl, uint8_t isGlobalRawDateCompressed) { }
-uint64_t savegameManager_serializeInPlace(uint8_t* data, uint64_t dataLength) { return 0; }
+uint64_t savegameManager_serializeInPlace(uint8_t* data, uint64_t dataLength) { return dataLength; }
 void lockstepTickUpdate_eventLevelActions(uint64_t tickId, uint64_t* hashOut) { }
 void lockstep_tickUpdate(uint64_t tickId, uint64_t* hashOut) { }
 void lockstepSimulation_populateHashData(void* out_generalHashData) { }
@@ -1265,8 +1274,19 @@ void debugLogTest(void) { }
 // src/ZSTDWrapper.cs
 void* ZSTDWrapper_createCCtx(void) { return 0; }
 void ZSTDWrapper_freeCCtx(void* cctxPtr) { }
-int32_t ZSTDWrapper_compressCCtx(void* cctxPtr, uint8_t* dst, int32_t dstCapacity, uint8_t* src, int32_t srcSize, int32_t compressionLevel) { return 0; }
+/* compression stores the bytes as they are; too small a destination is an error (a negative size) */
+int32_t ZSTDWrapper_compressCCtx(void* cctxPtr, uint8_t* dst, int32_t dstCapacity, uint8_t* src, int32_t srcSize, int32_t compressionLevel)
+{
+	if (srcSize > dstCapacity) return -70;
+	memcpy(dst, src, srcSize);
+	return srcSize;
+}
 void* ZSTDWrapper_createDCTx(void) { return 0; }
 void ZSTDWrapper_freeDCtx(void* cctxPtr) { }
-int32_t ZSTDWrapper_decompressDCtx(void* dctxPtr, uint8_t* dst, int32_t dstCapacity, uint8_t* src, int32_t srcSize) { return 0; }
+int32_t ZSTDWrapper_decompressDCtx(void* dctxPtr, uint8_t* dst, int32_t dstCapacity, uint8_t* src, int32_t srcSize)
+{
+	if (srcSize > dstCapacity) return -70;
+	memcpy(dst, src, srcSize);
+	return srcSize;
+}
 int32_t ZSTDWrapper_compressBound(int32_t srcSize) { return srcSize + (srcSize >> 8) + 64; } /* a worst-case size, as callers size their buffers with it */
