@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class SaveLoadTests
+{
+	// each run is the player program itself, as in StartTests, here with one persistent data folder that outlives the run; a save that never ends fails the run at 300 s
+	static string RunPlayer(string persistentDataPath, int frames, string gameArguments)
+	{
+		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
+		foreach (string arg in new[] { "-c", "exec timeout 300 dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
+		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = persistentDataPath;
+		using var process = Process.Start(start);
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		Assert.True(process.ExitCode == 0, output);
+		return output;
+	}
+
+	// the seed and the longest play time that the world's autosaves hold in their headers
+	static (long seed, ulong playTime) ReadAutosaves(string worldFolder)
+	{
+		var headers = Directory.GetFiles(worldFolder, "_autosave_*").Select(path =>
+		{
+			Assert.True(SaveManager.tryGetHeaderInformation(path, out _, out _, out _, out _, out bool isAutoSave, out ulong playTime, out long seed), path);
+			Assert.True(isAutoSave);
+			return (seed, playTime);
+		}).ToList();
+		Assert.NotEmpty(headers);
+		Assert.Single(headers.Select(header => header.seed).Distinct());
+		return (headers[0].seed, headers.Max(header => header.playTime));
+	}
+
+	[Fact]
+	public void DedicatedServerAutosavesItsWorldAndARestartGoesOnWithIt()
+	{
+		string persistentDataPath = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
+		string worldFolder = Path.Combine(persistentDataPath, "save", "W");
+		const string arguments = "-batchmode -autosave_interval 3 -server_world_name W";
+
+		string first = RunPlayer(persistentDataPath, 1500, arguments);
+		Assert.Contains("Starting new dedicated World: W", first);
+		var saved = ReadAutosaves(worldFolder);
+
+		// a shorter second run: only a world loaded from the file has played longer than the first run by its end
+		string second = RunPlayer(persistentDataPath, 900, arguments);
+		Assert.Matches("Loading existing dedicated server save file from World W: _autosave_\\d\\.", second);
+		Assert.Contains("Map Seed for next game startup: " + (ulong)saved.seed, second);
+		Assert.DoesNotContain("decompressZSTD FAILED", second);
+		var goneOn = ReadAutosaves(worldFolder);
+		Assert.Equal(saved.seed, goneOn.seed);
+		Assert.True(goneOn.playTime > saved.playTime, saved.playTime + " then " + goneOn.playTime);
+	}
+}
