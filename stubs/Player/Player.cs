@@ -210,7 +210,7 @@ public static class Player
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
 			if (asset is Component component) Blanks(component);
 			// a prefab that bears the name of one of the game's components holds it
-			else if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named))
+			else if (Array.Find(typeof(GlobalStateManager).Assembly.GetTypes(), t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t)) is Type named)
 				Blanks(prefab.AddComponent(named));
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
