@@ -158,20 +158,39 @@ public static class Player
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
-				// each field as the mod kit's converter populates a template's
-				if (entry.Value is YamlObject fields)
-					foreach (FieldInfo info in SerializedFields(asset))
-						if (fields.TryGetValue(info.Name, out YamlToken token))
-						{
-							object value = info.GetValue(asset);
-							converter.Populate(token, info.FieldType, ref value);
-							info.SetValue(asset, value);
-						}
+				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
 				assets.Add(asset);
 			}
 		return assets.ToArray();
+	}
+
+	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of components
+	// stands for as many children that hold one each, named and with fields as the objects set
+	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
+	{
+		foreach (FieldInfo info in SerializedFields(asset))
+			if (fields.TryGetValue(info.Name, out YamlToken token))
+			{
+				object value = info.GetValue(asset);
+				Type element = info.FieldType.GetElementType();
+				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && typeof(Component).IsAssignableFrom(element))
+				{
+					var array = Array.CreateInstance(element, children.Length);
+					for (int i = 0; i < children.Length; i++)
+					{
+						Component child = Child(owner.gameObject, element);
+						if (((YamlObject)children[i]).TryGetValue("name", out YamlToken name)) child.name = ((YamlValue)name).Value;
+						Blanks(child);
+						Populate(child, (YamlObject)children[i], converter);
+						array.SetValue(child, i);
+					}
+					value = array;
+				}
+				else converter.Populate(token, info.FieldType, ref value);
+				info.SetValue(asset, value);
+			}
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
