@@ -49,9 +49,13 @@ public static class Player
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				Blanks(Child<ChatFrame>(root));
 			}
 		},
 	};
+
+	// the data fields that refer to a template of a bundle, which the asset manager registers after the bundle's assets are loaded
+	static readonly List<Action> referencing = new List<Action>();
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
 
@@ -125,6 +129,13 @@ public static class Player
 		for (int frame = 0; frame < frames && !Application.quitRequested; frame++)
 		{
 			EngineLoop.RunFrame();
+			if (referencing.Count > 0 && AssetManager.getAllLoadedAssetBundles().Count > 0)
+			{
+				foreach (Action populate in referencing)
+					try { populate(); }
+					catch (Exception e) { Debug.LogException(e); }
+				referencing.Clear();
+			}
 			// the frame rate that the game asks for is held
 			if (Application.targetFrameRate > 0)
 				System.Threading.Thread.Sleep(Math.Max(0, (int)((frame + 1) * 1000L / Application.targetFrameRate - clock.ElapsedMilliseconds)));
@@ -163,9 +174,9 @@ public static class Player
 					foreach (FieldInfo info in SerializedFields(asset))
 						if (fields.TryGetValue(info.Name, out YamlToken token))
 						{
-							object value = info.GetValue(asset);
-							converter.Populate(token, info.FieldType, ref value);
-							info.SetValue(asset, value);
+							Action populate = () => { object value = info.GetValue(asset); converter.Populate(token, info.FieldType, ref value); info.SetValue(asset, value); };
+							try { populate(); }
+							catch (TargetInvocationException) { referencing.Add(populate); } // refers to a template not yet registered: filled once the bundles' are
 						}
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
