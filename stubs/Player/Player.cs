@@ -49,7 +49,8 @@ public static class Player
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
-				Blanks(Child<ChatFrame>(root));
+				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
+					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
 			}
 		},
 	};
