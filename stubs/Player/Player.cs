@@ -152,9 +152,10 @@ public static class Player
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key, true);
-				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
+				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; an engine type for blank art
+				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType("UnityEngine." + type.Key, true);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType)
+					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);

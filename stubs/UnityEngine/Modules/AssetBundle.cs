@@ -32,7 +32,8 @@ namespace UnityEngine
 			return request;
 		}
 
-		public Object[] LoadAssetWithSubAssets(string name) => new Object[0];
+		// the assets that the bundle holds under the file name of the path
+		public Object[] LoadAssetWithSubAssets(string name) => Array.FindAll(onLoadAssets?.Invoke(m_Path) ?? new Object[0], asset => asset.name == Path.GetFileNameWithoutExtension(name));
 
 		public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
 		{
