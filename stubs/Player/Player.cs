@@ -28,6 +28,7 @@ public static class Player
 				manager.splashScreenManager.uiText_escapeInfoText = Text(root);
 				manager.splashScreenManager.canvasGroup = Child<CanvasGroup>(root);
 				manager.audioManager = Child<AudioManager>(root);
+				manager.eventSystem = Child<UnityEngine.EventSystems.EventSystem>(root);
 				var cursor = Child<CursorManager>(root);
 				cursor.cursorCanvas = Child<Canvas>(root);
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
@@ -35,7 +36,14 @@ public static class Player
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
+		{ "MainMenuScene", root =>
+			{
+				root.AddComponent<MainMenuSystemManager>();
+				var menu = root.AddComponent<MainMenuManager>();
+				Blanks(menu);
+				menu.modalBlocker.animateOnBlocker = menu.modalBlocker.fadeFromBlackAnimation = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.25f, 1)); // the blocker behind a modal frame slides in
+			}
+		},
 		{ "GameScene", root =>
 			{
 				root.AddComponent<RaycastQueueManager>();
@@ -78,6 +86,7 @@ public static class Player
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
 			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
+			if (blank is UIInputField input) input.tmp_inputField = input.gameObject.AddComponent<TMPro.TMP_InputField>(); // an input field's text field is on its object, as the game selects it there
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
 			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
 			if (depth > 0) Blanks(blank, depth - 1);
