@@ -45,6 +45,7 @@ public static class Player
 				game.postProcessingVolume.profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
 				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.Vignette>());
 				game.mainCamera.gameObject.AddComponent<GameCamera>().tag = "MainCamera";
+				game.prefab_handheldTablet = Resources.Load<GameObject>("Handheld/HandheldTablet").GetComponent<HandheldTabletHH>();
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
@@ -62,16 +63,18 @@ public static class Player
 		return type == typeof(Transform) ? child.transform : child.AddComponent(type);
 	}
 
-	// the scene's objects that a component refers to, as blank ones: each unset field of an object or component type gets a child
+	// the scene's objects that a component refers to, as blank ones: each other unset field of an object or component type gets a child
 	// that holds one; the game's own components there wait inactive until the game shows them
 	static void Blanks(Component owner, int depth = 2)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
-		if (!(owner.transform is RectTransform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
+		if (!(owner.transform is RectTransform) && !(owner is Transform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
 		foreach (FieldInfo field in SerializedFields(owner))
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
 			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
+			// a part refers to the component that its own object or a parent holds, as a prefab's parts refer to its root's
+			if (!typeof(Transform).IsAssignableFrom(type) && owner.gameObject.GetComponentInParent(type, true) is Component held && held != owner) { field.SetValue(owner, held); continue; }
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
 			field.SetValue(owner, field.FieldType == typeof(GameObject) ? blank.gameObject : blank);
@@ -105,16 +108,16 @@ public static class Player
 			root.SetActive(true);
 		};
 		Resources.onMissingAsset = Placeholder;
-		AssetBundle.onLoadAssets = LoadAssets;
-		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other files are text assets
+		AssetBundle.onLoadAssets = path => LoadAssets(path);
+		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names (each
+		// from the time it is made, so an entry may name one above it), other files are text assets
 		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
 			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
 			{
 				string path = Path.GetRelativePath(resources, file);
 				if (file.EndsWith(".yaml"))
-					foreach (Object asset in LoadAssets(file))
-						Resources.Register(Path.Combine(Path.GetDirectoryName(path), asset.name), asset);
+					LoadAssets(file, Path.GetDirectoryName(path));
 				else
 					Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
 			}
@@ -142,19 +145,22 @@ public static class Player
 	}
 
 	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
-	static Object[] LoadAssets(string path)
+	static Object[] LoadAssets(string path, string resourceFolder = null)
 	{
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
+		var prefabs = new Dictionary<string, GameObject>();
 		YamlObject types;
 		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
 			types = reader.Read();
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; an engine type for blank art
+				// a component type stands for a blank prefab that holds it (the one prefab of that name in the file), whose fields the data
+				// may set or unset; an engine type for blank art
 				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType("UnityEngine." + type.Key, true);
-				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType)
+				if (typeof(Component).IsAssignableFrom(assetType) && !prefabs.ContainsKey(entry.Key)) prefabs[entry.Key] = Resources.CreatePrefabAsset(entry.Key);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? prefabs[entry.Key].AddComponent(assetType)
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
@@ -162,13 +168,15 @@ public static class Player
 				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
+				if (assets.Contains(asset)) continue;
 				assets.Add(asset);
+				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, asset.name), asset);
 			}
 		return assets.ToArray();
 	}
 
-	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of components
-	// stands for as many children that hold one each, named and with fields as the objects set
+	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of objects or components
+	// stands for as many children that hold one each, named and with fields as the objects set, and an object for a blank part's fields
 	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
 		foreach (FieldInfo info in SerializedFields(asset))
@@ -176,19 +184,20 @@ public static class Player
 			{
 				object value = info.GetValue(asset);
 				Type element = info.FieldType.GetElementType();
-				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && typeof(Component).IsAssignableFrom(element))
+				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)))
 				{
 					var array = Array.CreateInstance(element, children.Length);
 					for (int i = 0; i < children.Length; i++)
 					{
-						Component child = Child(owner.gameObject, element);
+						Component child = Child(owner.gameObject, element == typeof(GameObject) ? typeof(Transform) : element);
 						if (((YamlObject)children[i]).TryGetValue("name", out YamlToken name)) child.name = ((YamlValue)name).Value;
 						Blanks(child);
 						Populate(child, (YamlObject)children[i], converter);
-						array.SetValue(child, i);
+						array.SetValue(element == typeof(GameObject) ? child.gameObject : child, i);
 					}
 					value = array;
 				}
+				else if (value is Component blank && token is YamlObject part) Populate(blank, part, converter);
 				else converter.Populate(token, info.FieldType, ref value);
 				info.SetValue(asset, value);
 			}

@@ -265,7 +265,7 @@ uint8_t alStartEntity_queryPollingData(uint64_t entityId, struct AL_StartPolling
 void alStartEntity_setAlot(uint64_t entityId, uint64_t characterId, uint64_t alotId) { }
 
 // src/AssemblyLineObjectColliderSystem.cs
-int32_t buildingManager_queryAssemblyLineObjectColliders(struct v3i characterPos) { return 0; }
+int32_t buildingManager_queryAssemblyLineObjectColliders(struct v3i characterPos) { return -1; } // no assembly line objects near
 int32_t buildingManager_populateAssemblyLineColliderData(uint32_t idx, struct AssemblyLineObjectColliderSystem_AssembyLineObjectCollider* dataOut, uint32_t dataOutSize, uint64_t* alotIdOut, uint32_t* amountCopiedOut) { return 0; }
 
 // src/AssemblyLineSystem.cs

@@ -71,6 +71,7 @@ namespace UnityEngine
 			if (s_Assets.TryGetValue(Normalize(path), out List<Object> list))
 				foreach (Object o in list)
 					if (o && systemTypeInstance.IsInstanceOfType(o)) return o;
+					else if (o is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance) && prefab.GetComponent(systemTypeInstance) is Component held) return held; // a prefab's component
 			if (onMissingAsset?.Invoke(Normalize(path), systemTypeInstance) is Object placeholder && placeholder)
 			{
 				Register(path, placeholder);
