@@ -33,9 +33,19 @@ public static class Player
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
 				cursor.rewiredPointerInputModule = Child<Rewired.Integration.UnityUI.RewiredPointerInputModule>(root);
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
+				Child<UnityEngine.EventSystems.EventSystem>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
+		{ "MainMenuScene", root =>
+			{
+				root.AddComponent<MainMenuSystemManager>();
+				var menu = root.AddComponent<MainMenuManager>();
+				Blanks(menu);
+				// the modal blocker behind a frame such as the new-game frame slides in and fades over a quarter of a second
+				menu.modalBlocker.animateOnBlocker = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f));
+				menu.modalBlocker.fadeFromBlackAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f));
+			}
+		},
 		{ "GameScene", root =>
 			{
 				root.AddComponent<RaycastQueueManager>();
