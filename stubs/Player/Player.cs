@@ -119,8 +119,8 @@ public static class Player
 		};
 		Resources.onMissingAsset = Placeholder;
 		AssetBundle.onLoadAssets = path => LoadAssets(path);
-		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names (each
-		// from the time it is made, so an entry may name one above it), other files are text assets
+		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other
+		// files are text assets
 		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
 			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
@@ -160,9 +160,11 @@ public static class Player
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
 		var prefabs = new Dictionary<string, GameObject>();
+		var made = new List<KeyValuePair<Object, YamlToken>>();
 		YamlObject types;
 		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
 			types = reader.Read();
+		// first every asset, so that a field may name any of them, then their fields
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
@@ -174,14 +176,18 @@ public static class Player
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
-				if (asset is Component component) Blanks(component);
-				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
-				if (asset is Component prefab) asset = prefab.gameObject;
-				else Fill(asset, path + "/" + entry.Key);
-				if (assets.Contains(asset)) continue;
-				assets.Add(asset);
-				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, asset.name), asset);
+				made.Add(new KeyValuePair<Object, YamlToken>(asset, entry.Value));
+				Object listed = asset is Component prefab ? prefab.gameObject : asset;
+				if (assets.Contains(listed)) continue;
+				assets.Add(listed);
+				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, listed.name), listed);
 			}
+		foreach (KeyValuePair<Object, YamlToken> asset in made)
+		{
+			if (asset.Key is Component component) Blanks(component);
+			if (asset.Value is YamlObject fields) Populate(asset.Key, fields, converter);
+			if (!(asset.Key is Component)) Fill(asset.Key, path + "/" + asset.Key.name);
+		}
 		return assets.ToArray();
 	}
 
