@@ -39,7 +39,6 @@ public class DataSystemFrame : UIFrame {
 		}
 
 		BuildableEntity.BuildableEntityGeneralData generalData = default(BuildableEntity.BuildableEntityGeneralData);
-		// Only UNKNOWN_ERROR aborts here; other results go on with the filled data.
 		if (BuildingManager.buildingManager_getBuildableEntityGeneralData(entityId, ref generalData) == IOBool.iofalse) {
 			Debug.LogWarning("DataSystemFrame.showFrame: entity is null");
 			return;

@@ -95,7 +95,7 @@ public class DroneMinerGO : BuildableObjectGO, IHasScreenPanelManager
             RaycastHit outHit;
             // Reach grows with the footprint, e.g. a 3x5 building gives a 6 + 5 = 11 unit ray.
             if (clientRenderCharacter.getDefaultRaycastTarget(6f + maxWidthLength, out outHit, 0, 0) != -1 &&
-                GlobalStateManager.checkForKeyboardModifier(GlobalStateManager.KeyboardModifier.SHIFT) == true)
+                GlobalStateManager.checkForKeyboardModifier(KeyBindingManager.KeyboardModifier.BUILDING_SHOW_COVERAGE) == true)
             {
                 BuildableObjectGO bogo = outHit.collider.gameObject.GetComponentInParent<BuildableObjectGO>();
                 // Aiming at another placed building of the same conversion group, while the

@@ -121,7 +121,7 @@ public partial class GameRoot : MonoBehaviour
         // in. With radius 2 the box is 5 tiles wide per axis, from pos-2 to pos+2.
         Vector3Int charPos = new Vector3Int((int)singleton.clientCharacter.position.x, (int)singleton.clientCharacter.position.y, (int)singleton.clientCharacter.position.z);
 
-        aabb.reinitialize(charPos.x - radius, charPos.y - radius, charPos.z - radius, (radius * 2) + 1, (radius * 2) + 1, (radius * 2) + 1, null);
+        aabb.reinitialize(charPos.x - radius, charPos.y - radius, charPos.z - radius, (radius * 2) + 1, (radius * 2) + 1, (radius * 2) + 1);
     }
 
     void keyHandler_openChat()

@@ -442,9 +442,10 @@ public class GlobalStateManager : MonoBehaviour
         Debug.Log("Configuration: " + gamebranch);
         Debug.Log("Platform: " + AppVersion.GetPlatform());
 
-        unsafe {
-        NativeProfiler.registerNativeCB_nativeProfilerBegin(NativeProfiler.nativeProfilerBegin);
-        NativeProfiler.registerNativeCB_nativeProfilerEnd(NativeProfiler.nativeProfilerEnd);
+        unsafe
+        {
+            NativeProfiler.registerNativeCB_nativeProfilerBegin(NativeProfiler.nativeProfilerBegin);
+            NativeProfiler.registerNativeCB_nativeProfilerEnd(NativeProfiler.nativeProfilerEnd);
         }
         registerNativeDebugCallback(GlobalStateManager.nativeDebugCallback);
         registerNativeCB_invokeStaticMethod(GlobalStateManager.nativeStaticMethodCallback);
@@ -772,7 +773,7 @@ public class GlobalStateManager : MonoBehaviour
         Cursor.SetCursor(ResourceDB.texture_cursorDefault, Vector2.zero, CursorMode.Auto);
 
         m_HttpClient = gameObject.AddComponent<CoroutineHttpClient>();
-        Beryl.SteamPlatformConnection.PerformNetworkingSystemGlobalInitialization();
+        Beryl.PlatformConnection.NetworkingSystemGlobalInitialization();
 
         //ObjectPoolManager
         ObjectPoolManager.InitOnApplicationStart();
@@ -1442,12 +1443,14 @@ public class GlobalStateManager : MonoBehaviour
     {
         NONE = 0,
         SHIFT = 1,
+        SHIFT_HELD = 2,
     }
 
-    //The given modifier may be held or not, any other modifier must be up
-    public static bool checkForKeyboardModifier(KeyboardModifier allowedModifier = KeyboardModifier.NONE)
+    //NONE: no modifier may be held, SHIFT: shift may be held or not, SHIFT_HELD: shift must be held; ctrl and alt must be up
+    public static bool checkForKeyboardModifier(KeyboardModifier modifier = KeyboardModifier.NONE)
     {
-        if (allowedModifier != KeyboardModifier.SHIFT && getRewiredPlayer0().GetButton("Modifier 1"))
+        bool getS = getRewiredPlayer0().GetButton("Modifier 1");
+        if ((modifier == KeyboardModifier.NONE && getS) || (modifier == KeyboardModifier.SHIFT_HELD && !getS))
             return false;
 
         return checkForKeyboardModifier(0, 0);

@@ -114,7 +114,7 @@ public class PowerLineHH : HandheldGameObject
         int powerLineInteractionType = 0;
 
         // The modified alternate action, or any demolition mode, cancels the current selection.
-        if (((GlobalStateManager.checkForKeyboardModifier(0, 0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonUp("Alternate Action"))) || clientData.isAnyDemolitionModeActive())
+        if (((GlobalStateManager.checkForKeyboardModifier(0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonUp("Alternate Action"))) || clientData.isAnyDemolitionModeActive())
         {
             reset();
             return;
@@ -283,7 +283,7 @@ public class PowerLineHH : HandheldGameObject
                         infoText += PoMgr._po("PWL_ORIGIN_REMOVE_HVG_CONNECTION", "{1} to select <color=#ff8000>\"{0}\"</color> as first object for the removal of a high-voltage-connection.", raycastConnectionTargetBuildableObjectGO.template.parentItemTemplate.name, GameRoot.getHotkeyStringFromAction("Action")) + "\n";
                     }
 
-                    if((GlobalStateManager.checkForKeyboardModifier(0, 0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")))
+                    if((GlobalStateManager.checkForKeyboardModifier(GlobalStateManager.KeyboardModifier.SHIFT)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")))
                     {
                         // This only records the id; the state switch happens at the top of the
                         // next update.
@@ -416,7 +416,7 @@ public class PowerLineHH : HandheldGameObject
 
                     // Origin and destination must differ even though the checks above already test
                     // this.
-                    if ((GlobalStateManager.checkForKeyboardModifier(0, 0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && clickedPole1EntityId != raycastConnectionTargetBuildableObjectGO.relatedEntityId)
+                    if ((GlobalStateManager.checkForKeyboardModifier(GlobalStateManager.KeyboardModifier.SHIFT)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && clickedPole1EntityId != raycastConnectionTargetBuildableObjectGO.relatedEntityId)
                     {
                         if(powerLineInteractionType == 0)
                         {
@@ -656,7 +656,7 @@ public class PowerLineHH : HandheldGameObject
                     Knife.PostProcessing.OutlineRenderer.DrawOutline(boTemplateProper.mesh_powerPole, placedholderPoleMatrix, placementAllowedFinal ? ResourceDB.resourceLinker.placementTintBuildable : ResourceDB.resourceLinker.placementTintNotBuildable);
                 }
 
-                if ((GlobalStateManager.checkForKeyboardModifier(0, 0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && GlobalStateManager.checkIfCursorIsRequired() == false)
+                if ((GlobalStateManager.checkForKeyboardModifier(GlobalStateManager.KeyboardModifier.SHIFT)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && GlobalStateManager.checkIfCursorIsRequired() == false)
                 {
                     if (placementAllowedFinal == true)
                     {
@@ -758,7 +758,7 @@ public class PowerLineHH : HandheldGameObject
                     Graphics.DrawMesh(boTemplateProper.mesh_powerPole, placedholderPoleMatrix, placementAllowedFinal ? powerPolePreviewBuildable : powerPolePreviewNotBuildable, 0);
                     Knife.PostProcessing.OutlineRenderer.DrawOutline(boTemplateProper.mesh_powerPole, placedholderPoleMatrix, placementAllowedFinal ? ResourceDB.resourceLinker.placementTintBuildable : ResourceDB.resourceLinker.placementTintNotBuildable);
 
-                    if ((GlobalStateManager.checkForKeyboardModifier(0, 0)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && GlobalStateManager.checkIfCursorIsRequired() == false)
+                    if ((GlobalStateManager.checkForKeyboardModifier(GlobalStateManager.KeyboardModifier.SHIFT)) && (GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action")) && GlobalStateManager.checkIfCursorIsRequired() == false)
                     {
                         if (placementAllowedFinal == true)
                         {

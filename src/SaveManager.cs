@@ -331,17 +331,17 @@ public class SaveManager
         return false;
     }
 
-    /// <summary>
-    /// Reads the major and minor version from the start of a decompressed legacy save file
-    /// (a save file without the custom header).
-    /// Returns false if they could not be found.
-    /// </summary>
     // The serializer's own LZ4 step; the package keeps it to itself.
     private delegate bool TryDecompressDelegate(ref MessagePackReader reader, IBufferWriter<byte> writer, MessagePackSerializerOptions options);
     private static readonly TryDecompressDelegate tryDecompress = typeof(MessagePackSerializer)
         .GetMethod("TryDecompress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
         .CreateDelegate<TryDecompressDelegate>();
 
+    /// <summary>
+    /// Reads the major and minor version from the start of a decompressed legacy save file
+    /// (a save file without the custom header).
+    /// Returns false if they could not be found.
+    /// </summary>
     public static bool tryExtractLegacySaveFileVersion(byte[] decompressedBuffer, out int versionMajor, out int versionMinor)
     {
         var options = GlobalStateManager.msgp_options_save_game;

@@ -133,7 +133,7 @@ public class ScreenPanelRaycaster : MonoBehaviour
                 }
 
                 // Handle PRESS DOWN
-                if (GlobalStateManager.checkForKeyboardModifier(0, 0) && GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action"))
+                if (GlobalStateManager.checkForKeyboardModifier() && GlobalStateManager.getRewiredPlayer0().GetButtonDown("Action"))
                 {
                     PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
                     pointerEventData.button = PointerEventData.InputButton.Left;
@@ -170,7 +170,7 @@ public class ScreenPanelRaycaster : MonoBehaviour
         }
         // Pointer up goes to every pressed object, but a click fires only if that object is still
         // under the centre ray this frame. Releasing after looking away cancels the click.
-        if (GlobalStateManager.checkForKeyboardModifier(0, 0) && GlobalStateManager.getRewiredPlayer0().GetButtonUp("Action"))
+        if (GlobalStateManager.checkForKeyboardModifier() && GlobalStateManager.getRewiredPlayer0().GetButtonUp("Action"))
         {
             for(int i = 0; i < list_pointerDown.Count; i++)
             {

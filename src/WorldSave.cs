@@ -1,26 +1,23 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// A world and its saves as the load and save dialogs list them.
-/// </summary>
-public class WorldSave
+public record WorldSave
 {
-    public class WorldSaveEntry
+    public record WorldSaveEntry
     {
         public string savegameName;
         public DateTime lastWriteTime;
         public bool isCloudSave;
 
         /// <summary>
-        /// The folder that holds the save's world folder: the cloud or the local savegame folder.
+        /// Picks the cloud or local save folder based on this entry's flag. SaveManager must
+        /// already be initialized.
         /// </summary>
         public string getSaveFolder()
         {
             return isCloudSave ? SaveManager.getFolderPathSavegamesCloud() : SaveManager.getFolderPathSavegames();
         }
     }
-
     public string worldName;
-    public List<WorldSaveEntry> saves = new List<WorldSaveEntry>();
+    public List<WorldSaveEntry> saves;
 }

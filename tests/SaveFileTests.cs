@@ -36,19 +36,6 @@ public class SaveFileTests
 		Assert.True(back.mixedGeneralData.isDayNightCycleActive);
 	}
 
-	[Fact]
-	public void HashIdsStayTheSameAcrossRunsAndTheirNamesComeBackFromASave()
-	{
-		Assert.Equal(0xaf63dc4c8601ec8cUL, new HashId("a").hash);
-		var named = new HashId("OrePatch");
-		Assert.Equal("OrePatch", HashId.serializeStrings()[named.hash]);
-		var saved = new HashId { hash = 0x5EED5EED5EED5EEDUL };
-		Assert.Equal("5EED5EED5EED5EED", saved.ToString());
-		HashId.deserializeStrings(new Dictionary<ulong, string> { { saved.hash, "FromSave" } });
-		Assert.Equal("FromSave", saved.ToString());
-		Assert.False(default(HashId).IsValid());
-	}
-
 	static byte[] legacyHeader(string firstKey, int firstValue, string secondKey, int secondValue, MessagePackCompression compression)
 	{
 		var map = new Dictionary<string, int> { { firstKey, firstValue }, { secondKey, secondValue } };

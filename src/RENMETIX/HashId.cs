@@ -5,7 +5,7 @@ using MessagePack;
 namespace RENMETIX
 {
     /// <summary>
-    /// A name reduced to a stable 64-bit hash (FNV-1a of its UTF-16 code units), cheap to compare
+    /// A name reduced to the game's stable 64-bit string hash, cheap to compare
     /// and to use as a key. The names seen so far are kept by hash, so that a savegame can store
     /// them (serializeStrings) and give them back (deserializeStrings). The default HashId (0)
     /// stands for "none".
@@ -19,16 +19,10 @@ namespace RENMETIX
 
         public HashId(string name)
         {
-            ulong h = 14695981039346656037UL;
-            foreach (char c in name)
-            {
-                h ^= c;
-                h *= 1099511628211UL;
-            }
-            hash = h;
+            hash = GameRoot.generateStringHash64(name);
             lock (strings)
             {
-                strings[h] = name;
+                strings[hash] = name;
             }
         }
 
