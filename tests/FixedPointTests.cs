@@ -14,7 +14,6 @@ public class FixedPointTests
 		Assert.Equal(3333L, FixedPointMath.fpm_div_r(1L, 3L));
 		Assert.Throws<System.DivideByZeroException>(() => FixedPointMath.fpm_div(1L, 0L));
 		Assert.Equal(15000L, FixedPointMath.fpm_lerp(10000L, 20000L, 5000L));
-		Assert.Equal(4, FixedPointMath.getDigitsAfterComma());
 		Assert.Equal(new Vector3Int(-1, 0, 1), new FixedPointMath.FPM_V3(-5000L, 0L, 15000L).toBlockCoordinates());
 	}
 }

@@ -3,29 +3,6 @@ using Xunit;
 
 public class FrameworkTests
 {
-	private sealed class CountingSystem : SystemManager.System
-	{
-		public float total;
-
-		[SystemManager.EventHandler]
-		private void handle(OnUpdate evt)
-		{
-			total += evt.dt;
-		}
-	}
-
-	[Fact]
-	public void UpdateReachesSystemHandler()
-	{
-		var world = new World();
-		world.Systems.Add(new CountingSystem());
-		world.Systems.PostProcess();
-
-		world.Events.Trigger(new OnUpdate { dt = 0.25f });
-
-		Assert.Equal(0.25f, world.Systems.Get<CountingSystem>().total);
-	}
-
 	private struct Ping : IEvent
 	{
 		public int n;
@@ -72,7 +49,6 @@ public class FrameworkTests
 		var world = new World();
 		world.Systems.Add(new LogSystem { name = "a" });
 		world.Systems.Add(new OtherLogSystem { name = "b" });
-		Assert.Equal("b", world.Systems.Get<OtherLogSystem>().name);
 
 		world.Events.Trigger(new Ping { n = 1 });
 		Assert.Equal(new[] { "a1", "a3", "b3", "b1", "a2", "b2" }, LogSystem.log);

@@ -37,24 +37,52 @@ public class LockstepTests
 		Assert.Null(list[2]);
 	}
 
-	// An instance whose arrays (three long, as the events' positions are), strings and objects are set.
+	static int next;
+
+	// An instance whose numbers, flags and strings are set apart from their defaults and from each other, and whose arrays (three
+	// long, as the events' positions are) and objects are set.
 	static object filled(Type type, int depth)
 	{
 		if (type.IsArray)
 			return Array.CreateInstance(type.GetElementType(), 3);
 		if (type == typeof(string))
-			return "";
+			return "s" + ++next;
+		if (type == typeof(bool))
+			return true;
+		if (type.IsEnum)
+			return Enum.ToObject(type, ++next % 2 + 1);
+		if (type.IsPrimitive)
+			return Convert.ChangeType(++next % 100 + 1, type);
 		object value = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type);
 		foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (depth > 0 && field.GetValue(value) == null && !field.FieldType.IsAbstract && !field.FieldType.IsInterface)
+			bool plain = field.FieldType.IsPrimitive || field.FieldType.IsEnum || field.FieldType == typeof(string);
+			if ((plain || depth > 0 && field.GetValue(value) == null) && !field.FieldType.IsAbstract && !field.FieldType.IsInterface)
 				field.SetValue(value, filled(field.FieldType, depth - 1));
 		}
 		return value;
 	}
 
+	// The fields that the messages carry ([Key]) alike, lists by their elements; a list may come back padded, as an event's
+	// constructor may pad it.
+	static bool sameFields(object a, object b)
+	{
+		if (a == null || b == null)
+			return a == b;
+		if (a.GetType() != b.GetType())
+			return false;
+		if (a is System.Collections.IEnumerable x && !(a is string))
+		{
+			var left = x.Cast<object>().ToList();
+			var right = ((System.Collections.IEnumerable)b).Cast<object>().ToList();
+			return left.Count <= right.Count && left.Zip(right, sameFields).All(same => same);
+		}
+		var keyed = a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(KeyAttribute))).ToList();
+		return keyed.Count == 0 && !a.GetType().IsDefined(typeof(MessagePackObjectAttribute)) ? a.Equals(b) : keyed.All(f => sameFields(f.GetValue(a), f.GetValue(b)));
+	}
+
 	[Fact]
-	public void EveryLockstepEventKindComesBackAsItself()
+	public void EveryLockstepEventKindComesBackWithItsFields()
 	{
 		var kinds = typeof(GameRoot.LockstepEvent).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(GameRoot.LockstepEvent).IsAssignableFrom(t)).ToList();
 		var failed = new List<string>();
@@ -64,8 +92,8 @@ public class LockstepTests
 			{
 				var sent = (GameRoot.LockstepEvent)filled(kind, 2);
 				var back = MessagePackSerializer.Deserialize<GameRoot.LockstepEvent>(MessagePackSerializer.Serialize(sent, options), options);
-				if (back.GetType() != kind)
-					failed.Add(kind + " came back as " + back.GetType());
+				if (back.GetType() != kind || !sameFields(sent, back))
+					failed.Add(kind + " came back unlike itself, as " + back.GetType());
 			}
 			catch (Exception e)
 			{

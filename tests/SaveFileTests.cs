@@ -56,7 +56,7 @@ public class SaveFileTests
 	public void SaveFileHeaderAndTableOfContentsReadBack()
 	{
 		// ResourceDB loads its assets once; the host's blank ones, as at the start, so a later start finds them.
-		Resources.onMissingAsset ??= typeof(Player).GetMethod("Placeholder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate<System.Func<string, System.Type, Object>>();
+		Resources.onMissingAsset ??= Player.Placeholder;
 		ResourceDB.resourceLinker.version_major = 1;
 		ResourceDB.resourceLinker.version_minor = 2;
 		ResourceDB.resourceLinker.version_revision = 3;

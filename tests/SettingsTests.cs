@@ -10,28 +10,36 @@ public class SettingsTests
 	[Fact]
 	public void SettingsPersistAndLooseSavesMoveAside()
 	{
+		string persistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "settings-test-" + Guid.NewGuid().ToString("N")));
-		// The host's blank assets and GlobalStateManager's options, as at the start.
-		Resources.onMissingAsset ??= typeof(Player).GetMethod("Placeholder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate<Func<string, Type, UnityEngine.Object>>();
-		GlobalStateManager.msgp_options_compact ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, StandardResolver.Instance)).WithCompression(MessagePackCompression.Lz4BlockArray);
-		string saves = Path.Combine(Application.persistentDataPath, "save");
-		Directory.CreateDirectory(saves);
-		string looseSave = Path.Combine(saves, "loose-" + Guid.NewGuid().ToString("N"));
-		File.WriteAllText(looseSave, "old");
+		try
+		{
+			// The host's blank assets and GlobalStateManager's options, as at the start.
+			Resources.onMissingAsset ??= Player.Placeholder;
+			GlobalStateManager.msgp_options_compact ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, StandardResolver.Instance)).WithCompression(MessagePackCompression.Lz4BlockArray);
+			string saves = Path.Combine(Application.persistentDataPath, "save");
+			Directory.CreateDirectory(saves);
+			string looseSave = Path.Combine(saves, "loose-" + Guid.NewGuid().ToString("N"));
+			File.WriteAllText(looseSave, "old");
 
-		SaveManager.InitOnApplicationStart();
+			SaveManager.InitOnApplicationStart();
 
-		Assert.False(File.Exists(looseSave));
-		Assert.True(File.Exists(Path.Combine(saves, "LegacySaves_42", Path.GetFileName(looseSave))));
-		Assert.Equal(new SettingsSaveData().shadowDistance, SaveManager.readSettingsData().shadowDistance);
+			Assert.False(File.Exists(looseSave));
+			Assert.True(File.Exists(Path.Combine(saves, "LegacySaves_42", Path.GetFileName(looseSave))));
+			Assert.Equal(new SettingsSaveData().shadowDistance, SaveManager.readSettingsData().shadowDistance);
 
-		SaveManager.writeSettingsData(new SettingsSaveData { shadowDistance = 123, mp_name = "Ada" });
-		var back = SaveManager.readSettingsData();
-		Assert.Equal((123, "Ada"), (back.shadowDistance, back.mp_name));
+			SaveManager.writeSettingsData(new SettingsSaveData { shadowDistance = 123, mp_name = "Ada" });
+			var back = SaveManager.readSettingsData();
+			Assert.Equal((123, "Ada"), (back.shadowDistance, back.mp_name));
 
-		Assert.True(SaveManager.tryGetSettingsPath(out string path));
-		File.WriteAllBytes(path, new byte[] { 0xC1, 0x00 });
-		Assert.Null(SaveManager.readSettingsData());
-		SaveManager.writeSettingsData(new SettingsSaveData());
+			Assert.True(SaveManager.tryGetSettingsPath(out string path));
+			File.WriteAllBytes(path, new byte[] { 0xC1, 0x00 });
+			Assert.Null(SaveManager.readSettingsData());
+			SaveManager.writeSettingsData(new SettingsSaveData());
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistentDataPath);
+		}
 	}
 }

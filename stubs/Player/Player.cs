@@ -175,7 +175,7 @@ public static class Player
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
-	static Object Placeholder(string path, Type type)
+	public static Object Placeholder(string path, Type type)
 	{
 		Object asset = Blank(path, type);
 		if (asset is ScriptableObject) Fill(asset, path);
