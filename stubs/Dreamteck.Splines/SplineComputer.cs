@@ -26,10 +26,6 @@ namespace Dreamteck.Splines {
 		[SerializeField]
 		SplinePoint[] points = new SplinePoint[0];
 
-		public void SetPoints(SplinePoint[] points) {
-			this.points = (SplinePoint[])points.Clone();
-		}
-
 		public Vector3 EvaluatePosition(double percent) {
 			return Evaluate(percent).position;
 		}

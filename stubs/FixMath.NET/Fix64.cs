@@ -27,8 +27,6 @@ namespace FixMath.NET {
 			return new Fix64((long)(((Int128)x.rawValue << FRACTIONAL_BITS) / y.rawValue));
 		}
 
-		public static bool operator ==(Fix64 x, Fix64 y) => x.rawValue == y.rawValue;
-		public static bool operator !=(Fix64 x, Fix64 y) => x.rawValue != y.rawValue;
 		public static bool operator <(Fix64 x, Fix64 y) => x.rawValue < y.rawValue;
 		public static bool operator >(Fix64 x, Fix64 y) => x.rawValue > y.rawValue;
 

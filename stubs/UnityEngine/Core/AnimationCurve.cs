@@ -11,7 +11,6 @@ namespace UnityEngine
 		float m_Time, m_Value, m_InTangent, m_OutTangent;
 
 		public Keyframe(float time, float value) { m_Time = time; m_Value = value; m_InTangent = 0f; m_OutTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
 
 		public float time { get => m_Time; set => m_Time = value; }
 		public float value { get => m_Value; set => m_Value = value; }
@@ -82,16 +81,6 @@ namespace UnityEngine
 	{
 		[SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		[SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = Sorted(value, k => k.time); }
-		public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = Sorted(value, k => k.time); }
-
-		static T[] Sorted<T>(T[] keys, Func<T, float> time)
-		{
-			var list = new List<T>(keys ?? Array.Empty<T>());
-			list.Sort((a, b) => time(a).CompareTo(time(b)));
-			return list.ToArray();
-		}
 
 
 		float Blend<T>(T[] keys, Func<T, float> time, Func<T, float> value, float t)

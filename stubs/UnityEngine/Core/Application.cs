@@ -35,7 +35,6 @@ namespace UnityEngine
 		public static string persistentDataPath => Folder(ref s_PersistentDataPath, "UNITY_PERSISTENT_DATA_PATH", () => Path.Combine(Root, "PersistentData"));
 		public static string streamingAssetsPath => Folder(ref s_StreamingAssetsPath, "UNITY_STREAMING_ASSETS_PATH", () => Path.Combine(dataPath, "StreamingAssets"));
 
-		public static bool isBatchMode => Array.Exists(Environment.GetCommandLineArgs(), a => a.Equals("-batchmode", StringComparison.OrdinalIgnoreCase));
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
 		public static bool runInBackground { get; set; }

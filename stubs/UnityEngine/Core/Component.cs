@@ -31,30 +31,14 @@ namespace UnityEngine
 		public bool CompareTag(string tag) => m_GameObject.tag == tag;
 
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public Component GetComponent(string type) => m_GameObject.GetComponent(type);
 		public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
 		public bool TryGetComponent(Type type, out Component component) => m_GameObject.TryGetComponent(type, out component);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 		public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-		public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
-		public void GetComponents(Type type, List<Component> results) => m_GameObject.GetComponents(type, results);
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type t) => m_GameObject.GetComponentInChildren(t, false);
-		public Component GetComponentInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentInChildren(t, includeInactive);
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(false, results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => m_GameObject.GetComponentsInChildren(includeInactive, result);
-		public Component[] GetComponentsInChildren(Type t) => m_GameObject.GetComponentsInChildren(t, false);
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentsInChildren(t, includeInactive);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
-		public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-		public Component GetComponentInParent(Type t) => m_GameObject.GetComponentInParent(t, false);
-		public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInParent(includeInactive, results);
 	}
 
 	public class Behaviour : Component
@@ -94,25 +78,9 @@ namespace UnityEngine
 			}
 			return EngineLoop.StartCoroutine(this, routine, null);
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-			if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-			var routine = (IEnumerator)m.Invoke(this, value != null ? new[] { value } : null);
-			if (m_GameObject == null || !m_GameObject.activeInHierarchy) return null;
-			return EngineLoop.StartCoroutine(this, routine, methodName);
-		}
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.m_Routine == routine);
 		public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => c == routine);
-		public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.m_MethodName == methodName);
 		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
 
 		public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-		public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
 	}
 }

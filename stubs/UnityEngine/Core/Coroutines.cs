@@ -67,13 +67,6 @@ namespace UnityEngine
 		public override bool keepWaiting => !m_Predicate();
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => m_Predicate();
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
@@ -84,19 +77,7 @@ namespace UnityEngine
 		public AsyncOperation() { }
 
 		public bool isDone => m_IsDone;
-		public float progress => m_IsDone ? 1f : m_Progress;
-		public int priority { get; set; }
 		public bool allowSceneActivation { get => m_AllowSceneActivation; set => m_AllowSceneActivation = value; }
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (m_IsDone) value(this);
-				else m_Completed += value;
-			}
-			remove => m_Completed -= value;
-		}
 
 		// Marks the operation done and calls those waiting on it; used by the stand-ins that finish operations.
 		internal void Complete()

@@ -515,11 +515,6 @@ namespace UnityEngine
 			s_Invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
-		}
-
 		static void RunInvokes()
 		{
 			if (s_Invokes.Count == 0) return;

@@ -18,10 +18,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool rectTransform)
 		{
@@ -48,7 +44,6 @@ namespace UnityEngine
 		public bool isStatic { get; set; }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public Scene scene => new Scene(m_Transform.root.m_GameObject.m_SceneHandle);
 
 		public void SetActive(bool value)
 		{
@@ -127,18 +122,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components)
 				if (c is T t && !c.m_Destroyed) results.Add(t);
 		}
-		public Component[] GetComponents(Type type)
-		{
-			var list = new List<Component>();
-			foreach (Component c in m_Components)
-				if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
-			return list.ToArray();
-		}
-		public void GetComponents(Type type, List<Component> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents(type));
-		}
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -152,19 +135,6 @@ namespace UnityEngine
 				if (found != null) return found;
 			}
 			return default;
-		}
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			if (!includeInactive && !activeInHierarchy) return null;
-			Component own = GetComponent(type);
-			if (own != null) return own;
-			foreach (Transform child in m_Transform.m_Children)
-			{
-				Component found = child.m_GameObject.GetComponentInChildren(type, includeInactive);
-				if (found != null) return found;
-			}
-			return null;
 		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -187,14 +157,6 @@ namespace UnityEngine
 			foreach (Transform child in m_Transform.m_Children)
 				child.m_GameObject.CollectInChildren(includeInactive, results);
 		}
-		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			var list = new List<Component>();
-			CollectInChildren(includeInactive, list);
-			list.RemoveAll(c => !type.IsInstanceOfType(c));
-			return list.ToArray();
-		}
 
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive)
@@ -207,34 +169,6 @@ namespace UnityEngine
 			}
 			return default;
 		}
-		public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-		public Component GetComponentInParent(Type type, bool includeInactive)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				Component found = t.m_GameObject.GetComponent(type);
-				if (found != null) return found;
-			}
-			return null;
-		}
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			var list = new List<T>();
-			GetComponentsInParent(includeInactive, list);
-			return list.ToArray();
-		}
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				foreach (Component c in t.m_GameObject.m_Components)
-					if (c is T x && !c.m_Destroyed) results.Add(x);
-			}
-		}
 
 		// The files call Instantiate on a GameObject with the parameter name of the non-generic form and use the result as a GameObject.
 		public static GameObject Instantiate(GameObject original, Transform parent, bool instantiateInWorldSpace) => Instantiate<GameObject>(original, parent, instantiateInWorldSpace);
@@ -246,30 +180,6 @@ namespace UnityEngine
 			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
 			go.AddComponent<MeshRenderer>();
 			return go;
-		}
-
-		// Finders
-
-		public static GameObject Find(string name)
-		{
-			if (string.IsNullOrEmpty(name)) return null;
-			if (name.Contains("/"))
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject go in EngineLoop.AllGameObjects())
-				{
-					if (go.m_Transform.m_Parent != null || go.m_Name != rootName || !go.activeInHierarchy) continue;
-					if (slash < 0) return go;
-					Transform t = go.m_Transform.Find(path.Substring(slash + 1));
-					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
-				}
-				return null;
-			}
-			foreach (GameObject go in EngineLoop.AllGameObjects())
-				if (go.m_Name == name && go.activeInHierarchy) return go;
-			return null;
 		}
 	}
 }

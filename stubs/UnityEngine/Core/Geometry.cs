@@ -11,32 +11,22 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) { m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y; }
-		public Rect(Rect source) { this = source; }
-
-		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
 		public float x { get => m_XMin; set => m_XMin = value; }
 		public float y { get => m_YMin; set => m_YMin = value; }
 		public float width { get => m_Width; set => m_Width = value; }
 		public float height { get => m_Height; set => m_Height = value; }
-		public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
 		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
-		public Vector2 center { get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
 		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 		public float xMin { get => m_XMin; set { float oldxmax = xMax; m_XMin = value; m_Width = oldxmax - m_XMin; } }
 		public float yMin { get => m_YMin; set { float oldymax = yMax; m_YMin = value; m_Height = oldymax - m_YMin; } }
 		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
 		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
 
-		public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		public bool Contains(Vector3 point) => Contains((Vector2)point);
-		public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		public static Vector2 PointToNormalized(Rect rectangle, Vector2 point) => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
 
-		public static bool operator ==(Rect lhs, Rect rhs) => lhs.Equals(rhs);
-		public static bool operator !=(Rect lhs, Rect rhs) => !lhs.Equals(rhs);
 		public bool Equals(Rect other) => x == other.x && y == other.y && width == other.width && height == other.height;
 		public override bool Equals(object other) => other is Rect r && Equals(r);
 		public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
@@ -47,22 +37,6 @@ namespace UnityEngine
 	public struct RectInt : IEquatable<RectInt>
 	{
 		public int x, y, width, height;
-
-		public RectInt(int xMin, int yMin, int width, int height) { x = xMin; y = yMin; this.width = width; this.height = height; }
-		public RectInt(Vector2Int position, Vector2Int size) { x = position.x; y = position.y; width = size.x; height = size.y; }
-
-		public int xMin { get => Math.Min(x, x + width); set { int oldxmax = xMax; x = value; width = oldxmax - x; } }
-		public int yMin { get => Math.Min(y, y + height); set { int oldymax = yMax; y = value; height = oldymax - y; } }
-		public int xMax { get => Math.Max(x, x + width); set => width = value - x; }
-		public int yMax { get => Math.Max(y, y + height); set => height = value - y; }
-		public Vector2Int position { get => new Vector2Int(x, y); set { x = value.x; y = value.y; } }
-		public Vector2Int size { get => new Vector2Int(width, height); set { width = value.x; height = value.y; } }
-		public Vector2Int min => new Vector2Int(xMin, yMin);
-		public Vector2Int max => new Vector2Int(xMax, yMax);
-		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-		public bool Contains(Vector2Int position) => position.x >= xMin && position.y >= yMin && position.x < xMax && position.y < yMax;
-		public bool Overlaps(RectInt other) => other.xMin < xMax && other.xMax > xMin && other.yMin < yMax && other.yMax > yMin;
 
 		public bool Equals(RectInt other) => x == other.x && y == other.y && width == other.width && height == other.height;
 		public override bool Equals(object other) => other is RectInt r && Equals(r);
@@ -88,9 +62,6 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
 		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.center - bounds.extents); Encapsulate(bounds.center + bounds.extents); }
 		public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-		public bool Intersects(Bounds bounds) => min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
-		public bool Contains(Vector3 point) => point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
 
 		public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
 		public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
@@ -105,23 +76,6 @@ namespace UnityEngine
 	{
 		Vector3Int m_Position;
 		Vector3Int m_Size;
-
-		public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ) { m_Position = new Vector3Int(xMin, yMin, zMin); m_Size = new Vector3Int(sizeX, sizeY, sizeZ); }
-		public BoundsInt(Vector3Int position, Vector3Int size) { m_Position = position; m_Size = size; }
-
-		public Vector3Int position { get => m_Position; set => m_Position = value; }
-		public Vector3Int size { get => m_Size; set => m_Size = value; }
-		public Vector3Int min { get => m_Position; set { Vector3Int oldMax = max; m_Position = value; m_Size = oldMax - value; } }
-		public Vector3Int max { get => m_Position + m_Size; set => m_Size = value - m_Position; }
-		public Vector3 center => new Vector3(m_Position.x + m_Size.x / 2f, m_Position.y + m_Size.y / 2f, m_Position.z + m_Size.z / 2f);
-		public int xMin => m_Position.x;
-		public int yMin => m_Position.y;
-		public int zMin => m_Position.z;
-		public int xMax => m_Position.x + m_Size.x;
-		public int yMax => m_Position.y + m_Size.y;
-		public int zMax => m_Position.z + m_Size.z;
-
-		public bool Contains(Vector3Int p) => p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax;
 
 		public bool Equals(BoundsInt other) => m_Position == other.m_Position && m_Size == other.m_Size;
 		public override bool Equals(object other) => other is BoundsInt b && Equals(b);
@@ -157,14 +111,6 @@ namespace UnityEngine
 		public Plane flipped => new Plane(-m_Normal, -m_Distance);
 
 		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float vdot = Vector3.Dot(ray.direction, m_Normal);
-			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-			if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
-			enter = ndot / vdot;
-			return enter > 0f;
-		}
 		public override string ToString() => $"(normal:{m_Normal}, distance:{m_Distance})";
 	}
 }

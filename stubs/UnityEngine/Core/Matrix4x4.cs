@@ -50,16 +50,6 @@ namespace UnityEngine
 		public static Matrix4x4 identity => new Matrix4x4(new Vector4(1, 0, 0, 0), new Vector4(0, 1, 0, 0), new Vector4(0, 0, 1, 0), new Vector4(0, 0, 0, 1));
 
 		public Matrix4x4 inverse => Inverse(this);
-		public bool isIdentity => this == identity;
-		public Quaternion rotation
-		{
-			get
-			{
-				Vector3 r = new Vector3(m00, m10, m20).normalized, u = new Vector3(m01, m11, m21).normalized, f = new Vector3(m02, m12, m22).normalized;
-				return Quaternion.FromBasis(r, u, f);
-			}
-		}
-		public Vector3 lossyScale => new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
 
 		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
@@ -73,10 +63,6 @@ namespace UnityEngine
 			w = 1f / w;
 			return new Vector3(x * w, y * w, z * w);
 		}
-		public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
-			m00 * point.x + m01 * point.y + m02 * point.z + m03,
-			m10 * point.x + m11 * point.y + m12 * point.z + m13,
-			m20 * point.x + m21 * point.y + m22 * point.z + m23);
 		public Vector3 MultiplyVector(Vector3 vector) => new Vector3(
 			m00 * vector.x + m01 * vector.y + m02 * vector.z,
 			m10 * vector.x + m11 * vector.y + m12 * vector.z,
@@ -93,11 +79,6 @@ namespace UnityEngine
 			Matrix4x4 m = default;
 			m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z; m.m33 = 1f;
 			return m;
-		}
-		public static Matrix4x4 Rotate(Quaternion q)
-		{
-			Vector3 r = q * Vector3.right, u = q * Vector3.up, f = q * Vector3.forward;
-			return new Matrix4x4(new Vector4(r.x, r.y, r.z, 0f), new Vector4(u.x, u.y, u.z, 0f), new Vector4(f.x, f.y, f.z, 0f), new Vector4(0f, 0f, 0f, 1f));
 		}
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -132,24 +113,12 @@ namespace UnityEngine
 			for (int i = 0; i < 16; i++) r[i] = inv[i] * det;
 			return r;
 		}
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
 		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
 			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
 			Matrix4x4 m = default;
 			m.m00 = f / aspect; m.m11 = f; m.m22 = (zFar + zNear) / (zNear - zFar); m.m23 = 2f * zFar * zNear / (zNear - zFar); m.m32 = -1f;
 			return m;
-		}
-		public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-		{
-			Quaternion q = Quaternion.LookRotation(to - from, up);
-			return TRS(from, q, Vector3.one);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
@@ -165,8 +134,6 @@ namespace UnityEngine
 			lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
 			lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
 			lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) => lhs.Equals(rhs);
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !lhs.Equals(rhs);
 
 		public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
 		public bool Equals(Matrix4x4 other)

@@ -95,8 +95,6 @@ namespace UnityEngine
 		// Finders over live objects
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-		public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 		public static Object FindObjectOfType(Type type, bool includeInactive)
 		{
 			foreach (Object o in EngineLoop.FindObjects(type, includeInactive)) return o;
@@ -109,7 +107,5 @@ namespace UnityEngine
 			foreach (Object o in EngineLoop.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-		public static Object[] FindObjectsOfType(Type type, bool includeInactive) => new List<Object>(EngineLoop.FindObjects(type, includeInactive)).ToArray();
 	}
 }

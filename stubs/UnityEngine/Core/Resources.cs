@@ -14,12 +14,9 @@ namespace UnityEngine
 
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-		internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? Array.Empty<byte>(); }
 		public TextAsset(ReadOnlySpan<byte> bytes) { m_Bytes = bytes.ToArray(); }
 
 		public string text => Encoding.UTF8.GetString(m_Bytes);
-		public byte[] bytes => m_Bytes;
-		public long dataSize => m_Bytes.Length;
 		public override string ToString() => text;
 
 		// the bytes read as an array of T, in memory that lives as long as the asset
@@ -64,7 +61,6 @@ namespace UnityEngine
 			list.Add(asset);
 		}
 
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path, Type systemTypeInstance)
 		{

@@ -13,10 +13,7 @@ namespace UnityEngine.SceneManagement
 
 		internal Scene(int handle) { m_Handle = handle; }
 
-		public int handle => m_Handle;
 		public string name => SceneManager.Data(m_Handle)?.name;
-		public bool isLoaded => SceneManager.Data(m_Handle) != null;
-		public bool IsValid() => SceneManager.Data(m_Handle) != null;
 
 		public GameObject[] GetRootGameObjects()
 		{
@@ -26,8 +23,6 @@ namespace UnityEngine.SceneManagement
 			return list.ToArray();
 		}
 
-		public static bool operator ==(Scene lhs, Scene rhs) => lhs.m_Handle == rhs.m_Handle;
-		public static bool operator !=(Scene lhs, Scene rhs) => lhs.m_Handle != rhs.m_Handle;
 		public bool Equals(Scene other) => m_Handle == other.m_Handle;
 		public override bool Equals(object other) => other is Scene s && Equals(s);
 		public override int GetHashCode() => m_Handle;
@@ -58,8 +53,6 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary>Set by the host: builds what the named scene holds. Called when a scene load takes effect.</summary>
 		public static Action<string> onLoadScene;
-		/// <summary>The scene names in build order, for loads by build index; the host may fill it.</summary>
-		public static readonly List<string> buildScenes = new List<string>();
 
 		internal static int creationSceneHandle => s_LoadingHandle != 0 ? s_LoadingHandle : s_ActiveHandle;
 
@@ -75,15 +68,6 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			if (sceneBuildIndex >= 0 && sceneBuildIndex < buildScenes.Count) Queue(buildScenes[sceneBuildIndex], mode);
-			else Debug.LogError($"Scene with build index: {sceneBuildIndex} couldn't be loaded because it has not been added to the build settings.");
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
 
 		static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
 		{

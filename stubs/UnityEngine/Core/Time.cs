@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
 		public static float unscaledDeltaTime => s_UnscaledDeltaTime;
 		public static float smoothDeltaTime => s_SmoothDeltaTime;
-		public static float fixedTime => (float)s_FixedTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get => s_TimeScale; set => s_TimeScale = Math.Max(0f, value); }

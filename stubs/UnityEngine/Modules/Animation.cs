@@ -62,8 +62,6 @@ namespace UnityEngine
 			return (int)~crc;
 		}
 
-		T Get<T>(int id) => parameters.TryGetValue(id, out object v) && v is T t ? t : default;
-
 		public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
 		public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
 		public void SetFloat(int id, float value) => parameters[id] = value;

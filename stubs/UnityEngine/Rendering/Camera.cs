@@ -46,9 +46,7 @@ namespace UnityEngine
 		[field: SerializeField] public float farClipPlane { get; set; } = 1000f;
 		[field: SerializeField] public bool orthographic { get; set; }
 		[field: SerializeField] public float orthographicSize { get; set; } = 5f;
-		[field: SerializeField] public float depth { get; set; }
 		[field: SerializeField] public int cullingMask { get; set; } = -1;
-		[field: SerializeField] public Color backgroundColor { get; set; }
 		[field: SerializeField] public RenderTexture targetTexture { get; set; }
 		[field: SerializeField] public bool allowDynamicResolution { get; set; }
 		[field: SerializeField] public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);

@@ -343,7 +343,6 @@ namespace UnityEngine
 			uvs.AddRange(store.ReadAttribute(VertexAttribute.TexCoord0 + channel, out _) ?? new Vector4[0]);
 		}
 
-		public VertexAttributeDescriptor[] GetVertexAttributes() => (VertexAttributeDescriptor[])store.layout.Clone();
 		public int GetVertexAttributes(List<VertexAttributeDescriptor> attributes) { attributes.Clear(); attributes.AddRange(store.layout); return store.layout.Length; }
 
 		int[] ReadIndices(int start, int count)
