@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The cracks drawn over a block while it is being mined, from the prefab's own material.
+/// The cracks drawn over a block while it is being mined.
 /// </summary>
 public class BlockScratchRenderer : MonoBehaviour
 {
