@@ -20,9 +20,9 @@ public class SaveLoadTests
 	}
 
 	// the seed and the longest play time that the world's autosaves hold in their headers
-	static (long seed, ulong playTime) ReadAutosaves(string worldFolder)
+	static (long seed, ulong playTime) ReadAutosaves(params string[] worldFolders)
 	{
-		var headers = Directory.GetFiles(worldFolder, "_autosave_*").Select(path =>
+		var headers = worldFolders.Where(Directory.Exists).SelectMany(folder => Directory.GetFiles(folder, "_autosave_*")).Select(path =>
 		{
 			Assert.True(SaveManager.tryGetHeaderInformation(path, out _, out _, out _, out _, out bool isAutoSave, out ulong playTime, out long seed), path);
 			Assert.True(isAutoSave);
@@ -50,6 +50,27 @@ public class SaveLoadTests
 		Assert.Contains("Map Seed for next game startup: " + (ulong)saved.seed, second);
 		Assert.DoesNotContain("decompressZSTD FAILED", second);
 		var goneOn = ReadAutosaves(worldFolder);
+		Assert.Equal(saved.seed, goneOn.seed);
+		Assert.True(goneOn.playTime > saved.playTime, saved.playTime + " then " + goneOn.playTime);
+	}
+
+	[Fact]
+	public void SinglePlayerWorldAutosavesAndLoadsBackFromItsFile()
+	{
+		string persistentDataPath = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
+		RunPlayer(persistentDataPath, 1500, "-quickstartdbg -mapseed 4242 -autosave_interval 3");
+		// autosaves go to the cloud folder, and each one moves the one before it to the local folder
+		string cloudFolder = Directory.GetDirectories(Path.Combine(persistentDataPath, "cloud")).Single();
+		string world = Path.GetFileName(cloudFolder), localFolder = Path.Combine(persistentDataPath, "save", world);
+		var saved = ReadAutosaves(localFolder, cloudFolder);
+		Assert.Equal(4242, saved.seed);
+
+		// the newest autosave, which the resume entry names, from the command line; without a seed of its own
+		string newest = Path.GetFileName(Directory.GetFiles(cloudFolder).Single());
+		string second = RunPlayer(persistentDataPath, 900, "-savefile " + world + "/" + newest + " -autosave_interval 3");
+		Assert.Contains("Loading savegame (CL: ", second);
+		Assert.Contains("Map Seed for next game startup: 4242", second);
+		var goneOn = ReadAutosaves(localFolder, cloudFolder);
 		Assert.Equal(saved.seed, goneOn.seed);
 		Assert.True(goneOn.playTime > saved.playTime, saved.playTime + " then " + goneOn.playTime);
 	}
