@@ -2,10 +2,20 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using MessagePack;
+using MessagePack.Resolvers;
+using MessagePack.Unity;
+using MessagePack.Unity.Extension;
 using Xunit;
 
 public class SaveLoadTests
 {
+	static SaveLoadTests()
+	{
+		// As GlobalStateManager sets it up at the start.
+		GlobalStateManager.msgp_options_save_game ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, UnityResolver.Instance, UnityBlitWithPrimitiveArrayResolver.Instance, StandardResolver.Instance));
+	}
+
 	// each run is the player program itself, as in StartTests, here with one persistent data folder that outlives the run; a save that never ends fails the run at 300 s
 	static string RunPlayer(string persistentDataPath, int frames, string gameArguments)
 	{
@@ -73,5 +83,28 @@ public class SaveLoadTests
 		var goneOn = ReadAutosaves(localFolder, cloudFolder);
 		Assert.Equal(saved.seed, goneOn.seed);
 		Assert.True(goneOn.playTime > saved.playTime, saved.playTime + " then " + goneOn.playTime);
+	}
+
+	[Fact]
+	public void LiquidChunkComesBackFromTheSavesCompressedData()
+	{
+		var chunk = new LiquidChunk(7UL, new byte[LiquidChunk.numCells], 0, new byte[LiquidChunk.numCells], 0, new LiquidChunkCompressor());
+		chunk.setLiquidCell(3, 10, 4, 2, 180);
+		// as the liquid system leaves every chunk once the world has loaded, before its first save
+		chunk.compress();
+		var save = new CubeSavegame { liquidSystemSaveData = new LiquidSystemSaveData() };
+		save.liquidSystemSaveData.chunks[7UL] = chunk.serialize();
+
+		// the save file's game data as the save writes it and the load reads it back
+		byte[] data = SaveManager.compressByteArrayInPlace(SaveManager.serializeSavegame(save), out ulong size);
+		CubeSavegame back = null;
+		SaveManager.deserializeSavegame(ref back, SaveManager.decompressByteArray(data[..(int)size], out _));
+		var saved = back.liquidSystemSaveData.chunks[7UL];
+		var loaded = new LiquidChunk(7UL, saved.cellAmountsArray, saved.cellAmountsCompressedSize, saved.cellContentsArray, saved.cellContentsCompressedSize, new LiquidChunkCompressor());
+		loaded.getDecompressedArrays(out byte[] contents, out byte[] amounts);
+
+		int cell = 3 + 4 * LiquidChunk.length + 10 * LiquidChunk.length * LiquidChunk.length;
+		Assert.Equal(((byte)2, (byte)180), (contents[cell], amounts[cell]));
+		Assert.Equal(180, amounts.Sum(amount => amount));
 	}
 }
