@@ -1,4 +1,4 @@
-// Plain stand-in for the native library that the [DllImport]s of src/ name (the game's simulation core): every imported function with its signature, returning neutral values and keeping the callbacks that the game registers.
+// Plain stand-in for the native library that the [DllImport]s of src/ name (the game's simulation core): every imported function with its signature, returning neutral values and keeping the callbacks that the game registers; it keeps no save data, and its compression stores the bytes as they are.
 #include <stddef.h>
 #include <stdint.h>
 #include <string.h>
