@@ -20,14 +20,15 @@ public static class Player
 		{ "InitScene", root =>
 			{
 				var manager = root.AddComponent<GlobalStateManager>();
-				manager.controlMapper = root.AddComponent<Rewired.UI.ControlMapper.ControlMapper>();
+				manager.controlMapper = Child<Rewired.UI.ControlMapper.ControlMapper>(root);
 				manager.progressCanvas = Child<Canvas>(root);
-				manager.controlMapperCanvas = Child<Canvas>(root);
+				manager.controlMapperCanvas = Child<Canvas>(manager.controlMapper.gameObject); // the mapper's window
 				manager.uiText_progress = Text(root);
 				manager.splashScreenManager = Child<Game.SplashScreenManager>(root);
 				manager.splashScreenManager.uiText_escapeInfoText = Text(root);
 				manager.splashScreenManager.canvasGroup = Child<CanvasGroup>(root);
 				manager.audioManager = Child<AudioManager>(root);
+				manager.audioManager.audioMixer = new UnityEngine.Audio.AudioMixer();
 				var cursor = Child<CursorManager>(root);
 				cursor.cursorCanvas = Child<Canvas>(root);
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
@@ -35,7 +36,15 @@ public static class Player
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
+		{ "MainMenuScene", root =>
+			{
+				root.AddComponent<MainMenuSystemManager>();
+				var menu = root.AddComponent<MainMenuManager>();
+				Blanks(menu);
+				// the modal frames' blocker slides and fades in over a third of a second
+				menu.modalBlocker.animateOnBlocker = menu.modalBlocker.fadeFromBlackAnimation = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 1));
+			}
+		},
 		{ "GameScene", root =>
 			{
 				root.AddComponent<RaycastQueueManager>();
@@ -49,6 +58,7 @@ public static class Player
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				Blanks(Child<Game.SpeechToTextFrame>(root));
 			}
 		},
 	};
@@ -158,20 +168,40 @@ public static class Player
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
-				// each field as the mod kit's converter populates a template's
-				if (entry.Value is YamlObject fields)
-					foreach (FieldInfo info in SerializedFields(asset))
-						if (fields.TryGetValue(info.Name, out YamlToken token))
-						{
-							object value = info.GetValue(asset);
-							converter.Populate(token, info.FieldType, ref value);
-							info.SetValue(asset, value);
-						}
+				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
 				assets.Add(asset);
 			}
 		return assets.ToArray();
+	}
+
+	// each field as the mod kit's converter populates a template's; a prefab's own objects that the data gives by their fields
+	// (one, or a list) are children of the prefab holding the component, shown with it
+	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
+	{
+		foreach (FieldInfo info in SerializedFields(asset))
+			if (fields.TryGetValue(info.Name, out YamlToken token))
+			{
+				object value = info.GetValue(asset);
+				Type type = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType;
+				if (asset is Component owner && typeof(Component).IsAssignableFrom(type) && (token is YamlObject || token is YamlArray))
+				{
+					var tokens = token as YamlArray;
+					var objects = Array.CreateInstance(type, tokens?.Length ?? 1);
+					for (int i = 0; i < objects.Length; i++)
+					{
+						Component child = tokens == null && value is Component own ? own : Child(owner.gameObject, type);
+						Blanks(child);
+						child.gameObject.SetActive(true);
+						if ((tokens == null ? token : tokens[i]) is YamlObject childFields) Populate(child, childFields, converter);
+						objects.SetValue(child, i);
+					}
+					value = info.FieldType.IsArray ? objects : objects.GetValue(0);
+				}
+				else converter.Populate(token, info.FieldType, ref value);
+				info.SetValue(asset, value);
+			}
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for

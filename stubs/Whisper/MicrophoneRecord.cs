@@ -1,4 +1,4 @@
-// Stand-in for whisper.unity's microphone recorder: keeps the recording state; with no device, a recording holds no samples.
+// Stand-in for whisper.unity's microphone recorder: keeps the recording state; a recording holds silence as long as it lasted.
 using UnityEngine;
 
 namespace Whisper.Utils {
@@ -18,14 +18,17 @@ namespace Whisper.Utils {
 
 		public event OnRecordStopDelegate OnRecordStop;
 
+		float startTime;
+
 		public void StartRecord() {
 			IsRecording = true;
+			startTime = Time.realtimeSinceStartup;
 		}
 
 		public void StopRecord() {
 			if (!IsRecording) return;
 			IsRecording = false;
-			OnRecordStop?.Invoke(new AudioChunk { Data = new float[0], Frequency = FREQUENCY, Channels = 1 });
+			OnRecordStop?.Invoke(new AudioChunk { Data = new float[(int)((Time.realtimeSinceStartup - startTime) * FREQUENCY)], Frequency = FREQUENCY, Channels = 1 });
 		}
 	}
 }

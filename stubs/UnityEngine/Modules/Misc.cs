@@ -1,4 +1,4 @@
-// Stand-in for the engine's fonts, immediate-mode GUI styles, frame timings and microphones: there is no font renderer, GPU or audio input.
+// Stand-in for the engine's fonts, immediate-mode GUI styles, frame timings and microphones: there is no font renderer, GPU or audio input (one silent microphone).
 using System;
 
 namespace UnityEngine
@@ -42,9 +42,9 @@ namespace UnityEngine
 		}
 	}
 
-	// There is no audio input: no device is listed.
+	// There is no audio input: one device, the system's default input, is listed; what it records is silence (see Whisper.Utils.MicrophoneRecord).
 	public static class Microphone
 	{
-		public static string[] devices => new string[0];
+		public static string[] devices => new string[] { "Default microphone" };
 	}
 }
