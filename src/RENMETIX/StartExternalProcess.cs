@@ -32,7 +32,8 @@ namespace RENMETIX
 				UseShellExecute = runAsAdministrator
 			};
 
-			if (runAsAdministrator)
+			// the elevation verb is Windows' own; elsewhere the process starts with the user's rights
+			if (runAsAdministrator && System.OperatingSystem.IsWindows())
 			{
 				startInfo.Verb = "runas";
 			}

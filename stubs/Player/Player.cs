@@ -156,22 +156,26 @@ public static class Player
 	{
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
+		var prefabs = new Dictionary<string, GameObject>();
 		YamlObject types;
 		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
 			types = reader.Read();
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key, true);
-				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
+				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; the engine's types
+				// are named with their namespace, and a prefab that the file names again holds that component too
+				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType(type.Key, true);
+				bool known = prefabs.TryGetValue(entry.Key, out GameObject holder);
+				if (!known && typeof(Component).IsAssignableFrom(assetType)) prefabs[entry.Key] = holder = Resources.CreatePrefabAsset(entry.Key);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? holder.AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
 				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
-				assets.Add(asset);
+				if (!known) assets.Add(asset);
 			}
 		return assets.ToArray();
 	}
