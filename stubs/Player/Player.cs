@@ -163,12 +163,13 @@ public static class Player
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; the engine's types
-				// are named with their namespace, and a prefab that the file names again holds that component too
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType(type.Key, true);
+				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; an engine type for blank art;
+				// a prefab that the file names again holds that component too
+				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType("UnityEngine." + type.Key, true);
 				bool known = prefabs.TryGetValue(entry.Key, out GameObject holder);
 				if (!known && typeof(Component).IsAssignableFrom(assetType)) prefabs[entry.Key] = holder = Resources.CreatePrefabAsset(entry.Key);
-				Object asset = typeof(Component).IsAssignableFrom(assetType) ? holder.AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? holder.AddComponent(assetType)
+					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
@@ -180,8 +181,8 @@ public static class Player
 		return assets.ToArray();
 	}
 
-	// each field as the mod kit's converter populates a template's; a prefab's own objects that the data gives by their fields
-	// (one, or a list) are children of the prefab holding the component, shown with it
+	// each field as the mod kit's converter populates a template's; in a prefab, an object for a component (or a list of objects for
+	// an array of components) stands for the prefab's own child that holds one, shown, named and with fields as the object sets
 	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
 		foreach (FieldInfo info in SerializedFields(asset))
@@ -189,16 +190,18 @@ public static class Player
 			{
 				object value = info.GetValue(asset);
 				Type type = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType;
-				if (asset is Component owner && typeof(Component).IsAssignableFrom(type) && (token is YamlObject || token is YamlArray))
+				var tokens = token as YamlArray;
+				if (asset is Component owner && typeof(Component).IsAssignableFrom(type) && (token is YamlObject || tokens != null && tokens.Length > 0 && tokens[0] is YamlObject))
 				{
-					var tokens = token as YamlArray;
 					var objects = Array.CreateInstance(type, tokens?.Length ?? 1);
 					for (int i = 0; i < objects.Length; i++)
 					{
+						var childFields = (YamlObject)(tokens == null ? token : tokens[i]);
 						Component child = tokens == null && value is Component own ? own : Child(owner.gameObject, type);
+						if (childFields.TryGetValue("name", out YamlToken name)) child.name = ((YamlValue)name).Value;
 						Blanks(child);
 						child.gameObject.SetActive(true);
-						if ((tokens == null ? token : tokens[i]) is YamlObject childFields) Populate(child, childFields, converter);
+						Populate(child, childFields, converter);
 						objects.SetValue(child, i);
 					}
 					value = info.FieldType.IsArray ? objects : objects.GetValue(0);
@@ -244,7 +247,7 @@ public static class Player
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
 			if (asset is Component component) Blanks(component);
 			// a prefab that bears the name of one of the game's components holds it
-			else if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named))
+			else if (Array.Find(typeof(GlobalStateManager).Assembly.GetTypes(), t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t)) is Type named)
 				Blanks(prefab.AddComponent(named));
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
