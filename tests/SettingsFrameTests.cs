@@ -9,8 +9,8 @@ using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 
 // The main menu's settings, language, key binding and feedback jobs, the error reporter and speech to text, each played as a
-// player's clicks would in a player process of its own: this assembly is that process's startup hook, whose driver calls the
-// job's handlers once the menu (or the world) is up and prints what came of it.
+// player's clicks would in a player process of its own: this assembly is that process's startup hook, and a driver there calls
+// the job's handlers once the menu (or the world) is up and prints what came of it.
 public class SettingsFrameTests
 {
 	static string RunJob(string job, string persistentData, int frames = 600, string gameArguments = "")
@@ -125,10 +125,12 @@ public class SettingsFrameTests
 	}
 }
 
-// the player process's startup hook: a driver that lives through every scene when a test names a job
-internal class StartupHook
+// the player process loads this assembly as its startup hook (see NewWorldTests): as it loads, a driver that lives through every
+// scene is set in place when a test names a job
+internal static class JobDriverStart
 {
-	public static void Initialize()
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Initialize()
 	{
 		string job = Environment.GetEnvironmentVariable("SETTINGS_FRAME_TEST_JOB");
 		if (job == null) return;

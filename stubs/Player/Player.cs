@@ -34,6 +34,7 @@ public static class Player
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
 				cursor.rewiredPointerInputModule = Child<Rewired.Integration.UnityUI.RewiredPointerInputModule>(root);
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
+				Child<UnityEngine.EventSystems.EventSystem>(root);
 			}
 		},
 		{ "MainMenuScene", root =>
