@@ -36,6 +36,7 @@ namespace UnityEngine
 		public bool TryGetComponent(Type type, out Component component) => m_GameObject.TryGetComponent(type, out component);
 		public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
 		public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(false, results);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);

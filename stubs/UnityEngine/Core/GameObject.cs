@@ -170,6 +170,17 @@ namespace UnityEngine
 			return default;
 		}
 
+		public Component GetComponentInParent(Type type, bool includeInactive)
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				Component found = t.m_GameObject.GetComponent(type);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
 		// The files call Instantiate on a GameObject with the parameter name of the non-generic form and use the result as a GameObject.
 		public static GameObject Instantiate(GameObject original, Transform parent, bool instantiateInWorldSpace) => Instantiate<GameObject>(original, parent, instantiateInWorldSpace);
 
