@@ -55,9 +55,11 @@ public class DearImGuiBindingSystem : SystemManager.System
             var window = ImGuiWindowFlags.AlwaysVerticalScrollbar;
             window |= ImGuiWindowFlags.Modal;
 
-            // A collapsed window returns false, so the filter and system editors are skipped.
+            // A collapsed window returns false, so the filter and system editors are skipped; End
+            // is called either way.
             if (!ImGui.Begin("SystemManager", ref this.isExpanded, window))
             {
+                ImGui.End();
                 return;
             }
 
@@ -66,6 +68,7 @@ public class DearImGuiBindingSystem : SystemManager.System
             // The input buffer is capped at 32 bytes.
             ImGui.InputText("", ref this.filter, 32);
             World.Systems.DrawEditors(this.filter, this.editorGUI);
+            ImGui.End();
         }
     }
 

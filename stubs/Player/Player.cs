@@ -48,7 +48,15 @@ public static class Player
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
-				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				// the day-night cycle from its data, joined to the sky and the atmosphere, which take the main camera and volume
+				var cycle = Object.Instantiate(Resources.Load<GameObject>("Scenes/DayNightCycle"), root.transform).GetComponent<CubeFactory.DayNightCycle.DayNightCycle>();
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.sunRotationSamples) sample.target = cycle.light_sun;
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.moonRotationSamples) sample.target = cycle.light_moon;
+				CubeFactory.AtmosSynchronization atmos = game.skyboxManager.atmosSynchronization;
+				(game.skyboxManager.dayNightCycle, game.skyboxManager.sun, game.skyboxManager.moon, game.skyboxManager.atmosPad) = (cycle, cycle.light_sun, cycle.light_moon, atmos.atmosSystem);
+				(atmos.tuning, atmos.forceCamera, atmos.forcePostProcessVolume) = (Resources.Load<AtmosQualityTuning>("Scenes/AtmosQualityTuning"), null, null);
+				atmos.gameObject.SetActive(true);
+				game.skyboxManager.gameObject.SetActive(true);
 			}
 		},
 	};
