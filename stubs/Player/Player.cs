@@ -150,7 +150,7 @@ public static class Player
 	}
 
 	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
-	static Object[] LoadAssets(string path)
+	public static Object[] LoadAssets(string path)
 	{
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
