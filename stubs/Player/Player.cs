@@ -55,6 +55,8 @@ public static class Player
 				CubeFactory.AtmosSynchronization atmos = game.skyboxManager.atmosSynchronization;
 				(game.skyboxManager.dayNightCycle, game.skyboxManager.sun, game.skyboxManager.moon, game.skyboxManager.atmosPad) = (cycle, cycle.light_sun, cycle.light_moon, atmos.atmosSystem);
 				(atmos.tuning, atmos.forceCamera, atmos.forcePostProcessVolume) = (Resources.Load<AtmosQualityTuning>("Scenes/AtmosQualityTuning"), null, null);
+				game.mainCamera.gameObject.AddComponent<Mewlist.MassiveClouds.MassiveCloudsCameraEffect>();
+				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<DeferredFogPostFallbackEffect>());
 				atmos.gameObject.SetActive(true);
 				game.skyboxManager.gameObject.SetActive(true);
 			}
