@@ -60,7 +60,17 @@ public static class Player
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
-				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				// the day-night cycle from its data, joined to the sky and the atmosphere, which take the main camera and volume
+				var cycle = Object.Instantiate(Resources.Load<GameObject>("Scenes/DayNightCycle"), root.transform).GetComponent<CubeFactory.DayNightCycle.DayNightCycle>();
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.sunRotationSamples) sample.target = cycle.light_sun;
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.moonRotationSamples) sample.target = cycle.light_moon;
+				CubeFactory.AtmosSynchronization atmos = game.skyboxManager.atmosSynchronization;
+				(game.skyboxManager.dayNightCycle, game.skyboxManager.sun, game.skyboxManager.moon, game.skyboxManager.atmosPad) = (cycle, cycle.light_sun, cycle.light_moon, atmos.atmosSystem);
+				(atmos.tuning, atmos.forceCamera, atmos.forcePostProcessVolume) = (Resources.Load<AtmosQualityTuning>("Scenes/AtmosQualityTuning"), null, null);
+				game.mainCamera.gameObject.AddComponent<Mewlist.MassiveClouds.MassiveCloudsCameraEffect>();
+				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<DeferredFogPostFallbackEffect>());
+				atmos.gameObject.SetActive(true);
+				game.skyboxManager.gameObject.SetActive(true);
 				Blanks(Child<Game.SpeechToTextFrame>(root));
 			}
 		},
@@ -121,8 +131,8 @@ public static class Player
 		};
 		Resources.onMissingAsset = Placeholder;
 		AssetBundle.onLoadAssets = path => LoadAssets(path);
-		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names (each
-		// from the time it is made, so an entry may name one above it), other files are text assets
+		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other
+		// files are text assets
 		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
 			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
@@ -157,14 +167,16 @@ public static class Player
 	}
 
 	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
-	static Object[] LoadAssets(string path, string resourceFolder = null)
+	public static Object[] LoadAssets(string path, string resourceFolder = null)
 	{
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
 		var prefabs = new Dictionary<string, GameObject>();
+		var made = new List<KeyValuePair<Object, YamlToken>>();
 		YamlObject types;
 		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
 			types = reader.Read();
+		// first every asset, so that a field may name any of them, then their fields
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
@@ -176,14 +188,18 @@ public static class Player
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
-				if (asset is Component component) Blanks(component);
-				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
-				if (asset is Component prefab) asset = prefab.gameObject;
-				else Fill(asset, path + "/" + entry.Key);
-				if (assets.Contains(asset)) continue;
-				assets.Add(asset);
-				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, asset.name), asset);
+				made.Add(new KeyValuePair<Object, YamlToken>(asset, entry.Value));
+				Object listed = asset is Component prefab ? prefab.gameObject : asset;
+				if (assets.Contains(listed)) continue;
+				assets.Add(listed);
+				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, listed.name), listed);
 			}
+		foreach (KeyValuePair<Object, YamlToken> asset in made)
+		{
+			if (asset.Key is Component component) Blanks(component);
+			if (asset.Value is YamlObject fields) Populate(asset.Key, fields, converter);
+			if (!(asset.Key is Component)) Fill(asset.Key, path + "/" + asset.Key.name);
+		}
 		return assets.ToArray();
 	}
 
