@@ -8,13 +8,13 @@ using Xunit;
 public class NewWorldTests
 {
 	// the player program with this assembly as its startup hook, which adds a player's clicks (NewWorldPlayer) before the program's Main runs
-	static string RunPlayer(int frames, out int exitCode)
+	static string RunPlayer(int frames, string play, string gameArguments, out int exitCode)
 	{
 		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
+		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
 		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "new-world-test-" + Guid.NewGuid().ToString("N"));
 		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(NewWorldTests).Assembly.Location;
-		start.Environment["NEW_WORLD_TEST"] = "1";
+		start.Environment["NEW_WORLD_TEST"] = play;
 		using var process = Process.Start(start);
 		string output = process.StandardOutput.ReadToEnd();
 		process.WaitForExit();
@@ -25,7 +25,7 @@ public class NewWorldTests
 	[Fact]
 	public void NewGameFrameStartsAWorldThatTicksWithTheCharacterJoined()
 	{
-		string output = RunPlayer(1500, out int exitCode);
+		string output = RunPlayer(1500, "new game", "", out int exitCode);
 
 		Assert.Contains("NEWWORLD: frame shown", output);
 		// the frame replaces the empty world name, and the world ticks on with the player's render character in it
@@ -36,27 +36,52 @@ public class NewWorldTests
 		Assert.DoesNotContain("\nException: ", output.Substring(ticks[0].Index));
 		Assert.Equal(0, exitCode);
 	}
+
+	[Fact]
+	public void DebugGamesCharacterMovesForwardTogglesTheTabletTwiceAndWearsTheChosenSkinColour()
+	{
+		string output = RunPlayer(1200, "play", "-quickstartdbg -mapseed 7", out int exitCode);
+
+		Match forward = Regex.Match(output, @"NEWWORLD: moved forward ([\d.]+)");
+		Assert.True(forward.Success, output);
+		Assert.True(float.Parse(forward.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) > 1f);
+		Assert.Contains("NEWWORLD: tablet mode 1 shown True, mode 0 shown False, mode 1 shown True, mode 0 shown False", output);
+		Assert.Contains("NEWWORLD: skin _base_skin_character_default colour RGBA(1.000, 0.500, 0.000, 1.000)", output);
+		Assert.DoesNotContain("\nException: ", output.Substring(output.IndexOf("NEWWORLD: joined")));
+		Assert.Equal(0, exitCode);
+	}
 }
 
-// loaded by the player program as its startup hook in the test above: a player opens the main menu's new-game frame, leaves the
-// world's name empty, gives a seed and starts the game; then the world's state is printed every 200 frames
+// loaded by the player program as its startup hook in the tests above: a player's clicks and keys in a new world
 internal class StartupHook
 {
 	public static void Initialize()
 	{
-		if (Environment.GetEnvironmentVariable("NEW_WORLD_TEST") != "1") return;
+		string play = Environment.GetEnvironmentVariable("NEW_WORLD_TEST");
+		if (play == null) return;
 		var go = new GameObject("NewWorldPlayer");
 		UnityEngine.Object.DontDestroyOnLoad(go);
-		go.AddComponent<NewWorldPlayer>();
+		go.AddComponent<NewWorldPlayer>().play = play;
 	}
 }
 
 public class NewWorldPlayer : MonoBehaviour
 {
+	public string play;
 	int menuFrames;
 	bool started;
+	int joined = -1;
+	Vector3 before;
+	string tablet = "";
 
 	void LateUpdate()
+	{
+		if (play == "play") Play();
+		else NewGame();
+	}
+
+	// in the main menu's new-game frame, the world's name left empty and a seed given, the game starts; the world's state every 200 frames
+	void NewGame()
 	{
 		var menu = FindObjectOfType<MainMenuManager>();
 		if (!started && menu != null && ++menuFrames == 30)
@@ -72,5 +97,43 @@ public class NewWorldPlayer : MonoBehaviour
 		if (started && menu == null && Time.frameCount % 200 == 0 && FindObjectOfType<GameRoot>() != null)
 			Console.WriteLine("NEWWORLD: world " + GameRoot.getWorldName() + " seed " + GameRoot.getMapSeed() + " tick " + GameRoot.LastProcessedLockstepTickId
 				+ " character " + (GameRoot.getClientCharacter() != null) + " render character " + (GameRoot.getClientRenderCharacter() != null));
+	}
+
+	// once the character has joined: forward for a second, the tablet key four times, a colour chosen and applied in the skin selection frame
+	void Play()
+	{
+		GameRoot root = FindObjectOfType<GameRoot>();
+		RenderCharacter character = root != null ? GameRoot.getClientRenderCharacter() : null;
+		if (character == null) return;
+		if (joined < 0) { joined = Time.frameCount; Console.WriteLine("NEWWORLD: joined"); }
+		int frame = Time.frameCount - joined;
+		if (frame == 100) before = character.transform.position;
+		if (frame >= 100 && frame < 160) character.inputProxy.queryKeyDown((int)InputProxy.eKey.FORWARD);
+		if (frame == 160)
+		{
+			character.inputProxy.queryKeyUp((int)InputProxy.eKey.FORWARD);
+			Vector3 moved = character.transform.position - before;
+			Console.WriteLine("NEWWORLD: moved forward " + new Vector2(moved.x, moved.z).magnitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+		if (frame >= 200 && frame <= 380 && frame % 60 == 20)
+			typeof(GameRoot).GetMethod("keyHandler_toggleTablet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(root, null);
+		if (frame >= 230 && frame <= 410 && frame % 60 == 50)
+		{
+			var tabletObject = (Component)typeof(GameRoot).GetField("handheldTabletBaseGO", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(root);
+			tablet += (tablet == "" ? "" : ", ") + "mode " + GameRoot.getClientCharacter().clientData.getEquipmentMode() + " shown " + tabletObject.gameObject.activeInHierarchy;
+			if (frame == 410) Console.WriteLine("NEWWORLD: tablet " + tablet);
+		}
+		if (frame == 420)
+		{
+			SkinSelectionFrame.showFrame();
+			SkinSelectionFrame.onColorVariantClickCB(1);
+			((SkinSelectionFrame)typeof(SkinSelectionFrame).GetField("singleton", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).onClick_applySkin();
+		}
+		if (frame == 480)
+		{
+			Character owner = GameRoot.getClientCharacter();
+			SkinTemplate skin = owner.getSkinTemplateForSkinGroup(ItemTemplateManager.getSkinGroupTemplate("_base_skin_group_character"));
+			Console.WriteLine("NEWWORLD: skin " + skin.identifier + " colour " + owner.getColorTintForSkinTemplate(skin));
+		}
 	}
 }
