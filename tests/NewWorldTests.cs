@@ -27,7 +27,7 @@ public class NewWorldTests
 	{
 		string output = RunPlayer(1500, "new game", "", out int exitCode);
 
-		Assert.Contains("NEWWORLD: frame shown", output);
+		Assert.Contains("NEWWORLD: frame shown True", output);
 		// the frame replaces the empty world name, and the world ticks on with the player's render character in it
 		MatchCollection ticks = Regex.Matches(output, @"NEWWORLD: world (Factory\d+) seed 1234 tick (\d+) character True render character True");
 		Assert.True(ticks.Count >= 2, output);
