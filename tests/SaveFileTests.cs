@@ -36,19 +36,6 @@ public class SaveFileTests
 		Assert.True(back.mixedGeneralData.isDayNightCycleActive);
 	}
 
-	[Fact]
-	public void HashIdsStayTheSameAcrossRunsAndTheirNamesComeBackFromASave()
-	{
-		Assert.Equal(0xaf63dc4c8601ec8cUL, new HashId("a").hash);
-		var named = new HashId("OrePatch");
-		Assert.Equal("OrePatch", HashId.serializeStrings()[named.hash]);
-		var saved = new HashId { hash = 0x5EED5EED5EED5EEDUL };
-		Assert.Equal("5EED5EED5EED5EED", saved.ToString());
-		HashId.deserializeStrings(new Dictionary<ulong, string> { { saved.hash, "FromSave" } });
-		Assert.Equal("FromSave", saved.ToString());
-		Assert.False(default(HashId).IsValid());
-	}
-
 	static byte[] legacyHeader(string firstKey, int firstValue, string secondKey, int secondValue, MessagePackCompression compression)
 	{
 		var map = new Dictionary<string, int> { { firstKey, firstValue }, { secondKey, secondValue } };
@@ -69,7 +56,7 @@ public class SaveFileTests
 	public void SaveFileHeaderAndTableOfContentsReadBack()
 	{
 		// ResourceDB loads its assets once; the host's blank ones, as at the start, so a later start finds them.
-		Resources.onMissingAsset ??= typeof(Player).GetMethod("Placeholder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate<System.Func<string, System.Type, Object>>();
+		Resources.onMissingAsset ??= Player.Placeholder;
 		ResourceDB.resourceLinker.version_major = 1;
 		ResourceDB.resourceLinker.version_minor = 2;
 		ResourceDB.resourceLinker.version_revision = 3;

@@ -20,14 +20,15 @@ public static class Player
 		{ "InitScene", root =>
 			{
 				var manager = root.AddComponent<GlobalStateManager>();
-				manager.controlMapper = root.AddComponent<Rewired.UI.ControlMapper.ControlMapper>();
+				manager.controlMapper = Child<Rewired.UI.ControlMapper.ControlMapper>(root);
 				manager.progressCanvas = Child<Canvas>(root);
-				manager.controlMapperCanvas = Child<Canvas>(root);
+				manager.controlMapperCanvas = Child<Canvas>(manager.controlMapper.gameObject); // the mapper's window
 				manager.uiText_progress = Text(root);
 				manager.splashScreenManager = Child<Game.SplashScreenManager>(root);
 				manager.splashScreenManager.uiText_escapeInfoText = Text(root);
 				manager.splashScreenManager.canvasGroup = Child<CanvasGroup>(root);
 				manager.audioManager = Child<AudioManager>(root);
+				manager.audioManager.audioMixer = new UnityEngine.Audio.AudioMixer();
 				var cursor = Child<CursorManager>(root);
 				cursor.cursorCanvas = Child<Canvas>(root);
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
@@ -59,7 +60,18 @@ public static class Player
 				Blanks(Child<TaskFrame>(root));
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
-				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				// the day-night cycle from its data, joined to the sky and the atmosphere, which take the main camera and volume
+				var cycle = Object.Instantiate(Resources.Load<GameObject>("Scenes/DayNightCycle"), root.transform).GetComponent<CubeFactory.DayNightCycle.DayNightCycle>();
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.sunRotationSamples) sample.target = cycle.light_sun;
+				foreach (CubeFactory.DayNightCycle.RotationSample sample in cycle.moonRotationSamples) sample.target = cycle.light_moon;
+				CubeFactory.AtmosSynchronization atmos = game.skyboxManager.atmosSynchronization;
+				(game.skyboxManager.dayNightCycle, game.skyboxManager.sun, game.skyboxManager.moon, game.skyboxManager.atmosPad) = (cycle, cycle.light_sun, cycle.light_moon, atmos.atmosSystem);
+				(atmos.tuning, atmos.forceCamera, atmos.forcePostProcessVolume) = (Resources.Load<AtmosQualityTuning>("Scenes/AtmosQualityTuning"), null, null);
+				game.mainCamera.gameObject.AddComponent<Mewlist.MassiveClouds.MassiveCloudsCameraEffect>();
+				game.postProcessingVolume.profile.settings.Add(ScriptableObject.CreateInstance<DeferredFogPostFallbackEffect>());
+				atmos.gameObject.SetActive(true);
+				game.skyboxManager.gameObject.SetActive(true);
+				Blanks(Child<Game.SpeechToTextFrame>(root));
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
 			}
@@ -168,7 +180,7 @@ public static class Player
 	}
 
 	// the packed assets are not here: a data file lists them in the mod kit's tweak format (type name: name or identifier: fields)
-	static Object[] LoadAssets(string path, string resourceFolder = null)
+	public static Object[] LoadAssets(string path, string resourceFolder = null)
 	{
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
@@ -205,7 +217,8 @@ public static class Player
 	}
 
 	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of objects or components
-	// stands for as many children that hold one each, named and with fields as the objects set, and an object for a blank part's fields
+	// stands for as many children that hold one each, named and with fields as the objects set, and an object for a blank part's fields,
+	// shown
 	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
 		foreach (FieldInfo info in SerializedFields(asset))
@@ -219,14 +232,24 @@ public static class Player
 					{
 						Component child = Child(owner.gameObject, element == typeof(GameObject) ? typeof(Transform) : element);
 						if (((YamlObject)children[i]).TryGetValue("name", out YamlToken name)) child.name = ((YamlValue)name).Value;
+						// a listed part is a prefab of its own: the parts that it refers to are its own, not its owner's
+						child.gameObject.SetActive(false);
+						child.transform.SetParent(null, false);
 						Blanks(child);
+						child.transform.SetParent(owner.transform, false);
+						child.gameObject.SetActive(true);
 						Populate(child, (YamlObject)children[i], converter);
 						array.SetValue(element == typeof(GameObject) ? child.gameObject : child, i);
 					}
 					info.SetValue(asset, array);
 					continue;
 				}
-				if (info.GetValue(asset) is Component blank && token is YamlObject part) { Populate(blank, part, converter); continue; }
+				if (info.GetValue(asset) is Component blank && token is YamlObject part)
+				{
+					Populate(blank, part, converter);
+					blank.gameObject.SetActive(true);
+					continue;
+				}
 				// each field as the mod kit's converter populates a template's
 				Action populate = () => { object value = info.GetValue(asset); converter.Populate(token, info.FieldType, ref value); info.SetValue(asset, value); };
 				try { populate(); }
@@ -235,7 +258,7 @@ public static class Player
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
-	static Object Placeholder(string path, Type type)
+	public static Object Placeholder(string path, Type type)
 	{
 		Object asset = Blank(path, type);
 		if (asset is ScriptableObject) Fill(asset, path);
