@@ -107,17 +107,10 @@ public static class Player
 		Resources.onMissingAsset = Placeholder;
 		AssetBundle.onLoadAssets = LoadAssets;
 		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other files are text assets
-		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
-			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-			{
-				string path = Path.GetRelativePath(resources, file);
-				if (file.EndsWith(".yaml"))
-					foreach (Object asset in LoadAssets(file))
-						Resources.Register(Path.Combine(Path.GetDirectoryName(path), asset.name), asset);
-				else
-					Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
-			}
+			unread.AddRange(Directory.GetFiles(resources, "*", SearchOption.AllDirectories));
+		while (unread.Count > 0)
+			Read(unread[0]);
 		RunInitializeOnLoadMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
 		new GameObject("FoundryBootStrapper").AddComponent<FoundryBootStrapper>();
 		RunInitializeOnLoadMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
@@ -131,6 +124,20 @@ public static class Player
 		}
 		EngineLoop.Shutdown();
 		return 0;
+	}
+
+	static readonly string resources = Path.Combine(Application.dataPath, "Resources");
+	static readonly List<string> unread = new List<string>();
+
+	static void Read(string file)
+	{
+		unread.Remove(file);
+		string path = Path.GetRelativePath(resources, file);
+		if (file.EndsWith(".yaml"))
+			foreach (Object asset in LoadAssets(file))
+				Resources.Register(Path.Combine(Path.GetDirectoryName(path), asset.name), asset);
+		else
+			Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
 	}
 
 	// the fields that the engine keeps with an asset or a scene object: the public ones and those marked [SerializeField]
@@ -153,7 +160,7 @@ public static class Player
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
 				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key, true);
+				Type assetType = ComponentType(type.Key);
 				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
@@ -162,11 +169,7 @@ public static class Player
 				if (entry.Value is YamlObject fields)
 					foreach (FieldInfo info in SerializedFields(asset))
 						if (fields.TryGetValue(info.Name, out YamlToken token))
-						{
-							object value = info.GetValue(asset);
-							converter.Populate(token, info.FieldType, ref value);
-							info.SetValue(asset, value);
-						}
+							Set(asset, info.Name, token, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
 				assets.Add(asset);
@@ -174,9 +177,61 @@ public static class Player
 		return assets.ToArray();
 	}
 
+	// the game's own component types, and the engine's by their full names
+	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name, true);
+
+	// a member of an asset as the data gives it: a blank object of a prefab as the components it holds (type name: members),
+	// a list of such objects as children of the prefab
+	static void Set(Object owner, string name, YamlToken token, YamlConverter converter)
+	{
+		FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		PropertyInfo property = field == null ? owner.GetType().GetProperty(name) : null;
+		Type type = field?.FieldType ?? property.PropertyType;
+		object value = field != null ? field.GetValue(owner) : property.GetValue(owner);
+		if (token is YamlObject components && value is Object blank && !(blank is ScriptableObject))
+		{
+			Hold(blank, components, converter);
+			return;
+		}
+		if (token is YamlArray objects && type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
+		{
+			var children = Array.CreateInstance(type.GetElementType(), objects.Length);
+			for (int i = 0; i < children.Length; i++)
+			{
+				Component child = Child(((Component)owner).gameObject, type.GetElementType());
+				Blanks(child);
+				Hold(child, (YamlObject)objects[i], converter);
+				children.SetValue(child, i);
+			}
+			value = children;
+		}
+		else converter.Populate(token, type, ref value);
+		if (field != null) field.SetValue(owner, value);
+		else property.SetValue(owner, value);
+	}
+
+	static void Hold(Object blank, YamlObject components, YamlConverter converter)
+	{
+		GameObject holder = blank as GameObject ?? ((Component)blank).gameObject;
+		foreach (KeyValuePair<string, YamlToken> part in components)
+		{
+			Type type = ComponentType(part.Key);
+			Component component = holder.GetComponent(type) ?? holder.AddComponent(type);
+			if (part.Value is YamlObject members)
+				foreach (KeyValuePair<string, YamlToken> member in members)
+					Set(component, member.Key, member.Value, converter);
+		}
+	}
+
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
 	static Object Placeholder(string path, Type type)
 	{
+		// a data file names an asset of a folder whose files are not read yet: they are read first
+		string[] folder = unread.FindAll(file => Path.GetDirectoryName(Path.GetRelativePath(resources, file)) == Path.GetDirectoryName(path)).ToArray();
+		foreach (string file in folder)
+			Read(file);
+		if (folder.Length > 0)
+			return Resources.Load(path, type);
 		Object asset = Blank(path, type);
 		if (asset is ScriptableObject) Fill(asset, path);
 		return asset;
