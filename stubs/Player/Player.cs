@@ -165,11 +165,7 @@ public static class Player
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
-				// each field as the mod kit's converter populates a template's
-				if (entry.Value is YamlObject fields)
-					foreach (FieldInfo info in SerializedFields(asset))
-						if (fields.TryGetValue(info.Name, out YamlToken token))
-							Set(asset, info.Name, token, converter);
+				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
 				if (asset is Component prefab) asset = prefab.gameObject;
 				else Fill(asset, path + "/" + entry.Key);
 				assets.Add(asset);
@@ -180,36 +176,40 @@ public static class Player
 	// the game's own component types, and the engine's by their full names
 	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name, true);
 
-	// a member of an asset as the data gives it: a blank object of a prefab as the components it holds (type name: members),
-	// a list of such objects as children of the prefab
-	static void Set(Object owner, string name, YamlToken token, YamlConverter converter)
+	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of components
+	// stands for as many children that hold one each, named and with fields as the objects set, and a blank object's fields
+	// may give the components that it holds
+	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
-		FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		PropertyInfo property = field == null ? owner.GetType().GetProperty(name) : null;
-		Type type = field?.FieldType ?? property.PropertyType;
-		object value = field != null ? field.GetValue(owner) : property.GetValue(owner);
-		if (token is YamlObject components && value is Object blank && !(blank is ScriptableObject))
-		{
-			Hold(blank, components, converter);
-			return;
-		}
-		if (token is YamlArray objects && type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
-		{
-			var children = Array.CreateInstance(type.GetElementType(), objects.Length);
-			for (int i = 0; i < children.Length; i++)
+		foreach (FieldInfo info in SerializedFields(asset))
+			if (fields.TryGetValue(info.Name, out YamlToken token))
 			{
-				Component child = Child(((Component)owner).gameObject, type.GetElementType());
-				Blanks(child);
-				Hold(child, (YamlObject)objects[i], converter);
-				children.SetValue(child, i);
+				object value = info.GetValue(asset);
+				Type element = info.FieldType.GetElementType();
+				if (token is YamlObject components && value is Object blank && !(blank is ScriptableObject))
+				{
+					Hold(blank, components, converter);
+					continue;
+				}
+				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && typeof(Component).IsAssignableFrom(element))
+				{
+					var array = Array.CreateInstance(element, children.Length);
+					for (int i = 0; i < children.Length; i++)
+					{
+						Component child = Child(owner.gameObject, element);
+						if (((YamlObject)children[i]).TryGetValue("name", out YamlToken name)) child.name = ((YamlValue)name).Value;
+						Blanks(child);
+						Populate(child, (YamlObject)children[i], converter);
+						array.SetValue(child, i);
+					}
+					value = array;
+				}
+				else converter.Populate(token, info.FieldType, ref value);
+				info.SetValue(asset, value);
 			}
-			value = children;
-		}
-		else converter.Populate(token, type, ref value);
-		if (field != null) field.SetValue(owner, value);
-		else property.SetValue(owner, value);
 	}
 
+	// a prefab's blank object as the components it holds (type name: fields, or the engine's properties)
 	static void Hold(Object blank, YamlObject components, YamlConverter converter)
 	{
 		GameObject holder = blank as GameObject ?? ((Component)blank).gameObject;
@@ -217,9 +217,15 @@ public static class Player
 		{
 			Type type = ComponentType(part.Key);
 			Component component = holder.GetComponent(type) ?? holder.AddComponent(type);
-			if (part.Value is YamlObject members)
-				foreach (KeyValuePair<string, YamlToken> member in members)
-					Set(component, member.Key, member.Value, converter);
+			if (!(part.Value is YamlObject members)) continue;
+			Populate(component, members, converter);
+			foreach (KeyValuePair<string, YamlToken> member in members)
+				if (type.GetProperty(member.Key) is PropertyInfo property && property.CanWrite)
+				{
+					object value = property.GetValue(component);
+					converter.Populate(member.Value, property.PropertyType, ref value);
+					property.SetValue(component, value);
+				}
 		}
 	}
 
@@ -265,7 +271,7 @@ public static class Player
 			asset = typeof(Component).IsAssignableFrom(type) ? prefab.AddComponent(type) : prefab;
 			if (asset is Component component) Blanks(component);
 			// a prefab that bears the name of one of the game's components holds it
-			else if (typeof(GlobalStateManager).Assembly.GetType(name) is Type named && typeof(MonoBehaviour).IsAssignableFrom(named))
+			else if (Array.Find(typeof(GlobalStateManager).Assembly.GetTypes(), t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t)) is Type named)
 				Blanks(prefab.AddComponent(named));
 		}
 		else if (type == typeof(Material)) asset = new Material((Shader)null);
