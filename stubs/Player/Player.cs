@@ -49,9 +49,14 @@ public static class Player
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
+					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
 			}
 		},
 	};
+
+	// the data fields that refer to a template of a bundle, which the asset manager registers after the bundle's assets are loaded
+	static readonly List<Action> referencing = new List<Action>();
 
 	static T Child<T>(GameObject root) where T : Component => (T)Child(root, typeof(T));
 
@@ -118,6 +123,13 @@ public static class Player
 		for (int frame = 0; frame < frames && !Application.quitRequested; frame++)
 		{
 			EngineLoop.RunFrame();
+			if (referencing.Count > 0 && AssetManager.getAllLoadedAssetBundles().Count > 0)
+			{
+				foreach (Action populate in referencing)
+					try { populate(); }
+					catch (Exception e) { Debug.LogException(e); }
+				referencing.Clear();
+			}
 			// the frame rate that the game asks for is held
 			if (Application.targetFrameRate > 0)
 				System.Threading.Thread.Sleep(Math.Max(0, (int)((frame + 1) * 1000L / Application.targetFrameRate - clock.ElapsedMilliseconds)));
@@ -184,9 +196,8 @@ public static class Player
 		foreach (FieldInfo info in SerializedFields(asset))
 			if (fields.TryGetValue(info.Name, out YamlToken token))
 			{
-				object value = info.GetValue(asset);
 				Type element = info.FieldType.GetElementType();
-				if (token is YamlObject components && value is Object blank && !(blank is ScriptableObject))
+				if (token is YamlObject components && info.GetValue(asset) is Object blank && !(blank is ScriptableObject))
 				{
 					Hold(blank, components, converter);
 					continue;
@@ -202,10 +213,14 @@ public static class Player
 						Populate(child, (YamlObject)children[i], converter);
 						array.SetValue(child, i);
 					}
-					value = array;
+					info.SetValue(asset, array);
 				}
-				else converter.Populate(token, info.FieldType, ref value);
-				info.SetValue(asset, value);
+				else
+				{
+					Action populate = () => { object populated = info.GetValue(asset); converter.Populate(token, info.FieldType, ref populated); info.SetValue(asset, populated); };
+					try { populate(); }
+					catch (TargetInvocationException) { referencing.Add(populate); } // refers to a template not yet registered: filled once the bundles' are
+				}
 			}
 	}
 
