@@ -146,7 +146,7 @@ public static class Player
 	}
 
 	// the fields that the engine keeps with an asset or a scene object: the public ones and those marked [SerializeField]
-	static IEnumerable<FieldInfo> SerializedFields(Object owner)
+	static IEnumerable<FieldInfo> SerializedFields(object owner)
 	{
 		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
@@ -221,18 +221,29 @@ public static class Player
 
 	// as the engine loads an asset: the art it references is blank, its lists and values are empty rather than null; the templates
 	// it refers to are data and stay unset, and so do a template's prefabs and a scene object's objects (Blanks makes those)
-	static void Fill(Object asset, string path)
+	static void Fill(object asset, string path, Object owner = null, int depth = 0)
 	{
+		owner = owner ?? (Object)asset;
 		foreach (FieldInfo field in SerializedFields(asset))
 		{
 			Type fieldType = field.FieldType;
 			bool prefab = fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType);
-			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType)) continue;
-			if (prefab && (asset is FoundryTemplate || asset is Component)) continue;
-			if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
-			else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
-			else if (fieldType == typeof(string)) field.SetValue(asset, "");
-			else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, Activator.CreateInstance(fieldType));
+			object value = field.GetValue(asset);
+			if (field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType)) continue;
+			if (value == null && prefab && (owner is FoundryTemplate || owner is Component)) continue;
+			if (value == null)
+			{
+				if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
+				else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
+				else if (fieldType == typeof(string)) field.SetValue(asset, "");
+				else if (fieldType == typeof(AnimationCurve)) field.SetValue(asset, new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f))); // a blank curve has its keys
+				else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, value = Activator.CreateInstance(fieldType));
+			}
+			// the game's [Serializable] data classes, alone or in arrays, are filled the same way, a few levels deep
+			if (value != null && depth < 7 && !(value is Object))
+				foreach (object data in value is Array array ? array : new[] { value })
+					if (data != null && data.GetType().Assembly == typeof(GlobalStateManager).Assembly && data.GetType().IsDefined(typeof(SerializableAttribute), false))
+						Fill(data, path + "/" + field.Name, owner, depth + 1);
 		}
 	}
 
