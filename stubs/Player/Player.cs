@@ -171,9 +171,10 @@ public static class Player
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
-				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset
+				// a component type stands for a blank prefab that holds it, whose fields the data may set or unset; an engine type for blank art
 				Type assetType = ComponentType(type.Key);
-				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType) : ScriptableObject.CreateInstance(assetType);
+				Object asset = typeof(Component).IsAssignableFrom(assetType) ? Resources.CreatePrefabAsset(entry.Key).AddComponent(assetType)
+					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
 				if (asset is Component component) Blanks(component);
@@ -185,8 +186,8 @@ public static class Player
 		return assets.ToArray();
 	}
 
-	// the game's own component types, and the engine's by their full names
-	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name, true);
+	// the game's own types, and the engine's by their full names or in its core namespace
+	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType("UnityEngine." + name, true);
 
 	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of components
 	// stands for as many children that hold one each, named and with fields as the objects set, and a blank object's fields
