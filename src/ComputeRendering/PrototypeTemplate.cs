@@ -27,6 +27,7 @@ namespace ComputeRendering
 			public MaterialInstancedProperty[] instancedProperties;
 		}
 
+		[DoNotLocalize]
 		public readonly string name;
 		public readonly GameObject prefab;
 		public readonly DrawNodeTemplate[] drawNodes;

@@ -12,6 +12,7 @@ namespace RENMETIX.Profiling
 		[ThreadStatic]
 		private static List<ProfilerMarker> s_openMarkers;
 
+		[DoNotLocalize]
 		public readonly string name;
 
 		public ProfilerMarker(string name)
