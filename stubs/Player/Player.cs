@@ -224,7 +224,11 @@ public static class Player
 					}
 					info.SetValue(asset, array);
 				}
-				else if (info.GetValue(asset) is Component blank && token is YamlObject part) Populate(blank, part, converter);
+				else if (info.GetValue(asset) is Component blank && token is YamlObject part)
+				{
+					Blanks(blank); // its own objects, beyond the depth that the prefab's blanks reach
+					Populate(blank, part, converter);
+				}
 				else
 				{
 					Action populate = () => { object populated = info.GetValue(asset); converter.Populate(token, info.FieldType, ref populated); info.SetValue(asset, populated); };
