@@ -31,7 +31,7 @@ public class StartTests
 		Assert.Contains("Parsing Command Line.", output);
 		Assert.Contains("Loading language: _base_en", output);
 		Assert.Contains("Running Splash Screen...", output);
-		Assert.Contains("Finished registering 9 assets from asset bundle:", output);
+		Assert.Contains("Finished registering 27 assets from asset bundle:", output);
 		Assert.Contains("Applied graphic settings!", output);
 		// the main menu loads after the audio settings are applied, and its manager starts and runs with no exception
 		Assert.Contains("Applying audio settings", output.Substring(output.IndexOf("Applied graphic settings!")));
