@@ -327,6 +327,7 @@ public class RenderCharacter : MonoBehaviour
         string skinGroupToRender = "_base_skin_group_character";
 
         SkinTemplate skinTemplateToUse = relatedCharacter.getSkinTemplateForSkinGroup(ItemTemplateManager.getSkinGroupTemplate(skinGroupToRender));
+        characterSkin = skinTemplateToUse;
 
         RenderCharacterRig useRenderCharacterRigTemplate = defaultRenderCharacterRigTemplate;
         if (skinTemplateToUse && skinTemplateToUse.model_thirdPersonOverride != null)
