@@ -49,6 +49,8 @@ public static class Player
 				Blanks(Child<RotationDisplay>(root));
 				RenderSettings.skybox = new Material((Shader)null); // the scene's sky, as blank art
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
+				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>(); // the map's canvas scales and raycasts its frame
+				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
 			}
@@ -69,7 +71,7 @@ public static class Player
 
 	// the scene's objects that a component refers to, as blank ones: each unset field of an object or component type gets a child
 	// that holds one; the game's own components there wait inactive until the game shows them
-	static void Blanks(Component owner, int depth = 2)
+	static void Blanks(Component owner, int depth = 3)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
 		if (!(owner.transform is RectTransform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
