@@ -54,6 +54,7 @@ public static class Player
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
+				Blanks(Child<NotificationManager_ResearchComplete>(root)); // shows a research or sky platform upgrade once done
 			}
 		},
 	};
