@@ -33,9 +33,19 @@ public static class Player
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
 				cursor.rewiredPointerInputModule = Child<Rewired.Integration.UnityUI.RewiredPointerInputModule>(root);
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
+				Child<UnityEngine.EventSystems.EventSystem>(root);
 			}
 		},
-		{ "MainMenuScene", root => { root.AddComponent<MainMenuSystemManager>(); Blanks(root.AddComponent<MainMenuManager>()); } },
+		{ "MainMenuScene", root =>
+			{
+				root.AddComponent<MainMenuSystemManager>();
+				var menu = root.AddComponent<MainMenuManager>();
+				Blanks(menu);
+				// the modal blocker behind a frame such as the new-game frame slides in and fades over a quarter of a second
+				menu.modalBlocker.animateOnBlocker = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f));
+				menu.modalBlocker.fadeFromBlackAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f));
+			}
+		},
 		{ "GameScene", root =>
 			{
 				root.AddComponent<RaycastQueueManager>();
@@ -117,8 +127,8 @@ public static class Player
 		};
 		Resources.onMissingAsset = Placeholder;
 		AssetBundle.onLoadAssets = path => LoadAssets(path);
-		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names (each
-		// from the time it is made, so an entry may name one above it), other files are text assets
+		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other
+		// files are text assets
 		if (Directory.Exists(resources))
 			unread.AddRange(Directory.GetFiles(resources, "*", SearchOption.AllDirectories));
 		while (unread.Count > 0)
@@ -172,9 +182,11 @@ public static class Player
 		var assets = new List<Object>();
 		var converter = new YamlConverter();
 		var prefabs = new Dictionary<string, GameObject>();
+		var made = new List<KeyValuePair<Object, YamlToken>>();
 		YamlObject types;
 		using (var reader = new YamlTokenReader(File.OpenRead(path), path))
 			types = reader.Read();
+		// first every asset, so that a field may name any of them, then their fields
 		foreach (KeyValuePair<string, YamlToken> type in types)
 			foreach (KeyValuePair<string, YamlToken> entry in (YamlObject)type.Value)
 			{
@@ -186,14 +198,18 @@ public static class Player
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
 				asset.name = entry.Key;
 				if (asset is FoundryTemplate template) template.identifier = entry.Key;
-				if (asset is Component component) Blanks(component);
-				if (entry.Value is YamlObject fields) Populate(asset, fields, converter);
-				if (asset is Component prefab) asset = prefab.gameObject;
-				else Fill(asset, path + "/" + entry.Key);
-				if (assets.Contains(asset)) continue;
-				assets.Add(asset);
-				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, asset.name), asset);
+				made.Add(new KeyValuePair<Object, YamlToken>(asset, entry.Value));
+				Object listed = asset is Component prefab ? prefab.gameObject : asset;
+				if (assets.Contains(listed)) continue;
+				assets.Add(listed);
+				if (resourceFolder != null) Resources.Register(Path.Combine(resourceFolder, listed.name), listed);
 			}
+		foreach (KeyValuePair<Object, YamlToken> asset in made)
+		{
+			if (asset.Key is Component component) Blanks(component);
+			if (asset.Value is YamlObject fields) Populate(asset.Key, fields, converter);
+			if (!(asset.Key is Component)) Fill(asset.Key, path + "/" + asset.Key.name);
+		}
 		return assets.ToArray();
 	}
 
