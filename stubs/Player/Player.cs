@@ -52,7 +52,8 @@ public static class Player
 				Blanks(Child<CubeFactory.DayNightCycle.DayNightCycle>(root));
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>(); // the map's canvas scales and raycasts its frame
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
-				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
+				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager),
+					typeof(NotificationManager_ResearchComplete), typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
 			}
 		},
