@@ -81,15 +81,23 @@ public class WaypointTests
 		static string Label(Waypoint waypoint) => waypoint.uiMarker.uiText_description.tmp.text.Split(" (")[0];
 	}
 
+	// in the player program's process, as this assembly loads: the hand's player
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void AddHand()
+	{
+		if (Environment.GetEnvironmentVariable("WAYPOINT_TEST") != null) UnityEngine.Object.DontDestroyOnLoad(new GameObject("Hand").AddComponent<Hand>().gameObject);
+	}
+
 	[Fact]
 	public void WaypointFramesSendTheirLockstepEventsAndTheTicksApplyThem()
 	{
-		// the player program in its own process, with the hand added before its Main by the runtime's startup hook
+		// the player program in its own process, which loads this assembly as its startup hook before its Main
 		var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
 		start.ArgumentList.Add(typeof(Player).Assembly.Location);
 		start.ArgumentList.Add("1200");
 		start.ArgumentList.Add("--");
 		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(WaypointTests).Assembly.Location;
+		start.Environment["WAYPOINT_TEST"] = "1";
 		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "waypoint-test-" + Guid.NewGuid().ToString("N"));
 		using var process = Process.Start(start);
 		var seen = new List<string>();
@@ -110,10 +118,4 @@ public class WaypointTests
 			"removed True, entry False",
 		}, seen);
 	}
-}
-
-// loaded into the player program's process by the runtime (DOTNET_STARTUP_HOOKS) before its Main, as the hand's player
-internal class StartupHook
-{
-	public static void Initialize() => UnityEngine.Object.DontDestroyOnLoad(new GameObject("Hand").AddComponent<WaypointTests.Hand>().gameObject);
 }
