@@ -65,6 +65,7 @@ public static class Player
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager),
 					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
+				Blanks(Child<NotificationManager_ResearchComplete>(root)); // shows a research or sky platform upgrade once done
 			}
 		},
 	};
@@ -129,16 +130,10 @@ public static class Player
 		AssetBundle.onLoadAssets = path => LoadAssets(path);
 		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other
 		// files are text assets
-		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
-			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-			{
-				string path = Path.GetRelativePath(resources, file);
-				if (file.EndsWith(".yaml"))
-					LoadAssets(file, Path.GetDirectoryName(path));
-				else
-					Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
-			}
+			unread.AddRange(Directory.GetFiles(resources, "*", SearchOption.AllDirectories));
+		while (unread.Count > 0)
+			Read(unread[0]);
 		RunInitializeOnLoadMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
 		new GameObject("FoundryBootStrapper").AddComponent<FoundryBootStrapper>();
 		RunInitializeOnLoadMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
@@ -159,6 +154,19 @@ public static class Player
 		}
 		EngineLoop.Shutdown();
 		return 0;
+	}
+
+	static readonly string resources = Path.Combine(Application.dataPath, "Resources");
+	static readonly List<string> unread = new List<string>();
+
+	static void Read(string file)
+	{
+		unread.Remove(file);
+		string path = Path.GetRelativePath(resources, file);
+		if (file.EndsWith(".yaml"))
+			LoadAssets(file, Path.GetDirectoryName(path));
+		else
+			Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
 	}
 
 	// the fields that the engine keeps with an asset or a scene object: the public ones and those marked [SerializeField]
@@ -185,7 +193,7 @@ public static class Player
 			{
 				// a component type stands for a blank prefab that holds it (the one prefab of that name in the file), whose fields the data
 				// may set or unset; an engine type for blank art
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType("UnityEngine." + type.Key, true);
+				Type assetType = ComponentType(type.Key);
 				if (typeof(Component).IsAssignableFrom(assetType) && !prefabs.ContainsKey(entry.Key)) prefabs[entry.Key] = Resources.CreatePrefabAsset(entry.Key);
 				Object asset = typeof(Component).IsAssignableFrom(assetType) ? prefabs[entry.Key].AddComponent(assetType)
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
@@ -206,15 +214,23 @@ public static class Player
 		return assets.ToArray();
 	}
 
+	// the game's own types, and the engine's by their full names or in its core namespace
+	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType("UnityEngine." + name, true);
+
 	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of objects or components
-	// stands for as many children that hold one each, named and with fields as the objects set, and an object for a blank part's fields
+	// stands for as many children that hold one each, named and with fields as the objects set, an object for a blank part's fields, and
+	// for a blank object the components it holds (type name: fields)
 	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
 		foreach (FieldInfo info in SerializedFields(asset))
 			if (fields.TryGetValue(info.Name, out YamlToken token))
 			{
-				object value = info.GetValue(asset);
 				Type element = info.FieldType.GetElementType();
+				if (token is YamlObject components && info.GetValue(asset) is GameObject holder)
+				{
+					Hold(holder, components, converter);
+					continue;
+				}
 				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)))
 				{
 					var array = Array.CreateInstance(element, children.Length);
@@ -226,23 +242,50 @@ public static class Player
 						Populate(child, (YamlObject)children[i], converter);
 						array.SetValue(element == typeof(GameObject) ? child.gameObject : child, i);
 					}
-					value = array;
+					info.SetValue(asset, array);
 				}
-				else if (value is Component blank && token is YamlObject part) Populate(blank, part, converter);
+				else if (info.GetValue(asset) is Component blank && token is YamlObject part)
+				{
+					Blanks(blank); // its own objects, beyond the depth that the prefab's blanks reach
+					Populate(blank, part, converter);
+				}
 				else
-					try { converter.Populate(token, info.FieldType, ref value); }
-					catch (TargetInvocationException) // refers to a template not yet registered: filled once the bundles' are
-					{
-						referencing.Add(() => { object later = info.GetValue(asset); converter.Populate(token, info.FieldType, ref later); info.SetValue(asset, later); });
-						continue;
-					}
-				info.SetValue(asset, value);
+				{
+					Action populate = () => { object populated = info.GetValue(asset); converter.Populate(token, info.FieldType, ref populated); info.SetValue(asset, populated); };
+					try { populate(); }
+					catch (TargetInvocationException) { referencing.Add(populate); } // refers to a template not yet registered: filled once the bundles' are
+				}
 			}
+		// an engine component's data are its properties
+		if (asset.GetType().Assembly == typeof(Object).Assembly)
+			foreach (KeyValuePair<string, YamlToken> member in fields)
+				if (asset.GetType().GetProperty(member.Key) is PropertyInfo property && property.CanWrite)
+				{
+					object value = property.GetValue(asset);
+					converter.Populate(member.Value, property.PropertyType, ref value);
+					property.SetValue(asset, value);
+				}
+	}
+
+	static void Hold(GameObject blank, YamlObject components, YamlConverter converter)
+	{
+		foreach (KeyValuePair<string, YamlToken> part in components)
+		{
+			Type type = ComponentType(part.Key);
+			Component component = blank.GetComponent(type) ?? blank.AddComponent(type);
+			if (part.Value is YamlObject members) Populate(component, members, converter);
+		}
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
 	static Object Placeholder(string path, Type type)
 	{
+		// a data file names an asset of a folder whose files are not read yet: they are read first
+		string[] folder = unread.FindAll(file => Path.GetDirectoryName(Path.GetRelativePath(resources, file)) == Path.GetDirectoryName(path)).ToArray();
+		foreach (string file in folder)
+			Read(file);
+		if (folder.Length > 0)
+			return Resources.Load(path, type);
 		Object asset = Blank(path, type);
 		if (asset is ScriptableObject) Fill(asset, path);
 		return asset;
