@@ -244,11 +244,7 @@ public static class Player
 					}
 					info.SetValue(asset, array);
 				}
-				else if (info.GetValue(asset) is Component blank && token is YamlObject part)
-				{
-					Blanks(blank); // its own objects, beyond the depth that the prefab's blanks reach
-					Populate(blank, part, converter);
-				}
+				else if (info.GetValue(asset) is Component blank && token is YamlObject part) Populate(blank, part, converter);
 				else
 				{
 					Action populate = () => { object populated = info.GetValue(asset); converter.Populate(token, info.FieldType, ref populated); info.SetValue(asset, populated); };
@@ -267,6 +263,7 @@ public static class Player
 				}
 	}
 
+	// a blank object of a prefab as the components that it holds, the game's or the engine's (type name: fields)
 	static void Hold(GameObject blank, YamlObject components, YamlConverter converter)
 	{
 		foreach (KeyValuePair<string, YamlToken> part in components)
