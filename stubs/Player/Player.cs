@@ -34,7 +34,7 @@ public static class Player
 				cursor.graphicalCursor = Child<GraphicalCursor>(cursor.cursorCanvas.gameObject);
 				cursor.rewiredPointerInputModule = Child<Rewired.Integration.UnityUI.RewiredPointerInputModule>(root);
 				cursor.playerMouse = Child<Rewired.Components.PlayerMouse>(root);
-				Child<UnityEngine.EventSystems.EventSystem>(root);
+				manager.eventSystem = Child<UnityEngine.EventSystems.EventSystem>(root);
 			}
 		},
 		{ "MainMenuScene", root =>
@@ -72,8 +72,12 @@ public static class Player
 				atmos.gameObject.SetActive(true);
 				game.skyboxManager.gameObject.SetActive(true);
 				Blanks(Child<Game.SpeechToTextFrame>(root));
-				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager) })
+				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>(); // the map's canvas scales and raycasts its frame
+				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager),
+					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(UIRaycastTooltipManager), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
+				Blanks(Child<NotificationManager_ResearchComplete>(root)); // shows a research or sky platform upgrade once done
 			}
 		},
 	};
@@ -92,7 +96,7 @@ public static class Player
 
 	// the scene's objects that a component refers to, as blank ones: each other unset field of an object or component type gets a child
 	// that holds one; the game's own components there wait inactive until the game shows them
-	static void Blanks(Component owner, int depth = 2)
+	static void Blanks(Component owner, int depth = 3)
 	{
 		if (owner.GetType().Assembly == typeof(GlobalStateManager).Assembly) Fill(owner, owner.name);
 		if (!(owner.transform is RectTransform) && !(owner is Transform)) owner.gameObject.AddComponent<RectTransform>(); // laid out as a UI object, which serves as a plain one too
@@ -139,16 +143,10 @@ public static class Player
 		AssetBundle.onLoadAssets = path => LoadAssets(path);
 		// the packed resources under Data/Resources: the assets that a folder's .yaml files list lie in that folder under their names, other
 		// files are text assets
-		string resources = Path.Combine(Application.dataPath, "Resources");
 		if (Directory.Exists(resources))
-			foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-			{
-				string path = Path.GetRelativePath(resources, file);
-				if (file.EndsWith(".yaml"))
-					LoadAssets(file, Path.GetDirectoryName(path));
-				else
-					Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
-			}
+			unread.AddRange(Directory.GetFiles(resources, "*", SearchOption.AllDirectories));
+		while (unread.Count > 0)
+			Read(unread[0]);
 		RunInitializeOnLoadMethods(load => load != RuntimeInitializeLoadType.AfterSceneLoad);
 		new GameObject("FoundryBootStrapper").AddComponent<FoundryBootStrapper>();
 		RunInitializeOnLoadMethods(load => load == RuntimeInitializeLoadType.AfterSceneLoad);
@@ -171,8 +169,21 @@ public static class Player
 		return 0;
 	}
 
+	static readonly string resources = Path.Combine(Application.dataPath, "Resources");
+	static readonly List<string> unread = new List<string>();
+
+	static void Read(string file)
+	{
+		unread.Remove(file);
+		string path = Path.GetRelativePath(resources, file);
+		if (file.EndsWith(".yaml"))
+			LoadAssets(file, Path.GetDirectoryName(path));
+		else
+			Resources.Register(Path.ChangeExtension(path, null), new TextAsset(File.ReadAllBytes(file)));
+	}
+
 	// the fields that the engine keeps with an asset or a scene object: the public ones and those marked [SerializeField]
-	static IEnumerable<FieldInfo> SerializedFields(Object owner)
+	static IEnumerable<FieldInfo> SerializedFields(object owner)
 	{
 		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
@@ -195,7 +206,7 @@ public static class Player
 			{
 				// a component type stands for a blank prefab that holds it (the one prefab of that name in the file), whose fields the data
 				// may set or unset; an engine type for blank art
-				Type assetType = typeof(GlobalStateManager).Assembly.GetType(type.Key) ?? typeof(Object).Assembly.GetType("UnityEngine." + type.Key, true);
+				Type assetType = ComponentType(type.Key);
 				if (typeof(Component).IsAssignableFrom(assetType) && !prefabs.ContainsKey(entry.Key)) prefabs[entry.Key] = Resources.CreatePrefabAsset(entry.Key);
 				Object asset = typeof(Component).IsAssignableFrom(assetType) ? prefabs[entry.Key].AddComponent(assetType)
 					: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : Blank(entry.Key, assetType);
@@ -216,15 +227,23 @@ public static class Player
 		return assets.ToArray();
 	}
 
+	// the game's own types, and the engine's by their full names or in its core namespace
+	static Type ComponentType(string name) => typeof(GlobalStateManager).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType(name) ?? typeof(Object).Assembly.GetType("UnityEngine." + name, true);
+
 	// each field as the mod kit's converter populates a template's; in a prefab, a list of objects for an array of objects or components
-	// stands for as many children that hold one each, named and with fields as the objects set, and an object for a blank part's fields,
-	// shown
+	// stands for as many children that hold one each, named and with fields as the objects set, an object for a blank part's fields,
+	// shown, and for a blank object the components it holds (type name: fields)
 	static void Populate(Object asset, YamlObject fields, YamlConverter converter)
 	{
 		foreach (FieldInfo info in SerializedFields(asset))
 			if (fields.TryGetValue(info.Name, out YamlToken token))
 			{
 				Type element = info.FieldType.GetElementType();
+				if (token is YamlObject components && info.GetValue(asset) is GameObject holder)
+				{
+					Hold(holder, components, converter);
+					continue;
+				}
 				if (asset is Component owner && token is YamlArray children && children.Length > 0 && children[0] is YamlObject && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element)))
 				{
 					var array = Array.CreateInstance(element, children.Length);
@@ -255,11 +274,37 @@ public static class Player
 				try { populate(); }
 				catch (TargetInvocationException) { referencing.Add(populate); } // refers to a template not yet registered: filled once the bundles' are
 			}
+		// an engine component's data are its properties
+		if (asset.GetType().Assembly == typeof(Object).Assembly)
+			foreach (KeyValuePair<string, YamlToken> member in fields)
+				if (asset.GetType().GetProperty(member.Key) is PropertyInfo property && property.CanWrite)
+				{
+					object value = property.GetValue(asset);
+					converter.Populate(member.Value, property.PropertyType, ref value);
+					property.SetValue(asset, value);
+				}
+	}
+
+	// a blank object of a prefab as the components that it holds, the game's or the engine's (type name: fields)
+	static void Hold(GameObject blank, YamlObject components, YamlConverter converter)
+	{
+		foreach (KeyValuePair<string, YamlToken> part in components)
+		{
+			Type type = ComponentType(part.Key);
+			Component component = blank.GetComponent(type) ?? blank.AddComponent(type);
+			if (part.Value is YamlObject members) Populate(component, members, converter);
+		}
 	}
 
 	// the art is not here: each asset the game loads is a blank one of the type it asks for
 	public static Object Placeholder(string path, Type type)
 	{
+		// a data file names an asset of a folder whose files are not read yet: they are read first
+		string[] folder = unread.FindAll(file => Path.GetDirectoryName(Path.GetRelativePath(resources, file)) == Path.GetDirectoryName(path)).ToArray();
+		foreach (string file in folder)
+			Read(file);
+		if (folder.Length > 0)
+			return Resources.Load(path, type);
 		Object asset = Blank(path, type);
 		if (asset is ScriptableObject) Fill(asset, path);
 		return asset;
@@ -267,18 +312,29 @@ public static class Player
 
 	// as the engine loads an asset: the art it references is blank, its lists and values are empty rather than null; the templates
 	// it refers to are data and stay unset, and so do a template's prefabs and a scene object's objects (Blanks makes those)
-	static void Fill(Object asset, string path)
+	static void Fill(object asset, string path, Object owner = null, int depth = 0)
 	{
+		owner = owner ?? (Object)asset;
 		foreach (FieldInfo field in SerializedFields(asset))
 		{
 			Type fieldType = field.FieldType;
 			bool prefab = fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType);
-			if (field.GetValue(asset) != null || field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType)) continue;
-			if (prefab && (asset is FoundryTemplate || asset is Component)) continue;
-			if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
-			else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
-			else if (fieldType == typeof(string)) field.SetValue(asset, "");
-			else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, Activator.CreateInstance(fieldType));
+			object value = field.GetValue(asset);
+			if (field.IsNotSerialized || field.IsInitOnly || typeof(FoundryTemplate).IsAssignableFrom(fieldType)) continue;
+			if (value == null && prefab && (owner is FoundryTemplate || owner is Component)) continue;
+			if (value == null)
+			{
+				if (typeof(Object).IsAssignableFrom(fieldType)) field.SetValue(asset, Blank(path + "/" + field.Name, fieldType));
+				else if (fieldType.IsArray) field.SetValue(asset, Array.CreateInstance(fieldType.GetElementType(), 0));
+				else if (fieldType == typeof(string)) field.SetValue(asset, "");
+				else if (fieldType == typeof(AnimationCurve)) field.SetValue(asset, new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f))); // a blank curve has its keys
+				else if (!fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null) field.SetValue(asset, value = Activator.CreateInstance(fieldType));
+			}
+			// the game's [Serializable] data classes, alone or in arrays, are filled the same way, a few levels deep
+			if (value != null && depth < 7 && !(value is Object))
+				foreach (object data in value is Array array ? array : new[] { value })
+					if (data != null && data.GetType().Assembly == typeof(GlobalStateManager).Assembly && data.GetType().IsDefined(typeof(SerializableAttribute), false))
+						Fill(data, path + "/" + field.Name, owner, depth + 1);
 		}
 	}
 

@@ -40,6 +40,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
 		public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(false, results);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
+		public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
 	}
 
 	public class Behaviour : Component

@@ -95,6 +95,7 @@ namespace UnityEngine
 		// Finders over live objects
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
+		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
 		public static Object FindObjectOfType(Type type, bool includeInactive)
 		{
 			foreach (Object o in EngineLoop.FindObjects(type, includeInactive)) return o;
