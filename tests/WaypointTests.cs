@@ -9,7 +9,8 @@ using Xunit;
 public class WaypointTests
 {
 	// plays the player's part once the character has joined a new world: opens the map and its waypoint frame, then adds a waypoint
-	// at typed coordinates, renames and recolours it, hides it and removes it through the frames' own handlers; what each lockstep
+	// at typed coordinates, renames and recolours it, hides it and removes it through the frames' own handlers, and adds another from
+	// the map's right-click menu; what each lockstep
 	// event leaves behind is read back before and after the ticks that process it
 	public class Hand : MonoBehaviour
 	{
@@ -67,6 +68,14 @@ public class WaypointTests
 					break;
 				case 120:
 					Say("removed " + (waypoint == null) + ", entry " + (WaypointFrameManager.getWaypointEntryById(waypointId) != null));
+					// the map's right-click menu: its add item opens the edit frame at the clicked block
+					MapFrame.getInstance().AddWaypointCallback(new Vector3Int(-7, 50, 12));
+					Type(editFrame.uiInput_description, "Lake");
+					Say("clicked at " + editFrame.uiInput_x.tmp_inputField.text + " " + editFrame.uiInput_y.tmp_inputField.text + " " + editFrame.uiInput_z.tmp_inputField.text);
+					editFrame.onClick_confirm();
+					break;
+				case 140:
+					Say("added " + string.Join(", ", player.dict_waypoints.Values.Where(w => w.description == "Lake").Select(w => w.waypointPosition)));
 					done = true;
 					Application.Quit();
 					break;
@@ -116,6 +125,8 @@ public class WaypointTests
 			"visible False, marker shown False",
 			"sent, still there True",
 			"removed True, entry False",
+			"clicked at -7 50 12",
+			"added (-7, 50, 12)",
 		}, seen);
 	}
 }
