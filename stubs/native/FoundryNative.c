@@ -691,7 +691,8 @@ uint8_t frackingTowerEntity_queryPollingData(uint64_t entityId, struct FrackingT
 // src/GameRoot.cs
 uint32_t getCompilerVersion(void) { return 0; }
 void initializeNativePlugin(uint64_t mapSeed, uint8_t isMultiplayer, uint8_t isHostMode, uint8_t useDesyncDebugging, uint8_t useVerboseDesyncChecks, uint8_t useLowPerformanceDesyncDebugChecks, uint8_t useVisualInventories, uint8_t isDebugMode, int64_t libVersion_major, int64_t libVersion_minor, int64_t libVersion_revision, int64_t libVersion_cl, int32_t jobQueueThreadCount, uint8_t shouldLimitNumberOfErrorsLogged, uint8_t isEditor, uint8_t isDedicatedServer, uint8_t isDemo) { }
-void cleanupNativePlugin(void) { }
+static uint32_t s_interopStringCount; // the strings registered so far: each gets the next slot, as the game's InteropString enum counts them
+void cleanupNativePlugin(void) { s_interopStringCount = 0; }
 uint8_t isNativePluginBuiltInRelease(void) { return 0; }
 void chunks_registerTerrainType(uint8_t byteIdx, uint8_t texIdx_default, uint8_t texIdx_side, uint8_t texIdx_bottom, uint8_t mapColor_r, uint8_t mapColor_g, uint8_t mapColor_b, uint32_t flags, uint32_t decorFlags, uint8_t hasEdgeMask, uint8_t hasTrim) { }
 int32_t chunks_createVoxelMesher(int32_t* terrainToMesh, int32_t terrainToMeshCount, int32_t uniqueMeshCount, int32_t lodCount, uint8_t priority) { return 0; }
@@ -732,7 +733,7 @@ int32_t lockstepSimulation_generateDesyncDebugString(void) { return 0; }
 void lockstepSimulation_getDesyncDebugString(uint8_t* buffer, int32_t bufferLength) { }
 void nativeRenderUpdate(void) { }
 void setSunAngle(int64_t sunAngle_fpm) { }
-uint32_t registerInteropString(uint8_t* str, uint32_t strLength) { return 0; }
+uint32_t registerInteropString(uint8_t* str, uint32_t strLength) { return s_interopStringCount++; }
 uint8_t waitUntilAllChunksForInitialStartup(int32_t amountOfChunksRequired) { return 1; } // no chunk generation runs here, so none is still expected
 void buildingManager_conveyorSystemUpgradeHandler(uint64_t lookTargetEntityId, int32_t mode, uint64_t selectedItem_buildableObjectTemplateId, uint8_t* out_hasItemForInitialReplace, int32_t* out_straightCount, int32_t* out_slopeCount, int32_t* out_missingStraights, int32_t* out_missingSlopes, uint8_t* out_hasEnoughItems) { }
 void buildingManager_escalatorSystemUpgradeHandler(uint64_t lookTargetEntityId, int32_t mode, uint64_t selectedItem_buildableObjectTemplateId, uint8_t* out_hasItemForInitialReplace, int32_t* out_itemCount, int32_t* out_missingItems, uint8_t* out_hasEnoughItems) { }
