@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -19,14 +16,7 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 
 		public Game()
 		{
-			var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-			foreach (string arg in new[] { "-c", "exec dotnet \"$0\" 1500 -- -quickstartdbg -mapseed 7 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "building-test-" + Guid.NewGuid().ToString("N"));
-			start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(BuildingTests).Assembly.Location;
-			start.Environment["BUILDING_TEST"] = "1";
-			using var process = Process.Start(start);
-			output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
+			output = PlayerProcess.Run(1500, "-quickstartdbg -mapseed 7", out _, driver: typeof(BuildingPlayer));
 		}
 
 		// what the job sent, and that no exception came from its handler or its events' tick
@@ -101,18 +91,9 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 
 }
 
+// the tests' driver in the player process: the player's hands for these jobs
 public class BuildingPlayer : MonoBehaviour
 {
-	[ModuleInitializer]
-	internal static void LoadedAsStartupHook()
-	{
-		// in the player program that a test above starts, this assembly is loaded as its startup hook: the player's hands for these jobs
-		if (Environment.GetEnvironmentVariable("BUILDING_TEST") == null || Assembly.GetEntryAssembly() != typeof(Player).Assembly) return;
-		var go = new GameObject("BuildingPlayer");
-		DontDestroyOnLoad(go);
-		go.AddComponent<BuildingPlayer>();
-	}
-
 	int joined = -1;
 	Vector3Int pos;
 

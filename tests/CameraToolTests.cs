@@ -1,31 +1,13 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 public class CameraToolTests
 {
-	// the player program in a debug world, with this assembly as its startup hook: CameraToolPlayer is added as the assembly loads
-	static string RunPlayer(int frames, out int exitCode)
-	{
-		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- -quickstartdbg 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "camera-tool-test-" + Guid.NewGuid().ToString("N"));
-		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(CameraToolTests).Assembly.Location;
-		start.Environment["CAMERA_TOOL_TEST"] = "1";
-		using var process = Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		exitCode = process.ExitCode;
-		return output;
-	}
-
 	[Fact]
 	public void TheCameraToolSwitchesThroughItsFiveModes()
 	{
-		string output = RunPlayer(1000, out int exitCode);
+		string output = PlayerProcess.Run(1000, "-quickstartdbg", out int exitCode, driver: typeof(CameraToolPlayer));
 
 		int first = output.IndexOf("CAMERATOOL: mode 1 ");
 		Assert.True(first >= 0, output);
@@ -36,15 +18,6 @@ public class CameraToolTests
 		Assert.Contains("CAMERATOOL: mode 0 camera none\n", output);
 		Assert.DoesNotContain("\nException: ", output.Substring(first));
 		Assert.Equal(0, exitCode);
-	}
-
-	[ModuleInitializer]
-	internal static void AddPlayer()
-	{
-		if (Environment.GetEnvironmentVariable("CAMERA_TOOL_TEST") != "1") return;
-		var go = new GameObject("CameraToolPlayer");
-		UnityEngine.Object.DontDestroyOnLoad(go);
-		go.AddComponent<CameraToolPlayer>();
 	}
 }
 

@@ -1,31 +1,14 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class NewWorldTests
 {
-	// the player program with this assembly as its startup hook, which adds a player's clicks (NewWorldPlayer) before the program's Main runs
-	static string RunPlayer(int frames, string play, string gameArguments, out int exitCode)
-	{
-		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "new-world-test-" + Guid.NewGuid().ToString("N"));
-		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(NewWorldTests).Assembly.Location;
-		start.Environment["NEW_WORLD_TEST"] = play;
-		using var process = Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		exitCode = process.ExitCode;
-		return output;
-	}
-
 	[Fact]
 	public void NewGameFrameStartsAWorldThatTicksWithTheCharacterJoined()
 	{
-		string output = RunPlayer(1500, "new game", "", out int exitCode);
+		string output = PlayerProcess.Run(1500, "", out int exitCode, driver: typeof(NewWorldPlayer), job: "new game");
 
 		Assert.Contains("NEWWORLD: frame shown True", output);
 		// the frame replaces the empty world name, and the world ticks on with the player's render character in it
@@ -40,7 +23,7 @@ public class NewWorldTests
 	[Fact]
 	public void DebugGamesCharacterMovesForwardTogglesTheTabletTwiceAndWearsTheChosenSkinColour()
 	{
-		string output = RunPlayer(1200, "play", "-quickstartdbg -mapseed 7", out int exitCode);
+		string output = PlayerProcess.Run(1200, "-quickstartdbg -mapseed 7", out int exitCode, driver: typeof(NewWorldPlayer), job: "play");
 
 		Match forward = Regex.Match(output, @"NEWWORLD: moved forward ([\d.]+)");
 		Assert.True(forward.Success, output);
@@ -52,22 +35,10 @@ public class NewWorldTests
 	}
 }
 
-// loaded by the player program as its startup hook in the tests above: a player's clicks and keys in a new world
-internal class StartupHook
-{
-	public static void Initialize()
-	{
-		string play = Environment.GetEnvironmentVariable("NEW_WORLD_TEST");
-		if (play == null) return;
-		var go = new GameObject("NewWorldPlayer");
-		UnityEngine.Object.DontDestroyOnLoad(go);
-		go.AddComponent<NewWorldPlayer>().play = play;
-	}
-}
-
+// the tests' driver in the player process: a player's clicks and keys in a new world
 public class NewWorldPlayer : MonoBehaviour
 {
-	public string play;
+	string play = PlayerProcess.Job;
 	int menuFrames;
 	bool started;
 	int joined = -1;

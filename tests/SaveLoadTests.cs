@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using MessagePack;
@@ -14,19 +13,6 @@ public class SaveLoadTests
 	{
 		// As GlobalStateManager sets it up at the start.
 		GlobalStateManager.msgp_options_save_game ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, UnityResolver.Instance, UnityBlitWithPrimitiveArrayResolver.Instance, StandardResolver.Instance));
-	}
-
-	// each run is the player program itself, as in StartTests, here with one persistent data folder that outlives the run; a save that never ends fails the run at 300 s
-	static string RunPlayer(string persistentDataPath, int frames, string gameArguments)
-	{
-		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec timeout 300 dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = persistentDataPath;
-		using var process = Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		Assert.True(process.ExitCode == 0, output);
-		return output;
 	}
 
 	// the seed and the longest play time that the world's autosaves hold in their headers
@@ -50,12 +36,15 @@ public class SaveLoadTests
 		string worldFolder = Path.Combine(persistentDataPath, "save", "W");
 		const string arguments = "-batchmode -autosave_interval 3 -server_world_name W";
 
-		string first = RunPlayer(persistentDataPath, 1500, arguments);
+		// each run in the one persistent data folder, which outlives it; a save that never ends fails the run at 300 s
+		string first = PlayerProcess.Run(1500, arguments, out int exitCode, persistentDataPath, timeLimit: 300);
+		Assert.True(exitCode == 0, first);
 		Assert.Contains("Starting new dedicated World: W", first);
 		var saved = ReadAutosaves(worldFolder);
 
 		// a shorter second run: only a world loaded from the file has played longer than the first run by its end
-		string second = RunPlayer(persistentDataPath, 900, arguments);
+		string second = PlayerProcess.Run(900, arguments, out exitCode, persistentDataPath, timeLimit: 300);
+		Assert.True(exitCode == 0, second);
 		Assert.Matches("Loading existing dedicated server save file from World W: _autosave_\\d\\.", second);
 		Assert.Contains("Map Seed for next game startup: " + (ulong)saved.seed, second);
 		Assert.DoesNotContain("decompressZSTD FAILED", second);
@@ -68,7 +57,8 @@ public class SaveLoadTests
 	public void SinglePlayerWorldAutosavesAndLoadsBackFromItsFile()
 	{
 		string persistentDataPath = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
-		RunPlayer(persistentDataPath, 1500, "-quickstartdbg -mapseed 4242 -autosave_interval 3");
+		string first = PlayerProcess.Run(1500, "-quickstartdbg -mapseed 4242 -autosave_interval 3", out int exitCode, persistentDataPath, timeLimit: 300);
+		Assert.True(exitCode == 0, first);
 		// autosaves go to the cloud folder, and each one moves the one before it to the local folder
 		string cloudFolder = Directory.GetDirectories(Path.Combine(persistentDataPath, "cloud")).Single();
 		string world = Path.GetFileName(cloudFolder), localFolder = Path.Combine(persistentDataPath, "save", world);
@@ -77,7 +67,8 @@ public class SaveLoadTests
 
 		// the newest autosave, which the resume entry names, from the command line; without a seed of its own
 		string newest = Path.GetFileName(Directory.GetFiles(cloudFolder).Single());
-		string second = RunPlayer(persistentDataPath, 900, "-savefile " + world + "/" + newest + " -autosave_interval 3");
+		string second = PlayerProcess.Run(900, "-savefile " + world + "/" + newest + " -autosave_interval 3", out exitCode, persistentDataPath, timeLimit: 300);
+		Assert.True(exitCode == 0, second);
 		Assert.Contains("Loading savegame (CL: ", second);
 		Assert.Contains("Map Seed for next game startup: 4242", second);
 		var goneOn = ReadAutosaves(localFolder, cloudFolder);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -13,20 +12,9 @@ using Object = UnityEngine.Object;
 // the job's handlers once the menu (or the world) is up and prints what came of it.
 public class SettingsFrameTests
 {
-	static string RunJob(string job, string persistentData, int frames = 600, string gameArguments = "")
-	{
-		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(SettingsFrameTests).Assembly.Location;
-		start.Environment["SETTINGS_FRAME_TEST_JOB"] = job;
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = persistentData;
-		// the report folders that the game writes for the bug reporter
-		start.Environment["TMPDIR"] = Directory.CreateDirectory(Path.Combine(persistentData, "tmp")).FullName;
-		using var process = Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		return output;
-	}
+	// the report folders that the game writes for the bug reporter go to the persistent data folder's tmp
+	static string RunJob(string job, string persistentData, int frames = 600, string gameArguments = "") => PlayerProcess.Run(frames, gameArguments, out _, persistentData, typeof(JobDriver), job,
+		environment: ("TMPDIR", Directory.CreateDirectory(Path.Combine(persistentData, "tmp")).FullName));
 
 	static string NewPersistentData() => Path.Combine(Path.GetTempPath(), "settings-frame-test-" + Guid.NewGuid().ToString("N"));
 
@@ -125,24 +113,10 @@ public class SettingsFrameTests
 	}
 }
 
-// the player process loads this assembly as its startup hook (see NewWorldTests): as it loads, a driver that lives through every
-// scene is set in place when a test names a job
-internal static class JobDriverStart
-{
-	[System.Runtime.CompilerServices.ModuleInitializer]
-	internal static void Initialize()
-	{
-		string job = Environment.GetEnvironmentVariable("SETTINGS_FRAME_TEST_JOB");
-		if (job == null) return;
-		var driver = new GameObject("JobDriver");
-		Object.DontDestroyOnLoad(driver);
-		driver.AddComponent<JobDriver>().job = job;
-	}
-}
-
+// the tests' driver in the player process: plays the job that the test names
 public class JobDriver : MonoBehaviour
 {
-	public string job;
+	string job = PlayerProcess.Job;
 	int start = -1;
 	Dictionary<string, float> mixer;
 

@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using Xunit;
 
 // the start drives the engine stand-in's one player loop, which the other tests must not share at the same time
@@ -8,24 +5,11 @@ using Xunit;
 
 public class StartTests
 {
-	// the game reads its command line and its statics from the process, so each start runs as the player program itself, its log and errors in one stream
-	static string RunPlayer(int frames, string gameArguments, out int exitCode)
-	{
-		var start = new ProcessStartInfo("sh") { RedirectStandardOutput = true };
-		foreach (string arg in new[] { "-c", "exec dotnet \"$0\" " + frames + " -- " + gameArguments + " 2>&1", typeof(Player).Assembly.Location }) start.ArgumentList.Add(arg);
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-		using var process = Process.Start(start);
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		exitCode = process.ExitCode;
-		return output;
-	}
-
 	[Fact]
 	public void BootstrapperStartsTheGameThroughToTheMainMenu()
 	{
 		// the splash screen and the mods' wait for the publisher's service take some seconds at 60 frames a second
-		string output = RunPlayer(900, "", out int exitCode);
+		string output = PlayerProcess.Run(900, "", out int exitCode);
 
 		Assert.StartsWith("Time until GlobalStateManager.Awake()", output);
 		Assert.Contains("Parsing Command Line.", output);
@@ -43,7 +27,7 @@ public class StartTests
 	[Fact]
 	public void DedicatedServerLoadsANewWorldAndTicks()
 	{
-		string output = RunPlayer(1500, "-batchmode -savefile newworld", out int exitCode);
+		string output = PlayerProcess.Run(1500, "-batchmode -savefile newworld", out int exitCode);
 
 		int running = output.IndexOf("Loading (19/19): Done! Dedicated server is now running!");
 		Assert.True(running >= 0, output);

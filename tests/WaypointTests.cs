@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -90,29 +87,11 @@ public class WaypointTests
 		static string Label(Waypoint waypoint) => waypoint.uiMarker.uiText_description.tmp.text.Split(" (")[0];
 	}
 
-	// in the player program's process, as this assembly loads: the hand's player
-	[System.Runtime.CompilerServices.ModuleInitializer]
-	internal static void AddHand()
-	{
-		if (Environment.GetEnvironmentVariable("WAYPOINT_TEST") != null) UnityEngine.Object.DontDestroyOnLoad(new GameObject("Hand").AddComponent<Hand>().gameObject);
-	}
-
 	[Fact]
 	public void WaypointFramesSendTheirLockstepEventsAndTheTicksApplyThem()
 	{
-		// the player program in its own process, which loads this assembly as its startup hook before its Main
-		var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
-		start.ArgumentList.Add(typeof(Player).Assembly.Location);
-		start.ArgumentList.Add("1200");
-		start.ArgumentList.Add("--");
-		start.Environment["DOTNET_STARTUP_HOOKS"] = typeof(WaypointTests).Assembly.Location;
-		start.Environment["WAYPOINT_TEST"] = "1";
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "waypoint-test-" + Guid.NewGuid().ToString("N"));
-		using var process = Process.Start(start);
-		var seen = new List<string>();
-		for (string line; (line = process.StandardOutput.ReadLine()) != null;)
-			if (line.StartsWith("WAYPOINT: ")) seen.Add(line.Substring("WAYPOINT: ".Length));
-		process.WaitForExit();
+		string output = PlayerProcess.Run(1200, "", out _, driver: typeof(Hand));
+		var seen = output.Split('\n').Where(line => line.StartsWith("WAYPOINT: ")).Select(line => line.Substring("WAYPOINT: ".Length));
 
 		Assert.Equal(new[]
 		{
