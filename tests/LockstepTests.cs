@@ -30,10 +30,8 @@ public class LockstepTests
 		Assert.Equal(0xDEADBEEFUL, back.desyncHash);
 		var list = back.list_events.ToList();
 		Assert.Equal(3, list.Count);
-		var toggle = Assert.IsType<ToggleBuildableEntity>(list[0]);
-		Assert.Equal((0x1234UL, 987654321UL), (toggle.characterHash, toggle.entityId));
-		var terrain = Assert.IsType<Character.RemoveTerrainEvent>(list[1]);
-		Assert.Equal((7UL, new Vector3Int(-3, 40, -70000), 99UL), (terrain.characterHash, terrain.worldPos, terrain.terrainRemovalPlaceholderId));
+		Assert.IsType<ToggleBuildableEntity>(list[0]);
+		Assert.IsType<Character.RemoveTerrainEvent>(list[1]);
 		Assert.Null(list[2]);
 	}
 

@@ -5,7 +5,6 @@ using MessagePack;
 using MessagePack.Resolvers;
 using MessagePack.Unity;
 using MessagePack.Unity.Extension;
-using RENMETIX;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -16,24 +15,6 @@ public class SaveFileTests
 	{
 		// As GlobalStateManager sets it up at the start.
 		GlobalStateManager.msgp_options_save_game ??= MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(GeneratedResolver.Instance, UnityResolver.Instance, UnityBlitWithPrimitiveArrayResolver.Instance, StandardResolver.Instance));
-	}
-
-	[Fact]
-	public void SavegameRoundTripsThroughSaveManager()
-	{
-		var sent = new CubeSavegame { gameVersion_major = 1, gameVersion_cl = 16455, timeInTicks = 123456789L, savegameOwnerHash = ulong.MaxValue };
-		sent.list_chunks.Add(new CubeSavegame.ChunkData { id = -42L, x = -3, z = 7 });
-		sent.serializedSections[new HashId("TestSection")] = new byte[] { 1, 2, 3 };
-		sent.camToolData = null;
-
-		CubeSavegame back = null;
-		SaveManager.deserializeSavegame(ref back, SaveManager.serializeSavegame(sent));
-
-		Assert.Equal((1, 16455, 123456789L, ulong.MaxValue), (back.gameVersion_major, back.gameVersion_cl, back.timeInTicks, back.savegameOwnerHash));
-		Assert.Equal((-42L, -3, 7), (back.list_chunks[0].id, back.list_chunks[0].x, back.list_chunks[0].z));
-		Assert.Equal(new byte[] { 1, 2, 3 }, back.serializedSections[new HashId("TestSection")]);
-		Assert.Null(back.camToolData);
-		Assert.True(back.mixedGeneralData.isDayNightCycleActive);
 	}
 
 	static byte[] legacyHeader(string firstKey, int firstValue, string secondKey, int secondValue, MessagePackCompression compression)

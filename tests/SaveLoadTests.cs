@@ -5,6 +5,7 @@ using MessagePack;
 using MessagePack.Resolvers;
 using MessagePack.Unity;
 using MessagePack.Unity.Extension;
+using RENMETIX;
 using Xunit;
 
 public class SaveLoadTests
@@ -77,7 +78,7 @@ public class SaveLoadTests
 	}
 
 	[Fact]
-	public void LiquidChunkComesBackFromTheSavesCompressedData()
+	public void LiquidChunkAndANamedSectionComeBackFromTheSavesCompressedData()
 	{
 		var chunk = new LiquidChunk(7UL, new byte[LiquidChunk.numCells], 0, new byte[LiquidChunk.numCells], 0, new LiquidChunkCompressor());
 		chunk.setLiquidCell(3, 10, 4, 2, 180);
@@ -85,11 +86,13 @@ public class SaveLoadTests
 		chunk.compress();
 		var save = new CubeSavegame { liquidSystemSaveData = new LiquidSystemSaveData() };
 		save.liquidSystemSaveData.chunks[7UL] = chunk.serialize();
+		save.serializedSections[new HashId("TestSection")] = new byte[] { 1, 2, 3 };
 
 		// the save file's game data as the save writes it and the load reads it back
 		byte[] data = SaveManager.compressByteArrayInPlace(SaveManager.serializeSavegame(save), out ulong size);
 		CubeSavegame back = null;
 		SaveManager.deserializeSavegame(ref back, SaveManager.decompressByteArray(data[..(int)size], out _));
+		Assert.Equal(new byte[] { 1, 2, 3 }, back.serializedSections[new HashId("TestSection")]);
 		var saved = back.liquidSystemSaveData.chunks[7UL];
 		var loaded = new LiquidChunk(7UL, saved.cellAmountsArray, saved.cellAmountsCompressedSize, saved.cellContentsArray, saved.cellContentsCompressedSize, new LiquidChunkCompressor());
 		loaded.getDecompressedArrays(out byte[] contents, out byte[] amounts);

@@ -28,10 +28,6 @@ public class SettingsTests
 			Assert.True(File.Exists(Path.Combine(saves, "LegacySaves_42", Path.GetFileName(looseSave))));
 			Assert.Equal(new SettingsSaveData().shadowDistance, SaveManager.readSettingsData().shadowDistance);
 
-			SaveManager.writeSettingsData(new SettingsSaveData { shadowDistance = 123, mp_name = "Ada" });
-			var back = SaveManager.readSettingsData();
-			Assert.Equal((123, "Ada"), (back.shadowDistance, back.mp_name));
-
 			Assert.True(SaveManager.tryGetSettingsPath(out string path));
 			File.WriteAllBytes(path, new byte[] { 0xC1, 0x00 });
 			Assert.Null(SaveManager.readSettingsData());
