@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;
+using Xunit;
+
+// the tests in this process share the engine stand-in's one player loop and the game's statics: one test at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The player program in a process of its own, as the tests start it: the game reads its command line and its statics from the
 // process. A test's driver (a component that plays a player's part) is put in place there by this assembly as its startup hook.

@@ -1,8 +1,5 @@
 using Xunit;
 
-// the start drives the engine stand-in's one player loop, which the other tests must not share at the same time
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class StartTests
 {
 	[Fact]
