@@ -104,8 +104,10 @@ public static class Player
 		{
 			Type type = field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType;
 			if (field.GetValue(owner) as Object || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) continue;
-			// a part refers to the component that its own object or a parent holds, as a prefab's parts refer to its root's
-			if (!typeof(Transform).IsAssignableFrom(type) && owner.gameObject.GetComponentInParent(type, true) is Component held && held != owner) { field.SetValue(owner, held); continue; }
+			// a part refers to the component that its own object or a parent holds, as a prefab's parts refer to its root's; the one that a
+			// base class requires on the object (a frame's background image) is that class's field's, not a subclass's (a frame's picture)
+			if (!typeof(Transform).IsAssignableFrom(type) && owner.gameObject.GetComponentInParent(type, true) is Component held && held != owner
+				&& !(held.gameObject == owner.gameObject && Requires(owner.GetType(), type, true) && !Requires(field.DeclaringType, type, false))) { field.SetValue(owner, held); continue; }
 			Component blank = type == typeof(UIText) ? Text(owner.gameObject) : Child(owner.gameObject, type);
 			if (blank is UIInputField input) input.tmp_inputField = input.gameObject.AddComponent<TMPro.TMP_InputField>(); // an input field's text field is on its object, as the game selects it there
 			if (type.Assembly == typeof(GlobalStateManager).Assembly && type != typeof(UIText)) blank.gameObject.SetActive(false);
@@ -113,6 +115,8 @@ public static class Player
 			if (depth > 0) Blanks(blank, depth - 1);
 		}
 	}
+
+	static bool Requires(Type owner, Type part, bool inherited) => Array.Exists((RequireComponent[])owner.GetCustomAttributes(typeof(RequireComponent), inherited), required => required.m_Type0 == part);
 
 	static UIText Text(GameObject root)
 	{
