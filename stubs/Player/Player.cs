@@ -75,9 +75,8 @@ public static class Player
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>(); // the map's canvas scales and raycasts its frame
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager),
-					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(UIRaycastTooltipManager), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector) })
+					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(UIRaycastTooltipManager), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector), typeof(NotificationManager_ResearchComplete) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
-				Blanks(Child<NotificationManager_ResearchComplete>(root)); // shows a research or sky platform upgrade once done
 			}
 		},
 	};

@@ -107,7 +107,7 @@ namespace Steamworks
 				return EBeginAuthSessionResult.k_EBeginAuthSessionResultInvalidTicket;
 			EAuthSessionResponse response = !SteamUser.Issued(pAuthTicket, cbAuthTicket, steamID) ? EAuthSessionResponse.k_EAuthSessionResponseAuthTicketInvalid
 				: SteamApps.BIsSubscribedApp(SteamApps.s_runningApp) ? EAuthSessionResponse.k_EAuthSessionResponseOK : EAuthSessionResponse.k_EAuthSessionResponseNoLicenseOrExpired;
-			CallbackDispatcher.Post(new ValidateAuthTicketResponse_t { m_SteamID = steamID, m_eAuthSessionResponse = response, m_OwnerSteamID = steamID }, true);
+			CallbackDispatcher.Post(new ValidateAuthTicketResponse_t { m_SteamID = steamID, m_eAuthSessionResponse = response }, true);
 			return EBeginAuthSessionResult.k_EBeginAuthSessionResultOK;
 		}
 

@@ -253,7 +253,6 @@ namespace Steamworks
 	{
 		public CSteamID m_SteamID;
 		public EAuthSessionResponse m_eAuthSessionResponse;
-		public CSteamID m_OwnerSteamID;
 	}
 
 	public struct UserStatsReceived_t
