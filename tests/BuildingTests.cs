@@ -82,10 +82,10 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 	[Fact]
 	public void ASkyPlatformUpgradeStartsAndItsCompletionIsShown()
 	{
-		// the last job: selecting an upgrade divides by the native core's count of construction drones, which its stand-in leaves at 0
+		// the last job: choosing the upgrade shows its construction time (10 plates' work for the one drone), then it starts
 		int from = game.output.IndexOf("JOBS: sky sent ");
 		Assert.True(from >= 0, game.output);
-		Assert.Contains("JOBS: sky sent [SkyPlatformStartUpgradeEvent] completion shown True", game.output);
+		Assert.Contains("JOBS: sky sent [SkyPlatformStartUpgradeEvent] Expected time: 10m 0s, completion shown True", game.output);
 		Assert.DoesNotContain("NullReferenceException", game.output.Substring(from));
 	}
 
@@ -242,12 +242,12 @@ public class BuildingPlayer : MonoBehaviour
 				{
 					SkyPlatformFrame.showFrame();
 					SkyPlatformUpgradeTemplate upgrade = ItemTemplateManager.getSkyPlatformUpgradeTemplate(RENMETIX.AssetManager.generateStringHash<SkyPlatformUpgradeTemplate>("_base_sky_platform_dock"));
-					try { SkyPlatformFrame.onUpgradeClickCB(upgrade); }
-					catch (DivideByZeroException) { }
+					SkyPlatformFrame.onUpgradeClickCB(upgrade);
+					string time = Regex.Match(Frame<SkyPlatformFrame>().uiText_selectedUpgrade_description.tmp.text, "Expected time: [^<]*").Value;
 					Frame<SkyPlatformFrame>().onClick_startSelectedUpgrade();
 					SkyPlatformFrame.hideFrame();
 					SkyPlatformFrame.nativeOnSkyPlatformUpgradeCompleteCallback(upgrade.id, 1);
-					return "completion shown " + (FindObjectOfType<NotificationManager_ResearchComplete>() != null);
+					return time + ", completion shown " + (FindObjectOfType<NotificationManager_ResearchComplete>() != null);
 				});
 				break;
 		}

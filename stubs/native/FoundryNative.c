@@ -1197,7 +1197,16 @@ void signEntity_getSignText(uint64_t entityId, uint8_t* signText, int32_t signTe
 uint8_t skyPlatformManager_isUpgradeCompleted(uint64_t upgradeTemplateId, int32_t* out_amountCompleted) { return 0; }
 uint8_t skyPlatformManager_areUpgradeRequirementsMet(uint64_t upgradeTemplateId) { return 0; }
 uint8_t skyPlatformManager_startUpgrade(uint64_t upgradeTemplateId) { return 0; }
-void skyPlatformManager_getSkyPlatformInfoData(uint64_t* out_currentUpgrade, uint32_t* out_finishedUpgradeCounter, int32_t* out_availablePower, int32_t* out_amountConstructionDrones, int32_t* out_storageLevel, float* out_constructionProgress) { }
+/* a new world's platform: no upgrade under way, none finished, no power, cargo bay level 0, and one construction drone, as the frame divides the expected time by it */
+void skyPlatformManager_getSkyPlatformInfoData(uint64_t* out_currentUpgrade, uint32_t* out_finishedUpgradeCounter, int32_t* out_availablePower, int32_t* out_amountConstructionDrones, int32_t* out_storageLevel, float* out_constructionProgress)
+{
+	*out_currentUpgrade = 0;
+	*out_finishedUpgradeCounter = 0;
+	*out_availablePower = 0;
+	*out_amountConstructionDrones = 1;
+	*out_storageLevel = 0;
+	*out_constructionProgress = 0;
+}
 uint32_t skyPlatformManager_getDeliveredItemsForUpgrade(uint64_t upgradeId, uint64_t itemTemplateId) { return 0; }
 int64_t skyPlatformManager_getStoredItemCount(uint64_t itemTemplateId) { return 0; }
 void statManager_getPerDayData(uint64_t uniqueId, int64_t* out_total, int64_t* out_array, uint32_t arraySize) { }
