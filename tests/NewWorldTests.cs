@@ -11,8 +11,9 @@ public class NewWorldTests
 		string output = PlayerProcess.Run(1500, "", out int exitCode, driver: typeof(NewWorldPlayer), job: "new game");
 
 		Assert.Contains("NEWWORLD: frame shown True", output);
-		// the frame replaces the empty world name, and the world ticks on with the player's render character in it
-		MatchCollection ticks = Regex.Matches(output, @"NEWWORLD: world (Factory\d+) seed 1234 tick (\d+) character True render character True");
+		// the frame replaces the empty world name, and the world ticks on with the player's render character in it; skip tutorial, ticked
+		// in the frame, has done the tasks and opened research
+		MatchCollection ticks = Regex.Matches(output, @"NEWWORLD: world (Factory\d+) seed 1234 tick (\d+) character True render character True tasks done True research frame True");
 		Assert.True(ticks.Count >= 2, output);
 		Assert.True(ulong.Parse(ticks[ticks.Count - 1].Groups[2].Value) > ulong.Parse(ticks[0].Groups[2].Value) + 60);
 		Assert.Contains("Map Seed for next game startup: 1234", output);
@@ -51,7 +52,8 @@ public class NewWorldPlayer : MonoBehaviour
 		else NewGame();
 	}
 
-	// in the main menu's new-game frame, the world's name left empty and a seed given, the game starts; the world's state every 200 frames
+	// in the main menu's new-game frame, the world's name left empty, a seed given and skip tutorial ticked, the game starts; the world's
+	// state every 200 frames, the research frame opened
 	void NewGame()
 	{
 		var menu = FindObjectOfType<MainMenuManager>();
@@ -62,12 +64,19 @@ public class NewWorldPlayer : MonoBehaviour
 			Console.WriteLine("NEWWORLD: frame shown " + (frame != null));
 			frame.gameStartSettings.uiInput_worldName.tmp_inputField.text = "";
 			frame.gameStartSettings.uiInput_mapSeed.tmp_inputField.text = "1234";
+			SessionSettingsEntry skip = Array.Find(frame.gameStartSettings.sessionSettingsContainer.GetComponentsInChildren<SessionSettingsEntry>(), entry => entry.relatedTemplate.identifier == "_base_skip_intro_tasks");
+			skip.uiCheckmark.toggle.isOn = true;
+			skip.onValueChange_checkmark();
 			frame.onClick_startGame();
 			started = true;
 		}
-		if (started && menu == null && Time.frameCount % 200 == 0 && FindObjectOfType<GameRoot>() != null)
+		if (started && menu == null && Time.frameCount % 200 == 0 && GameRoot.getClientCharacter() != null)
+		{
+			ResearchFrameManager.showFrame();
 			Console.WriteLine("NEWWORLD: world " + GameRoot.getWorldName() + " seed " + GameRoot.getMapSeed() + " tick " + GameRoot.LastProcessedLockstepTickId
-				+ " character " + (GameRoot.getClientCharacter() != null) + " render character " + (GameRoot.getClientRenderCharacter() != null));
+				+ " character True render character " + (GameRoot.getClientRenderCharacter() != null) + " tasks done " + (TaskSystem.getCurrentTasks() == null)
+				+ " research frame " + ResearchFrameManager.isActive());
+		}
 	}
 
 	// once the character has joined: forward for a second, the tablet key four times, a colour chosen and applied in the skin selection frame
