@@ -75,8 +75,10 @@ public static class Player
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>(); // the map's canvas scales and raycasts its frame
 				game.uiCanvas_map.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
 				foreach (Type type in new[] { typeof(ChatFrame), typeof(NarrativeManager), typeof(InfoMessageSystem), typeof(RightClickContextMenu), typeof(NotificationManager), typeof(ErrorMessageSystem), typeof(BlockScratchRenderManager),
-					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(UIRaycastTooltipManager), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector), typeof(NotificationManager_ResearchComplete) })
+					typeof(TooltipFrame), typeof(PerFrameTooltip), typeof(UIRaycastTooltipManager), typeof(DragManager), typeof(HotkeyBar), typeof(CritterManager), typeof(ScreenPanelSelector), typeof(NotificationManager_ResearchComplete), typeof(ProgressBar) })
 					Blanks(Child(root, type)); // the world's frames and scene objects that the game finds as singletons
+				Blanks(Child<CanvasGroup>(root).gameObject.AddComponent<AutosavePrompt>()); // the autosave countdown, which fades its object's canvas group
+				foreach (Component hud in new Component[] { game.uiJetpackHUD, game.screenPanelRaycaster }) hud.gameObject.SetActive(true); // they run by themselves
 			}
 		},
 	};
