@@ -35,16 +35,18 @@ public class SaveLoadTests
 	{
 		string persistentDataPath = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
 		string worldFolder = Path.Combine(persistentDataPath, "save", "W");
-		const string arguments = "-batchmode -autosave_interval 3 -server_world_name W";
+		// an interval longer than the autosave prompt's 3 s countdown, so that each countdown ends in a save: with the world loaded
+		// some 5 to 8 s in, each run has room for two autosaves or more
+		const string arguments = "-batchmode -autosave_interval 4 -server_world_name W";
 
 		// each run in the one persistent data folder, which outlives it; a save that never ends fails the run at 300 s
-		string first = PlayerProcess.Run(1500, arguments, out int exitCode, persistentDataPath, timeLimit: 300);
+		string first = PlayerProcess.Run(2400, arguments, out int exitCode, persistentDataPath, timeLimit: 300);
 		Assert.True(exitCode == 0, first);
 		Assert.Contains("Starting new dedicated World: W", first);
 		var saved = ReadAutosaves(worldFolder);
 
 		// a shorter second run: only a world loaded from the file has played longer than the first run by its end
-		string second = PlayerProcess.Run(900, arguments, out exitCode, persistentDataPath, timeLimit: 300);
+		string second = PlayerProcess.Run(1800, arguments, out exitCode, persistentDataPath, timeLimit: 300);
 		Assert.True(exitCode == 0, second);
 		Assert.Matches("Loading existing dedicated server save file from World W: _autosave_\\d\\.", second);
 		Assert.Contains("Map Seed for next game startup: " + (ulong)saved.seed, second);
@@ -58,7 +60,7 @@ public class SaveLoadTests
 	public void SinglePlayerWorldAutosavesAndLoadsBackFromItsFile()
 	{
 		string persistentDataPath = Path.Combine(Path.GetTempPath(), "save-test-" + Guid.NewGuid().ToString("N"));
-		string first = PlayerProcess.Run(1500, "-quickstartdbg -mapseed 4242 -autosave_interval 3", out int exitCode, persistentDataPath, timeLimit: 300);
+		string first = PlayerProcess.Run(2400, "-quickstartdbg -mapseed 4242 -autosave_interval 4", out int exitCode, persistentDataPath, timeLimit: 300);
 		Assert.True(exitCode == 0, first);
 		// autosaves go to the cloud folder, and each one moves the one before it to the local folder
 		string cloudFolder = Directory.GetDirectories(Path.Combine(persistentDataPath, "cloud")).Single();
@@ -68,7 +70,7 @@ public class SaveLoadTests
 
 		// the newest autosave, which the resume entry names, from the command line; without a seed of its own
 		string newest = Path.GetFileName(Directory.GetFiles(cloudFolder).Single());
-		string second = PlayerProcess.Run(900, "-savefile " + world + "/" + newest + " -autosave_interval 3", out exitCode, persistentDataPath, timeLimit: 300);
+		string second = PlayerProcess.Run(1800, "-savefile " + world + "/" + newest + " -autosave_interval 4", out exitCode, persistentDataPath, timeLimit: 300);
 		Assert.True(exitCode == 0, second);
 		Assert.Contains("Loading savegame (CL: ", second);
 		Assert.Contains("Map Seed for next game startup: 4242", second);
