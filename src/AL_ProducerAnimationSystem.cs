@@ -163,6 +163,7 @@ public sealed class AL_ProducerAnimationSystem : RENMETIX.SystemManager.System {
                             var go = new GameObject("AL_Producer_Part");
                             producer.producedPartMeshRenderer = go.AddComponent<MeshRenderer>();
                             producer.producedPartMeshFilter = go.AddComponent<MeshFilter>();
+                            producer.producedPartMeshRenderer.enabled = producer.isProducedPartVisible;
 
                             producer.producedPartMeshRenderer.sharedMaterial = material;
                             producer.producedPartMeshFilter.sharedMesh = mesh;
@@ -187,6 +188,7 @@ public sealed class AL_ProducerAnimationSystem : RENMETIX.SystemManager.System {
                         // Starts the action's animation on layer 0 at the current progress, so a
                         // change in the middle of a cycle does not restart visibly.
                         producer.armAnimator.Play(assemblyLineProducerActionTemplate.animId, 0, progress);
+                        producer.armAnimator.Update(0f);
                         // -1 makes the next animation pass see a change, so motionTime, effects
                         // and part visibility are applied at once.
                         producer.animationProgress = -1;

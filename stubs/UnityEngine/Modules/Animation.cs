@@ -112,6 +112,9 @@ namespace UnityEngine
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
 
+		// Play sets the state at once here, so there is nothing left to evaluate.
+		public void Update(float deltaTime) { }
+
 		public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
 		{
 			Play(stateHashName, layer, 0f);
