@@ -245,6 +245,8 @@ public class AssemblyLineObjectTemplate : FoundryTemplate
                 if (assa.relatedProducerActionTemplate == null)
                 {
                     Debug.LogError("AssemblyLineObjectTemplate.onLoadPostProcess: invalid producer action: " + assa.identifier_machineAction);
+                    sActions.AddRange(assa.subActions);
+                    continue;
                 }
                 // Each producer action may belong to only one sub-action. A second use is logged,
                 // and parentAlot is then overwritten with this template.

@@ -46,7 +46,7 @@ public partial class GameRoot : MonoBehaviour
     /// </summary>
     private void _alItemStateInfoHelper_proccessSubAction(AssemblyLineObjectTemplate alot, ref string str, ref ulong[] finishedActionArray, AssemblyLineObjectTemplate.AssemblyStage.AssemblyStageAction subAction)
     {
-        if (finishedActionArray._Contains(subAction.relatedProducerActionTemplate.id))
+        if (subAction.relatedProducerActionTemplate != null && finishedActionArray._Contains(subAction.relatedProducerActionTemplate.id))
         {
             // the parent action has been finished, so we continue iterating into the sub actions
             if (subAction.subActions != null && subAction.subActions.Length > 0)

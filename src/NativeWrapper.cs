@@ -3113,7 +3113,7 @@ public static class NativeWrapper
                     templateManager_addAssemblyLineObjectAssemblyStageAction(alot.id
                                         , GameRoot.generateStringHash64(stage.identifier)
                                         , GameRoot.generateStringHash64(stageSubAction.identifier)
-                                        , stageSubAction.relatedProducerActionTemplate.id);
+                                        , stageSubAction.relatedProducerActionTemplate == null ? 0ul : stageSubAction.relatedProducerActionTemplate.id);
 
                     // Nested sub-actions are pushed after their parent, so a parent always exists
                     // when a child refers to it.
@@ -3137,7 +3137,7 @@ public static class NativeWrapper
             templateManager_addAssemblyLineObjectAssemblyStageAction_nested(alotId
                                 , stageId
                                 , GameRoot.generateStringHash64(subAction.identifier)
-                                , subAction.relatedProducerActionTemplate.id);
+                                , subAction.relatedProducerActionTemplate == null ? 0ul : subAction.relatedProducerActionTemplate.id);
             // The child's own identifier hash becomes the parent id for the next depth.
             _pushNestedSubActions(alotId, GameRoot.generateStringHash64(subAction.identifier), subAction);
         }
