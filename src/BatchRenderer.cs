@@ -17,8 +17,8 @@ public class BatchRenderer : MonoBehaviour
     private void Awake()
     {
         brg = new BatchRendererGroup(this.CullingCallback);
-        // Creates 100000 instances inside bounds of 100 units, without shadows.
-        batchIdx = brg.AddBatch(_mesh, 0, _material, 0, ShadowCastingMode.Off, false, false, new Bounds( Vector3.zero, new Vector3(100f, 100f, 100f) ),100000, null, gameObject, 1ul << 63, uint.MaxValue );
+        // Creates 100000 instances inside bounds that cover their layout along X, without shadows.
+        batchIdx = brg.AddBatch(_mesh, 0, _material, 0, ShadowCastingMode.Off, false, false, new Bounds( new Vector3(50000f, 1f, 0f), new Vector3(100100f, 100f, 100f) ),100000, null, gameObject, 1ul << 63, uint.MaxValue );
         NativeArray<Matrix4x4> matricies = brg.GetBatchMatrices(batchIdx);
         
         for (int i = 0; i < 100000; ++i)
