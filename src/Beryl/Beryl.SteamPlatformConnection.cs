@@ -148,8 +148,10 @@ namespace Beryl
             // The endpoint is checked only after the cast, so a different PlatformEndPoint type
             // throws at the cast before reaching the error log.
             if (ep != null) {
-		        if (ClientSocket != HSteamNetConnection.Invalid)
+		        if (ClientSocket != HSteamNetConnection.Invalid) {
 			        Close ();
+			        InitializeClient ();
+		        }
 
                 // Direct endpoints connect to an IP address. All others go through the relay to a
                 // Steam networking identity on virtual port 0, which must match the port passed to
@@ -333,9 +335,9 @@ namespace Beryl
             int bytes_copied = -1;
             
             SteamNetworkingMessage_t body = Marshal.PtrToStructure<SteamNetworkingMessage_t> (message);
-            // The test compares offset plus message length against size, so a message that would
-            // exactly fill the remaining space is also refused.
-            if (offset + body.m_cbSize < size) {
+            // The test compares the message length against the remaining space size, so a message
+            // that would exactly fill the remaining space is accepted.
+            if (body.m_cbSize <= size) {
                 Marshal.Copy (body.m_pData, buffer, offset, body.m_cbSize);
                 bytes_copied = body.m_cbSize;
                 // This is REALLY IMPORTANT you must release this struct OR SUFFER
@@ -382,7 +384,7 @@ namespace Beryl
                         Debug.LogError ("Invalid null message detected!");
                     }
     
-                    int bytes_received = ReceiveFromCacheBuffer(buffer, offset + currentOffset, size, message);
+                    int bytes_received = ReceiveFromCacheBuffer(buffer, offset + currentOffset, size - currentOffset, message);
                     if (bytes_received >= 0) {
                         currentOffset += bytes_received;
                         // A message leaves the queue only after its bytes are copied and it has
@@ -434,7 +436,6 @@ namespace Beryl
             fixed (byte* bytePtr = buffer) {
                 ptr = new IntPtr(bytePtr);
                 ptr = System.IntPtr.Add (ptr, offset);
-            }
 
             long index;
             EResult send_result;
@@ -450,6 +451,7 @@ namespace Beryl
 
             if (send_result != EResult.k_EResultOK) {
                 throw new System.Exception ("Failed to send packet with error: " + send_result);
+            }
             }
 
             return available;
