@@ -93,6 +93,7 @@ namespace Beryl
         private void onClientRemoved(uint clientId)
         {
             clientsCurrentlyJoining.Remove(clientId);
+            dict_savegameCreations.Remove(clientId);
         }
         #endregion
 
@@ -153,7 +154,7 @@ namespace Beryl
             st.data = data;
             st.dataSize = dataSize;
 
-            dict_currentSaveTransfers.Add(st.clientId, st);
+            dict_currentSaveTransfers[st.clientId] = st;
 
             PacketBuffer pb_saveTransferInfo = startWritePacket(3);
             pb_saveTransferInfo.writeU32((uint)dataSize);
@@ -477,7 +478,7 @@ namespace Beryl
             sgc.loginPos[1] = loginPos[1];
             sgc.loginPos[2] = loginPos[2];
             sgc.pdxId = pdxId;
-            dict_savegameCreations.Add(sgc.clientId, sgc);
+            dict_savegameCreations[sgc.clientId] = sgc;
 
             PacketBuffer pb_accepted = startWritePacket(1);
             pb_accepted.writeByte(4);
