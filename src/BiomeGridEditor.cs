@@ -239,8 +239,13 @@ public sealed class BiomeGridEditor : MonoBehaviour
             biomeTemplates[BiomeTemplate.generateStringHash(biomeTemplate.identifier)] = biomeTemplate;
         }
 
-        // ReadInt32 throws on a newly created empty file, because OpenOrCreate makes the file but
-        // writes nothing to it.
+        // A missing or empty file starts an empty grid of the tuning size, since ReadInt32 would
+        // throw on a file with nothing in it.
+        if (!File.Exists(GRID_PATH) || new FileInfo(GRID_PATH).Length == 0)
+        {
+            grid = new BiomeTemplate[tuning.gridSize * tuning.gridSize];
+            return;
+        }
         using (var binaryReader = new BinaryReader(File.Open(GRID_PATH, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read)))
         {
             var gridSize = binaryReader.ReadInt32();
