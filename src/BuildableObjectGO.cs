@@ -1295,14 +1295,14 @@ public abstract class BuildableObjectGO : MonoBehaviour, IHasUlongId, IHasAABB3D
 	}
 	
 	/// <summary>
-	/// The indicator positions are written in world space from the half-footprint offset plus the
-	/// allowed loader offset. With a footprint 4 wide, x is -1.5 plus the offset's x.
+	/// The indicator positions are written relative to this object from the half-footprint offset
+	/// plus the allowed loader offset. With a footprint 4 wide, x is -1.5 plus the offset's x.
 	/// </summary>
 	protected void createLoaderSlotIndicatorsForSuperBuildings() {
 		if (!template.isSuperBuilding) return;
 		foreach (Vector3Int iter in template.superBuilding_allowedLoaderPositions) {
 			GameObject go = Instantiate(ResourceDB.loaderIndicator, transform, true);
-			go.transform.position = 
+			go.transform.localPosition = 
 				new Vector3(-template.size.x / 2.0f + 0.5f, 0.01f, -template.size.z / 2.0f + 0.5f) + iter;
 			go.transform.localRotation = Quaternion.Euler(90, template.superBuilding_loaderIndicator_rotY, 0);
 		}
