@@ -28,9 +28,8 @@ public sealed class BuildableObjectsByTypeSystem : RENMETIX.SystemManager.System
 
             if (!bot.prefabOnDisk.TryGetComponent(out BuildableObjectGO botgo))
             {
-                // Returns from the whole method, so later templates are not grouped. The map is
-                // already non-null, so it is not rebuilt on later draws.
-                return;
+                // Skips this template only; later templates are still grouped.
+                continue;
             }
 
             System.Type botType = botgo.GetType();
