@@ -878,6 +878,8 @@ public class Character
             
             character.position = new Vector3(x, y, z);
 
+            if (character.renderCharacter == null) return;
+
             character.renderCharacter.transform.position = new Vector3(x, y, z);
             if (character == GameRoot.getClientCharacter())
             {
