@@ -377,7 +377,7 @@ public class CharacterTabletUsabilityManager
                         }
                     }
                 }
-                else
+                else if (generateText)
                 {
                     this.analyzerTarget.analyzerText += POT_texts.getString(GameRoot.generateStringHash64(CharacterTabletUsabilityManager.analyzer_noTargetText));
                 }
@@ -757,11 +757,11 @@ public class CharacterTabletUsabilityManager
                             int value = DSF_DataMemory.dataMemoryEntity_getStoredValue(boGO.relatedEntityId);
                             // A stored value of 0 is shown as "None" because zero signals are
                             // treated as absent throughout.
-                            if (value == 0)
+                            if (generateText && value == 0)
                             {
                                 this.analyzerTarget.analyzerText += PoMgr._po("CT_DCS_MEM_NONE", ", Stored value: 0 (None)");
                             }
-                            else
+                            else if (generateText)
                             {
                                 this.analyzerTarget.analyzerText += PoMgr._po("CT_DCS_MEM_VAL", ", Stored value: {0}", value);
                             }
