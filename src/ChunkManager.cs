@@ -780,7 +780,7 @@ public class ChunkManager{
 						int jobSubPriority = 0;
 						ChunkManager.getChunkCoordsFromChunkIdx(e.cidx,out int cx,out int cz);
 						v3i chunkLocation = new v3i(cx*32,0,cz*32);
-						v3i distanceToCenter = singleton.chunksSW_centerWorldCoords - chunkLocation;
+						v3i distanceToCenter = new v3i(singleton.chunksSW_centerWorldCoords.x*32,0,singleton.chunksSW_centerWorldCoords.z*32) - chunkLocation;
 						// Priority falls off linearly with distance from the window center, out to
 						// 1024 units. For example, a chunk 512 units away gets (1-0.5)*1000 = 500,
 						// and one 1024 units or more away gets 0. Full mesh jobs get 200 on top of
@@ -949,9 +949,9 @@ public class ChunkManager{
 			chunkToSlidingWindowIdx.Clear();
 			
 
-			// A plain % is used here, so the result is negative when the center world coordinate
-			// plus padding is negative.
-			chunksSW_localCenter = new v3i((chunksSW_centerWorldCoords.x+singleton.chunksSW_perSidePadding)%singleton.chunksSW_sideLength,0,(chunksSW_centerWorldCoords.z+singleton.chunksSW_perSidePadding)%singleton.chunksSW_sideLength);
+			// The result is wrapped into the range 0 to side-1, even when the center world
+			// coordinate plus padding is negative.
+			chunksSW_localCenter = new v3i(((chunksSW_centerWorldCoords.x+singleton.chunksSW_perSidePadding)%singleton.chunksSW_sideLength+singleton.chunksSW_sideLength)%singleton.chunksSW_sideLength,0,((chunksSW_centerWorldCoords.z+singleton.chunksSW_perSidePadding)%singleton.chunksSW_sideLength+singleton.chunksSW_sideLength)%singleton.chunksSW_sideLength);
 
 			for(int localZ=0;localZ<chunksSW_sideLength;localZ++){
 				for(int localX=0;localX<chunksSW_sideLength;localX++){
