@@ -35,9 +35,8 @@ namespace ComputeRendering
 
 						var bounds = meshRenderer.bounds;
 						var lodGroupSize = lodGroup.size;
-						// The reference point is transformed by this component's transform, not
-						// the LODGroup's.
-						var referencePoint = transform.localToWorldMatrix.MultiplyPoint(lodGroup.localReferencePoint);
+						// The reference point is transformed by the LODGroup's own transform.
+						var referencePoint = lodGroup.transform.localToWorldMatrix.MultiplyPoint(lodGroup.localReferencePoint);
 						var distance = Vector3.Distance(camPos, referencePoint);
 
 						bool draw = false;
