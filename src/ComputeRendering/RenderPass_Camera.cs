@@ -63,7 +63,7 @@ namespace ComputeRendering
         public override void getCascadeDistances(Camera camera, out float startDistance, out float endDistance, out int cascadeIdx)
         {
             startDistance = camera.nearClipPlane;
-            endDistance = QualitySettings.shadowDistance;
+            endDistance = camera.farClipPlane;
             cascadeIdx = -1;
         }
 
