@@ -14,6 +14,7 @@ namespace ComputeRendering
         ComputeRenderingTestTuning tuning;
 
         List<Prototype> prototypes = new List<Prototype>();
+        List<GameObject> spawnedObjects = new List<GameObject>();
         /// <summary>
         /// Seeded from tuning.seed on every Refresh, so one seed always yields the same layout.
         /// </summary>
@@ -57,6 +58,15 @@ namespace ComputeRendering
             // Clear
             {
                 prototypes.Clear();
+
+                foreach (var spawnedObject in spawnedObjects)
+                {
+                    if (spawnedObject != null)
+                    {
+                        UnityEngine.Object.Destroy(spawnedObject);
+                    }
+                }
+                spawnedObjects.Clear();
 
                 // Clearing the render system also drops its registered lights, so the scene light
                 // is registered again straight after.
@@ -133,6 +143,7 @@ namespace ComputeRendering
                             // object and the prototype at the same cell can come from different
                             // prefabs.
                             var instanceObject = UnityEngine.Object.Instantiate(tuning.prefabs[prefabIdx]);
+                            spawnedObjects.Add(instanceObject.gameObject);
                             var originalScale = tuning.prefabs[prefabIdx].transform.localScale;
 
                             instanceObject.transform.position = new Vector3(instanceX, 0.0f, instanceZ) + tuning.gameObjectOffset;
