@@ -20,6 +20,7 @@ public class ComputeRendering_LODSystem : RENMETIX.SystemManager.System
         public NativeArray<LodChange> lodChanges;
         public int numLodPositions;
         public int numLodChanges;
+        public NativeArray<int> lodChangeCount;
 
         public float3 cameraPos;
 
@@ -49,9 +50,10 @@ public class ComputeRendering_LODSystem : RENMETIX.SystemManager.System
                 }
 
                 lodChanges[numLodChanges] = new LodChange { lodIdx = instanceIdx, isLodIncreasing = isLodIncreasing };
-                // numLodChanges is read back from the job copy after completion to get the count.
+                // numLodChanges is stored in lodChangeCount below so the count can be read after completion.
                 numLodChanges++;
             }
+            lodChangeCount[0] = numLodChanges;
         }
     }
 
@@ -72,6 +74,7 @@ public class ComputeRendering_LODSystem : RENMETIX.SystemManager.System
         job.instances = instances.GetNativeArray();
         job.lodChanges = lodChanges;
         job.numLodChanges = 0;
+        job.lodChangeCount = new NativeArray<int>(1, Allocator.TempJob);
         job.numLodPositions = instances.Count;
         // The camera position is always the origin here.
         job.cameraPos = float3.zero;
@@ -87,6 +90,8 @@ public class ComputeRendering_LODSystem : RENMETIX.SystemManager.System
         {
             // The job must finish before its count is read and culling is reported done.
             jobHandle.Complete();
+            job.numLodChanges = job.lodChangeCount[0];
+            job.lodChangeCount.Dispose();
             isJobScheduled = false;
         }
         stopWatch.Stop();
