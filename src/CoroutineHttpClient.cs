@@ -52,7 +52,8 @@ class CoroutineHttpRequest : IHttpRequest
 			// The body is sent as UTF-8 with whatever content type was set before the request is
 			// built.
 			UnityWebRequest r = new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)));
-			r.SetRequestHeader("Content-Type", contentType);
+			if (contentType != null)
+				r.SetRequestHeader("Content-Type", contentType);
 			return r;
 		}
 		else
