@@ -282,6 +282,7 @@ public class CritterController : MonoBehaviour
     public void FixedUpdate()
     {
         float time = Time.time - this.stateStartTime;
+        eState previousState = currentState;
         Vector3 velocity = this.rigidBody.velocity;
         // The vertical velocity is put back at the end so the states never cancel gravity.
         float gravity = velocity.y;
@@ -356,6 +357,12 @@ public class CritterController : MonoBehaviour
 
                 }
                 break;
+        }
+
+        // A jump entered during this step has already set its own velocity.
+        if (currentState == eState.JUMP && previousState != eState.JUMP)
+        {
+            return;
         }
 
         velocity.y = gravity;
