@@ -123,7 +123,7 @@ namespace CubeFactory.DayNightCycle
                 singleton.light_moon.intensity = singleton.moonLight_intensity.Evaluate(time);
                 if (skyboxManager != null)
                 {
-                    skyboxManager.getMoonLightOverride(ref singleton.light_sun);
+                    skyboxManager.getMoonLightOverride(ref singleton.light_moon);
                 }
                 float num2 = singleton.globalReflectionStrength.Evaluate(time);
                 Shader.SetGlobalFloat("_GlobalReflectionStrength", num2);
