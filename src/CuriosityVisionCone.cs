@@ -68,7 +68,7 @@ public class CuriosityVisionCone : MonoBehaviour
         // viewDistance 10 give sin(30°)*10 = 5.
         float scanSphereRadius = Mathf.Abs(Mathf.Sin(viewAngle*Mathf.Deg2Rad)*viewDistance);
 
-        int numResults = Physics.SphereCastNonAlloc(sourcePos, scanSphereRadius, sourceForward, tempResults);
+        int numResults = Physics.SphereCastNonAlloc(sourcePos, scanSphereRadius, sourceForward, tempResults, viewDistance);
         locators.Clear();
         for(int j = 0; j < numResults; j++){
             if(tempResults[j].collider.TryGetComponent<CuriosityLocator>(out CuriosityLocator locator)){
