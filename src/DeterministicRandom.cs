@@ -35,7 +35,7 @@ public class DeterministicRandom
 			}
 
 			// Both ends are inclusive. Example: range(1, 6) gives 1 + (n % 6), so 1..6.
-			return start + (Math.Abs((int)this.next()) % (end - start + 1));
+			return start + Math.Abs((int)this.next() % (end - start + 1));
 		}
 	}
 
