@@ -272,6 +272,7 @@ public class DroneTransportLoadConditionFrame : UIFrame
         {
             uiInputField_timer.tmp_inputField.SetTextWithoutNotify(original_loadCondition_seconds.ToString());
             uiText_errorMsg_timer.gameObject.SetActive(false);
+            setSaveButtonState();
             uiInputField_timer.tmp_inputField.interactable = false;
 
             setComparisonInteractableState(false);
