@@ -142,8 +142,14 @@ public class ElevatorCabinGO : BuildableObjectGO, IHasScreenPanelManager
 
 	public override void cleanUp()
 	{
-		UnityEngine.Object.Destroy(this.closeOffGO_top.gameObject);
-		UnityEngine.Object.Destroy(this.closeOffGO_bottom.gameObject);
+		if (this.closeOffGO_top != null)
+		{
+			UnityEngine.Object.Destroy(this.closeOffGO_top.gameObject);
+		}
+		if (this.closeOffGO_bottom != null)
+		{
+			UnityEngine.Object.Destroy(this.closeOffGO_bottom.gameObject);
+		}
 		base.cleanUp();
 	}
 
