@@ -31,13 +31,12 @@ public class ElevatorCabinGO : BuildableObjectGO, IHasScreenPanelManager
 		{
 			return;
 		}
-		// If polling fails, init stops here and the close-off objects are never created, so
-		// cleanUp would find them null.
-		if (ElevatorCabinGO.elevatorSegmentEntity_queryPollingData(relatedEntityId, ref this.queryData) == 0)
+		// If polling fails, the door state is left for Update to apply; the rest is set up below
+		// either way.
+		if (ElevatorCabinGO.elevatorSegmentEntity_queryPollingData(relatedEntityId, ref this.queryData) != 0)
 		{
-			return;
+			this.setDoorOpenState(this.queryData.doorOpenPercentage);
 		}
-		this.setDoorOpenState(this.queryData.doorOpenPercentage);
 		MaterialPropertyBlock materialPropertyBlock = new MaterialPropertyBlock();
 		// Renderers on the x axis get _Axis 2, the z orientations get 0.
 		if (this.buildOrientation == BuildingManager.BuildOrientation.xPos || this.buildOrientation == BuildingManager.BuildOrientation.xNeg)

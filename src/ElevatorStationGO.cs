@@ -61,14 +61,12 @@ public class ElevatorStationGO : BuildableObjectGO, IHasInteractableObjectManage
         if (renderMode == 10)
         {
             // See if native data is ready.
-            if (elevatorStationEntity_queryPollingData(relatedEntityId, ref queryData) == IOBool.iofalse)
+            if (elevatorStationEntity_queryPollingData(relatedEntityId, ref queryData) != IOBool.iofalse)
             {
-                // If native data is not ready, the material bounds, collider layout and audio
-                // faders are never set up; Update later moves doors but plays no door sounds.
-                return;
+                // If native data is not ready, the door state is left for Update to apply; the
+                // material bounds, collider layout and audio faders are still set up below.
+                setDoorOpenState(queryData.doorOpenPercentage);
             }
-
-            setDoorOpenState(queryData.doorOpenPercentage);
 
             // Set the world bounds for the material of the doors.
             MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
