@@ -176,7 +176,7 @@ public class EnvironmentEffectSpawner
                     continue;
                 }
 
-                if(!isEffectOnCorrectSurfaceType(entry.allowedSurfaceBlockType, terrain, x, heightMap[colIdx]+1, z))
+                if(!isEffectOnCorrectSurfaceType(entry.allowedSurfaceBlockType, terrain, x, heightMap[colIdx], z))
                 {
                     continue;
                 }
@@ -210,9 +210,9 @@ public class EnvironmentEffectSpawner
 
     private bool isEffectOutOfChunkBounds(int localPos, int effectSize)
     {
-        // The half-width is (size-1)/2 on both sides, so an even size extends one block further to
-        // the right than this checks.
-        return localPos - ((effectSize - 1) / 2) < 0 || localPos + ((effectSize - 1) / 2) >= 32;
+        // The half-width is (size-1)/2 on the left and size/2 on the right, so an even size extends
+        // one block further to the right.
+        return localPos - ((effectSize - 1) / 2) < 0 || localPos + (effectSize / 2) >= 32;
     }
 
     private bool isEffectOutsideOfChunkBounds(EnvironmentEffect effect, int localX, int localZ)
