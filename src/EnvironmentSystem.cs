@@ -122,11 +122,10 @@ public class EnvironmentSystem : RENMETIX.SystemManager.System
 		{
 			var delta = Time.deltaTime;
 			var impact = activeEnvironmentEvent.BlendTo(delta, 1f);
-			// Previous events fade by the same delta; one is dropped once fully faded or once the
-			// active event reaches full strength.
+			// Previous events fade by the same delta; one is dropped once fully faded.
 			for (int i = 0; i < previousEnvironmentEvents.Count; ++i)
 			{
-				if (previousEnvironmentEvents[i].BlendTo(-delta, 1f - impact) <= 0f || impact >= 1f)
+				if (previousEnvironmentEvents[i].BlendTo(-delta, 1f - impact) <= 0f)
 				{
 					previousEnvironmentEvents.RemoveAt(i);
 				}
