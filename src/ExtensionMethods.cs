@@ -372,9 +372,9 @@ public static class ExtensionMethods
         }
         else if (Mathf.Abs(number) < 10000)
         {
-            // 1234 gives 1.234, which is shown as "1.2k". The fraction digit can round up to 10,
-            // so 1960 gives "1.10k".
-            double fullNumb = number / 1000.0;
+            // 1234 gives 1.234, which is shown as "1.2k". The value is rounded to one fraction
+            // digit first, so 1960 gives "2.0k".
+            double fullNumb = Math.Round(number / 1000.0, 1);
             int wholeNumPart = (int)fullNumb;
             int decimalDigit = (int)Math.Round((fullNumb - wholeNumPart) * 10.0);
             return PoMgr._po("EXTENSION_SHORTENED_NUMBER_1K", "{0}.{1}k", wholeNumPart, decimalDigit);
@@ -390,7 +390,7 @@ public static class ExtensionMethods
         }
         else if (Mathf.Abs(number) < 10000000)
         {
-            double fullNumb = number / 1000000.0;
+            double fullNumb = Math.Round(number / 1000000.0, 1);
             int wholeNumPart = (int)fullNumb;
             int decimalDigit = (int)Math.Round((fullNumb - wholeNumPart) * 10.0);
             return PoMgr._po("EXTENSION_SHORTENED_NUMBER_1M", "{0}.{1}M", wholeNumPart, decimalDigit);
@@ -404,7 +404,7 @@ public static class ExtensionMethods
         }
         else
         {
-            double fullNumb = number / 1000000000.0;
+            double fullNumb = Math.Round(number / 1000000000.0, 1);
             int wholeNumPart = (int)fullNumb;
             int decimalDigit = (int)Math.Round((fullNumb - wholeNumPart) * 10.0);
             return PoMgr._po("EXTENSION_SHORTENED_NUMBER_1B", "{0}.{1}B", wholeNumPart, decimalDigit);
