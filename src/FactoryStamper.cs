@@ -486,13 +486,13 @@ public class FactoryStamper {
     }
 
     /// <summary>
-    /// Snaps to a single axis with a sign; rightDir is forward rotated so that x+ gives z+ and z+
+    /// Snaps to a single axis with a sign; rightDir is forward rotated so that x+ gives z- and z+
     /// gives x+.
     /// </summary>
     public FactoryStamper forward(Vector3 forwardDir) {
         if (Mathf.Abs(forwardDir.x) > Mathf.Abs(forwardDir.z)) {
             this.forwardDir = new Vector3Int((int)Mathf.Sign(forwardDir.x), 0, 0);
-            this.rightDir = new Vector3Int(0, 0, (int)Mathf.Sign(forwardDir.x));
+            this.rightDir = new Vector3Int(0, 0, -(int)Mathf.Sign(forwardDir.x));
         }
         else {
             this.forwardDir = new Vector3Int(0, 0, (int)Mathf.Sign(forwardDir.z));
