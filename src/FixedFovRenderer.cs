@@ -137,6 +137,9 @@ public class FixedFovRenderer : MonoBehaviour
     /// null.
     /// </summary>
     public void Tint(Color tint) {
+        if (_renderBuckets == null) {
+            return;
+        }
         for (int i = 0; i < _renderBuckets.Length; i++)
         {
             Material mat = _renderBuckets[i].material;
