@@ -265,11 +265,11 @@ public class FontAsset : ScriptableObject {
 
     private TMP_GlyphPairAdjustmentRecord TMP_GlyphPairAdjustmentRecord(GlyphPairAdjustmentRecord glyphPairAdjustmentRecord) {
         if (construct_TMP_GlyphPairAdjustmentRecord == null) {
-            construct_TMP_GlyphPairAdjustmentRecord = typeof(FontEngine).GetConstructor(BindingFlags.NonPublic | BindingFlags.Static, null, new Type[]{ typeof(GlyphPairAdjustmentRecord) }, null);
+            construct_TMP_GlyphPairAdjustmentRecord = typeof(TMP_GlyphPairAdjustmentRecord).GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[]{ typeof(GlyphPairAdjustmentRecord) }, null);
         }
         
         if (construct_TMP_GlyphPairAdjustmentRecord != null) {
-            return (TMP_GlyphPairAdjustmentRecord) construct_TMP_GlyphPairAdjustmentRecord.Invoke(null, new object[]{ glyphPairAdjustmentRecord });
+            return (TMP_GlyphPairAdjustmentRecord) construct_TMP_GlyphPairAdjustmentRecord.Invoke(new object[]{ glyphPairAdjustmentRecord });
         }
         
         logError("Required TMP_GlyphPairAdjustmentRecord constructor was not found in Font Engine");
@@ -414,25 +414,43 @@ public class FontAsset : ScriptableObject {
         string[] lines;
         
         lines = mainPOFile.text.Split('\n');
+        var inMsgstr = false;
         foreach (var line in lines) {
             if (line.StartsWith("msgstr")) {
+                inMsgstr = true;
                 // Skips the 7 characters of "msgstr " and removes the surrounding quotes. A line
                 // of exactly "msgstr" with length 6 would make Substring throw.
                 sb.Append(line.Substring(7, line.Length - 7).Trim('"'));
+            } else if (inMsgstr && line.StartsWith("\"")) {
+                sb.Append(line.Trim('"'));
+            } else {
+                inMsgstr = false;
             }
         }
         
         lines = templatePOFile.text.Split('\n');
+        inMsgstr = false;
         foreach (var line in lines) {
             if (line.StartsWith("msgstr")) {
+                inMsgstr = true;
                 sb.Append(line.Substring(7, line.Length - 7).Trim('"'));
+            } else if (inMsgstr && line.StartsWith("\"")) {
+                sb.Append(line.Trim('"'));
+            } else {
+                inMsgstr = false;
             }
         }
         
         lines = voiceLinePOFile.text.Split('\n');
+        inMsgstr = false;
         foreach (var line in lines) {
             if (line.StartsWith("msgstr")) {
+                inMsgstr = true;
                 sb.Append(line.Substring(7, line.Length - 7).Trim('"'));
+            } else if (inMsgstr && line.StartsWith("\"")) {
+                sb.Append(line.Trim('"'));
+            } else {
+                inMsgstr = false;
             }
         }
 
