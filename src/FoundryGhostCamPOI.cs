@@ -55,6 +55,8 @@ public class FoundryGhostCamPOI : FoundryGhostCamBase
         if (Input.GetKey(KeyCode.Keypad4) || autoSpeedLeft) motionVector.x--;
         if (Input.GetKey(KeyCode.KeypadPeriod) || autoSpeedUp) motionVector.y++;
         if (Input.GetKey(KeyCode.Keypad0) || autoSpeedDown) motionVector.y--;
+
+        transform.position += transform.rotation * (motionVector * Time.deltaTime * camSpeed);
         
         _camContainer.transform.LookAt(poiMarker.transform.position);
     }
