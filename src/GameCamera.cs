@@ -58,7 +58,8 @@ public class GameCamera : DynamicResolutionCamera, IGameStateListener, ISettings
         {
             orbitCameraRotationX = Quaternion.identity;
             orbitCameraRotationY = Quaternion.identity;
-            renderCharacter.isOrbitCamera = to;
+            if (renderCharacter)
+                renderCharacter.isOrbitCamera = to;
 
             // In orbit view the own character body is drawn and the first-person handheld layer
             // hidden; leaving orbit reverses both masks.
@@ -245,7 +246,7 @@ public class GameCamera : DynamicResolutionCamera, IGameStateListener, ISettings
             return;
         }
 
-        if (renderCharacter is null)
+        if (!renderCharacter)
         {
             return;
         }
@@ -257,6 +258,10 @@ public class GameCamera : DynamicResolutionCamera, IGameStateListener, ISettings
         if (!ReferenceEquals(transform.parent, transformParent))
         {
             Init();
+            if (!renderCharacter)
+            {
+                return;
+            }
         }
         if (GameRoot.isDebugCommandsEnabled() && !GlobalStateManager.IsInputFieldFocused())
         {
