@@ -404,7 +404,7 @@ public class GlobalStateManager : MonoBehaviour
                 dedicatedServerLogFile = new StreamWriter(
                     File.Open(
                         dedicatedServerLogFileLocation,
-                        FileMode.OpenOrCreate,
+                        FileMode.Create,
                         FileAccess.Write, FileShare.Read
                     )
                 );
