@@ -149,7 +149,7 @@ public abstract class HandheldGameObject : MonoBehaviour
                     || _type == typeof(MeshRenderer)
                     || renderer.CompareTag("FORCE_FIXED_FOV"))
                 {
-                    skinRenderers.AddItem(renderer);
+                    _i.skinRenderers = _i.skinRenderers.AddToArray(renderer);
 
                     renderer.gameObject.AddComponent<FixedFovRenderer>();
                 }
@@ -159,6 +159,8 @@ public abstract class HandheldGameObject : MonoBehaviour
                     ForceFixedFOVRendering(renderer);
                 }
             }
+
+            _i.RefreshSkinSystem();
         }
 
         return _i;
