@@ -120,9 +120,8 @@ public class HandheldTabletHH : HandheldGameObject
             long myHash = 0;
             for(int i = 0; i < uiSignalData.Length; i++)
             {
-                // The index term is zero for i = 0, so the first entry's signalIdx never changes
-                // the hash.
-                myHash += uiSignalData[i].signal * (i + 178934266) + uiSignalData[i].signalIdx * (93491059 * i);
+                // The index term uses i + 1, so every entry's signalIdx changes the hash.
+                myHash += uiSignalData[i].signal * (i + 178934266) + uiSignalData[i].signalIdx * (93491059 * (i + 1));
             }
             if (previousSignalHash != myHash)
             {
