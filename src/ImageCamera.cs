@@ -69,7 +69,7 @@ public class ImageCamera : MonoBehaviour
         }
         else
         {
-            singleton.imageCam.orthographicSize = (float)blockSizeImage.x / 2f * singleton.imageCam.aspect;
+            singleton.imageCam.orthographicSize = (float)blockSizeImage.x / 2f / singleton.imageCam.aspect;
         }
         singleton.transform.position = new Vector3(fovCenter.x, cameraPosY, fovCenter.y);
         singleton.transform.rotation = Quaternion.Euler(new Vector3(90f, 0f, 0f));
@@ -80,10 +80,13 @@ public class ImageCamera : MonoBehaviour
 
     private void recordImage(Texture2D tex_out)
     {
+        RenderTexture previous = RenderTexture.active;
+        RenderTexture.active = singleton.imageCam.targetTexture;
         singleton.imageCam.Render();
-        // ReadPixels copies from the active render target, which is expected to be the camera's
-        // target texture after Render.
+        // ReadPixels copies from the active render target, which is set to the camera's
+        // target texture above.
         tex_out.ReadPixels(new Rect(0f, 0f, tex_out.width, tex_out.height), 0, 0);
         tex_out.Apply();
+        RenderTexture.active = previous;
     }
 }
