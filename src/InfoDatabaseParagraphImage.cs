@@ -60,7 +60,7 @@ public class InfoDatabaseParagraphImage : MonoBehaviour {
 
         if(this.image.sprite.rect.width >= this.image.sprite.rect.height) {
             // normal or square image
-            scaler = this.image.sprite.rect.width / containerWidth;
+            scaler = Mathf.Max(this.image.sprite.rect.width / containerWidth, this.image.sprite.rect.height / maxImageHeight);
         } else {
             // rectangle image
         	scaler = this.image.sprite.rect.height / maxImageHeight;
