@@ -150,16 +150,15 @@ public class InventorySlot : MonoBehaviour,
         currentFlags = slotData.flags;
 
         bool isSoftLocked = slotData.flags.checkFlag((byte)CubeInventory.ItemBufferFlags.IsSoftLocked);
+        bool isHardLocked = slotData.flags.checkFlag((byte)CubeInventory.ItemBufferFlags.IsHardLocked);
 
-        // The arguments are passed as (…, false, isSoftLocked, …). The buffer soft lock flag
-        // therefore lands in the isHardLocked parameter, and the soft lock style is always off on
-        // this path.
+        // The buffer soft and hard lock flags are passed to the matching refreshUI parameters.
         refreshUI(itemTemplate == null ? 0UL : itemTemplate.id,
             slotData.itemCount,
             lockedTemplate,
             (CubeInventory.CategoryLock)slotData.lockedCategory,
-            false,
             isSoftLocked,
+            isHardLocked,
             currentGenericData01);
     }
 
