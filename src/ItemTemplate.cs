@@ -333,8 +333,11 @@ public class ItemTemplate : FoundryTemplate, IDataSignal
             {
                 Debug.LogError("Train vehicle template not found (" + trainVehicle_templateIdentifier + ") for " + identifier);
             }
-            // Runs even after the error above, so a missing template is not skipped here.
-            trainVehicleTemplate.parentItemTemplate = this;
+            // Skipped when the lookup above found no template.
+            if (trainVehicleTemplate != null)
+            {
+                trainVehicleTemplate.parentItemTemplate = this;
+            }
         }
 
         if (_isBurnable() && burnable_residualItemTemplate_str != "")
@@ -360,8 +363,11 @@ public class ItemTemplate : FoundryTemplate, IDataSignal
             {
                 Debug.LogError("ItemTemplate.onLoadPostprocess (" + identifier + "): has invalid alot identifier: " + alStarter_alotIdentifier);
             }
-            // Runs even when the lookup above logged an error.
-            alStarter_alotTemplate.parentItemTemplate = this;
+            // Skipped when the lookup above logged an error.
+            if (alStarter_alotTemplate != null)
+            {
+                alStarter_alotTemplate.parentItemTemplate = this;
+            }
 
             alStarter_sellItemTemplate = ItemTemplateManager.getItemTemplate(alStarter_sellItemTemplateIdentifier);
             if (alStarter_sellItemTemplate == null)
@@ -456,7 +462,7 @@ public class ItemTemplate : FoundryTemplate, IDataSignal
                 }
                 // Only claims the building when no other item has; the first item to link it stays
                 // its parent.
-                if (toggleableModes[i].buildableObjectTemplate.parentItemTemplate == null)
+                else if (toggleableModes[i].buildableObjectTemplate.parentItemTemplate == null)
                 {
                     toggleableModes[i].buildableObjectTemplate.parentItemTemplate = this;
                 }
@@ -473,7 +479,10 @@ public class ItemTemplate : FoundryTemplate, IDataSignal
                 }
                 // Unlike buildings, a track is always reassigned, so the last item to link it
                 // becomes the parent.
-                toggleableModes[i].trainTrackTemplate.parentItemTemplate = this;
+                if (toggleableModes[i].trainTrackTemplate != null)
+                {
+                    toggleableModes[i].trainTrackTemplate.parentItemTemplate = this;
+                }
             }
         }
     }
@@ -510,8 +519,8 @@ public class ItemTemplate : FoundryTemplate, IDataSignal
             {
                 Debug.LogError("ItemTemplate (" + identifier + ") has invalid auto producer crafting recipe: " + recipeIdentifier);
             }
-            // Reached even when recipe is null.
-            if (recipe.input_elemental.Length != 0 || recipe.output_elemental.Length != 0)
+            // Only checked when the recipe was found.
+            else if (recipe.input_elemental.Length != 0 || recipe.output_elemental.Length != 0)
             {
                 Debug.LogError("ItemTemplate (" + identifier + ") has invalid auto producer crafting recipe: " + recipeIdentifier + ", MUST NOT HAVE ELEMENTAL INPUTS/OUTPUTS!");
             }
