@@ -293,7 +293,8 @@ public static class ItemTemplateManager
                 Debug.LogWarning("ItemTemplateManager: crafting recipe category not found: " + kv.Value.identifier_category);
 
             kv.Value.craftingCategory = tmp_cat;
-            kv.Value.craftingCategory.list_rowGroups.Add(kv.Value);
+            if (tmp_cat != null)
+                kv.Value.craftingCategory.list_rowGroups.Add(kv.Value);
         }
         yield return null;
 
@@ -400,7 +401,8 @@ public static class ItemTemplateManager
                 {
                     Debug.LogError("Item " + kv.Value.identifier + " has invalid buildableObjectTemplate: " + kv.Value.buildableObjectIdentifer, kv.Value);
                 }
-                kv.Value.buildableObjectTemplate.parentItemTemplate = kv.Value;
+                else
+                    kv.Value.buildableObjectTemplate.parentItemTemplate = kv.Value;
             }
         }
         yield return null;
@@ -682,6 +684,8 @@ public static class ItemTemplateManager
             // The frequency and richness settings do not apply to terrain that is not ore.
             if (tbt.flags.HasFlagNonAlloc(TerrainBlockType.TerrainTypeFlags.Ore))  // for example concept doesn't apply for non-ore
             {
+                freq_prediv = 100;
+                rich_prediv = 100;
                 if (tmpSessionSettings.ContainsKey(SessionSettingsManager.getIdForResourceFrequency(tbt.id)))
                 {
                     freq_prediv = tmpSessionSettings[SessionSettingsManager.getIdForResourceFrequency(tbt.id)];
@@ -695,6 +699,8 @@ public static class ItemTemplateManager
         }
         foreach (OreVeinTemplate ot in getOreVeinTemplateDictionary().Values)
         {
+            freq_prediv = 100;
+            rich_prediv = 100;
             if (tmpSessionSettings.ContainsKey(SessionSettingsManager.getIdForResourceFrequency(ot.id)))
             {
                 freq_prediv = tmpSessionSettings[SessionSettingsManager.getIdForResourceFrequency(ot.id)];
@@ -707,6 +713,8 @@ public static class ItemTemplateManager
         }
         foreach (ReservoirTemplate rt in getAllReservoirTemplates().Values)
         {
+            freq_prediv = 100;
+            rich_prediv = 100;
             if (tmpSessionSettings.ContainsKey(SessionSettingsManager.getIdForResourceFrequency(rt.id)))
             {
                 freq_prediv = tmpSessionSettings[SessionSettingsManager.getIdForResourceFrequency(rt.id)];
