@@ -227,6 +227,8 @@ public class JoinSteamLobbyFrame : UIFrame
 	//
 	protected virtual IEnumerator _refreshLobbyEntriesCoroutine(eLobbyList list_type)
 	{
+		// Any server query still running is stopped so its results cannot land in the new list.
+		SteamMatchmakingServers.CancelQuery(penderServerListRequest);
 		// Rows from the previous search are destroyed before the lists are cleared, so no row
 		// outlives its list entry.
 		foreach (UISteamLobbyEntry lb in lobbyEntries)
