@@ -68,7 +68,7 @@ public class LanguageFrame : UIFrame
         string currentLanguageIdentifier = GlobalStateManager.getSettingsData().getStringValueForIdentifier("language");
 
         // If the stored identifier matches no template, the default pair gives index 0 and a null
-        // Value, and the next line would dereference it.
+        // Value, which is checked before its flag is read.
         KeyValuePair<int, LanguageTemplate> currentLanguage = default(KeyValuePair<int, LanguageTemplate>);
         foreach (KeyValuePair<int, LanguageTemplate> kvp in LanguageFrame.singleton.dict_languageTemplateByValueIdx)
         {
@@ -80,7 +80,7 @@ public class LanguageFrame : UIFrame
         }
 
         LanguageFrame.singleton.uiDropdown_language.tmp_dropdown.value = currentLanguage.Key;
-        LanguageFrame.singleton.communityLanguageGO.SetActive(currentLanguage.Value.isCommunityLanguage);
+        LanguageFrame.singleton.communityLanguageGO.SetActive(currentLanguage.Value != null && currentLanguage.Value.isCommunityLanguage);
 
         LanguageFrame.singleton.gameObject.SetActive(true);
         LanguageFrame.singleton.transform.SetAsLastSibling();
