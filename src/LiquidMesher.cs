@@ -185,10 +185,9 @@ public sealed class LiquidMesher {
                 if (leftCellAmounts[CHUNK_WIDTH - 1 + y * CHUNK_WIDTH * CHUNK_WIDTH + CHUNK_WIDTH * CHUNK_WIDTH + z * CHUNK_WIDTH] > 0) {
                     continue;
                 }
-                // trySample9Liquid reports true only when some neighbour read fell outside the
-                // grid. This skip therefore keeps only samples that crossed into a neighbour
-                // chunk, which is what an edge sample needs.
-                if (!trySample9Liquid(CHUNK_WIDTH - 1, y, z, grid, ref sample2)) {
+                // The neighbour's edge cell is sampled one step outside this chunk, so its fall
+                // lands in the padded border of the waterfall arrays.
+                if (!trySample9Liquid(-1, y, z, grid, ref sample2)) {
                     continue;
                 }
                 tryAddWaterfallTop(grid, sample2, waterfallTops);
@@ -205,7 +204,7 @@ public sealed class LiquidMesher {
                 if (rightCellAmounts[y * CHUNK_WIDTH * CHUNK_WIDTH + CHUNK_WIDTH * CHUNK_WIDTH + z * CHUNK_WIDTH] > 0) {
                     continue;
                 }
-                if (!trySample9Liquid(0, y, z, grid, ref sample2)) {
+                if (!trySample9Liquid(CHUNK_WIDTH, y, z, grid, ref sample2)) {
                     continue;
                 }
                 tryAddWaterfallTop(grid, sample2, waterfallTops);
@@ -230,7 +229,7 @@ public sealed class LiquidMesher {
                 ] > 0) {
                     continue;
                 }
-                if (!trySample9Liquid(x, y, CHUNK_WIDTH - 1, grid, ref sample2)) {
+                if (!trySample9Liquid(x, y, -1, grid, ref sample2)) {
                     continue;
                 }
                 tryAddWaterfallTop(grid, sample2, waterfallTops);
@@ -254,7 +253,7 @@ public sealed class LiquidMesher {
                 ] > 0) {
                     continue;
                 }
-                if (!trySample9Liquid(x, y, 0, grid, ref sample2)) {
+                if (!trySample9Liquid(x, y, CHUNK_WIDTH, grid, ref sample2)) {
                     continue;
                 }
                 tryAddWaterfallTop(grid, sample2, waterfallTops);
@@ -532,8 +531,8 @@ public sealed class LiquidMesher {
         LiquidChunk9Grid nineGrid,
         ref Liquid9Sample sample
     ) {
-        // sampleLiquid clears this flag when a read crosses into a neighbour chunk. The return
-        // value inverts it, so true means the sample touched a neighbour.
+        // sampleLiquid clears this flag when a read is neither solid nor full liquid. The return
+        // value inverts it, so true means the cell is not enclosed.
         bool sampleIsInBounds = true;
         if (y >= CHUNK_HEIGHT - 1) {
             sample.yPoszPos = new() { typeIdx = 0, amount = 0, isSolid = false };
@@ -581,8 +580,8 @@ public sealed class LiquidMesher {
         sample.x = x;
         sample.y = y;
         sample.z = z;
-        // gatherLiquidSamples uses this result as an include test, so border cells whose reads all
-        // land in-bounds are dropped.
+        // gatherLiquidSamples uses this result as an include test, so border cells enclosed by
+        // solid or full liquid are dropped.
         return !sampleIsInBounds;
     }
 
