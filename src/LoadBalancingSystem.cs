@@ -172,9 +172,9 @@ public class LoadBalancingSystem : RENMETIX.SystemManager.System {
                     float elapsedTime = startFrameTracker.stopWatch.ElapsedMillisecondsFloat();
                     // Callbacks fill up to 90% of the wait, then a busy spin uses the rest, since
                     // one callback may overrun a finer limit.
-                    while (startFrameTracker.stopWatch.ElapsedMillisecondsFloat() - elapsedTime < timeToWait * 0.9f)
+                    while (sections.Count > 0 && startFrameTracker.stopWatch.ElapsedMillisecondsFloat() - elapsedTime < timeToWait * 0.9f)
                     {
-                        // Throws divide-by-zero when no sections exist and a wait is due.
+                        // Advances round-robin to the next section.
                         additionalSectionProcessingIdx = (additionalSectionProcessingIdx + 1) % sections.Count;
                         sections[additionalSectionProcessingIdx].DoAdditionalProcessing();
                     }
