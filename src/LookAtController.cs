@@ -186,8 +186,8 @@ public class LookAtController : MonoBehaviour
             // 90*0.02/45 = 0.04.
             float speedFinal = currentTurnSpeed * deltaTime / Vector3.Angle(_currentDirLS, _targetDirLS);
             Vector3 _newCurrentDirLS = Vector3.Slerp(_currentDirLS, _targetDirLS,speedFinal);
-            // Skips rotations whose new direction is nearly perpendicular to the rest forward.
-            if( Mathf.Abs(Vector3.Dot(forwardDirLS, _newCurrentDirLS)) > 0.01f){
+            // Skips rotations whose new direction has no length.
+            if( _newCurrentDirLS.sqrMagnitude > 0.0f){
                 currentRotation = Quaternion.FromToRotation(forwardDirLS, _newCurrentDirLS);
             }
         }
