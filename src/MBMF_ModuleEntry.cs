@@ -33,11 +33,12 @@ public class MBMF_ModuleEntry : MonoBehaviour
         foreach (BuildableObjectTemplate.ModularBuildingConnectionNode connectionNode in dataNode.bot.modularBuildingConnectionNodes)
         {
             uiAttachmentPointEntries[i] = Instantiate(ResourceDB.ui_modularBuildingManagerFrame_attachmentPointEntry, container_attachmentPoints.transform, false).GetComponent<MBMF_AttachmentPointEntry>();
-            // Points that are already occupied get an entry but are not initialized.
-            // attachmentPointModificationCB on that entry must then fill it.
-            if (dataNode.attachmentPoints[i] == null)
+            // Every entry is initialized; points that are already occupied are then
+            // filled by attachmentPointModificationCB on that entry.
+            uiAttachmentPointEntries[i].initAsIsEmpty(dataNode, i);
+            if (dataNode.attachmentPoints[i] != null)
             {
-                uiAttachmentPointEntries[i].initAsIsEmpty(dataNode, i);
+                uiAttachmentPointEntries[i].attachmentPointModificationCB();
             }
 
             ++i;
