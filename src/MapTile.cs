@@ -110,6 +110,7 @@ public unsafe class MapTile : MonoBehaviour
         this.buildingColorLookupTable = buildingColorLookupTable;
         this.terrainColorLookupTable = terrainColorLookupTable;
         this.liquidColorLookupTable = liquidColorLookupTable;
+        updateShaderParameters();
     }
 
     private void updateShaderParameters()
