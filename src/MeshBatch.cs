@@ -54,6 +54,7 @@ public class MeshBatch
         this.indexFormat = indexFormat;
         batchedMesh = new Mesh();
         batchedMesh.name = "MeshBatch";
+        batchedMesh.indexFormat = indexFormat;
     }
 
     /// <summary>
@@ -327,7 +328,7 @@ public class MeshBatch
             // own vertices through its baseVertex, which is set in SetSubMesh.
             for (int subMesh = 0; subMesh < mesh.subMeshCount; ++subMesh)
             {
-                var meshIndices = mesh.GetIndices(subMesh);
+                var meshIndices = mesh.GetIndices(subMesh, false);
                 for (int indexIndex = 0; indexIndex < meshIndices.Length; ++indexIndex)
                 {
                     int meshIndex = meshIndices[indexIndex];

@@ -402,7 +402,14 @@ namespace UnityEngine
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(indices, topology, submesh, calculateBounds, baseVertex);
 		public void SetIndices(ushort[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0) => SetSubMeshIndices(Array.ConvertAll(indices, i => (int)i), topology, submesh, calculateBounds, baseVertex);
 
-		public int[] GetIndices(int submesh) => ReadIndices(store.subMeshes[submesh].indexStart, store.subMeshes[submesh].indexCount);
+		public int[] GetIndices(int submesh, bool applyBaseVertex = true)
+		{
+			int[] indices = ReadIndices(store.subMeshes[submesh].indexStart, store.subMeshes[submesh].indexCount);
+			if (applyBaseVertex)
+				for (int i = 0; i < indices.Length; i++)
+					indices[i] += store.subMeshes[submesh].baseVertex;
+			return indices;
+		}
 		public uint GetIndexCount(int submesh) => (uint)store.subMeshes[submesh].indexCount;
 		public uint GetIndexStart(int submesh) => (uint)store.subMeshes[submesh].indexStart;
 		public SubMeshDescriptor GetSubMesh(int index) => store.subMeshes[index];
@@ -442,7 +449,7 @@ namespace UnityEngine
 			{
 				if (store.subMeshes[s].topology != MeshTopology.Triangles)
 					continue;
-				int[] idx = GetIndices(s);
+				int[] idx = GetIndices(s, false);
 				int bv = store.subMeshes[s].baseVertex;
 				for (int i = 0; i + 2 < idx.Length; i += 3)
 				{
