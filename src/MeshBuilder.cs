@@ -158,7 +158,7 @@ public sealed class MeshBuilder<VertexType> where VertexType : struct {
 							verts[i] = this.vertices[i];
 	
 			// INDICES
-			if (this.indexCount < 65535) // 16 bit indices 
+			if (this.vertexCount < 65535) // 16 bit indices 
 				{ meshData.SetIndexBufferParams(this.indexCount, IndexFormat.UInt16);
 						// Fill index buffer with 16 bit indices.
 						var desc = meshData.GetIndexData<ushort>();
