@@ -11,8 +11,8 @@ public class MeshCreator : MonoBehaviour {
     public MeshFilter meshFilter;
     public GameObject meshToRecalculateNormals;
     /// <summary>
-    /// Fixed-size vertex buffer shared by every createMeshVertices call. Its length becomes the
-    /// mesh's vertex count.
+    /// Fixed-size vertex buffer shared by every createMeshVertices call. The slots written by the
+    /// current call become the mesh's vertices.
     /// </summary>
     private Vector3[] array_vertices = new Vector3[10000];
 
@@ -54,8 +54,8 @@ public class MeshCreator : MonoBehaviour {
     public GameObject[] go_array;
 
     /// <summary>
-    /// Next free slot in array_vertices. Only addVertex moves it forward, and nothing shown resets
-    /// it.
+    /// Next free slot in array_vertices. Only addVertex moves it forward, and createMeshVertices
+    /// resets it at the start of each call.
     /// </summary>
     private int arrayIdx = 0;
 
@@ -67,6 +67,7 @@ public class MeshCreator : MonoBehaviour {
     /// </summary>
     public void createMeshVertices(MeshType type){
         Mesh mesh = new Mesh();
+        arrayIdx = 0;
 
         // The new mesh is attached before its vertices exist. Anything reading sharedMesh in
         // between sees an empty mesh.
@@ -984,10 +985,10 @@ public class MeshCreator : MonoBehaviour {
             }
         }
 
-        // Assigns the whole 10000-slot buffer, not only the arrayIdx vertices written, so the mesh
-        // always has 10000 vertices and the unwritten slots sit at the origin. arrayIdx is not
-        // reset here, so a second call appends after the first call's vertices.
-        mesh.vertices = array_vertices;
+        // Assigns only the arrayIdx vertices written by this call.
+        Vector3[] writtenVertices = new Vector3[arrayIdx];
+        System.Array.Copy(array_vertices, writtenVertices, arrayIdx);
+        mesh.vertices = writtenVertices;
     }
 
     /// <summary>
@@ -1011,7 +1012,7 @@ public class MeshCreator : MonoBehaviour {
     }
 
     private void addVertex(Vector3 vertexPos){
-        // There is no bounds check. Once 10000 vertices have been written across all calls, the
+        // There is no bounds check. Once 10000 vertices have been written in one call, the
         // next write throws IndexOutOfRangeException.
         array_vertices[arrayIdx] = vertexPos;
         arrayIdx++;
