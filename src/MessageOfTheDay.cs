@@ -62,7 +62,15 @@ public class MessageOfTheDay
             }
             // If the body deserializes to null (for example a literal "null"), it is reported as
             // INVALID_JSON rather than as a response.
-            NewsResponse parsed = JsonConvert.DeserializeObject<NewsResponse>(response);
+            NewsResponse parsed = null;
+            try
+            {
+                parsed = JsonConvert.DeserializeObject<NewsResponse>(response);
+            }
+            catch (JsonException e)
+            {
+                Debug.LogWarning("Invalid news JSON: " + e);
+            }
             if (parsed != null)
             {
                 cb(parsed, null, fromCache);
