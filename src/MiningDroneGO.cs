@@ -353,7 +353,7 @@ public class MiningDroneGO : MonoBehaviour
             miningLaserActive = false;
         }
 
-        asfHover.renderUpdate(hasFlyAudio );
-        asfMining.renderUpdate(hasMiningAudio );
+        if ( asfHover != null ) asfHover.renderUpdate(hasFlyAudio );
+        if ( asfMining != null ) asfMining.renderUpdate(hasMiningAudio );
     }
 }

@@ -70,7 +70,7 @@ public class PumpjackGO : BuildableObjectGO, IHasScreenPanelManager, IHasFluidBo
 
     private void machineUpdates() {
         // forceSnap applies the volume change immediately instead of fading.
-        asf.renderUpdate(queryData.genericData.isEnabled_b().IsTrue() && queryData.currentState == (byte)ProductionAudioState.ON, forceSnap: true);
+        asf?.renderUpdate(queryData.genericData.isEnabled_b().IsTrue() && queryData.currentState == (byte)ProductionAudioState.ON, forceSnap: true);
 
         if (queryData.genericData.isEnabled_b().IsTrue() && queryData.currentState == (byte)ProductionAudioState.ON) {
             // Speed is only written when it actually changes, to avoid redundant Animator writes
