@@ -5,6 +5,7 @@ public class ModSettingsEntryDropdown : ModSettingsEntry
 {
     public UIDropdown uiDropdown;
     private int[] values;
+    private int unmatchedIdx = -1;
 
     public override void init(ModSettingBase setting)
     {
@@ -31,12 +32,14 @@ public class ModSettingsEntryDropdown : ModSettingsEntry
         }
 
         uiDropdown.tmp_dropdown.SetValueWithoutNotify(idx);
+        unmatchedIdx = idx < values.Length ? -1 : uiDropdown.tmp_dropdown.value;
+        uiDropdown.tmp_dropdown.onValueChanged.AddListener(_ => unmatchedIdx = -1);
     }
 
     public override void saveSetting()
     {
         int idx = uiDropdown.tmp_dropdown.value;
-        if (idx < 0 || idx >= values.Length)
+        if (idx < 0 || idx >= values.Length || idx == unmatchedIdx)
         {
             return;
         }
