@@ -1,4 +1,5 @@
 using RENMETIX.ModKit;
+using System.Globalization;
 
 public class ModSettingsEntryFloat : ModSettingsEntry
 {
@@ -13,7 +14,7 @@ public class ModSettingsEntryFloat : ModSettingsEntry
     public override void saveSetting()
     {
         // Text that does not parse leaves the setting unchanged, with no error.
-        if (float.TryParse(uiInputField_value.tmp_inputField.text, out float result))
+        if (float.TryParse(uiInputField_value.tmp_inputField.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float result))
         {
             setting.setFloat(result);
         }

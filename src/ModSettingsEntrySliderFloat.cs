@@ -21,8 +21,12 @@ public class ModSettingsEntrySliderFloat : ModSettingsEntry
 
     public override void saveSetting()
     {
-        if (float.TryParse(uiInputField_value.tmp_inputField.text, out float result))
+        if (float.TryParse(uiInputField_value.tmp_inputField.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float result))
         {
+            if (result < slider_value.minValue)
+            {
+                result = slider_value.minValue;
+            }
             setting.setFloat(result);
         }
     }
@@ -32,14 +36,13 @@ public class ModSettingsEntrySliderFloat : ModSettingsEntry
         // Any keystroke marks the row dirty, even when the text is rejected.
         onChanged();
 
-        // Parses with the current culture but writes back with the invariant culture, so the
-        // decimal separator can differ between the two.
-        if (float.TryParse(value, out float result))
+        // Parses and writes back with the invariant culture, so the decimal separator is the same
+        // for both. Values below the minimum are left as typed so longer numbers can be entered.
+        if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float result))
         {
             if (result < slider_value.minValue)
             {
                 result = slider_value.minValue;
-                uiInputField_value.tmp_inputField.SetTextWithoutNotify(result.ToString("0.#######", CultureInfo.InvariantCulture));
             }
             else if (result > slider_value.maxValue)
             {
