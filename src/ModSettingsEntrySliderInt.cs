@@ -25,7 +25,7 @@ public class ModSettingsEntrySliderInt : ModSettingsEntry
     {
         if (int.TryParse(uiInputField_value.tmp_inputField.text, out int result))
         {
-            setting.setInt(result);
+            setting.setInt(Mathf.Max(result, Mathf.RoundToInt(slider_value.minValue)));
         }
     }
 
@@ -38,8 +38,8 @@ public class ModSettingsEntrySliderInt : ModSettingsEntry
         {
             if (result < slider_value.minValue)
             {
+                // The text may be the start of a larger valid number, so it is kept as typed and clamped on save.
                 result = Mathf.RoundToInt(slider_value.minValue);
-                uiInputField_value.tmp_inputField.SetTextWithoutNotify(result.ToString(CultureInfo.InvariantCulture));
             }
             else if (result > slider_value.maxValue)
             {
