@@ -70,7 +70,7 @@ public class ModalBlocker : MonoBehaviour
         float x = Mathf.Lerp(-Screen.width - 616, 0, animation);
 
         this.frostedOverlay.anchoredPosition = new Vector2(x, this.frostedOverlay.anchoredPosition.y);
-        float fade = fadeFromBlackAnimation.Evaluate(animateOnBlockerAnimationProgress);
+        float fade = fadeFromBlackAnimation.Evaluate(fadeFromBlackAnimationProgress);
         this.fadeToBlack.alpha = fade;
 
         if (this.closing && animateOnBlockerAnimationProgress <= 0.0f)
