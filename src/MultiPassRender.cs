@@ -44,12 +44,13 @@ public class MultiPassRender : MonoBehaviour
         if(this._attachedCamera != null && this._attachedCamera){
             this._attachedCamera.RemoveCommandBuffer(this.cameraEvent, cmb);
         }
+        this._attachedCamera = null;
     }
 
     void OnEnable()
     {
-        // The camera is looked up only once; Camera.main must exist at first enable or the pass is
-        // never attached.
+        // The camera is looked up on each enable; Camera.main must exist then or the pass is
+        // not attached.
         if(this._attachedCamera == null){
             this._attachedCamera = Camera.main;
 
