@@ -3006,7 +3006,7 @@ public static class NativeWrapper
             , tbt.mapColor.b * 255.0f
             , tbt.geologicalScanner_showOnScan ? IOBool.iotrue : IOBool.iofalse
             , tbt.txArrayIdx_default
-            , tbt.txArrayIdx_default
+            , tbt.txArrayIdx_side
             , tbt.txArrayIdx_bottom
             , tbt.requiredMiningHardnessLevel
             , tbt.rmd_ticksPerItem
