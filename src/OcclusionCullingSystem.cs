@@ -60,6 +60,10 @@ public sealed class OcclusionCullingSystem : SystemManager.System
                 for (int i = 0; i < QueryCount; i++)
                 {
                     int handle = idxToHandle[i];
+                    if (handle == INVALID_QUERY_HANDLE)
+                    {
+                        continue;
+                    }
                     queries.GetData1Ref(handle).isOccluded = queryResults[i].isOccluded;
                 }
             }
@@ -70,7 +74,6 @@ public sealed class OcclusionCullingSystem : SystemManager.System
             {
                 queries.Free(handle);
             }
-            pendingQueryRemovals.Clear();
             return true;
         }
 
@@ -138,6 +141,13 @@ public sealed class OcclusionCullingSystem : SystemManager.System
         {
             return;
         }
+        
+        var camera = World.Systems.Get<CameraFrustumSystem>().getCamera();
+        if (camera != null)
+        {
+            camera.RemoveCommandBuffer(depthPyramidCameraEvent, depthPyramidCommandBuffer);
+        }
+        depthPyramidCommandBuffer.Clear();
         
         // Block until in-flight readbacks finish. They write into the NativeArrays that are
         // disposed below.
@@ -223,6 +233,8 @@ public sealed class OcclusionCullingSystem : SystemManager.System
                 // example, issued on frame 100 and finished on frame 103 gives 3.
                 occlusionFrameLatency = UnityEngine.Time.frameCount - queuedFrame.IssuedFrame;
                 queuedFrameDatas.Dequeue();
+                ForgetFreedHandles(queuedFrame.pendingQueryRemovals);
+                queuedFrame.pendingQueryRemovals.Clear();
                 freeFrameDatas.Add(queuedFrame);
             }
         }
@@ -729,6 +741,20 @@ public sealed class OcclusionCullingSystem : SystemManager.System
         return new Vector2(m00 * v.x + m01 * v.y, m10 * v.x + m11 * v.y);
     }
 
+    private void ForgetFreedHandles(List<int> freedHandles)
+    {
+        foreach (var laterFrame in queuedFrameDatas)
+        {
+            for (int i = 0; i < laterFrame.QueryCount; i++)
+            {
+                if (freedHandles.Contains(laterFrame.idxToHandle[i]))
+                {
+                    laterFrame.idxToHandle[i] = INVALID_QUERY_HANDLE;
+                }
+            }
+        }
+    }
+
     /// <summary>
     /// Values outside [0,1] clamp to the first or last texel. For example, 1.0 on a width of 8 maps
     /// to 7, not 8.
@@ -755,8 +781,10 @@ public sealed class OcclusionCullingSystem : SystemManager.System
 
     private float SampleDepth(DepthMip depthMip, int x, int y)
     {
-        // No bounds check is done here. Callers pass coordinates up to x+1 and y+1 from a clamped
-        // texel.
+        // Callers pass coordinates up to x+1 and y+1 from a clamped texel. These clamp to the
+        // last texel of the mip.
+        x = Math.Min(x, depthMip.width - 1);
+        y = Math.Min(y, depthMip.height - 1);
         return depthMipData[depthMip.startOffset + x + y * depthMip.width];
     }
 
