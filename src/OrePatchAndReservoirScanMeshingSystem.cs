@@ -23,8 +23,10 @@ public sealed class OrePatchAndReservoirScanMeshingSystem : RENMETIX.SystemManag
 
 	[EventHandler]
 	void handle(OnShowScannedObjects evt) {
-		// Old infos are dropped without destroying their meshes; only OnHideScannedObjects
-		// destroys them.
+		// Meshes from an earlier scan are destroyed before their infos are dropped.
+		foreach (OrePatchScanInfo oldScanInfo in orePatchScanInfos) {
+			UnityEngine.Object.Destroy(oldScanInfo.meshes[0]);
+		}
 		orePatchScanInfos.Clear();
 		ScannableTrackingSystem scannableTrackingSystem = World.Systems.Get<ScannableTrackingSystem>();
 		scannables.Clear();
