@@ -445,11 +445,11 @@ public sealed class OreVeinSpawningSystem : RENMETIX.SystemManager.System
                 // blend the two points together.
                 float factor = ((float)worldY - (float)currPoint.worldPos.y) /
                                ((float)nextPoint.worldPos.y - (float)currPoint.worldPos.y);
-                Vector3 posBlend = nextPoint.worldPos +
+                Vector3 posBlend = currPoint.worldPos +
                                    factor * (Vector3)(nextPoint.worldPos - currPoint.worldPos);
                 coreWorldPos = new Vector3Int((int)posBlend.x, (int)posBlend.y, (int)posBlend.z);
 
-                float radiusBlend = nextPoint.radius + factor * (nextPoint.radius - currPoint.radius);
+                float radiusBlend = currPoint.radius + factor * (nextPoint.radius - currPoint.radius);
                 outerRadius = (int)radiusBlend;
                 return;
             }
