@@ -124,7 +124,7 @@ public class PlumberToolHH : HandheldGameObject
                                     // An id may have no streamed-in object, so null results are
                                     // skipped and no highlight is drawn for it.
                                     BuildableObjectGO bobgo = StreamingSystem.getBuildableObjectGOByEntityId(plumberRenderIdArray[i]);
-                                    if (bobgo != null && bobgo is IHasFluidBoxManager writenbobgo)
+                                    if (bobgo != null && bobgo is IHasFluidBoxManager writenbobgo && writenbobgo.FluidBoxManager.meshFilter_highlighterBody != null)
                                     {
                                         HighlightRenderer.InternalRenderHighlightOnly(writenbobgo.FluidBoxManager.meshFilter_highlighterBody.sharedMesh, writenbobgo.FluidBoxManager.meshFilter_highlighterBody.transform.localToWorldMatrix, material);
                                     }
