@@ -287,6 +287,8 @@ public class PoMgr {
 							// Nested objects pass no index (-1), so only collection elements add
 							// an index suffix.
 							setFieldsRecursively(fieldValue, modId, identifier, templateType, bindingFlags, objStr);
+							if (fieldInfo.FieldType.IsValueType)
+								fieldInfo.SetValue(obj, fieldValue); //Set the value back in case it's a value type
 						}
 					}
 				}
