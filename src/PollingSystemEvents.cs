@@ -45,9 +45,8 @@ public struct PollEventData_DroppedItemVisibility {
         if(visibilityState == 0) {
             streamingSystem.queueDestructionEvent(ref evt, entityId);
         } else if(visibilityState == 1) {
-            // The queue position uses raw fixed-point values, while execute scales them down by
-            // 10000.
-            streamingSystem.queueCreationEvent(ref evt, entityId, new Vector3(posX, posY, posZ));
+            // The queue position is scaled down by 10000, the same as in execute.
+            streamingSystem.queueCreationEvent(ref evt, entityId, new Vector3(posX / 10000f, posY / 10000f, posZ / 10000f));
         } else if(visibilityState == 2) {
             streamingSystem.queueUpdateEvent(ref evt, entityId);
         } else {
