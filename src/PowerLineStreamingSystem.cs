@@ -43,9 +43,9 @@ public class PowerLineStreamingSystem : RENMETIX.SystemManager.System
 
         PowerLineGO powerLine = UnityEngine.Object.Instantiate(ResourceDB.powerLine, null, true).GetComponent<PowerLineGO>();
         powerLine.transform.position = relatedEntityAnchor.ToUnityV3();
-        // The point count is clamped to the buffer length so init never reads past the 512 fetched
-        // points.
-        powerLine.init(powerlineRenderPointQueryArray, Mathf.Min(renderPointCount, powerlineRenderPointQueryArray.Length), entityId);
+        // The point count is clamped to the fetched count and the buffer length so init never reads
+        // past the points actually fetched.
+        powerLine.init(powerlineRenderPointQueryArray, Mathf.Min(renderPointCount, Mathf.Min(numPowerlineRenderPoints, powerlineRenderPointQueryArray.Length)), entityId);
         // Registering the same id again overwrites the entry without destroying the earlier
         // object.
         powerLines[entityId] = powerLine;
