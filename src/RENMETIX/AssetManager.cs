@@ -298,8 +298,13 @@ namespace RENMETIX
                     onAssetBundleAssetsPreLoad(assets);
                 }
 
-                foreach (var asset in preloadingAssetBundle.loadRequest.allAssets)
+                foreach (var asset in assets)
                 {
+                    if (asset == null)
+                    {
+                        continue;
+                    }
+
                     AssetManager.IAsset assetInterface;
                     bool hasAssetInterface = tryGetAssetInterface(asset, out assetInterface);
 
