@@ -65,6 +65,8 @@ namespace RENMETIX
 
 			bool hasChanged = false;
 
+			ImGui.PushID(txt);
+
 			// Components are indented under the label, and each one is checked so any single
 			// edited channel reports a change.
 			using (AutoIndent(1))
@@ -90,6 +92,8 @@ namespace RENMETIX
 				}
 			}
 
+			ImGui.PopID();
+
 			return hasChanged;
 		}
 
@@ -98,6 +102,8 @@ namespace RENMETIX
 			Text(txt);
 
 			bool hasChanged = false;
+
+			ImGui.PushID(txt);
 
 			using (AutoIndent(1))
 			{
@@ -116,6 +122,8 @@ namespace RENMETIX
 					hasChanged = true;
 				}
 			}
+
+			ImGui.PopID();
 
 			return hasChanged;
 		}
