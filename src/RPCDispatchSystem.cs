@@ -170,6 +170,8 @@ public class RPCDispatchSystem : RENMETIX.SystemManager.System
 
 	public void dispatchRPCS()
 	{
+		try
+		{
 		while(dispatchingRPCReader.BaseStream.Position < dispatchingRPCReader.BaseStream.Length)
 		{
 			ushort rpcId = dispatchingRPCReader.ReadUInt16();
@@ -183,8 +185,12 @@ public class RPCDispatchSystem : RENMETIX.SystemManager.System
 
 			dispatcher.dispatch(dispatchingRPCReader);
 		}
+		}
+		finally
+		{
 		dispatchingRPCStream.Position = 0;
 		dispatchingRPCStream.SetLength(0);
+		}
 	}
 
 	void copyQueuedToDispatchingRPCStream()
