@@ -55,7 +55,7 @@ public class RPCMethodCache : RENMETIX.AssemblyProcessor
             }
         }
 
-        rpcs.OrderBy(x => getMethodName(x));
+        rpcs = rpcs.OrderBy(x => getMethodName(x)).ToList();
 
         // Assign a unique id to each rpc!
         foreach(var rpc in rpcs)
