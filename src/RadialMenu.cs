@@ -149,7 +149,7 @@ public class RadialMenu : MonoBehaviour
 			num3 -= 90f;
 			num3 += 360f;
 			num3 %= 360f;
-			num3 = 360f - num3;
+			num3 = (360f - num3) % 360f;
 			float num4 = 360f / (float)this.visibleSectors;
 			num2 = Mathf.FloorToInt(num3 / num4);
 		}
