@@ -27,7 +27,7 @@ public class RefractionPostProcessingSystem : RENMETIX.SystemManager.System {
 	void createRenderTexture() {
 		// Half of each screen dimension with integer division, so a 1920x1080 screen gives a
 		// 960x540 texture.
-		renderTexture = new RenderTexture(Screen.currentResolution.width / 2, Screen.currentResolution.height / 2, 0, RenderTextureFormat.DefaultHDR);
+		renderTexture = new RenderTexture(Screen.width / 2, Screen.height / 2, 0, RenderTextureFormat.DefaultHDR);
 		Shader.SetGlobalTexture("_RefractionBackground", renderTexture);
 		// The global is rebound on every recreate, so shaders never sample a destroyed texture.
 		Shader.SetGlobalFloat("_RefactionAspectRatio", (float)renderTexture.width / (float)renderTexture.height);
@@ -36,6 +36,8 @@ public class RefractionPostProcessingSystem : RENMETIX.SystemManager.System {
 	void onScreenSizeChanged() {
 		Object.Destroy(renderTexture);
 		createRenderTexture();
+		commandBuffer.Clear();
+		commandBuffer.Blit(BuiltinRenderTextureType.CameraTarget, renderTexture);
 	}
 
 	[EventHandler]
@@ -43,14 +45,16 @@ public class RefractionPostProcessingSystem : RENMETIX.SystemManager.System {
 	{
 		// Compares against the same halved values used at creation, so the texture is rebuilt only
 		// when the halved size really changes.
-		if ((Screen.currentResolution.width / 2 != renderTexture.width) ||
-			(Screen.currentResolution.height / 2 != renderTexture.height))
+		if ((Screen.width / 2 != renderTexture.width) ||
+			(Screen.height / 2 != renderTexture.height))
 		{
 			onScreenSizeChanged();
 		}
 	}
 
 	public override void OnRemovedFromWorld() {
+		Camera.main?.RemoveCommandBuffer(CameraEvent.BeforeForwardAlpha, commandBuffer);
+		commandBuffer.Release();
 		Object.Destroy(renderTexture);
 	}
 

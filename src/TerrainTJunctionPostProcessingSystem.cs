@@ -25,4 +25,10 @@ public class TerrainTJunctionPostProcessingSystem : SystemManager.System
         // receive the pass.
         Camera.main.AddCommandBuffer(CameraEvent.BeforeImageEffectsOpaque, commandBuffer);
     }
+
+    public override void OnRemovedFromWorld()
+    {
+        Camera.main?.RemoveCommandBuffer(CameraEvent.BeforeImageEffectsOpaque, commandBuffer);
+        commandBuffer.Release();
+    }
 }
