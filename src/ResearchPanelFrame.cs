@@ -18,7 +18,7 @@ public class ResearchPanelFrame : MonoBehaviour
 
 	private void Update()
 	{
-		if (!GameRoot.IsGameInitDone && GameRoot.getClientCharacter() == null)
+		if (!GameRoot.IsGameInitDone || GameRoot.getClientCharacter() == null)
 		{
 			return;
 		}
