@@ -558,14 +558,14 @@ public class ResearchSystem
     #region Converters
     private void refreshMiningDrillTimeMultiplier()
     {
-        // Only the largest multiplier among finished research applies; effects do not stack.
+        // Only the smallest multiplier among finished research applies; effects do not stack.
         long maxFpm = 10000L; // 10000 fpm = 100% -> no changes.
 
         foreach(ResearchTemplate rt in dict_finishedResearch.Values)
         {
             if(rt.flags.HasFlagNonAlloc(ResearchTemplate.ResearchTemplateFlags.MINING_DRILL_SPEED))
             {
-                maxFpm = Math.Max(maxFpm, rt.miningDrillSpeed_miningTimeMultiplier_fpm);
+                maxFpm = Math.Min(maxFpm, rt.miningDrillSpeed_miningTimeMultiplier_fpm);
             }            
         }
 
