@@ -130,7 +130,7 @@ public class RotationDisplay : MonoBehaviour
             // Euler x is reported in 0–360, so looking down gives 0–86 and looking up gives
             // 274–360. Looking level (x = 0) maps to polar 90, with the camera on the equator.
             // Looking down at x = 30 gives 60, above the piece.
-            if ((relatedRenderCharacter.cameraTransform.rotation.eulerAngles.x >= 0) && (relatedRenderCharacter.cameraTransform.rotation.eulerAngles.x <= 86))
+            if ((relatedRenderCharacter.cameraTransform.rotation.eulerAngles.x >= 0) && (relatedRenderCharacter.cameraTransform.rotation.eulerAngles.x <= 90))
             {
                 polarAngle = 90 - relatedRenderCharacter.cameraTransform.rotation.eulerAngles.x;
             }
@@ -161,9 +161,9 @@ public class RotationDisplay : MonoBehaviour
             directionalLightGO.transform.localPosition = pos;
             directionalLightGO.transform.LookAt(rotCubeGO.transform);
 
-            // Camera high above the piece (polar 4–34): all arrows lie on the top face at y =
+            // Camera high above the piece (polar 0–34): all arrows lie on the top face at y =
             // 0.51. The y-axis uses curved arrows there, since that face shows rotation about y.
-            if (polarAngle > 4 && polarAngle <= 34)
+            if (polarAngle >= 0 && polarAngle <= 34)
             {
                 spriteRenderer_yRotArrow01.sprite = sprite_curvedArrow;
                 spriteRenderer_yRotArrow02.sprite = sprite_curvedArrow;
