@@ -394,7 +394,7 @@ public class SPP_AL_Producer : ScreenPanelProfile_Native
                         }
                         else
                         {
-                            itemSlotsElemental_input[c].slotUpdateNative(_fluidSlots[c], cachedPainterCostsPerMinute[c]);
+                            itemSlotsElemental_input[c]?.slotUpdateNative(_fluidSlots[c], cachedPainterCostsPerMinute[c]);
                         }
                     }
                 }
