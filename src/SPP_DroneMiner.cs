@@ -50,7 +50,7 @@ public class SPP_DroneMiner : ScreenPanelProfile_Native
         // The polling struct carries eight fixed drone fields, droneData00 to droneData07. Entries
         // past index 7 receive a default-constructed record.
         int i = 0;
-        foreach (SP_DroneEntry sp_droneEntry in sp_droneEntries)
+        foreach (SP_DroneEntry sp_droneEntry in sp_droneEntries ?? Array.Empty<SP_DroneEntry>())
         {
             DronePollingUpdateData dronePollingUpdateData;
             switch (i)
