@@ -153,6 +153,7 @@ public class SPP_Elevator : ScreenPanelProfile_Generic
                     case DSU.ElevatorConstructionMode.BuildBothMode:
                     case DSU.ElevatorConstructionMode.BuildMidMode:
                     case DSU.ElevatorConstructionMode.BuildUpperMode:
+                    case DSU.ElevatorConstructionMode.BuildLowerMode:
                         {
                             string strCache = PoMgr._po("SPP_ELEVATOR_BUILDING_STRUCTURES", "Building structures (Upper bound height: {0}, Lower bound height: {1})", res.bounds_upper, res.bounds_lower);
 
