@@ -89,16 +89,17 @@ public class SPP_ResourceConverter : ScreenPanelProfile_Native
             else
             {
                 BuildableEntity.BuildableEntityGeneralData _cache = new BuildableEntity.BuildableEntityGeneralData();
+                _cache_pcmModuleBOT = null;
                 if (BuildingManager.buildingManager_getBuildableEntityGeneralData(t_data.pgmModuleId, ref _cache) == IOBool.iotrue)
                 {
                     _cache_pcmModuleBOT = ItemTemplateManager.getBuildableObjectTemplate(_cache.buildableObjectTemplateId);
                 }
-                // After this log the code carries on, so a null template will throw on the
-                // hasFuelManagerSolid read just below.
+                // After this log the code carries on, and a null template is treated as having no
+                // fuel manager.
                 if (_cache_pcmModuleBOT == null) Debug.LogError("SPP_ResourceConverter.updatePanel: could not get PCM module BOT!");
 
                 //IF the PCM has a fuel manager solid:
-                if (_cache_pcmModuleBOT.hasFuelManagerSolid)
+                if (_cache_pcmModuleBOT != null && _cache_pcmModuleBOT.hasFuelManagerSolid)
                 {
                     //UI: Make sure the fuel manager is visible
                     uiText_fuelMgrHeader.gameObject.SetActive(true);
