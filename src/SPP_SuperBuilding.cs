@@ -48,6 +48,7 @@ public class SPP_SuperBuilding : ScreenPanelProfile_Native
             _cache_currentState = data.currentState;
             return;
         }
+        if (data.currentState == 4) return;
 
         if (_cache_currentState != data.currentState
             || _cache_level != data.level
@@ -57,6 +58,7 @@ public class SPP_SuperBuilding : ScreenPanelProfile_Native
             string str = "";
             if (data.currentState == 0 || data.currentState == 1)
             {
+                manageInventoryButton.SetActive(true);
                 // In states 0 and 1, requirements come from level + 1, meaning the level being
                 // built. The template needs an entry beyond the current level.
                 BuildableObjectTemplate.SuperBuildingRequirement[] arr = relatedBOT.superBuilding_levels[data.level + 1].requirements;
@@ -112,7 +114,7 @@ public class SPP_SuperBuilding : ScreenPanelProfile_Native
                     uiText_constructionButton.setText(PoMgr._po("SPP_SUPER_BUILDING_FINISH_CONSTRUCTION", "FINISH CONSTRUCTION"));
                 }
 
-                // The inventory button is hidden while building, and nothing here shows it again.
+                // The inventory button is hidden while building.
                 manageInventoryButton.SetActive(false);
             }
 
