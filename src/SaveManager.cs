@@ -227,11 +227,18 @@ public class SaveManager
             buffer[5] == (byte)'R' &&
             buffer[6] == (byte)'Y')
         {
-            loadCustomHeaderData(skipGameData: true, skipModData: true, buffer,
-                out v_major, out v_minor, out v_revision, out v_cl, out isAutoSave,
-                out var _, out totalPlaytime_seconds, out mapSeed, out var _);
+            try
+            {
+                loadCustomHeaderData(skipGameData: true, skipModData: true, buffer,
+                    out v_major, out v_minor, out v_revision, out v_cl, out isAutoSave,
+                    out var _, out totalPlaytime_seconds, out mapSeed, out var _);
 
-            return true;
+                return true;
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Could not read save file header: " + e);
+            }
         }
 
         v_major = 0;
