@@ -24,7 +24,7 @@ public class SaveProgressFrame : UIFrame
 		singleton = GameObject.Instantiate(ResourceDB.ui_saveProgressFrame, GlobalStateManager.getDefaultUICanvasTransform(true), false).GetComponent<SaveProgressFrame>();
 		singleton.transform.SetAsLastSibling();
 		singleton.uiText_header.setText(PoMgr._po("SAVE_CREATING_SAVEGAME", "Creating savegame \"{0}\"...", savegameName));
-		singleton.uiImage_background.fillAmount = 0f;
+		singleton.uiImage_progressBar.fillAmount = 0f;
 	}
 	
 	/// <summary>
