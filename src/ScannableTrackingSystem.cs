@@ -64,11 +64,11 @@ public class ScannableTrackingSystem : RENMETIX.SystemManager.System
         {
             foreach (var scannable in chunkData.scannables)
             {
-                // Unlike gatherScannablesForChunk, invalid unlock ids are not skipped here, so
-                // they count as missing.
+                // As in gatherScannablesForChunk, invalid unlock ids are treated as no
+                // requirement.
                 foreach (var unlock in scannable.requiredUnlocks)
                 {
-                    if (!availableUnlocks.Contains(unlock))
+                    if (unlock.IsValid() && !availableUnlocks.Contains(unlock))
                     {
                         if (additionalUnlocks == null || !additionalUnlocks.Contains(unlock))
                         {
