@@ -159,9 +159,13 @@ public class ScanningHandheldScreenSystem : RENMETIX.SystemManager.System
                     var smallestSquaredDistance = float.MaxValue;
 
                     // Every marker is tested for every texel, so cost grows with texels times
-                    // markers; hidden markers are drawn too.
+                    // markers; hidden markers are skipped.
                     foreach (var obj in scannedObjects)
                     {
+                        if (!obj.isVisible)
+                        {
+                            continue;
+                        }
                         var dist = (obj.position - samplePos).sqrMagnitude;
                         smallestSquaredDistance = Mathf.Min(smallestSquaredDistance, dist);
                     }
