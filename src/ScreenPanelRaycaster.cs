@@ -85,6 +85,10 @@ public class ScreenPanelRaycaster : MonoBehaviour
         // and the graphic raycaster of the previous panel is switched off.
         if (currentlyLookingAtPanel != null && GlobalStateManager.checkIfCursorIsRequired() == false)
         {
+            if (currentlyLookingAtScreenPanel != null && currentlyLookingAtScreenPanel != currentlyLookingAtPanel && currentlyLookingAtScreenPanel.graphicRaycaster)
+            {
+                currentlyLookingAtScreenPanel.graphicRaycaster.enabled = false;
+            }
             currentlyLookingAtScreenPanel = currentlyLookingAtPanel;
 
             // Only the panel under the look ray keeps its graphic raycaster on. It is switched off
