@@ -86,7 +86,8 @@ public class ScreenPanelSelector : MonoBehaviour
     {
         // Restores any different panel before this one's transform is captured, so the saved
         // values belong to the new panel.
-        if (selectedScreenPanel != screen_panel)
+        bool isNewPanel = selectedScreenPanel != screen_panel;
+        if (isNewPanel)
         {
             UnselectCurrentScreenPanel();
         }
@@ -94,12 +95,14 @@ public class ScreenPanelSelector : MonoBehaviour
         if (screen_panel)
         {
             Transform canvasTransform = screen_panel.canvas.transform;
-            initialLocalPosition = canvasTransform.localPosition;
-            initialLocalScale = canvasTransform.localScale;
-            initialLocalRotation = canvasTransform.localRotation;
-
             RectTransform pred_transform = screen_panel.canvas.GetComponent<RectTransform>();
-            initialSizeDelta = pred_transform.sizeDelta;
+            if (isNewPanel)
+            {
+                initialLocalPosition = canvasTransform.localPosition;
+                initialLocalScale = canvasTransform.localScale;
+                initialLocalRotation = canvasTransform.localRotation;
+                initialSizeDelta = pred_transform.sizeDelta;
+            }
 
             singleton.screenPanelFrame.showFrame();
 
@@ -135,9 +138,9 @@ public class ScreenPanelSelector : MonoBehaviour
 
     private static void ReizeToFit(RectTransform sourceTransform, RectTransform targetRectTransform)
     {
-        // Children get a fixed 1920x1200 size centred on the canvas; the canvas scale factor then
+        // Children get a fixed 1920x1080 size centred on the canvas; the canvas scale factor then
         // shrinks them into the container.
-        targetRectTransform.sizeDelta = new Vector2(1920, 1200);
+        targetRectTransform.sizeDelta = new Vector2(1920, 1080);
         targetRectTransform.anchorMin = new Vector2(0.5f, 0.5f);
         targetRectTransform.anchorMax = new Vector2(0.5f, 0.5f);
         targetRectTransform.pivot = new Vector2(0.5f, 0.5f);
