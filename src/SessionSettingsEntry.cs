@@ -112,8 +112,8 @@ public class SessionSettingsEntry : MonoBehaviour
                     index++;
                 }
                 this.uiDropdown.AddOptions(options);
-                // currentlySelectedValue keeps the default value, but once the user changes the
-                // dropdown, onValueChange_dropdown stores the option index instead.
+                // currentlySelectedValue keeps the default value, and once the user changes the
+                // dropdown, onValueChange_dropdown stores the chosen option's value.
                 this.uiDropdown.value = selectedIndex;
                 return;
             }
@@ -260,7 +260,7 @@ public class SessionSettingsEntry : MonoBehaviour
 
     public void onValueChange_dropdown()
     {
-        this.currentlySelectedValue = (long)this.uiDropdown.value;
+        this.currentlySelectedValue = (long)this.relatedTemplate.list_dropdownOptions_int[this.uiDropdown.value].value;
     }
 
     public void onValueChange_checkmark()
