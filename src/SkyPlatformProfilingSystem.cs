@@ -45,7 +45,7 @@ public class SkyPlatformProfilingSystem : RENMETIX.SystemManager.System {
 			renderers.Clear();
 			prefab.GetComponentsInChildren<MeshRenderer>(renderers);
 			foreach (MeshRenderer renderer in renderers) {
-				if (renderer.TryGetComponent<MeshFilter>(out MeshFilter meshFilter)) {
+				if (renderer.TryGetComponent<MeshFilter>(out MeshFilter meshFilter) && meshFilter.sharedMesh != null) {
 					for(int i = 0; i < meshFilter.sharedMesh.subMeshCount; i++) {
 						vertices += meshFilter.sharedMesh.GetSubMesh(i).vertexCount;
 						// Assumes a triangle topology: the index count is divided by three, so 36
