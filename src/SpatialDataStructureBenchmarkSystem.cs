@@ -249,7 +249,7 @@ public class SpatialDataStructureBenchmarkSystem : SystemManager.System
             // Arrays are reallocated when missing or mismatched in length.
             if (
                 arrayCopySource == null ||
-                arrayCopySource.Length != arrayCopyDest.Length
+                arrayCopySource.Length != arrayCopyItemCount
             )
             {
                 arrayCopySource = new StructEntity[arrayCopyItemCount];
