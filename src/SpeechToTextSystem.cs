@@ -75,6 +75,7 @@ public class SpeechToTextSystem
 
     public static void shutdown()
     {
+        if(singleton != null && singleton.record != null) singleton.record.OnRecordStop -= onRecordStop;
         singleton = null;
     }
     
