@@ -108,7 +108,7 @@ internal sealed class TerrainSimpleMesher
         }
 
         // Mesh top face
-        if (y == 256 || terrain[cell + 1024] != terrainTypeId)
+        if (y == 255 || terrain[cell + 1024] != terrainTypeId)
         {
             var ll = meshBuilder.addVertex(new Vertex { position = new Vector3(x + chunkWorldX    , y + 1, z + chunkWorldZ    ), normal = Vector3.up, uv = new Vector2(0, 0) });
             var rl = meshBuilder.addVertex(new Vertex { position = new Vector3(x + chunkWorldX + 1, y + 1, z + chunkWorldZ    ), normal = Vector3.up, uv = new Vector2(1, 0) });
