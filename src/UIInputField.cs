@@ -18,6 +18,8 @@ public class UIInputField : MonoBehaviour
     public string potIdentifier_placeholder = "";
     public UnityEngine.Events.UnityEvent returnEvent;
 
+    private bool endEditListenerAdded = false;
+
     void Awake()
     {
         applyStyle();
@@ -45,9 +47,9 @@ public class UIInputField : MonoBehaviour
             GetComponent<RectTransform>().sizeDelta = new Vector2(GetComponent<RectTransform>().sizeDelta.x, uiPreset.inputField_height);
         }
 
-        // Each call adds another listener, so after repeated restyles one Enter raises returnEvent
-        // once per call.
-        tmp_inputField.onEndEdit.AddListener(delegate (string val)
+        // The listener is added only on the first call, so repeated restyles do not raise
+        // returnEvent more than once per Enter.
+        if (!endEditListenerAdded) tmp_inputField.onEndEdit.AddListener(delegate (string val)
         {
             // onEndEdit also fires on focus loss; checking the key this frame limits the event to
             // Return or keypad Enter.
@@ -59,6 +61,7 @@ public class UIInputField : MonoBehaviour
                 returnEvent.Invoke();
             }
         });
+        endEditListenerAdded = true;
 
         TMP_FontAsset fontToApply = null;
 
