@@ -52,6 +52,14 @@ public class UIModelPreview : MonoBehaviour, IDragHandler, IPointerDownHandler, 
 	}
 
 
+	public void OnDestroy() {
+		if ( modelPreviewCameraRig )
+			Destroy( this.modelPreviewCameraRig.gameObject );
+		if ( this.renderTextureBuffer )
+			Destroy( this.renderTextureBuffer );
+	}
+
+
 	public void ClearContent() {
 		if ( modelPreviewCameraRig != null ) {
 			modelPreviewCameraRig.ClearContent();
@@ -83,8 +91,8 @@ public class UIModelPreview : MonoBehaviour, IDragHandler, IPointerDownHandler, 
 		modelPreviewCameraRig.ClearContent();
 		preview.name = "Model Preview " + template.name;
 		modelPreviewCameraRig.AddContent( preview.transform );
-		// The template's local offset adds up on the camera over repeated SetPreview calls.
-		modelPreviewCameraRig.camera.transform.localPosition += template.transform.localPosition;
+		// The camera sits at the rig template's camera position plus the template's local offset.
+		modelPreviewCameraRig.camera.transform.localPosition = modelPreviewCameraRigTemplate.camera.transform.localPosition + template.transform.localPosition;
 		return preview;
 	}
 
