@@ -147,6 +147,7 @@ public class VisibilityBatch<T> : VisibilityBatch
         // for this case.
         if (registeredItems.Count == 0)
         {
+            frustumCullingJob = default;
             return;
         }
         
@@ -179,14 +180,14 @@ public class VisibilityBatch<T> : VisibilityBatch
 
     public override void WaitForVisibilityJobToComplete()
     {
-        if (registeredItems.Count != 0)
+        if (frustumCullingJob.numCullables != 0)
         {
             frustumCullingJobHandle.Complete();
         }
         
         isRunningVisibilityJob = false;
         
-        if (registeredItems.Count > 0)
+        if (frustumCullingJob.numCullables > 0)
         {
             // Change indices are positions in the dense array, mapped back to stable handles here.
             int cullingChangeCount = frustumCullingJob.cullingChangeCount[0];
