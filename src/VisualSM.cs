@@ -133,7 +133,21 @@ public class VisualSM
         // Property 0 varies fastest. With 3 values for property 0, the state (2,1) maps to 2 + 1*3
         // = 5.
         int snapshotIndex = propertyValue0 + propertyValue1 * properties[0].valueCount;
+
+        Transform t = go.transform;
+        Vector3 localPosition = t.localPosition;
+        Quaternion localRotation = t.localRotation;
+        Vector3 localScale = t.localScale;
+
+        t.localPosition = Vector3.zero;
+        t.localRotation = Quaternion.identity;
+        t.localScale = Vector3.one;
+
         prototypeTemplateMatrix[snapshotIndex] = new PrototypeTemplate(go, FoundryMaterialHasher.GetInstance());
+
+        t.localPosition = localPosition;
+        t.localRotation = localRotation;
+        t.localScale = localScale;
     }
 
     public void CreateGameObjectSnapshot(int propertyValue0, int propertyValue1, int propertyValue2, GameObject go)
@@ -146,7 +160,21 @@ public class VisualSM
         // With counts 3 and 4 for properties 0 and 1, the state (1,2,1) maps to 1 + 2*3 + 1*4*3 =
         // 19.
         int snapshotIndex = propertyValue0 + propertyValue1 * properties[0].valueCount + propertyValue2 * properties[1].valueCount * properties[0].valueCount;
+
+        Transform t = go.transform;
+        Vector3 localPosition = t.localPosition;
+        Quaternion localRotation = t.localRotation;
+        Vector3 localScale = t.localScale;
+
+        t.localPosition = Vector3.zero;
+        t.localRotation = Quaternion.identity;
+        t.localScale = Vector3.one;
+
         prototypeTemplateMatrix[snapshotIndex] = new PrototypeTemplate(go, FoundryMaterialHasher.GetInstance());
+
+        t.localPosition = localPosition;
+        t.localRotation = localRotation;
+        t.localScale = localScale;
     }
 
     public Prototype GetPrototype(int propertyValue0)
