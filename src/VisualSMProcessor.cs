@@ -172,6 +172,7 @@ public sealed class VisualSMProcessor : AssetProcessor
 
                 // Apply new list.
                 lod.renderers = tmpRendererList.ToArray();
+                lods[i] = lod;
             }
 
             if (!destroyLodGroupComponent)
