@@ -60,6 +60,7 @@ public class WorldDecorMineAbleGO : BuildableObjectGO
                 // computes the same scale from the same tick.
                 this.tickIdAtLastSync = GameRoot.LastProcessedLockstepTickId;
                 this.ticksGrownAtLastSync = additionalData01;
+                this.totalTicksGrown = additionalData01;
                 this.recalculateCurrentScale();
                 if (renderMode == 10) {
                     // Only mode 10 gets per-frame growth updates; mode 2 stays at the scale
