@@ -491,6 +491,7 @@ public sealed class YogsToolsSystem : RENMETIX.SystemManager.System {
 				}
 				sw.Stop();
 				timeFromObject = sw.ElapsedMillisecondsFloat();
+				sw.Reset();
 			}
 
 			//
