@@ -9,7 +9,7 @@ public class ZSTDCompressor
 {
 	private IntPtr compressCtx;
 	private IntPtr decompressCtx;
-	public  static readonly byte[] FILE_SIGNATURE = new byte[] { 0x19, 0xB5, 0x2F, 0xFD };
+	public  static readonly byte[] FILE_SIGNATURE = new byte[] { 0x28, 0xB5, 0x2F, 0xFD };
 
 	public ZSTDCompressor()
 	{
