@@ -66,6 +66,10 @@ public class SaveFileTests
 			file[68 + 4] = 200; // the game data's offset now points past the end of the file
 			Assert.Throws<InvalidDataException>(() => SaveManager.loadCustomHeaderData(false, true, file, out _, out _, out _, out _, out _, out _, out _, out _, out _));
 
+			File.WriteAllBytes(path, file[..9]); // the signature, its reserved byte and one byte of the header
+			Assert.False(SaveManager.tryGetHeaderInformation(path, out major, out _, out _, out _, out _, out playtime, out _));
+			Assert.Equal((0, 0UL), (major, playtime));
+
 			File.WriteAllBytes(path, new byte[] { (byte)'N', (byte)'O', (byte)'T', 0, 0, 0, 0, 0, 0, 0 });
 			Assert.False(SaveManager.tryGetHeaderInformation(path, out major, out _, out _, out _, out _, out playtime, out _));
 			Assert.Equal((0, 0UL), (major, playtime));
