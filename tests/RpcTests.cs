@@ -57,6 +57,19 @@ public class RpcTests
 		var dispatcher = world.Systems.Get<RPCDispatchSystem>();
 		dispatcher.copyBufferToDispatchStream(bad.ToArray(), 0, (int)bad.Length);
 		Assert.Throws<InvalidDataException>(() => dispatcher.dispatchRPCS());
+
+		// Arriving from the network in a frame of its own, it is refused with the RPCs behind it; the next frame's run once.
+		bad.SetLength(0);
+		writer.Write(AssemblyProcessorManager.GetProcessor<RPCMethodCache>().GetRPCMethodToIdDict()[typeof(TargetSystem).GetMethod("span")]);
+		writer.Write(1000);
+		bad.Position = 0;
+		dispatcher.queueRPCs(bad, (int)bad.Length);
+		Rpc.Server.Run<int, string, Pair>(target.place, 1, "a", new Pair());
+		Rpc.Server.Run<int, string, Pair>(target.place, 2, "a", new Pair());
+		Assert.Throws<InvalidDataException>(() => world.Events.Trigger(new OnLateUpdate()));
+		Rpc.Server.Run<int, string, Pair>(target.place, 3, "a", new Pair());
+		world.Events.Trigger(new OnLateUpdate());
+		Assert.Equal("place 3 conveyor -7 1099511627776;place 0  1 2;place 3 a 0 0;", target.got);
 		world.Shutdown();
 	}
 }
