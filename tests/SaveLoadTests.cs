@@ -37,13 +37,17 @@ public class SaveLoadTests
 		string worldFolder = Path.Combine(persistentDataPath, "save", "W");
 		// an interval longer than the autosave prompt's 3 s countdown, so that each countdown ends in a save: with the world loaded
 		// some 5 to 8 s in, each run has room for two autosaves or more
-		const string arguments = "-batchmode -autosave_interval 4 -server_world_name W";
+		// the server's data and its log in that folder
+		string arguments = "-batchmode -autosave_interval 4 -server_world_name W -server_persistent_data_override_folder " + persistentDataPath;
 
 		// each run in the one persistent data folder, which outlives it; a save that never ends fails the run at 300 s
 		string first = PlayerProcess.Run(2400, arguments, out int exitCode, persistentDataPath, timeLimit: 300);
 		Assert.True(exitCode == 0, first);
 		Assert.Contains("Starting new dedicated World: W", first);
 		var saved = ReadAutosaves(worldFolder);
+		// the first run's log as a server that ran for longer leaves it: longer than the second run's
+		string log = Path.Combine(persistentDataPath, "Player.log");
+		File.AppendAllText(log, string.Concat(Enumerable.Repeat("a later line of the first run\n", 1000)));
 
 		// a shorter second run: only a world loaded from the file has played longer than the first run by its end
 		string second = PlayerProcess.Run(1800, arguments, out exitCode, persistentDataPath, timeLimit: 300);
@@ -51,6 +55,8 @@ public class SaveLoadTests
 		Assert.Matches("Loading existing dedicated server save file from World W: _autosave_\\d\\.", second);
 		Assert.Contains("Map Seed for next game startup: " + (ulong)saved.seed, second);
 		Assert.DoesNotContain("decompressZSTD FAILED", second);
+		// the restart's log starts afresh: no line of the first run's is left at its end
+		Assert.DoesNotContain("a later line of the first run", File.ReadAllText(log));
 		var goneOn = ReadAutosaves(worldFolder);
 		Assert.Equal(saved.seed, goneOn.seed);
 		Assert.True(goneOn.playTime > saved.playTime, saved.playTime + " then " + goneOn.playTime);
