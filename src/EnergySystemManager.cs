@@ -1,98 +1,110 @@
+using System;
 using System.Runtime.InteropServices;
+using System.Collections.Generic;
+using AOT;
+using RENMETIX;
 using MessagePack;
 
-using AOT;
+public class EnergySystemManager
+{
+	/// <summary>
+	/// Native callback that reports one pole grid id per call while checking for a connected
+	/// high-voltage grid.
+	/// </summary>
+	public delegate void _nativeHelper_checkForConnectedHvgCB (ulong pgId);
 
-/// <summary>
-/// Keys 0 to 3 fix the serialized field order for lockstep events; renumbering them changes the
-/// wire format.
-/// </summary>
-[MessagePackObject(false)]
-public class PoleConnectionEvent : GameRoot.LockstepEvent {
-	[Key(0)]
-	public ulong characterHash;
-    [Key(1)]
-	public ulong itemTemplateId;
-	[Key(2)]
-	public ulong entityId1;
-    [Key(3)]
-	public ulong entityId2;
+	[NoStrip]
+	public delegate IOBool _nativeHelper_perIteratedTransformer (ulong entityId, ulong buildableObjectTemplateId, ulong itemTemplateId, IOBool enabled);
+
+	private static EnergySystemManager singleton;
 
 	[DllImport("FoundryNative")]
-	public static extern IOBool poleConnectionEvent_processEvent(ulong characterHash, ulong itemTemplateId, ulong entityId1, ulong entityId2, ref int errorCode, ref ulong errorItemTemplateId);
+	public static extern IOBool energySystem_getUIDataForEnergyGrid (ulong energySystemId, ushort[] enabledBuildingsOut, ushort[] disabledBuildingsOut, long[] energyProducerOut, ref long energyProvidedTotalOut, long[] powerDrawOut, ref long maxTotalOutput, ref long totalRequested, ref long satisfaction);
+	[DllImport("FoundryNative")]
+	public static extern IOBool energySystem_getUIDataForPoleGrid (ulong poleGridId, int[] enabledBuildingsOut, int[] disabledBuildingsOut, long[] stats_powerRequestedOut, long[] stats_energyProvidedOut, ref long energyRequestedPerTick, ref long energyDrawnPerTick, ref long stats_batteryChargePerTick, ref long energySatisfactionLevel, ref long battery_capacity_kj, ref long battery_storedCharge_kj, ref long maxTotalProducerOutputPerTick_current, ref long stats_energyProvidedTotal);
+	[DllImport("FoundryNative")]
+	public static extern IOBool energySystem_getUIDataForTransformerGroup (ulong poleGridId, ulong energyGridId, int[] enabledTransformerArray, int[] disabledTransformerArray, ref long transformersEnabledCount, ref long transformersDisabledCount, ref long stats_actualThroughput, ref long demandUncapped);
+	[DllImport("FoundryNative")]
+	public static extern ulong energySystem_getEnergySystemIdByEntityId (ulong entityId);
+	[DllImport("FoundryNative")]
+	public static extern ulong energySystem_getPoleGridIdByEntityId (ulong entityId);
+	[DllImport("FoundryNative")]
+	public static extern ulong _pgfHelper_getAnyPoleGridIdForLvg (ulong lvgId);
+	[DllImport("FoundryNative")]
+	public static extern void _pgfHelper_buildFullGridNetwork_iteratePoleGridTransformerGroups (ulong poleGridId);
+	[DllImport("FoundryNative")]
+	public static extern void _pgfHelper_checkForConnectedHvg (ulong lvgId);
+	[DllImport("FoundryNative")]
+	public static extern IOBool _pgfHelper_validateHvgToLvgConnection (ulong lvgId, ulong hvgId);
+	[DllImport("FoundryNative")]
+	public static extern IOBool energySystem_validateEnergySystemId (ulong energySystemId);
+	[DllImport("FoundryNative")]
+	public static extern IOBool energySystem_validatePoleGridId (ulong poleGridId);
+	[DllImport("FoundryNative")]
+	public static extern void dbg_visualizeTransformerGroups ();
 
-	public PoleConnectionEvent (ulong characterHash, ulong itemTemplateId, ulong entityId1, ulong entityId2) : base() {
-		this.characterHash = characterHash;
-		this.itemTemplateId = itemTemplateId;
-		this.entityId1 = entityId1;
-		this.entityId2 = entityId2;
-	}
+	[DllImport("FoundryNative")]
+	[NoStrip]
+	public static extern IOBool energySystem_iterateTransformers (ulong poleGridId, ulong energyGridId, _nativeHelper_perIteratedTransformer cb_perIteratedTransformer);
 
-	public override void processEvent ()
+	[DllImport("FoundryNative")]
+	public static extern void energySystem_pfgHelper_checkForConnectedHvgCB (_nativeHelper_checkForConnectedHvgCB cb);
+
+	/// <summary>
+	/// The savegame is not read; this only makes a new singleton.
+	/// </summary>
+	public static void Init (CubeSavegame savegame)
 	{
-		// The character is looked up before the native call and is used on both paths, for the
-		// sound and for the error message.
-		Character character = CharacterManager.getByUsernameHash (characterHash);
-		// The native side sets errorCode and errorItemTemplateId only on failure; zero means no
-		// reason given and shows no message.
-		int errorCode = 0;
-		ulong errorItemTemplateId = 0;
-		if (poleConnectionEvent_processEvent (characterHash, itemTemplateId, entityId1, entityId2, ref errorCode, ref errorItemTemplateId) == IOBool.iotrue) {
-			// A character with no render object, such as one not drawn on this client, still gets
-			// the connection but no sound.
-			if (character.renderCharacter != null) {
-				AudioManager.playSoundEffectAtPosition (ResourceDB.resourceLinker.audioClip_connectPowerline, character.renderCharacter.transform.position, 1, 15);
-			}
-		}
-		else {
-			// Codes 1 and 2 both show message 1103 with the name of the item the native side
-			// reports.
-			if (errorCode == 1) {
-				ItemTemplate itemTemplate = ItemTemplateManager.getItemTemplate (errorItemTemplateId);
-				ErrorMessageSystem.showCharacterErrorMessage (1103, character, itemTemplate.name, "");
-			}
-			if (errorCode == 2) {
-				ItemTemplate itemTemplate = ItemTemplateManager.getItemTemplate (errorItemTemplateId);
-				ErrorMessageSystem.showCharacterErrorMessage (1103, character, itemTemplate.name, "");
-			}
-		}
-	}
-}
-
-[MessagePackObject(false)]
-public class PoleDisconnectionEvent : GameRoot.LockstepEvent {
-	[Key(0)]
-	public ulong characterHash;
-    [Key(1)]
-	public ulong itemTemplateId;
-	[Key(2)]
-	public ulong entityId1;
-    [Key(3)]
-	public ulong entityId2;
-
-	[DllImport("FoundryNative")]
-	public static extern IOBool poleDisconnectionEvent_processEvent(ulong characterHash, ulong itemTemplateId, ulong entityId1, ulong entityId2);
-
-    [DllImport("FoundryNative")]
-	public static extern IOBool poleDisconnectionEventByEntityId_processEvent(ulong characterHash, ulong itemTemplateId, ulong powerlineEntityId);
-
-	public PoleDisconnectionEvent (ulong characterHash, ulong itemTemplateId, ulong entityId1, ulong entityId2) : base() {
-		this.characterHash = characterHash;
-		this.itemTemplateId = itemTemplateId;
-		this.entityId1 = entityId1;
-		this.entityId2 = entityId2;
+		singleton = new EnergySystemManager ();
 	}
 
 	/// <summary>
-	/// On failure nothing is shown; a disconnect gives no error message.
+	/// The list and set parameters are not used here; the native call reports grids through
+	/// nativeHelper_checkForConnectedHvgCB, which fills PowerGridFrame's collections.
 	/// </summary>
-	public override void processEvent ()
+	public static void checkForConnectedHvg (ulong lvgId, List<ulong> _list_iterationList, HashSet<ulong> _hs_checkedPoleGrids)
 	{
-		Character character = CharacterManager.getByUsernameHash (characterHash);
-		if (poleDisconnectionEvent_processEvent (characterHash, itemTemplateId, entityId1, entityId2) == IOBool.iotrue) {
-			if (character.renderCharacter != null) {
-				AudioManager.playSoundEffectAtPosition (ResourceDB.resourceLinker.audioClip_disConnectPowerline, character.renderCharacter.transform.position, 1, 15);
-			}
+		_pgfHelper_checkForConnectedHvg (lvgId);
+	}
+
+	/// <summary>
+	/// Marked for AOT so native code can call this static method; the delegate passed to
+	/// energySystem_pfgHelper_checkForConnectedHvgCB has to stay referenced while native code holds
+	/// it.
+	/// </summary>
+	[MonoPInvokeCallback (typeof (_nativeHelper_checkForConnectedHvgCB))]
+	public static void nativeHelper_checkForConnectedHvgCB (ulong pgId)
+	{
+		// The checked set stops duplicates, so each pole grid is queued only once per check, even
+		// when it is reported again.
+		if (!PowerGridFrame.singleton._hs_checkedPoleGrids.Contains (pgId)) {
+			PowerGridFrame.singleton._list_poleGridsToCheck.Add (pgId);
+			PowerGridFrame.singleton._hs_checkedPoleGrids.Add (pgId);
+		}
+	}
+
+	/// <summary>
+	/// Adds nothing to the savegame; energy state is not written from here.
+	/// </summary>
+	public static void populateSavegame (ref CubeSavegame savegame)
+	{
+	}
+
+	[MessagePackObject(false)]
+	public class RestartShortCircuitedTransformersEvent : GameRoot.LockstepEvent {
+		[Key(0)]
+		public ulong transformerEntityId;
+
+		[DllImport("FoundryNative")]
+		public static extern void energySystem_processRestartShortCircuitedTransformersEvent(ulong transformerEntityId);
+
+		public RestartShortCircuitedTransformersEvent (ulong transformerEntityId) {
+			this.transformerEntityId = transformerEntityId;
+		}
+
+		public override void processEvent ()
+		{
+			energySystem_processRestartShortCircuitedTransformersEvent (transformerEntityId);
 		}
 	}
 }

@@ -620,7 +620,7 @@ uint8_t EmptyFluidBoxEntityEvent_processEvent(uint64_t entityId, uint64_t elemen
 // src/EmptyPipeSegmentEvent.cs
 uint8_t EmptyFluidBoxSegmentEvent_processEvent(uint64_t entityId, uint64_t elementTemplateFilterId, int32_t* entitiesFlushedOut) { return 0; }
 
-// src/EnergySystemManager.2.cs
+// src/EnergySystemManager.cs
 uint8_t energySystem_getUIDataForEnergyGrid(uint64_t energySystemId, uint16_t* enabledBuildingsOut, uint16_t* disabledBuildingsOut, int64_t* energyProducerOut, int64_t* energyProvidedTotalOut, int64_t* powerDrawOut, int64_t* maxTotalOutput, int64_t* totalRequested, int64_t* satisfaction) { return 0; }
 uint8_t energySystem_getUIDataForPoleGrid(uint64_t poleGridId, int32_t* enabledBuildingsOut, int32_t* disabledBuildingsOut, int64_t* stats_powerRequestedOut, int64_t* stats_energyProvidedOut, int64_t* energyRequestedPerTick, int64_t* energyDrawnPerTick, int64_t* stats_batteryChargePerTick, int64_t* energySatisfactionLevel, int64_t* battery_capacity_kj, int64_t* battery_storedCharge_kj, int64_t* maxTotalProducerOutputPerTick_current, int64_t* stats_energyProvidedTotal) { return 0; }
 uint8_t energySystem_getUIDataForTransformerGroup(uint64_t poleGridId, uint64_t energyGridId, int32_t* enabledTransformerArray, int32_t* disabledTransformerArray, int64_t* transformersEnabledCount, int64_t* transformersDisabledCount, int64_t* stats_actualThroughput, int64_t* demandUncapped) { return 0; }
@@ -810,7 +810,7 @@ void buildableEntity_quickTakeHandler(uint64_t entityId, uint64_t characterHash)
 // src/LiquidMapUpdatingSystem.cs
 void chunkManager_updateLiquidMap(uint64_t chunkId, int32_t numMapChanges, struct LiquidMapUpdatingSystem_LiquidMapChange* mapChanges) { }
 
-// src/LiquidSystem.2.cs
+// src/LiquidSystem.cs
 void LiquidSystem_postProcessActiveRegions(struct ActiveRegion* activeRegions, int32_t activeRegionCount) { }
 uint8_t LiquidSystem_doesTerrainChunkExist(uint64_t chunkId) { return 0; }
 uint8_t* LiquidSystem_getTerrainArrayForChunkId(uint64_t chunkId) { return 0; }
