@@ -461,7 +461,7 @@ public partial class SettingsSaveData
 		if (this.audio_music < 0 || this.audio_music > 200)
 		{
 			Debug.Log("SettingsSaveData.validateAndCorrect: invalid audio_music value (" + this.audio_music.ToString() + ")");
-			this.audio_music = 20;
+			this.audio_music = DEFAULT_MUSIC_VOLUME;
 		}
 		if (this.audio_sfx < 0 || this.audio_sfx > 200)
 		{
@@ -533,7 +533,7 @@ public partial class SettingsSaveData
 			// newer default of 20; any other volume is kept.
 			if (this.gameVersion_changelist == 0 && 10 == this.audio_music)
 			{
-				this.audio_music = 20;
+				this.audio_music = DEFAULT_MUSIC_VOLUME;
 			}
 			this.gameVersion_major = ResourceDB.resourceLinker.version_major;
 			this.gameVersion_minor = ResourceDB.resourceLinker.version_minor;

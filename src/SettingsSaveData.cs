@@ -83,7 +83,7 @@ public partial class SettingsSaveData
 	public int audio_master = 100;
 
 	[Key(15)]
-	public int audio_music = 20;
+	public int audio_music = DEFAULT_MUSIC_VOLUME;
 
 	[Key(16)]
 	public int audio_sfx = 100;
