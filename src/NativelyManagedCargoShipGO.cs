@@ -37,8 +37,8 @@ public class NativelyManagedCargoShipGO : NativelyManagedGO
 
     public override void renderUpdate(BuildingManager.ManagedGameObjectData data)
     {
-        bool flag = (data.additionalData01 & 1) > 0;
-        bool flag2 = (data.additionalData01 & 2) > 0;
+        bool flag = (data.additionalData01 & MANAGED_GO_FLAGS_LANDING_GEAR_EXTENDED) > 0;
+        bool flag2 = (data.additionalData01 & MANAGED_GO_FLAGS_IS_MOVING_HORIZONTALLY) > 0;
         Animator[] array = animators;
         foreach (Animator animator in array)
         {

@@ -55,10 +55,10 @@ public class NativelyManagedConstructionShipGO : NativelyManagedGO
         // the first frame always decodes.
         if (_cache_additionalData01 != data.additionalData01)
         {
-            bool flag = data.additionalData01.checkFlag(1);
-            bool flag2 = data.additionalData01.checkFlag(2);
-            bool flag3 = data.additionalData01.checkFlag(4);
-            isDocked = data.additionalData01.checkFlag(8);
+            bool flag = data.additionalData01.checkFlag(MANAGED_GO_FLAG_HAS_TARGET);
+            bool flag2 = data.additionalData01.checkFlag(MANAGED_GO_FLAG_IS_AT_TARGET);
+            bool flag3 = data.additionalData01.checkFlag(MANAGED_GO_FLAG_CONSTRUCTING);
+            isDocked = data.additionalData01.checkFlag(MANAGED_GO_FLAG_IS_DOCKED);
             ShipState newState = ShipState.DronesShouldBeHome;
             // Drones leave only when the ship has a target and is at it; anything else sends them
             // home.

@@ -64,7 +64,7 @@ public class NativelyManagedCritterGO : NativelyManagedGO
         eCritterState eCritterState = (eCritterState)(data.additionalData01 & 0xFF);
         base.renderUpdate(data);
         byte b = (byte)(data.additionalData01 >> 8);
-        if ((b & 1u) != 0)
+        if ((b & MANAGED_GO_FLAGS_SPECIAL_ACTION_ACTIVE) != 0)
         {
             ulong out_characterId = 0uL;
             int out_interactionId = 0;
@@ -79,7 +79,7 @@ public class NativelyManagedCritterGO : NativelyManagedGO
             }
         }
         Vector3 zero = Vector3.zero;
-        if ((b & 2u) != 0)
+        if ((b & MANAGED_GO_FLAGS_ON_TOP_OF_CONVEYOR) != 0)
         {
             // Lowered 0.75 units while on a conveyor.
             zero.y = -0.75f;
@@ -101,7 +101,7 @@ public class NativelyManagedCritterGO : NativelyManagedGO
                 }
             }
         }
-        critterController.setData(base.transform.position + zero, lookAtPosition, eCritterState, (b & 4) > 0);
+        critterController.setData(base.transform.position + zero, lookAtPosition, eCritterState, (b & MANAGED_GO_PLAY_CHATTER_SFX) > 0);
     }
 
     public override void cleanUp()
