@@ -37,20 +37,20 @@ public class NativelyManagedCargoShipGO : NativelyManagedGO
 
     public override void renderUpdate(BuildingManager.ManagedGameObjectData data)
     {
-        bool flag = (data.additionalData01 & MANAGED_GO_FLAGS_LANDING_GEAR_EXTENDED) > 0;
-        bool flag2 = (data.additionalData01 & MANAGED_GO_FLAGS_IS_MOVING_HORIZONTALLY) > 0;
+        bool landingGearExtended = (data.additionalData01 & MANAGED_GO_FLAGS_LANDING_GEAR_EXTENDED) > 0;
+        bool isMovingHorizontally = (data.additionalData01 & MANAGED_GO_FLAGS_IS_MOVING_HORIZONTALLY) > 0;
         Animator[] array = animators;
         foreach (Animator animator in array)
         {
-            animator.SetBool("landing_gear_extended", flag);
+            animator.SetBool("landing_gear_extended", landingGearExtended);
         }
         Vector3 unityV3 = data.position.toUnityV3();
         // Vertical thrusters fire when height changes by more than 0.1 units per second between
         // frames.
-        bool flag3 = Mathf.Abs(lastFramePosition.y - unityV3.y) / Time.deltaTime > 0.1f;
+        bool isMovingVertically = Mathf.Abs(lastFramePosition.y - unityV3.y) / Time.deltaTime > 0.1f;
         float t = Time.deltaTime * 3f;
-        horizontalThrusters.localScale = Vector3.Lerp(horizontalThrusters.localScale, flag2 ? Vector3.one : scaledOffHorizontalThrusters, t);
-        verticalThrusters.localScale = Vector3.Lerp(verticalThrusters.localScale, flag3 ? Vector3.one : scaledOffVerticalThrusters, t);
+        horizontalThrusters.localScale = Vector3.Lerp(horizontalThrusters.localScale, isMovingHorizontally ? Vector3.one : scaledOffHorizontalThrusters, t);
+        verticalThrusters.localScale = Vector3.Lerp(verticalThrusters.localScale, isMovingVertically ? Vector3.one : scaledOffVerticalThrusters, t);
         lastFramePosition = unityV3;
         base.renderUpdate(data);
     }

@@ -55,18 +55,18 @@ public class NativelyManagedConstructionShipGO : NativelyManagedGO
         // the first frame always decodes.
         if (_cache_additionalData01 != data.additionalData01)
         {
-            bool flag = data.additionalData01.checkFlag(MANAGED_GO_FLAG_HAS_TARGET);
-            bool flag2 = data.additionalData01.checkFlag(MANAGED_GO_FLAG_IS_AT_TARGET);
-            bool flag3 = data.additionalData01.checkFlag(MANAGED_GO_FLAG_CONSTRUCTING);
+            bool hasTarget = data.additionalData01.checkFlag(MANAGED_GO_FLAG_HAS_TARGET);
+            bool isAtTarget = data.additionalData01.checkFlag(MANAGED_GO_FLAG_IS_AT_TARGET);
+            bool isConstructing = data.additionalData01.checkFlag(MANAGED_GO_FLAG_CONSTRUCTING);
             isDocked = data.additionalData01.checkFlag(MANAGED_GO_FLAG_IS_DOCKED);
             ShipState newState = ShipState.DronesShouldBeHome;
             // Drones leave only when the ship has a target and is at it; anything else sends them
             // home.
-            if (flag)
+            if (hasTarget)
             {
-                if (flag2)
+                if (isAtTarget)
                 {
-                    if (flag3)
+                    if (isConstructing)
                     {
                         newState = ShipState.DronesShouldWorkAtTarget;
                     }
