@@ -186,7 +186,7 @@ public class BuildingModeHelpers
 		/// </summary>
 		public void ensureBuildingPlaceholder(BuildableObjectTemplate bot, int itemMode, bool isMultiplayerPreview)
 		{
-			if ((UnityEngine.Object)boGO != (UnityEngine.Object)null && (bot == null || placeholder_currentBotId != bot.id || placeholder_currentItemMode != itemMode))
+			if (boGO != null && (bot == null || placeholder_currentBotId != bot.id || placeholder_currentItemMode != itemMode))
 			{
 				boGO.removePlaceholderHelperGeometry();
 				boGO.cleanUp();
@@ -203,11 +203,11 @@ public class BuildingModeHelpers
 			// Otherwise they fall back to the regular placeholder.
 			if (bot.type == BuildableObjectTemplate.BuildableObjectType.Loader)
 			{
-				if (itemMode == 1 && (UnityEngine.Object)bot.loader_prefabAutoDummy != (UnityEngine.Object)null)
+				if (itemMode == 1 && bot.loader_prefabAutoDummy != null)
 				{
 					prefab = bot.loader_prefabAutoDummy;
 				}
-				if (itemMode == 2 && (UnityEngine.Object)bot.loader_prefabOutputDummy != (UnityEngine.Object)null)
+				if (itemMode == 2 && bot.loader_prefabOutputDummy != null)
 				{
 					prefab = bot.loader_prefabOutputDummy;
 				}
@@ -225,7 +225,7 @@ public class BuildingModeHelpers
 
 		public void updatePositonAndRotation(Vector3 position, Quaternion rotation, bool doSlerp, bool isDragModeEnabled)
 		{
-			if (!((UnityEngine.Object)boGO == (UnityEngine.Object)null))
+			if (!(boGO == null))
 			{
 				// The ghost is hidden while drag mode draws its own instanced previews, and shown
 				// again when drag mode ends.
@@ -748,7 +748,7 @@ public class BuildingModeHelpers
 	{
 		foreach (MeshFilter meshFilter in boTemplate.prefabOnDisk.GetComponentsInChildren<MeshFilter>(includeInactive: true))
 		{
-			if (!((UnityEngine.Object)meshFilter.sharedMesh == (UnityEngine.Object)null) && !meshFilter.CompareTag("IMPOSTOR") && !meshFilter.CompareTag("DATA_CABLE_CONNECTOR"))
+			if (!(meshFilter.sharedMesh == null) && !meshFilter.CompareTag("IMPOSTOR") && !meshFilter.CompareTag("DATA_CABLE_CONNECTOR"))
 			{
 				for (int i = 0; i < meshFilter.sharedMesh.subMeshCount; i++)
 				{

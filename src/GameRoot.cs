@@ -217,7 +217,7 @@ public partial class GameRoot : MonoBehaviour
 	/// has set the singleton or after it is destroyed. Flags accumulate and are never cleared here.
 	/// </summary>
 	public static void setUsedDebugToolsFlag(eUsedDebugToolsFlags flag) {
-		if ((UnityEngine.Object)singleton != (UnityEngine.Object)null) {
+		if (singleton != null) {
 			singleton.usedDebugToolsFlags |= (int)flag;
 		}
 	}
@@ -231,7 +231,7 @@ public partial class GameRoot : MonoBehaviour
 	/// Null-checked, unlike IsHostMode and IsDebugMode, so it is safe to query before the game
 	/// scene exists and returns false then.
 	/// </summary>
-	public static bool IsMultiplayerEnabled { get { return (UnityEngine.Object)singleton != (UnityEngine.Object)null && singleton.isMultiplayerEnabled; } }
+	public static bool IsMultiplayerEnabled { get { return singleton != null && singleton.isMultiplayerEnabled; } }
 	public static bool IsDebugMode { get { return singleton.isDebugMode; } }
 	/// <summary>
 	/// Visual inventories are used only by non-host clients in multiplayer.
@@ -258,12 +258,12 @@ public partial class GameRoot : MonoBehaviour
 	/// <summary>
 	/// False both before Awake and until initialization finishes.
 	/// </summary>
-	public static bool IsGameInitDone { get { return (UnityEngine.Object)singleton != (UnityEngine.Object)null && singleton._gameInitDone; } }
+	public static bool IsGameInitDone { get { return singleton != null && singleton._gameInitDone; } }
 	/// <summary>
 	/// Returns true when there is no singleton, so day/night lookups during world setup see the
 	/// cycle as enabled.
 	/// </summary>
-	public static bool IsDayNightCycleEnabled { get { return (UnityEngine.Object)singleton == (UnityEngine.Object)null || singleton.isDayNightCycleVisualsEnabled; } } // Fallback to true, to allow daynight lookups during world setup etc.
+	public static bool IsDayNightCycleEnabled { get { return singleton == null || singleton.isDayNightCycleVisualsEnabled; } } // Fallback to true, to allow daynight lookups during world setup etc.
 
 	public static void registerInfoDbTemplateForEquipmentModeChange(InfoDatabaseTemplate template) {
 		singleton.list_infoDbPagesUnlockedByEquipmentModeChange.Add(template);
@@ -459,7 +459,7 @@ public partial class GameRoot : MonoBehaviour
 	/// cannot be told apart from the first real slot, so the same clip plays for those cases.
 	/// </summary>
 	public static int registerAudioClipForNativeAccess(AudioClip ac) {
-		if ((UnityEngine.Object)singleton == (UnityEngine.Object)null) {
+		if (singleton == null) {
 			return 0;
 		}
 		if (singleton.audioClipArrayCount >= singleton.audioClipArray.Length) {

@@ -45,7 +45,7 @@ public class SettingsFrame : UIFrame
 	public static void Init() { }
 	public static void showFrame()
 	{
-		if ((UnityEngine.Object)singleton == (UnityEngine.Object)null)
+		if (singleton == null)
 		{
 			singleton = UnityEngine.Object.Instantiate(ResourceDB.ui_settingsFrame, GlobalStateManager.getDefaultUICanvasTransform(true).transform, worldPositionStays: false).GetComponent<SettingsFrame>();
 			// Always opens on the first tab (gameplay).
@@ -68,7 +68,7 @@ public class SettingsFrame : UIFrame
 	/// </summary>
 	public static void hideFrame(bool ignoreUnsavedChanges)
 	{
-		if (!((UnityEngine.Object)singleton == (UnityEngine.Object)null))
+		if (!(singleton == null))
 		{
 			if (singleton.hasUnsavedChanges && !ignoreUnsavedChanges)
 			{
@@ -92,7 +92,7 @@ public class SettingsFrame : UIFrame
 	/// </summary>
 	public static void markUnchanged()
 	{
-		if (!((UnityEngine.Object)singleton == (UnityEngine.Object)null))
+		if (!(singleton == null))
 		{
 			singleton.hasUnsavedChanges = true;
 		}
@@ -155,7 +155,7 @@ public class SettingsFrame : UIFrame
 
 	public static void triggerApplySettings()
 	{
-		if (!((UnityEngine.Object)singleton == (UnityEngine.Object)null))
+		if (!(singleton == null))
 		{
 			singleton.onClick_apply();
 		}
@@ -163,7 +163,7 @@ public class SettingsFrame : UIFrame
 
 	public void onClick_resetToDefaults()
 	{
-		if (!((UnityEngine.Object)singleton == (UnityEngine.Object)null))
+		if (!(singleton == null))
 		{
 			SettingsFrame_ResetToDefaults.showFrame();
 		}

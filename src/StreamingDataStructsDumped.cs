@@ -425,7 +425,7 @@ public struct PollEventData_TrainVehiclePositionUpdateSlotBased
 		// This is an explicit Unity Object comparison, so it also catches a track whose GameObject
 		// has already been destroyed. When the track is missing, the bogie keeps its previous
 		// transform.
-		if ((UnityEngine.Object)trainTrackGOByEntityId != (UnityEngine.Object)null)
+		if (trainTrackGOByEntityId != null)
 		{
 			// A slot position becomes a spline percent by dividing by the template's slot width.
 			// For example, slot 3 on a track of width 12 gives 0.25, a quarter of the way along
@@ -442,7 +442,7 @@ public struct PollEventData_TrainVehiclePositionUpdateSlotBased
 			trainVehicleById.bogiesGO[0].transform.rotation = (flag2 ? quaternion : splineSample.rotation);
 		}
 		TrainTracksGO trainTrackGOByEntityId2 = StreamingSystem.getTrainTrackGOByEntityId(bogie02TrackEntityId);
-		if ((UnityEngine.Object)trainTrackGOByEntityId2 != (UnityEngine.Object)null)
+		if (trainTrackGOByEntityId2 != null)
 		{
 			// Same mapping as bogie 1, using the second track, slot position and flag bit 2. The
 			// two bogies can sit on different track pieces, so each is looked up on its own.
@@ -457,7 +457,7 @@ public struct PollEventData_TrainVehiclePositionUpdateSlotBased
 		// The coupling's track is looked up again only when its entity differs from bogie 1's
 		// track, so the usual case of both on one piece costs a single lookup.
 		trainTracksGO = ((coupling01TrackEntityId != bogie01TrackEntityId) ? StreamingSystem.getTrainTrackGOByEntityId(coupling01TrackEntityId) : trainTrackGOByEntityId);
-		if ((UnityEngine.Object)trainTracksGO != (UnityEngine.Object)null)
+		if (trainTracksGO != null)
 		{
 			float percent3 = (float)couplingSlotPos01 / (float)trainTracksGO.template.slotWidth;
 			SplineSample splineSample3 = trainTracksGO.splineComputer.Evaluate((double)percent3);
@@ -471,7 +471,7 @@ public struct PollEventData_TrainVehiclePositionUpdateSlotBased
 		}
 		TrainTracksGO trainTracksGO2 = null;
 		trainTracksGO2 = ((coupling02TrackEntityId != bogie02TrackEntityId) ? StreamingSystem.getTrainTrackGOByEntityId(coupling02TrackEntityId) : trainTrackGOByEntityId2);
-		if ((UnityEngine.Object)trainTracksGO2 != (UnityEngine.Object)null)
+		if (trainTracksGO2 != null)
 		{
 			float percent4 = (float)couplingSlotPos02 / (float)trainTracksGO2.template.slotWidth;
 			SplineSample splineSample4 = trainTracksGO2.splineComputer.Evaluate((double)percent4);
