@@ -2066,7 +2066,7 @@ public class BuildableObjectTemplate : FoundryTemplate
 			conversionGroup = ItemTemplateManager.getConversionGroupById(conversionGroup_str);
 			if (conversionGroup == null)
 			{
-				Debug.LogWarning((object)("BuildableObjectTemplate: invalid conversion group \"" + conversionGroup_str + "\" for: \"" + identifier + "\""));
+				Debug.LogWarning("BuildableObjectTemplate: invalid conversion group \"" + conversionGroup_str + "\" for: \"" + identifier + "\"");
 			}
 		}
 
@@ -2124,7 +2124,7 @@ public class BuildableObjectTemplate : FoundryTemplate
 
 			if (num2 == 0)
 			{
-				Debug.LogWarning((object)(identifier + " (bot) has item buffer map, but missing slots for the fuel manager, this seems wrong."));
+				Debug.LogWarning(identifier + " (bot) has item buffer map, but missing slots for the fuel manager, this seems wrong.");
 			}
 		}
 
@@ -2282,7 +2282,7 @@ public class BuildableObjectTemplate : FoundryTemplate
 
 			if (worldDecor_drillMaterial == null)
 			{
-				Debug.LogWarning((object)("BuildableObjectTemplate.onLoad: Missing drill material for world decor \"" + identifier + "\"!"));
+				Debug.LogWarning("BuildableObjectTemplate.onLoad: Missing drill material for world decor \"" + identifier + "\"!");
 			}
 		}
 

@@ -61,7 +61,7 @@ public class LiquidTemplate : FoundryTemplate
 		elementTemplate = ItemTemplateManager.getElementTemplate(element_identifer);
 		if (elementTemplate == null)
 		{
-			Debug.LogError((object)("LiquidTemplate " + identifier + " has invalid element template: " + element_identifer), (UnityEngine.Object)this);
+			Debug.LogError("LiquidTemplate " + identifier + " has invalid element template: " + element_identifer, this);
 		}
 		PoMgr._loadLocalization(this);
 	}

@@ -44,7 +44,7 @@ public class MBMFData_BuildingNode
   {
     if (!(bool) (Object) this.mb_preview)
       return;
-    Debug.LogWarning((object) ("~MBMFData_BuildingNode(): not null: " + this.bot.id.ToString() + ", id: " + this.id.ToString()));
+    Debug.LogWarning("~MBMFData_BuildingNode(): not null: " + this.bot.id.ToString() + ", id: " + this.id.ToString());
   }
 
   /// <summary>
@@ -70,7 +70,7 @@ public class MBMFData_BuildingNode
   public void generateUIEntry(GameObject prefab_moduleEntry, Transform parentTransform)
   {
     if ((bool) (Object) this.uiEntry)
-      Debug.LogError((object) "generateUIEntry: err01");
+      Debug.LogError("generateUIEntry: err01");
     this.uiEntry = GameObject.Instantiate<GameObject>(prefab_moduleEntry, parentTransform, false).GetComponent<MBMF_ModuleEntry>();
     this.uiEntry.initForBOT(this.bot, this);
   }

@@ -94,7 +94,7 @@ public class NarrativeManager : MonoBehaviour
   {
     if (this.currentAction != null)
     {
-      Debug.LogError((object) "NarrativeManager.playGameStartAction: PLAYING ACTION WHILE OTHER ACTION STILL ACTIVE!");
+      Debug.LogError("NarrativeManager.playGameStartAction: PLAYING ACTION WHILE OTHER ACTION STILL ACTIVE!");
       this.StopCoroutine(this.currentAction);
       this.currentAction = (Coroutine) null;
     }
@@ -235,7 +235,7 @@ public class NarrativeManager : MonoBehaviour
     VoiceLineTemplate voiceLineTemplate = ItemTemplateManager.getVoiceLineTemplate(voiceLineTemplateIdentifier);
     if ((FoundryTemplate) voiceLineTemplate == (FoundryTemplate) null)
     {
-      Debug.LogError((object) ("NarrativeManager.queueNarrativeVoiceLine: invalid vlt identifier:" + voiceLineTemplateIdentifier));
+      Debug.LogError("NarrativeManager.queueNarrativeVoiceLine: invalid vlt identifier:" + voiceLineTemplateIdentifier);
     }
     else
     {
@@ -370,7 +370,7 @@ public class NarrativeManager : MonoBehaviour
   private void handleVideoError(VideoPlayer v, string errorMsg)
   {
     this.videoErrorDetected = true;
-    Debug.LogError((object) ("HandleVideoError: " + errorMsg));
+    Debug.LogError("HandleVideoError: " + errorMsg);
   }
 
   private struct QueuedVoiceLine

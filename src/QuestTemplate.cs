@@ -88,13 +88,13 @@ public class QuestTemplate : FoundryTemplate
 			vlt_accept = ItemTemplateManager.getVoiceLineTemplate(vlt_accept_identifier);
 			if (vlt_accept == null)
 			{
-				Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid vlt_accept: " + vlt_accept_identifier));
+				Debug.LogError("QuestTemplate.onLoadPostprocess: invalid vlt_accept: " + vlt_accept_identifier);
 			}
 		}
 		vlt_complete = ItemTemplateManager.getVoiceLineTemplate(vlt_complete_identifier);
 		if (vlt_complete == null)
 		{
-			Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid vlt_complete: " + vlt_complete_identifier));
+			Debug.LogError("QuestTemplate.onLoadPostprocess: invalid vlt_complete: " + vlt_complete_identifier);
 		}
 		// For an empty identifier list, the shared empty array from the field initializer is kept.
 		if (dependencies_quests_identifier.Length != 0)
@@ -105,7 +105,7 @@ public class QuestTemplate : FoundryTemplate
 				dependencies_quests[i] = ItemTemplateManager.getQuestTemplate(dependencies_quests_identifier[i]);
 				if (dependencies_quests[i] == null)
 				{
-					Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid dependency " + dependencies_quests_identifier[i]));
+					Debug.LogError("QuestTemplate.onLoadPostprocess: invalid dependency " + dependencies_quests_identifier[i]);
 				}
 			}
 		}
@@ -117,7 +117,7 @@ public class QuestTemplate : FoundryTemplate
 				dependencies_researchTemplates[j] = ItemTemplateManager.getResearchTemplateById(dependencies_research_identifier[j]);
 				if (dependencies_researchTemplates[j] == null)
 				{
-					Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid research dependency " + dependencies_research_identifier[j]));
+					Debug.LogError("QuestTemplate.onLoadPostprocess: invalid research dependency " + dependencies_research_identifier[j]);
 				}
 			}
 		}
@@ -131,7 +131,7 @@ public class QuestTemplate : FoundryTemplate
 				questCondition.researchTemplate = ItemTemplateManager.getResearchTemplateById(questCondition.identifier01);
 				if (questCondition.researchTemplate == null)
 				{
-					Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid research condition: " + questCondition.identifier01));
+					Debug.LogError("QuestTemplate.onLoadPostprocess: invalid research condition: " + questCondition.identifier01);
 				}
 			}
 			else if (questCondition.type == QuestConditionType.BuildingsBuilt)
@@ -139,7 +139,7 @@ public class QuestTemplate : FoundryTemplate
 				questCondition.buildableObjectTemplate = ItemTemplateManager.getBuildableObjectTemplate(questCondition.identifier01);
 				if (questCondition.buildableObjectTemplate == null)
 				{
-					Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid building condition: " + questCondition.identifier01));
+					Debug.LogError("QuestTemplate.onLoadPostprocess: invalid building condition: " + questCondition.identifier01);
 				}
 			}
 			else if (questCondition.type == QuestConditionType.ItemsMade)
@@ -147,12 +147,12 @@ public class QuestTemplate : FoundryTemplate
 				questCondition.itemTemplate = ItemTemplateManager.getItemTemplate(questCondition.identifier01);
 				if (questCondition.itemTemplate == null)
 				{
-					Debug.LogError((object)("QuestTemplate.onLoadPostprocess: invalid items condition: " + questCondition.identifier01));
+					Debug.LogError("QuestTemplate.onLoadPostprocess: invalid items condition: " + questCondition.identifier01);
 				}
 			}
 			else
 			{
-				Debug.LogError((object)"MISSING IMPLEMENTATION");
+				Debug.LogError("MISSING IMPLEMENTATION");
 			}
 		}
 		// Milestone quests must use research conditions only; other types are loaded but flagged.
@@ -165,7 +165,7 @@ public class QuestTemplate : FoundryTemplate
 		{
 			if (questCondition2.type != QuestConditionType.ResearchComplete)
 			{
-				Debug.LogError((object)"Missing implementation for non-research based milestone quest trigger!");
+				Debug.LogError("Missing implementation for non-research based milestone quest trigger!");
 			}
 		}
 	}

@@ -169,7 +169,7 @@ public class ResearchTemplate : FoundryTemplate
 	{
 		if (icon_identifier != "" && !ResourceDB.validateIconIdentifier(icon_identifier))
 		{
-			Debug.LogWarning((object)("Invalid icon identifier at researchTemplate \"" + name + "\", icon: " + icon_identifier));
+			Debug.LogWarning("Invalid icon identifier at researchTemplate \"" + name + "\", icon: " + icon_identifier);
 		}
 		icon = ResourceDB.getIcon(icon_identifier);
 		list_researchDependencies = new List<ResearchTemplate>();
@@ -187,7 +187,7 @@ public class ResearchTemplate : FoundryTemplate
 			ItemTemplate itemTemplate = ItemTemplateManager.getItemTemplate(input_data[i].identifier);
 			if (itemTemplate == null)
 			{
-				Debug.LogError((object)("Research template error (" + name + "), input(" + i + "): " + input_data[i].identifier));
+				Debug.LogError("Research template error (" + name + "), input(" + i + "): " + input_data[i].identifier);
 			}
 			// This runs even when the lookup failed, so an unknown item throws after the error is
 			// logged. A repeated item identifier makes Add throw.
@@ -206,7 +206,7 @@ public class ResearchTemplate : FoundryTemplate
 			mapScanner_oreTemplate = ItemTemplateManager.getTerrainBlockTemplate(TerrainBlockType.generateStringHash(mapScanner_ore_identifier));
 			if (mapScanner_oreTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoad: invalid map scanner (ore) template: " + mapScanner_ore_identifier));
+				Debug.LogError("ResearchTemplate.onLoad: invalid map scanner (ore) template: " + mapScanner_ore_identifier);
 			}
 			mapScanner_oreTemplate.researchTemplateToUnlock = this;
 		}
@@ -215,7 +215,7 @@ public class ResearchTemplate : FoundryTemplate
 			mapScanner_reservoirTemplate = ItemTemplateManager.getReservoirTemplate(ReservoirTemplate.generateStringHash(mapScanner_reservoir_identifier));
 			if (mapScanner_reservoirTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoad: invalid map scanner (reservoir) template: " + mapScanner_reservoir_identifier));
+				Debug.LogError("ResearchTemplate.onLoad: invalid map scanner (reservoir) template: " + mapScanner_reservoir_identifier);
 			}
 			mapScanner_reservoirTemplate.researchTemplateToUnlock = this;
 		}
@@ -258,7 +258,7 @@ public class ResearchTemplate : FoundryTemplate
 			ResearchTemplate researchTemplateById = ItemTemplateManager.getResearchTemplateById(generateStringHash(item));
 			if (researchTemplateById == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoadPostProcess: Dependency \"" + item + "\" does not exist and will be skipped. Related research template: " + identifier));
+				Debug.LogError("ResearchTemplate.onLoadPostProcess: Dependency \"" + item + "\" does not exist and will be skipped. Related research template: " + identifier);
 			}
 			else
 			{
@@ -270,7 +270,7 @@ public class ResearchTemplate : FoundryTemplate
 			BlastFurnaceModeTemplate blastFurnaceModeTemplate = ItemTemplateManager.getBlastFurnaceModeTemplate(BlastFurnaceModeTemplate.generateStringHash(item2));
 			if (blastFurnaceModeTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoadPostProcess: blastFurnaceModeTemplate \"" + item2 + "\" does not exist and will be skipped. Related research template: " + identifier));
+				Debug.LogError("ResearchTemplate.onLoadPostProcess: blastFurnaceModeTemplate \"" + item2 + "\" does not exist and will be skipped. Related research template: " + identifier);
 				continue;
 			}
 			// The crosslink happens before the add, so each mode and assembly-line template learns
@@ -283,7 +283,7 @@ public class ResearchTemplate : FoundryTemplate
 			AssemblyLineObjectTemplate assemblyLineObjectTemplate = ItemTemplateManager.getAssemblyLineObjectTemplate(AssemblyLineObjectTemplate.generateStringHash(item3));
 			if (assemblyLineObjectTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoadPostProcess: alot \"" + item3 + "\" does not exist and will be skipped. Related research template: " + identifier));
+				Debug.LogError("ResearchTemplate.onLoadPostProcess: alot \"" + item3 + "\" does not exist and will be skipped. Related research template: " + identifier);
 				continue;
 			}
 			assemblyLineObjectTemplate.crosslinkWithResearchTemplate(this);
@@ -294,7 +294,7 @@ public class ResearchTemplate : FoundryTemplate
 			TerrainBlockType terrainBlockTemplate = ItemTemplateManager.getTerrainBlockTemplate(item4);
 			if (terrainBlockTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoadPostProcess: tbt (ore scanner unlock) \"" + item4 + "\" does not exist and will be skipped. Related research template: " + identifier));
+				Debug.LogError("ResearchTemplate.onLoadPostProcess: tbt (ore scanner unlock) \"" + item4 + "\" does not exist and will be skipped. Related research template: " + identifier);
 			}
 			else
 			{
@@ -307,12 +307,12 @@ public class ResearchTemplate : FoundryTemplate
 		{
 			if (_isEndlessResearch())
 			{
-				Debug.LogError((object)("Research (" + identifier + ") is both endless and manual endless research unlock - not allowed!"));
+				Debug.LogError("Research (" + identifier + ") is both endless and manual endless research unlock - not allowed!");
 			}
 			manualEndlessResearchTemplate = ItemTemplateManager.getResearchTemplateById(generateStringHash(manualEndlessResearchTemplate_str));
 			if (manualEndlessResearchTemplate == null)
 			{
-				Debug.LogError((object)("ResearchTemplate.onLoadPostProcess: manualEndlessResearchTemplate is unknown: " + manualEndlessResearchTemplate_str + " @ " + identifier));
+				Debug.LogError("ResearchTemplate.onLoadPostProcess: manualEndlessResearchTemplate is unknown: " + manualEndlessResearchTemplate_str + " @ " + identifier);
 			}
 		}
 	}

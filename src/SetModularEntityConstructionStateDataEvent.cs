@@ -91,7 +91,7 @@ public class SetModularEntityConstructionStateDataEvent : GameRoot.LockstepEvent
     // the construction change.
     if (byUsernameHash == null)
     {
-      Debug.LogWarning((object) ("SetModularEntityConstructionStateDataEvent: missing character hash \"" + this.characterHash.ToString() + "\""));
+      Debug.LogWarning("SetModularEntityConstructionStateDataEvent: missing character hash \"" + this.characterHash.ToString() + "\"");
     }
     else
     {

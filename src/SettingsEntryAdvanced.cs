@@ -108,7 +108,7 @@ public class SettingsEntryAdvanced : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogWarning((object)"MISSING IMPLEMENTATION!");
+			Debug.LogWarning("MISSING IMPLEMENTATION!");
 		}
 		// Setting the value here can raise the change callback, but awakeDone is still false, so
 		// nothing is marked as changed.
@@ -138,11 +138,11 @@ public class SettingsEntryAdvanced : MonoBehaviour
 				// The dropdown index maps one to one onto list_options_int, because Awake added
 				// options in the same order.
 				GlobalStateManager.getSettingsData().setIntValueForIdentifier(settingsIdentifier, list_options_int[uiDropdown.value].value);
-				Debug.Log((object)("Set settings \"" + settingsIdentifier + "\" to (int) " + list_options_int[uiDropdown.value].value));
+				Debug.Log("Set settings \"" + settingsIdentifier + "\" to (int) " + list_options_int[uiDropdown.value].value);
 			}
 			else
 			{
-				Debug.LogWarning((object)"MISSING IMPLEMENTATION!");
+				Debug.LogWarning("MISSING IMPLEMENTATION!");
 			}
 		}
 	}

@@ -49,7 +49,7 @@ public class SettingsEntryResolution : MonoBehaviour
 		// If nothing matches, value equals the list length, one past the last index.
 		if (!flag)
 		{
-			Debug.LogError((object)"SettingsEntryResolution: could not find resolution idx!");
+			Debug.LogError("SettingsEntryResolution: could not find resolution idx!");
 		}
 		foreach (int list_refreshRate in ResourceDB.list_refreshRates)
 		{
@@ -78,7 +78,7 @@ public class SettingsEntryResolution : MonoBehaviour
 		ResourceDB.ResolutionType resolutionType = ResourceDB.list_resolutions[uiDropdown_resolution.value];
 		GlobalStateManager.getSettingsData().resolution_width = resolutionType.width;
 		GlobalStateManager.getSettingsData().resolution_height = resolutionType.height;
-		Debug.Log((object)("Set settings resolution to idx " + uiDropdown_resolution.value + "(" + resolutionType.width + "x" + resolutionType.height + ")"));
+		Debug.Log("Set settings resolution to idx " + uiDropdown_resolution.value + "(" + resolutionType.width + "x" + resolutionType.height + ")");
 	}
 
 	public void cb_onValueChanged()

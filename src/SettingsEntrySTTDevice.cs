@@ -57,13 +57,13 @@ public class SettingsEntrySTTDevice : MonoBehaviour
 		{
 			if (list_options_devices.Count == 0)
 			{
-				Debug.Log((object)"No input devices found, skip applying STT settings.");
+				Debug.Log("No input devices found, skip applying STT settings.");
 				return;
 			}
 			GlobalStateManager.getSettingsData().stt_device = uiDropdown_device.value;
 			// Reads Microphone.devices again, so the log assumes the list has not changed since
 			// Awake.
-			Debug.Log((object)("Set setting STT_Device to " + Microphone.devices[uiDropdown_device.value]));
+			Debug.Log("Set setting STT_Device to " + Microphone.devices[uiDropdown_device.value]);
 		}
 	}
 

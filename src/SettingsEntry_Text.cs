@@ -70,7 +70,7 @@ public class SettingsEntry_Text : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogError((object)"MISSING IMPLEMENTATION!");
+			Debug.LogError("MISSING IMPLEMENTATION!");
 		}
 		if (tooltipText == "")
 		{
@@ -126,9 +126,9 @@ public class SettingsEntry_Text : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogError((object)"MISSING IMPLEMENTATION!");
+			Debug.LogError("MISSING IMPLEMENTATION!");
 		}
-		Debug.Log((object)("Set settings \"" + settingsIdentifier + "\" to (int/text) \"" + uiInput_text.tmp_inputField.text + "\""));
+		Debug.Log("Set settings \"" + settingsIdentifier + "\" to (int/text) \"" + uiInput_text.tmp_inputField.text + "\"");
 	}
 
 	/// <summary>

@@ -141,7 +141,7 @@ public class SettingsFrame : UIFrame
 				container_accessibility.SetActive(true);
 				break;
 			default:
-				UnityEngine.Debug.LogWarning((object)"MISSING IMPLEMENTATION!");
+				UnityEngine.Debug.LogWarning("MISSING IMPLEMENTATION!");
 				break;
 		}
 		// A value of 1 scrolls the content back to the top.

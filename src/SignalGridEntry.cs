@@ -21,7 +21,7 @@ public class SignalGridEntry : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogWarning((object)("SignalGridEntry.init: invalid signal idx:" + signalIdx));
+			Debug.LogWarning("SignalGridEntry.init: invalid signal idx:" + signalIdx);
 		}
 		uiText_number.setText(signal.toShortenedNumber());
 	}
