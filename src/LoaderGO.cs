@@ -72,8 +72,8 @@ public class LoaderGO : BuildableObjectGO, IHasInteractableObjectManager
 		// Bakes a snapshot for every combination: 2 directions x 4 types x 5 states = 40 states.
 		return new VisualSM(false)
 			.AddProperty("isInput", 2)
-			.AddProperty("type", 4)
-			.AddProperty("state", 5)
+			.AddProperty("type", TYPE_COUNT)
+			.AddProperty("state", STATE_COUNT)
 			.ForEveryState((sm, isInput, type, state) =>
 			{
 				var gameObjectCopy = GameObject.Instantiate(prefab);

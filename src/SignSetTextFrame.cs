@@ -52,13 +52,13 @@ public class SignSetTextFrame : UIFrame
 				singleton.currentEntityId = relatedEntityId;
 				// 5 and 31 are the size bounds also used in onClick_setSignText; keep them in
 				// step.
-				singleton.uiText_minTextSize.setText(PoMgr._po("SIGN_SET_TEXT_MIN_SIZE", "Min Size (min. {0})", 5f));
-				singleton.uiText_maxTextSize.setText(PoMgr._po("SIGN_SET_TEXT_MAX_SIZE", "Max Size (max. {0})", 31f));
+				singleton.uiText_minTextSize.setText(PoMgr._po("SIGN_SET_TEXT_MIN_SIZE", "Min Size (min. {0})", SignGO.TEXT_MIN_SIZE));
+				singleton.uiText_maxTextSize.setText(PoMgr._po("SIGN_SET_TEXT_MAX_SIZE", "Max Size (max. {0})", SignGO.TEXT_MAX_SIZE));
 				bool autoSize = true;
 				float maxSize = 0f;
 				float minSize = 0f;
 				string text = SignGO.getText(relatedEntityId, ref autoSize, ref minSize, ref maxSize);
-				singleton.inputField_signText.tmp_inputField.characterLimit = 500;
+				singleton.inputField_signText.tmp_inputField.characterLimit = SignGO.TEXT_MAX_CHARACTERS;
 				singleton.uiToggle_autoTextSize.toggle.isOn = autoSize;
 				// The manual size fields are shown only when auto size is off.
 				singleton.container_autoTextSize.SetActive(!autoSize);
@@ -151,9 +151,9 @@ public class SignSetTextFrame : UIFrame
 		}
 		string text = inputField_signText.tmp_inputField.text;
 		// Cut to 500 characters, the same as the input field's character limit.
-		if (inputField_signText.tmp_inputField.text.Length > 500)
+		if (inputField_signText.tmp_inputField.text.Length > SignGO.TEXT_MAX_CHARACTERS)
 		{
-			text = text.Substring(0, 500);
+			text = text.Substring(0, SignGO.TEXT_MAX_CHARACTERS);
 		}
 		// Defaults of 5 and 31 are used unless the branches below replace them.
 		float minSize = 5f;
