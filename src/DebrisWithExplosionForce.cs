@@ -15,8 +15,7 @@ public class DebrisWithExplosionForce : MonoBehaviour
 		// The yaw is derived from the world position, so the same spot always gives the same
 		// rotation, kept in 0 to 360 by the absolute value and modulo.
 		base.gameObject.transform.localEulerAngles = new Vector3(0f, Math.Abs(base.gameObject.transform.position.x * 1507480285 + base.gameObject.transform.position.y * 1507537691 + base.gameObject.transform.position.z * 4.2893489E+09f) % 360f, 0f);
-		Rigidbody[] array = rigidbodies;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in rigidbodies)
 		{
 			// Force 100 from the object's own centre with radius 10, applied once to every listed
 			// rigidbody.

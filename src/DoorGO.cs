@@ -80,8 +80,7 @@ public abstract class DoorGO : BuildableObjectGO, IHasInteractableObjectManager,
 		// With door_secondsToOpen 2, one 0.5 s frame adds 0.25; the clamp stops the value past 1.
 		doorOpenPercentage += Time.deltaTime / template.door_secondsToOpen;
 		doorOpenPercentage = Mathf.Clamp01(doorOpenPercentage);
-		DoorPanelGO[] array = doorPanelGOs;
-		foreach (DoorPanelGO doorPanelGO in array)
+		foreach (DoorPanelGO doorPanelGO in doorPanelGOs)
 		{
 			doorPanelGO.refreshPanel(doorState, doorOpenPercentage);
 		}
@@ -93,8 +92,7 @@ public abstract class DoorGO : BuildableObjectGO, IHasInteractableObjectManager,
 	{
 		// On closing, the panels get the value before this frame's change, whereas opening
 		// refreshes them after it.
-		DoorPanelGO[] array = doorPanelGOs;
-		foreach (DoorPanelGO doorPanelGO in array)
+		foreach (DoorPanelGO doorPanelGO in doorPanelGOs)
 		{
 			doorPanelGO.refreshPanel(doorState, doorOpenPercentage);
 		}
@@ -107,8 +105,7 @@ public abstract class DoorGO : BuildableObjectGO, IHasInteractableObjectManager,
 	public void refreshDoorPanelGOs(int doorState)
 	{
 		this.doorState = doorState;
-		DoorPanelGO[] array = doorPanelGOs;
-		foreach (DoorPanelGO doorPanelGO in array)
+		foreach (DoorPanelGO doorPanelGO in doorPanelGOs)
 		{
 			doorPanelGO.refreshPanel(doorState, doorOpenPercentage);
 		}

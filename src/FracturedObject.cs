@@ -46,8 +46,7 @@ public class FracturedObject : MonoBehaviour
 
 	public void applyExplosionForce(Vector3 pos, float force, float radius)
 	{
-		Rigidbody[] array = rigidbodies;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in rigidbodies)
 		{
 			rigidbody.AddExplosionForce(force, pos, radius);
 		}
@@ -71,8 +70,7 @@ public class FracturedObject : MonoBehaviour
 		{
 			return;
 		}
-		MeshRenderer[] array = onEnableDespawn;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in onEnableDespawn)
 		{
 			GameRoot.World.Systems.Get<DecorationSystem>().OnDestroy(meshRenderer.transform, pooled: false);
 		}
@@ -84,8 +82,7 @@ public class FracturedObject : MonoBehaviour
 		yield return new WaitForFixedUpdate();
 		float force = 15f;
 		float radius = 0.75f;
-		Rigidbody[] array = rigidbodies;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in rigidbodies)
 		{
 			rigidbody.AddExplosionForce(force, position, radius, 0.025f, ForceMode.VelocityChange);
 		}

@@ -164,8 +164,7 @@ public class InfoDatabaseTemplate : FoundryTemplate
 				Debug.LogError("InfoDatabaseTemplate.onLoad: " + base.identifier + " cannot be unlocked by default and also show a notification.");
 			}
 		}
-		InfoDbUnlockCondition[] array = unlockTriggers;
-		foreach (InfoDbUnlockCondition c in array)
+		foreach (InfoDbUnlockCondition c in unlockTriggers)
 		{
 			// The result is ignored, so a failing check only logs and loading continues.
 			c.verifyUnlockConditions(this);
@@ -175,8 +174,7 @@ public class InfoDatabaseTemplate : FoundryTemplate
 
 	public void onLoadPostprocess()
 	{
-		InfoDbUnlockCondition[] array = unlockTriggers;
-		foreach (InfoDbUnlockCondition infoDbUnlockCondition in array)
+		foreach (InfoDbUnlockCondition infoDbUnlockCondition in unlockTriggers)
 		{
 			switch (infoDbUnlockCondition.unlockType)
 			{

@@ -39,8 +39,7 @@ public class NativelyManagedCargoShipGO : NativelyManagedGO
     {
         bool landingGearExtended = (data.additionalData01 & MANAGED_GO_FLAGS_LANDING_GEAR_EXTENDED) > 0;
         bool isMovingHorizontally = (data.additionalData01 & MANAGED_GO_FLAGS_IS_MOVING_HORIZONTALLY) > 0;
-        Animator[] array = animators;
-        foreach (Animator animator in array)
+        foreach (Animator animator in animators)
         {
             animator.SetBool("landing_gear_extended", landingGearExtended);
         }

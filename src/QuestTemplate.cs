@@ -160,8 +160,7 @@ public class QuestTemplate : FoundryTemplate
 		{
 			return;
 		}
-		QuestCondition[] array2 = conditions;
-		foreach (QuestCondition questCondition2 in array2)
+		foreach (QuestCondition questCondition2 in conditions)
 		{
 			if (questCondition2.type != QuestConditionType.ResearchComplete)
 			{

@@ -109,8 +109,7 @@ public class SettingsFrame : UIFrame
 		// builds.
 		if (AppVersion.IsSteam())
 		{
-			GameObject[] array = settingsToHideOnSteamVersion;
-			foreach (GameObject gameObject in array)
+			foreach (GameObject gameObject in settingsToHideOnSteamVersion)
 			{
 				gameObject.SetActive(false);
 			}
@@ -202,13 +201,11 @@ public class SettingsFrame : UIFrame
 	{
 		singleton.seResolution.applyData();
 		singleton.seSTTDevice.applyData();
-		SettingsEntryAdvanced[] array = singleton.seAdvanced;
-		foreach (SettingsEntryAdvanced settingsEntryAdvanced in array)
+		foreach (SettingsEntryAdvanced settingsEntryAdvanced in singleton.seAdvanced)
 		{
 			settingsEntryAdvanced.applyData();
 		}
-		SettingsEntry_Text[] array2 = singleton.seText;
-		foreach (SettingsEntry_Text settingsEntry_Text in array2)
+		foreach (SettingsEntry_Text settingsEntry_Text in singleton.seText)
 		{
 			settingsEntry_Text.applyData();
 		}

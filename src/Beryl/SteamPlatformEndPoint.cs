@@ -72,8 +72,7 @@ namespace Beryl
 			{
 				IPAddress[] addressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
 				string text = "";
-				IPAddress[] array = addressList;
-				foreach (IPAddress iPAddress in array)
+				foreach (IPAddress iPAddress in addressList)
 				{
 					if (iPAddress.AddressFamily != AddressFamily.InterNetwork)
 					{

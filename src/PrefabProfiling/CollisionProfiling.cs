@@ -67,8 +67,7 @@ namespace PrefabProfiling
         public CollisionProfiler(GameObject prefab, ErrorReporter reporter)
         {
             Collider[] componentsInChildren = prefab.GetComponentsInChildren<Collider>();
-            Collider[] array = componentsInChildren;
-            foreach (Collider collider in array)
+            foreach (Collider collider in componentsInChildren)
             {
                 MeshCollider meshCollider = collider as MeshCollider;
                 // Every collider that is not a MeshCollider, including terrain and wheel

@@ -25,8 +25,7 @@ namespace PrefabProfiling
         {
             // Passing true also includes renderers on inactive children, unlike the collider scan.
             MeshRenderer[] meshRenderers = prefab.GetComponentsInChildren<MeshRenderer>(true);
-            MeshRenderer[] array = meshRenderers;
-            foreach (MeshRenderer renderer in array)
+            foreach (MeshRenderer renderer in meshRenderers)
             {
                 this.meshRenderers.Add(new MeshRendererProfiler(renderer, reporter));
             }
