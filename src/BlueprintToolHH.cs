@@ -103,7 +103,7 @@ public class BlueprintToolHH : HandheldGameObject
             allowBlueprintToolFrameNavigation();
         }
         else if (state == BlueprintToolState.AREA_SELECTION_INIT_MODE_VAR1) {
-            var ghostLookTarget = ((RenderCharacter)relatedCharacter.renderCharacter).getGhostLookTarget(8f);
+            var ghostLookTarget = relatedCharacter.renderCharacter.getGhostLookTarget(8f);
             selectionAreaPos[0] = ghostLookTarget[0];
             selectionAreaPos[1] = ghostLookTarget[1];
             selectionAreaPos[2] = ghostLookTarget[2];
@@ -126,7 +126,7 @@ public class BlueprintToolHH : HandheldGameObject
             // corner to the current look target.
             if (selectionInitModeVar2SubeState == 0)
             {
-                var ghostLookTarget = ((RenderCharacter)relatedCharacter.renderCharacter).getGhostLookTarget(8f);
+                var ghostLookTarget = relatedCharacter.renderCharacter.getGhostLookTarget(8f);
                 selectionInitModeVar2FirstCubePos[0] = ghostLookTarget[0];
                 selectionInitModeVar2FirstCubePos[1] = ghostLookTarget[1];
                 selectionInitModeVar2FirstCubePos[2] = ghostLookTarget[2];
@@ -141,7 +141,7 @@ public class BlueprintToolHH : HandheldGameObject
                 }
             }else if (selectionInitModeVar2SubeState == 1)
             {
-                var ghostLookTarget = ((RenderCharacter)relatedCharacter.renderCharacter).getGhostLookTarget(8f);
+                var ghostLookTarget = relatedCharacter.renderCharacter.getGhostLookTarget(8f);
                 // The 0.5 centre offset is taken away again so the corner is compared with the
                 // target in whole-cell coordinates.
                 float x1 = Mathf.Min(ghostLookTarget[0], selectionInitModeVar2FirstCubePos[0] - 0.5f);

@@ -247,7 +247,7 @@ public class ColorizeObjectEvent : GameRoot.LockstepEvent
         }
 
         if(!character.sessionOnly_isClientCharacter && character.renderCharacter != null) {
-            AudioManager.playSoundEffectAtPosition(ResourceDB.resourceLinker.audioClip_paintingStrokes[UnityEngine.Random.Range(0, ResourceDB.resourceLinker.audioClip_paintingStrokes.Length)], ((RenderCharacter)character.renderCharacter).transform.position, 1.0f, 15f);
+            AudioManager.playSoundEffectAtPosition(ResourceDB.resourceLinker.audioClip_paintingStrokes[UnityEngine.Random.Range(0, ResourceDB.resourceLinker.audioClip_paintingStrokes.Length)], character.renderCharacter.transform.position, 1.0f, 15f);
         }
         // The bool is changed into IOBool for the native call.
         buildableEntity_setObjectColor(entityId, color_r, color_g, color_b, isReset ? IOBool.iotrue : IOBool.iofalse);

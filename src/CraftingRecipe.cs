@@ -256,7 +256,7 @@ public class CraftingRecipe : FoundryTemplate {
 
 		}
 		// An ordinal name sort gives a stable order that does not depend on culture.
-		list_allowedProducers.Sort((BuildableObjectTemplate s1, BuildableObjectTemplate s2) => string.Compare(((UnityEngine.Object)s1).name, ((UnityEngine.Object)s2).name, System.StringComparison.Ordinal));
+		list_allowedProducers.Sort((BuildableObjectTemplate s1, BuildableObjectTemplate s2) => string.Compare(s1.name, s2.name, System.StringComparison.Ordinal));
 	}
 
 	// Returns true if has defined entitlement and it's locked.

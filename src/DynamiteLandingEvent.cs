@@ -58,7 +58,7 @@ public class DynamiteLandingEvent : GameRoot.LockstepEvent
 			return;
 		}
 		ItemTemplate itemTemplate = ItemTemplateManager.getItemTemplate(itemTemplateId);
-		if (itemTemplate == (ItemTemplate)null)
+		if (itemTemplate == null)
 		{
 			Debug.LogWarning("DynamiteLandingEvent: invalid itemTemplate id: " + itemTemplateId);
 			return;

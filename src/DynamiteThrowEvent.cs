@@ -58,7 +58,7 @@ public class DynamiteThrowEvent : GameRoot.LockstepEvent
 			return;
 		}
 		ItemTemplate itemTemplate = ItemTemplateManager.getItemTemplate(relatedItemTemplateId);
-		if (itemTemplate == (ItemTemplate)null)
+		if (itemTemplate == null)
 		{
 			Debug.LogWarning("DynamiteLandingEvent: invalid itemTemplate id: " + relatedItemTemplateId);
 		}

@@ -1609,7 +1609,7 @@ public partial class GameRoot : MonoBehaviour
 
                                                 // Attachment points are only evaluated within 60
                                                 // units horizontal distance of the base.
-                                                if (Vector3.Distance(baseEntityPos, new Vector3(((Component)clientCharacter.renderCharacter).transform.position.x, 0f, ((Component)clientCharacter.renderCharacter).transform.position.z)) < 60f)
+                                                if (Vector3.Distance(baseEntityPos, new Vector3(clientCharacter.renderCharacter.transform.position.x, 0f, clientCharacter.renderCharacter.transform.position.z)) < 60f)
                                                 {
                                                     // base is nearby
                                                     validModularHighlight = true;

@@ -196,7 +196,7 @@ public class GlobalStaticCache
 		T[] componentsInChildren = go.GetComponentsInChildren<T>(true);
 		foreach (T component in componentsInChildren)
 		{
-			((Component)component).gameObject.layer = layer;
+			component.gameObject.layer = layer;
 		}
 	}
 }

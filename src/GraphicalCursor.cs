@@ -11,7 +11,7 @@ public class GraphicalCursor : MonoBehaviour
 
 	public void Awake()
 	{
-		localScale = ((Component)this).transform.localScale;
+		localScale = this.transform.localScale;
 		AnimationCurve scaleInCurveUI = ResourceDB.resourceLinker.scaleInCurveUI;
 		// Length is the last key's time, so the curve must have at least one key or this throws.
 		showAnimationLength = scaleInCurveUI.keys[scaleInCurveUI.length - 1].time;
@@ -28,7 +28,7 @@ public class GraphicalCursor : MonoBehaviour
 		float showAnimationLength = curve.keys[curve.length - 1].time;
 		float timeSinceStart = 0f;
 		float startTime = Time.time;
-		((Component)this).transform.localScale = localScale * ResourceDB.resourceLinker.scaleInCurvePreview.Evaluate(0f);
+		this.transform.localScale = localScale * ResourceDB.resourceLinker.scaleInCurvePreview.Evaluate(0f);
 		// Runs at least one frame even for a zero-length curve; the last step clamps time to 1 so
 		// it ends on the curve's final value.
 		do
@@ -37,7 +37,7 @@ public class GraphicalCursor : MonoBehaviour
 			timeSinceStart = Time.time - startTime;
 			float time = Mathf.Clamp01(timeSinceStart / showAnimationLength);
 			float scale = curve.Evaluate(time);
-			((Component)this).transform.localScale = localScale * scale;
+			this.transform.localScale = localScale * scale;
 		}
 		while (!(timeSinceStart > showAnimationLength));
 	}

@@ -144,13 +144,13 @@ public class IconSceneManager : MonoBehaviour
 
 	public void setCameraYPos(float ypos)
 	{
-		Vector3 position = ((Component)imageCamera).transform.position;
+		Vector3 position = imageCamera.transform.position;
 		position.y = ypos;
-		((Component)imageCamera).transform.position = position;
+		imageCamera.transform.position = position;
 	}
 
 	public float getCameraYPos()
 	{
-		return ((Component)imageCamera).transform.position.y;
+		return imageCamera.transform.position.y;
 	}
 }

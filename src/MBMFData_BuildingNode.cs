@@ -42,7 +42,7 @@ public class MBMFData_BuildingNode
 
   ~MBMFData_BuildingNode()
   {
-    if (!(bool) (Object) this.mb_preview)
+    if (!(bool) this.mb_preview)
       return;
     Debug.LogWarning("~MBMFData_BuildingNode(): not null: " + this.bot.id.ToString() + ", id: " + this.id.ToString());
   }
@@ -69,7 +69,7 @@ public class MBMFData_BuildingNode
   /// </summary>
   public void generateUIEntry(GameObject prefab_moduleEntry, Transform parentTransform)
   {
-    if ((bool) (Object) this.uiEntry)
+    if ((bool) this.uiEntry)
       Debug.LogError("generateUIEntry: err01");
     this.uiEntry = GameObject.Instantiate<GameObject>(prefab_moduleEntry, parentTransform, false).GetComponent<MBMF_ModuleEntry>();
     this.uiEntry.initForBOT(this.bot, this);

@@ -13,7 +13,7 @@ public class ModularBuildingManagerMessageBox : UIFrame
   /// </summary>
   public static void showBox(string title, string message, int mode)
   {
-    if ((bool) (Object) ModularBuildingManagerMessageBox.singleton)
+    if ((bool) ModularBuildingManagerMessageBox.singleton)
       return;
     // Balanced by removeCursorRequirement in OnDestroy, so every path that closes the box must
     // destroy it.
@@ -26,7 +26,7 @@ public class ModularBuildingManagerMessageBox : UIFrame
 
   public static void hideBox()
   {
-    if (!(bool) (Object) ModularBuildingManagerMessageBox.singleton)
+    if (!(bool) ModularBuildingManagerMessageBox.singleton)
       return;
     ModularBuildingManagerMessageBox.singleton.onClick_cancel();
   }
@@ -34,7 +34,7 @@ public class ModularBuildingManagerMessageBox : UIFrame
   public static bool isCurrentlyVisible(out int out_mode)
   {
     out_mode = 0;
-    if (!(bool) (Object) ModularBuildingManagerMessageBox.singleton)
+    if (!(bool) ModularBuildingManagerMessageBox.singleton)
       return false;
     out_mode = ModularBuildingManagerMessageBox.singleton.mode;
     return true;
@@ -43,7 +43,7 @@ public class ModularBuildingManagerMessageBox : UIFrame
   public void OnDestroy()
   {
     GlobalStateManager.removeCursorRequirement();
-    ModularBuildingManagerMessageBox.singleton = (ModularBuildingManagerMessageBox) null;
+    ModularBuildingManagerMessageBox.singleton = null;
   }
 
   /// <summary>
@@ -53,10 +53,10 @@ public class ModularBuildingManagerMessageBox : UIFrame
   {
     if (this.mode == 0)
       ModularBuildingManagerFrame.stopConstructionMessageBoxConfirmationCB();
-    Object.Destroy((Object) this.gameObject);
+    Object.Destroy(this.gameObject);
   }
 
-  public void onClick_cancel() => Object.Destroy((Object) this.gameObject);
+  public void onClick_cancel() => Object.Destroy(this.gameObject);
 
   public override void iec_triggerFrameClose() => this.onClick_cancel();
 }

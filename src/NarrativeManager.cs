@@ -96,7 +96,7 @@ public class NarrativeManager : MonoBehaviour
     {
       Debug.LogError("NarrativeManager.playGameStartAction: PLAYING ACTION WHILE OTHER ACTION STILL ACTIVE!");
       this.StopCoroutine(this.currentAction);
-      this.currentAction = (Coroutine) null;
+      this.currentAction = null;
     }
     if (GameRoot.IsDebugMode)
       return;
@@ -126,7 +126,7 @@ public class NarrativeManager : MonoBehaviour
     {
       this.uiImage_fullScreenOverlay.texture = this.uiVideo_videoPlayer.texture;
       this.uiVideo_videoPlayer.Play();
-      ((Graphic) this.uiImage_fullScreenOverlay).color = Color.white;
+      this.uiImage_fullScreenOverlay.color = Color.white;
     }
     yield return (object) null;
     float timePassed = 0.0f;
@@ -187,7 +187,7 @@ public class NarrativeManager : MonoBehaviour
       this.uiVideo_videoPlayer.Stop();
     this.uiVideo_videoPlayer.gameObject.SetActive(false);
     this.canvasGroup_fullScreenOverlay.gameObject.SetActive(false);
-    NarrativeManager.singleton.currentAction = (Coroutine) null;
+    NarrativeManager.singleton.currentAction = null;
   }
 
   private void prepareForRunningText()
@@ -221,7 +221,7 @@ public class NarrativeManager : MonoBehaviour
 
   private void cleanupRunningText()
   {
-    if (!(bool) (UnityEngine.Object) this.uiText_runningText)
+    if (!(bool) this.uiText_runningText)
       return;
     this.uiText_runningText.gameObject.SetActive(false);
   }
@@ -233,7 +233,7 @@ public class NarrativeManager : MonoBehaviour
   public static void queueNarrativeVoiceLine(string voiceLineTemplateIdentifier)
   {
     VoiceLineTemplate voiceLineTemplate = ItemTemplateManager.getVoiceLineTemplate(voiceLineTemplateIdentifier);
-    if ((FoundryTemplate) voiceLineTemplate == (FoundryTemplate) null)
+    if (voiceLineTemplate == null)
     {
       Debug.LogError("NarrativeManager.queueNarrativeVoiceLine: invalid vlt identifier:" + voiceLineTemplateIdentifier);
     }
@@ -241,7 +241,7 @@ public class NarrativeManager : MonoBehaviour
     {
       foreach (NarrativeManager.QueuedVoiceLine queuedVoiceLine in NarrativeManager.singleton.list_queuedVoiceLines)
       {
-        if ((FoundryTemplate) queuedVoiceLine.vlt == (FoundryTemplate) voiceLineTemplate)
+        if (queuedVoiceLine.vlt == voiceLineTemplate)
           return;
       }
       NarrativeManager.QueuedVoiceLine queuedVoiceLine1 = new NarrativeManager.QueuedVoiceLine();
@@ -270,7 +270,7 @@ public class NarrativeManager : MonoBehaviour
   private static void _setUIData(VoiceLineTemplate vlt, int entryIdx)
   {
     VoiceLineTemplate.DialogueEntry dialogueEntry = vlt.dialogueEntries[entryIdx];
-    ((Graphic) NarrativeManager.singleton.uiImage_dialogueFrame_icon).material = dialogueEntry.character.portraitMaterial;
+    NarrativeManager.singleton.uiImage_dialogueFrame_icon.material = dialogueEntry.character.portraitMaterial;
     NarrativeManager.singleton.uiImage_dialogueFrame_icon.sprite = dialogueEntry.character.portraitSprite;
     NarrativeManager.singleton.uiText_dialogueFrame_header.setText(dialogueEntry.text_header);
     NarrativeManager.singleton.uiText_dialogueFrame_text.setText(dialogueEntry.text_content);
@@ -294,7 +294,7 @@ public class NarrativeManager : MonoBehaviour
     // the whole content fades. The first entry fades the entire frame.
     if (this.currentDialogueEntryIdx != 0)
     {
-      if ((FoundryTemplate) this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].character == (FoundryTemplate) this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx - 1].character && this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].text_header == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx - 1].text_header)
+      if (this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].character == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx - 1].character && this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].text_header == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx - 1].text_header)
         canvasGroup1 = this.canvasGroup_dialogueFrameText;
       else
         canvasGroup1 = this.canvasGroup_dialogueFrameContent;
@@ -338,7 +338,7 @@ public class NarrativeManager : MonoBehaviour
     bool flag = this.lastPlayedVoiceLineTemplate.dialogueEntries.Length - 1 > this.currentDialogueEntryIdx;
     if (flag)
     {
-      if ((FoundryTemplate) this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].character == (FoundryTemplate) this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx + 1].character && this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].text_header == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx + 1].text_header)
+      if (this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].character == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx + 1].character && this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx].text_header == this.lastPlayedVoiceLineTemplate.dialogueEntries[this.currentDialogueEntryIdx + 1].text_header)
         canvasGroup2 = this.canvasGroup_dialogueFrameText;
       else
         canvasGroup2 = this.canvasGroup_dialogueFrameContent;

@@ -606,7 +606,7 @@ public class PowerLineHH : HandheldGameObject
             placementHelperGO.transform.rotation = constructionPlaceholderRotation;
 
             // The helper grid is rebuilt only when the template changes, otherwise it is reused.
-            if (helperGrid == null || (RENMETIX.FoundryTemplate)helperGrid.originTemplate != (RENMETIX.FoundryTemplate)boTemplateProper)
+            if (helperGrid == null || helperGrid.originTemplate != boTemplateProper)
             {
                 if (helperGrid != null)
                 {

@@ -188,7 +188,7 @@ public class SPP_AutoProducer : ScreenPanelProfile_Native
 		CraftingRecipe craftingRecipe = null;
 		if (pollingData.craftingRecipeId != 0)
 		{
-			craftingRecipe = (CraftingRecipe)ItemTemplateManager.getCraftingRecipeById(pollingData.craftingRecipeId);
+			craftingRecipe = ItemTemplateManager.getCraftingRecipeById(pollingData.craftingRecipeId);
 		}
 
 		if (_cache_lastSetCraftingRecipeId != pollingData.craftingRecipeId)

@@ -41,7 +41,7 @@ public class SPP_Tank : ScreenPanelProfile_Native {
             }
 
             string info = PoMgr._po("SPP_TANK_CONTENT", "CONTENT: {0}", new object[] { updateData.content_elementIdx == UInt16.MaxValue ? PoMgr._po("SPP_TANK_CONTENT_EMPTY", "Empty") : relatedElementTemplate.name }) + "\n";
-            info += PoMgr._po("SPP_TANK_AMOUNT", "AMOUNT: {0} / {1}", new object[] { updateData.content_l.toLiter(2, 1, 0, true), ((BuildableObjectTemplate)relatedBOT).fbm_fluidBoxes[0].capacity_l.toLiter(2, 1, 0, true) });
+            info += PoMgr._po("SPP_TANK_AMOUNT", "AMOUNT: {0} / {1}", new object[] { updateData.content_l.toLiter(2, 1, 0, true), relatedBOT.fbm_fluidBoxes[0].capacity_l.toLiter(2, 1, 0, true) });
 
             uiText_data.setText(info);
 
@@ -56,7 +56,7 @@ public class SPP_Tank : ScreenPanelProfile_Native {
 
             // Clamped because content may exceed the first fluid box capacity; e.g. 1200 l in a
             // 1000 l box still shows a full bar.
-            uiImage_progressBar.fillAmount = Mathf.Clamp01(updateData.content_l / ((BuildableObjectTemplate)relatedBOT).fbm_fluidBoxes[0].capacity_l);
+            uiImage_progressBar.fillAmount = Mathf.Clamp01(updateData.content_l / relatedBOT.fbm_fluidBoxes[0].capacity_l);
 
             _cache_content_elementId = updateData.content_elementIdx;
             _cache_content_l_fpm = updateData.content_l;

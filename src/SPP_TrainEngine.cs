@@ -43,7 +43,7 @@ public class SPP_TrainEngine : ScreenPanelProfile_Generic {
     public void onClick_maxBwd() {
         // Full speed backwards is the template maximum negated; the facing flag decides which
         // physical direction that is.
-        GameRoot.addLockstepEvent(new TrainSystem.SetTrainDesiredSpeed(parentTrainTopGO.parentTrainVehicle.id, ((TrainVehicleTemplate)parentTrainTopGO.parentTrainVehicle.vehicleTemplate).maxSpeedInSlotsPerTick * -1, isFacingTowardsFrontOfVehicle));
+        GameRoot.addLockstepEvent(new TrainSystem.SetTrainDesiredSpeed(parentTrainTopGO.parentTrainVehicle.id, parentTrainTopGO.parentTrainVehicle.vehicleTemplate.maxSpeedInSlotsPerTick * -1, isFacingTowardsFrontOfVehicle));
     }
 
     public void onClick_bwd() {
@@ -61,6 +61,6 @@ public class SPP_TrainEngine : ScreenPanelProfile_Generic {
     }
 
     public void onClick_maxFwd() {
-        GameRoot.addLockstepEvent(new TrainSystem.SetTrainDesiredSpeed(parentTrainTopGO.parentTrainVehicle.id, ((TrainVehicleTemplate)parentTrainTopGO.parentTrainVehicle.vehicleTemplate).maxSpeedInSlotsPerTick, isFacingTowardsFrontOfVehicle));
+        GameRoot.addLockstepEvent(new TrainSystem.SetTrainDesiredSpeed(parentTrainTopGO.parentTrainVehicle.id, parentTrainTopGO.parentTrainVehicle.vehicleTemplate.maxSpeedInSlotsPerTick, isFacingTowardsFrontOfVehicle));
     }
 }

@@ -27,7 +27,7 @@ public class SPP_Transformer : ScreenPanelProfile_Native {
 
         //Actual transmission rate is computed dynamically, it will only fluctuate if lag occurs or if user adjusts game speed; it is thus intentionally not sent and displayed here.
         if(!_cache_staticRateSet) {
-            string info = PoMgr._po("SPP_TRANSFORMER_MAX_TRANSMISSION_RATE", "MAX. TRANSMISSION RATE:\n{0}", new object[] { ((BuildableObjectTemplate)relatedBOT).transformer_transmissionRate_kjPerS_fpm.toKiloWatt(0, 1, 2, true) });
+            string info = PoMgr._po("SPP_TRANSFORMER_MAX_TRANSMISSION_RATE", "MAX. TRANSMISSION RATE:\n{0}", new object[] { relatedBOT.transformer_transmissionRate_kjPerS_fpm.toKiloWatt(0, 1, 2, true) });
             uiText_data.setText(info);
             _cache_staticRateSet = true;
         }

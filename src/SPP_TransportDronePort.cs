@@ -56,7 +56,7 @@ public class SPP_TransportDronePort : ScreenPanelProfile_Native {
         if(_cache_dronesAvailable != updateData.dronesAvailable || _cache_dronesWithRegularTask != updateData.dronesWithTask || _cache_dronesWithInventoryEmptyTask != updateData.dronesWaitingForInventoryEmpty) {
             string info = "";
             // Total ships is the number of drone positions in the template, not a polled value.
-            info += PoMgr._po("TDP_SPP_DRONES_STATUS", "Total ships: {0}\nShips available: {1}\nShips with task: {2}", new object[] { ((BuildableObjectTemplate)relatedBOT).transportDronePort_dronePositions.Length, updateData.dronesAvailable, updateData.dronesWithTask });
+            info += PoMgr._po("TDP_SPP_DRONES_STATUS", "Total ships: {0}\nShips available: {1}\nShips with task: {2}", new object[] { relatedBOT.transportDronePort_dronePositions.Length, updateData.dronesAvailable, updateData.dronesWithTask });
 
             // The extra explanation only appears when at least one ship is stuck trying to empty
             // its inventory.

@@ -64,11 +64,11 @@ public class SettingsEntryAdvanced : MonoBehaviour
 		// An empty tooltipText hides the tooltip icon entirely.
 		if (tooltipText == "")
 		{
-			((Component)uiImage_tooltip).gameObject.SetActive(false);
+			uiImage_tooltip.gameObject.SetActive(false);
 		}
 		else
 		{
-			((Component)uiImage_tooltip).gameObject.SetActive(true);
+			uiImage_tooltip.gameObject.SetActive(true);
 			if (!tooltipIsPOT)
 			{
 				tooltipTrigger.tooltipText = tooltipText;
@@ -113,13 +113,13 @@ public class SettingsEntryAdvanced : MonoBehaviour
 		// Setting the value here can raise the change callback, but awakeDone is still false, so
 		// nothing is marked as changed.
 		uiDropdown.value = value;
-		((Selectable)uiDropdown).interactable = true;
-		((Component)uiText_errorMsg).gameObject.SetActive(false);
+		uiDropdown.interactable = true;
+		uiText_errorMsg.gameObject.SetActive(false);
 		// In the game scene, entries without showInGameScene are locked and show the error text.
 		if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game && !showInGameScene)
 		{
-			((Component)uiText_errorMsg).gameObject.SetActive(true);
-			((Selectable)uiDropdown).interactable = false;
+			uiText_errorMsg.gameObject.SetActive(true);
+			uiDropdown.interactable = false;
 		}
 		awakeDone = true;
 	}

@@ -29,13 +29,13 @@ public class SettingsEntrySTTDevice : MonoBehaviour
 		// The stored index is used as it stands, so it points at a different device if the device
 		// list changes.
 		uiDropdown_device.value = GlobalStateManager.getSettingsData().stt_device;
-		((Selectable)uiDropdown_device).interactable = true;
-		((Component)uiText_error).gameObject.SetActive(false);
+		uiDropdown_device.interactable = true;
+		uiText_error.gameObject.SetActive(false);
 		// Device selection is locked in the game scene.
 		if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game)
 		{
-			((Selectable)uiDropdown_device).interactable = false;
-			((Component)uiText_error).gameObject.SetActive(true);
+			uiDropdown_device.interactable = false;
+			uiText_error.gameObject.SetActive(true);
 		}
 		// With no devices a single placeholder option is shown and the dropdown disabled;
 		// applyData then keeps the stored index.
@@ -46,7 +46,7 @@ public class SettingsEntrySTTDevice : MonoBehaviour
 			{
 				PoMgr._po("NO_STT_DEVICES_FOUND", "No devices found.")
 			});
-			((Selectable)uiDropdown_device).interactable = false;
+			uiDropdown_device.interactable = false;
 		}
 		awakeDone = true;
 	}

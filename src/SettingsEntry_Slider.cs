@@ -56,15 +56,15 @@ public class SettingsEntry_Slider : MonoBehaviour
 		// awakeDone is set before the game-state check, so any callback raised by the lines below
 		// is already handled.
 		awakeDone = true;
-		((Component)uiText_errorMsg).gameObject.SetActive(false);
-		((Selectable)uiSlider).interactable = true;
+		uiText_errorMsg.gameObject.SetActive(false);
+		uiSlider.interactable = true;
 		if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game && disableInGameState)
 		{
-			((Component)uiText_errorMsg).gameObject.SetActive(true);
-			((Selectable)uiSlider).interactable = false;
+			uiText_errorMsg.gameObject.SetActive(true);
+			uiSlider.interactable = false;
 		}
-		((Graphic)uiImage_sliderHandle).color = GlobalStateManager.getUIPreset().color_primary;
-		((Graphic)uiImage_sliderFill).color = GlobalStateManager.getUIPreset().color_primary;
+		uiImage_sliderHandle.color = GlobalStateManager.getUIPreset().color_primary;
+		uiImage_sliderFill.color = GlobalStateManager.getUIPreset().color_primary;
 	}
 
 	public void onValueChange_slider()

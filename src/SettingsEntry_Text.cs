@@ -74,11 +74,11 @@ public class SettingsEntry_Text : MonoBehaviour
 		}
 		if (tooltipText == "")
 		{
-			((Component)uiImage_tooltip).gameObject.SetActive(false);
+			uiImage_tooltip.gameObject.SetActive(false);
 		}
 		else
 		{
-			((Component)uiImage_tooltip).gameObject.SetActive(true);
+			uiImage_tooltip.gameObject.SetActive(true);
 			if (!tooltipIsPOT)
 			{
 				tooltipTrigger.tooltipText = tooltipText;
@@ -88,13 +88,13 @@ public class SettingsEntry_Text : MonoBehaviour
 				tooltipTrigger.tooltipText = POT_texts.getString(GameRoot.generateStringHash64(tooltipText));
 			}
 		}
-		((Component)uiText_errorMsg).gameObject.SetActive(false);
-		((Selectable)uiInput_text.tmp_inputField).interactable = true;
+		uiText_errorMsg.gameObject.SetActive(false);
+		uiInput_text.tmp_inputField.interactable = true;
 		// When disableInGameState is set, the field is locked in the game scene.
 		if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game && disableInGameState)
 		{
-			((Component)uiText_errorMsg).gameObject.SetActive(true);
-			((Selectable)uiInput_text.tmp_inputField).interactable = false;
+			uiText_errorMsg.gameObject.SetActive(true);
+			uiInput_text.tmp_inputField.interactable = false;
 		}
 		awakeDone = true;
 	}

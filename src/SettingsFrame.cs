@@ -56,8 +56,8 @@ public class SettingsFrame : UIFrame
 			{
 				GlobalStateManager.addCursorRequirement();
 			}
-			((Selectable)singleton.uiButton_reset.button).interactable = GlobalStateManager.getCurrentGameState() != GlobalStateManager.GameState.Game;
-			((Behaviour)singleton.tooltip_buttonReset).enabled = GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game;
+			singleton.uiButton_reset.button.interactable = GlobalStateManager.getCurrentGameState() != GlobalStateManager.GameState.Game;
+			singleton.tooltip_buttonReset.enabled = GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game;
 			singleton.transform.SetAsLastSibling();
 		}
 	}
@@ -75,7 +75,7 @@ public class SettingsFrame : UIFrame
 				SettingsFrame_UnsavedChanges.showFrame();
 				return;
 			}
-			UnityEngine.Object.Destroy((UnityEngine.Object)singleton.gameObject);
+			UnityEngine.Object.Destroy(singleton.gameObject);
 			singleton = null;
 			if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game)
 			{

@@ -9,7 +9,7 @@ public class SettingsFrame_ResetToDefaults : UIFrame
 
 	public static void showFrame()
 	{
-		if (!((Object)singleton != (Object)null))
+		if (!(singleton != null))
 		{
 			singleton = Object.Instantiate(ResourceDB.ui_settingsFrame_resetToDefaults, GlobalStateManager.getDefaultUICanvasTransform(true).transform, worldPositionStays: false).GetComponent<SettingsFrame_ResetToDefaults>();
 			singleton.transform.SetAsLastSibling();
@@ -23,9 +23,9 @@ public class SettingsFrame_ResetToDefaults : UIFrame
 
 	public static void hideFrame()
 	{
-		if (!((Object)singleton == (Object)null))
+		if (!(singleton == null))
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object)singleton.gameObject);
+			UnityEngine.Object.Destroy(singleton.gameObject);
 			singleton = null;
 			if (GlobalStateManager.getCurrentGameState() == GlobalStateManager.GameState.Game)
 			{
