@@ -214,8 +214,8 @@ public class DataSignalSelectionFrame : UIFrame {
 	
 	public void onClick_saveConst() {
 		int toSet = Int32.MaxValue;
-		int i = uiInputField_constant.tmp_inputField.text.tryParseInt(out bool result);
-		if (!result) {
+		int i = uiInputField_constant.tmp_inputField.text.tryParseInt(out bool anyError);
+		if (!anyError) {
 			// Constants are held within ±2000000000 so they stay inside the constant range tested
 			// in showFrame.
 			i = Mathf.Clamp(i, -2000000000, 2000000000);

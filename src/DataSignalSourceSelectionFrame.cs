@@ -160,8 +160,8 @@ public class DataSignalSourceSelectionFrame : UIFrame {
 	
 	public void onClick_saveConst() {
 		int toSet = Int32.MaxValue;
-		int i = uiInputField_constant.tmp_inputField.text.tryParseInt(out bool result);
-		if (!result) {
+		int i = uiInputField_constant.tmp_inputField.text.tryParseInt(out bool anyError);
+		if (!anyError) {
 			// Same ±2000000000 clamp as the signal picker uses for constants.
 			i = Mathf.Clamp(i, -2000000000, 2000000000);
 			toSet = i;

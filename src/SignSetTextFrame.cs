@@ -158,14 +158,14 @@ public class SignSetTextFrame : UIFrame
 		// Defaults of 5 and 31 are used unless the branches below replace them.
 		float minSize = 5f;
 		float maxSize = 31f;
-		bool success;
-		double num = inputField_textSizeMin.tmp_inputField.text.tryParseDouble(out success);
-		if (!success)
+		bool anyError;
+		double num = inputField_textSizeMin.tmp_inputField.text.tryParseDouble(out anyError);
+		if (!anyError)
 		{
 			minSize = Mathf.Clamp((float)num, 5f, 31f);
 		}
-		double num2 = inputField_textSizeMax.tmp_inputField.text.tryParseDouble(out success);
-		if (!success)
+		double num2 = inputField_textSizeMax.tmp_inputField.text.tryParseDouble(out anyError);
+		if (!anyError)
 		{
 			maxSize = Mathf.Clamp((float)num2, 5f, 31f);
 		}
