@@ -559,17 +559,17 @@ public class ResearchSystem
     private void refreshMiningDrillTimeMultiplier()
     {
         // Only the smallest multiplier among finished research applies; effects do not stack.
-        long maxFpm = 10000L; // 10000 fpm = 100% -> no changes.
+        long minFpm = 10000L; // 10000 fpm = 100% -> no changes.
 
         foreach(ResearchTemplate rt in dict_finishedResearch.Values)
         {
             if(rt.flags.HasFlagNonAlloc(ResearchTemplate.ResearchTemplateFlags.MINING_DRILL_SPEED))
             {
-                maxFpm = Math.Min(maxFpm, rt.miningDrillSpeed_miningTimeMultiplier_fpm);
+                minFpm = Math.Min(minFpm, rt.miningDrillSpeed_miningTimeMultiplier_fpm);
             }            
         }
 
-        singleton.miningTimeMultiplier_fpm = maxFpm;
+        singleton.miningTimeMultiplier_fpm = minFpm;
     }
 
     public static float getMiningDrillSpeedPercentage()
