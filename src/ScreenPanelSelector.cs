@@ -131,12 +131,12 @@ public class ScreenPanelSelector : MonoBehaviour
 
             foreach (RectTransform rt in selectedScreenPanel.canvas.transform)
             {
-                ReizeToFit(singleton.selectedPanelContainer_Content, rt);
+                ResizeToFit(singleton.selectedPanelContainer_Content, rt);
             }
         }
     }
 
-    private static void ReizeToFit(RectTransform sourceTransform, RectTransform targetRectTransform)
+    private static void ResizeToFit(RectTransform sourceTransform, RectTransform targetRectTransform)
     {
         // Children get a fixed 1920x1080 size centred on the canvas; the canvas scale factor then
         // shrinks them into the container.
