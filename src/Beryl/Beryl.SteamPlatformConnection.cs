@@ -555,8 +555,9 @@ namespace Beryl
             LeaveLobby ();
 
             // Only slot 0 is cleared here. The other receive slots keep whatever pointers the last
-            // batch left in them.
-            if (cachedReceiveBuffer[0] != System.IntPtr.Zero) {
+            // batch left in them. Receive releases each message it copies out, so slot 0 is touched
+            // only while its message is still queued.
+            if (cachedReceiveBuffer[0] != System.IntPtr.Zero && queuedReceivedMessage.Contains (cachedReceiveBuffer[0])) {
                 // This should only be called on zero, since it is what we keep around for steam messages
                 Marshal.DestroyStructure <SteamNetworkingMessage_t> (cachedReceiveBuffer[0]);
             }
