@@ -2121,11 +2121,10 @@ public static class NativeWrapper
                     //-----------------------------------------------------
                     if (kvpBOTemplate.type == BuildableObjectTemplate.BuildableObjectType.ConstructionWarehouse)
                     {
-                        // The same per-second recycling value is passed as both the
-                        // items-per-minute speed and the recycling power demand.
+                        // The per-second recycling speed is converted to items per minute.
                         templateManager_botTypeSpecific_constructionWarehouse(kvpBOTemplate.id
-                            , kvpBOTemplate.constructionWarehouse_recyclingSpeedItemsPerSecond
-                            , kvpBOTemplate.constructionWarehouse_recyclingSpeedItemsPerSecond);
+                            , kvpBOTemplate.constructionWarehouse_recyclingSpeedItemsPerSecond * 60
+                            , kvpBOTemplate.constructionWarehouse_powerDemandRecycling_kjPerS_fpm);
 
                         foreach (BuildableObjectTemplate.InteractionPointData ipData in kvpBOTemplate.constructionWarehouse_interactionPoints)
                         {
