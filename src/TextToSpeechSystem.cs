@@ -47,11 +47,11 @@ public class TextToSpeechSystem
         // The background task is started only after Init, so processText never sees an
         // uninitialised engine.
         singleton.ttsSystem.Init(dataPath, modelPath, configPath, 0);
-        singleton.textProcessingTask = Task.Run(processText);
 
-        // Set last; processText exits as soon as it reads this as false, so shutdown clears it
-        // first.
+        // Set before the task starts; processText exits as soon as it reads this as false, so
+        // shutdown clears it first.
         singleton.isInitialized = true;
+        singleton.textProcessingTask = Task.Run(processText);
     }
 
     public static void shutdown()
