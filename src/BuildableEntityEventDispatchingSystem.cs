@@ -45,7 +45,9 @@ public class BuildableEntityEventDispatchingSystem : SystemManager.System
             typeof(OnEntityStreamedIn<>), 
             typeof(OnEntityStreamedOut<>),
             typeof(OnEntitySpawned<>),
-            typeof(OnEntityDestroyed<>)
+            typeof(OnEntityDestroyed<>),
+            typeof(OnEntityPlaceholderCreated<>),
+            typeof(OnEntityPlaceholderDestroyed<>)
         };
         var typesToIdentifyAndTrigger = new HashSet<Type>();
         // Only event types that some dispatcher already exists for are collected, so components
@@ -60,8 +62,6 @@ public class BuildableEntityEventDispatchingSystem : SystemManager.System
 
             foreach (var triggerGenericType in eventGenericTypes)
             {
-                // Placeholder events are not in this list, so their component types only get
-                // dispatchers if they also occur in one of these four events.
                 if (triggerGenericType == type.GetGenericTypeDefinition())
                 {
                     typesToIdentifyAndTrigger.Add(type);

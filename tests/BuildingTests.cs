@@ -44,6 +44,9 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 	}
 
 	[Fact]
+	public void APlaceholderIsHeardByASystemThatListensOnlyToPlaceholderEvents() => Assert.Contains("created 1 ", game.Job("placeholder"));
+
+	[Fact]
 	public void TheBlueprintFrameOpensOnItsModeSelection() => Assert.Contains("frame True container MODE_SELECTION", game.Job("blueprint"));
 
 	[Fact]
@@ -97,6 +100,15 @@ public class BuildingPlayer : MonoBehaviour
 	int joined = -1;
 	Vector3Int pos;
 
+	// hears of chests only through their placeholder events, as a mod's system may
+	[RENMETIX.AddSystemToGameClient]
+	class ChestPlaceholderListener : RENMETIX.SystemManager.System
+	{
+		public static int created, destroyed;
+		[RENMETIX.SystemManager.EventHandler] void Handle(OnEntityPlaceholderCreated<ChestGO> evt) => created++;
+		[RENMETIX.SystemManager.EventHandler] void Handle(OnEntityPlaceholderDestroyed<ChestGO> evt) => destroyed++;
+	}
+
 	static object Root => typeof(GameRoot).GetField("singleton", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 	static GameRoot.LockstepEventContainer Next => (GameRoot.LockstepEventContainer)typeof(GameRoot).GetField("hostOnly_nextTickEventContainer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Root);
 	static object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
@@ -137,6 +149,15 @@ public class BuildingPlayer : MonoBehaviour
 				Job("rotate", () => { int before = ch.clientData.buildOrientationY; Call(Root, "keyHandler_rotateY", false); return "orientation " + before + " -> " + ch.clientData.buildOrientationY; });
 				// the inventory holds nothing while the native core keeps no items: the build stops at inventoryManager_hasItem
 				Job("place", () => { BuildingManager.client_tryBuild(pos, (BuildingManager.BuildOrientation)ch.clientData.buildOrientationY, Quaternion.identity, chest, true); return Send(new BuildEntityEvent(hash, chest.id, 0, pos, ch.clientData.buildOrientationY, Quaternion.identity, 1, 0, true)); });
+				break;
+			case 110:
+				Job("placeholder", () =>
+				{
+					var placeholder = new BuildingModeHelpers.BuildingPlaceholderInstance();
+					placeholder.ensureBuildingPlaceholder(ItemTemplateManager.getItemTemplate("_base_chest").buildableObjectTemplate, 0, false);
+					placeholder.ensureBuildingPlaceholder(null, 0, false);
+					return "created " + ChestPlaceholderListener.created + " destroyed " + ChestPlaceholderListener.destroyed;
+				});
 				break;
 			case 120:
 				// no entity is found by the native core: the action stops at buildingManager_getBuildableEntityGeneralData
