@@ -53,6 +53,8 @@ public class ChestGO : BuildableObjectGO, IHasInteractableObjectManager {
   /// Only mode 10 registered panels in init, so only mode 10 unregisters them here.
   /// </summary>
   public override void cleanUp() {
+    base.cleanUp();
+
     if (renderMode == 10) { // RENDER_MODE_GAMEPLAY_MAIN
       WorldSpacePanelUpdateSystem wspuSys = GameRoot.World.Systems.Get<WorldSpacePanelUpdateSystem>();
       foreach (StoragePanelGO spgo in _storagePanels) {

@@ -44,7 +44,7 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 	}
 
 	[Fact]
-	public void APlaceholderIsHeardByASystemThatListensOnlyToPlaceholderEvents() => Assert.Contains("created 1 ", game.Job("placeholder"));
+	public void APlaceholderIsHeardByASystemThatListensOnlyToPlaceholderEvents() => Assert.Contains("created 1 destroyed 1", game.Job("placeholder"));
 
 	[Fact]
 	public void TheBlueprintFrameOpensOnItsModeSelection() => Assert.Contains("frame True container MODE_SELECTION", game.Job("blueprint"));
