@@ -309,8 +309,8 @@ public struct PollEventData_MachineVisibility {
 
     static readonly RENMETIX.Profiling.ProfilerMarker profilerMarker = new RENMETIX.Profiling.ProfilerMarker("machineVisibility");
     public void queueEvent(ref PollEvent evt, StreamingSystem streamingSystem) {
-        // A refresh takes priority over visibilityState, so a refresh never creates or destroys an
-        // object.
+        // A refresh takes priority over visibilityState, so a refresh never streams an entity in
+        // or out; it is queued as an update of the spawned object.
         if(isRefreshEvent == IOBool.iotrue) {
             streamingSystem.queueUpdateEvent(ref evt, entityId);
         } else if(visibilityState == IOBool.iotrue) {
@@ -321,9 +321,12 @@ public struct PollEventData_MachineVisibility {
     }
     public void execute(StreamingSystem streamingSystem) {
         using var _ = profilerMarker.Auto();
-        // Refresh events also reach this method with visibilityState possibly true, and they spawn
-        // and register again.
         if(visibilityState == IOBool.iotrue) {
+            // A refresh replaces the spawned object with one built from the fresh data.
+            if(isRefreshEvent == IOBool.iotrue && streamingSystem.dict_buildableGOs.TryGetValue(entityId, out var oldGO)) {
+                streamingSystem.deRegisterBuildableGO(oldGO);
+                BuildingManager.despawnBuildableGameObject(oldGO);
+            }
             var bgo = BuildingManager.spawnBuildableGameObject(this);
             streamingSystem.registerBuildableGO(bgo);
         } else {

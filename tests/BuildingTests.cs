@@ -47,6 +47,9 @@ public class BuildingTests : IClassFixture<BuildingTests.Game>
 	public void APlaceholderIsHeardByASystemThatListensOnlyToPlaceholderEvents() => Assert.Contains("created 1 destroyed 1", game.Job("placeholder"));
 
 	[Fact]
+	public void AMachinesRefreshReplacesItsObject() => Assert.Contains("chests 1 registered new True", game.Job("refresh"));
+
+	[Fact]
 	public void TheBlueprintFrameOpensOnItsModeSelection() => Assert.Contains("frame True container MODE_SELECTION", game.Job("blueprint"));
 
 	[Fact]
@@ -157,6 +160,31 @@ public class BuildingPlayer : MonoBehaviour
 					placeholder.ensureBuildingPlaceholder(ItemTemplateManager.getItemTemplate("_base_chest").buildableObjectTemplate, 0, false);
 					placeholder.ensureBuildingPlaceholder(null, 0, false);
 					return "created " + ChestPlaceholderListener.created + " destroyed " + ChestPlaceholderListener.destroyed;
+				});
+				break;
+			case 115:
+				// the native core's visibility events for a chest: shown, then refreshed, then hidden
+				Job("refresh", () =>
+				{
+					PollEvent Visibility(bool refresh, bool visible)
+					{
+						var e = new PollEvent { eventType = PollEventType.MachineVisibility };
+						e.machineVisibility = new PollEventData_MachineVisibility { entityId = 7100, buildableObjectTemplateId = chest.buildableObjectTemplate.id, pos = new v3i(pos.x, pos.y, pos.z), buildingOrientationUnlocked = Quaternion.identity, isRefreshEvent = refresh ? IOBool.iotrue : IOBool.iofalse, visibilityState = visible ? IOBool.iotrue : IOBool.iofalse };
+						return e;
+					}
+					var shown = Visibility(false, true);
+					StreamingSystem.registerEvent(ref shown);
+					StreamingSystem.renderUpdate(true);
+					BuildableObjectGO first = StreamingSystem.getBuildableObjectGOByEntityId(7100);
+					var refreshed = Visibility(true, true);
+					StreamingSystem.registerEvent(ref refreshed);
+					StreamingSystem.renderUpdate(true);
+					BuildableObjectGO second = StreamingSystem.getBuildableObjectGOByEntityId(7100);
+					int chests = FindObjectsOfType<ChestGO>().Count(c => c.relatedEntityId == 7100);
+					var hidden = Visibility(false, false);
+					StreamingSystem.registerEvent(ref hidden);
+					StreamingSystem.renderUpdate(true);
+					return "chests " + chests + " registered new " + (second != first && second != null);
 				});
 				break;
 			case 120:
