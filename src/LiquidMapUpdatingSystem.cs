@@ -54,10 +54,9 @@ public class LiquidMapUpdatingSystem : RENMETIX.SystemManager.System
 
                 byte* terrain = ChunkManager.chunkManager_getTerrainPtr(chunk.chunkId);
                 LiquidChunk chunkData;
+                numMapChanges = 0;
                 if (liquidSystem.tryGetLiquidChunk(chunk.chunkId, out chunkData))
                 {
-                    numMapChanges = 0;
-
                     chunkData.getDecompressedArrays(out var liquidTypes, out var liquidAmounts);
 
                     // This counts the columns in the section that have not yet found terrain. Once
@@ -134,8 +133,8 @@ public class LiquidMapUpdatingSystem : RENMETIX.SystemManager.System
                     }
                 }
 
-                // This is also called when the liquid chunk is missing. In that case it sends the
-                // count left over from the previous chunk.
+                // This is also called when the liquid chunk is missing. In that case it sends no
+                // changes.
                 chunkManager_updateLiquidMap(chunk.chunkId, numMapChanges, mapChanges);
             }
         }
