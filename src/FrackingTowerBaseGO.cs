@@ -102,9 +102,9 @@ public class FrackingTowerBaseGO : BuildableObjectGO, IHasScreenPanelManager, IH
         //sound trigger ->
         float machineAudioFac = 0;
         if ( queryData.status == (int)(FrackingTowerBaseGO.FrackingTowerState.OK) ) {
-	        machineAudioFac = 0;
+	        machineAudioFac = 1.0f;
 		} else {
-			machineAudioFac = 1.0f;
+			machineAudioFac = 0;
         }
 
         bool isActive = machineAudioFac > 0;
