@@ -7,7 +7,7 @@ public class HandheldTablet3rdPerson : MonoBehaviour
     public Renderer[] tintableRenderers;
 
     /// <summary>
-    /// Mode n uses materialsByMode[n-1] for material slot 1; mode 0, negative modes and modes at or
+    /// Mode n uses materialsByMode[n-1] for material slot 1; mode 0, negative modes and modes
     /// past the array length change nothing.
     /// </summary>
     public void setMode(int mode)
@@ -15,7 +15,7 @@ public class HandheldTablet3rdPerson : MonoBehaviour
         if (mode <= 0)
             return;
 
-        if (mode >= materialsByMode.Length)
+        if (mode > materialsByMode.Length)
             return;
 
         var mats = meshRenderer.sharedMaterials;

@@ -34,6 +34,27 @@ public class NewWorldTests
 		Assert.DoesNotContain("\nException: ", output.Substring(output.IndexOf("NEWWORLD: joined")));
 		Assert.Equal(0, exitCode);
 	}
+
+	[Fact]
+	public void TheTabletSeenByOthersWearsTheMaterialOfEachModeUpToTheLast()
+	{
+		var tablet = new GameObject("Tablet3rdPerson").AddComponent<HandheldTablet3rdPerson>();
+		tablet.meshRenderer = tablet.gameObject.AddComponent<SkinnedMeshRenderer>();
+		tablet.meshRenderer.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+		tablet.materialsByMode = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
+		try
+		{
+			tablet.setMode(2);
+			Assert.Same(tablet.materialsByMode[1], tablet.meshRenderer.sharedMaterials[1]);
+			// bulk demolish, the last mode
+			tablet.setMode(3);
+			Assert.Same(tablet.materialsByMode[2], tablet.meshRenderer.sharedMaterials[1]);
+		}
+		finally
+		{
+			UnityEngine.Object.DestroyImmediate(tablet.gameObject);
+		}
+	}
 }
 
 // the tests' driver in the player process: a player's clicks and keys in a new world
