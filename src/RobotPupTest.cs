@@ -21,10 +21,10 @@ public class RobotPupTest : MonoBehaviour
 		targetDirection = Quaternion.Euler(0.0f,	5.0f,	0.0f) * targetDirection;
 	}
 	void lookUp5(){
-		targetDirection = Quaternion.AngleAxis(-5.0f, Vector3.Cross(targetDirection,Vector3.up)) * targetDirection;
+		targetDirection = Quaternion.AngleAxis(5.0f, Vector3.Cross(targetDirection,Vector3.up)) * targetDirection;
 	}
 	void lookDown5(){
-		targetDirection = Quaternion.AngleAxis(5.0f, Vector3.Cross(targetDirection,Vector3.up)) * targetDirection;
+		targetDirection = Quaternion.AngleAxis(-5.0f, Vector3.Cross(targetDirection,Vector3.up)) * targetDirection;
 	}
     void Awake()
     {

@@ -1,3 +1,5 @@
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 public class OwnClassesTests
@@ -54,5 +56,24 @@ public class OwnClassesTests
 		Assert.False(ConfigParser.tryParse<AppCFG>(new[] { "no_such_key = 1" }, false, null));
 		Assert.True(ConfigParser.tryParse<AppCFG>(new[] { "-no_such_key", "-batchmode", "false" }, true, null));
 		Assert.False(AppCFG.batchmode);
+	}
+
+	[Fact]
+	public void TheRobotPupHelperLooksUpAndDownAsNamed()
+	{
+		var pup = new GameObject("RobotPup").AddComponent<RobotPupTest>();
+		try
+		{
+			pup.targetDirection = Vector3.forward;
+			typeof(RobotPupTest).GetMethod("lookUp5", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pup, null);
+			Assert.True(pup.targetDirection.y > 0.08f, pup.targetDirection.ToString());
+			pup.targetDirection = Vector3.forward;
+			typeof(RobotPupTest).GetMethod("lookDown5", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pup, null);
+			Assert.True(pup.targetDirection.y < -0.08f, pup.targetDirection.ToString());
+		}
+		finally
+		{
+			Object.DestroyImmediate(pup.gameObject);
+		}
 	}
 }
