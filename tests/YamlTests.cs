@@ -51,4 +51,12 @@ public class YamlTests
 		Assert.Throws<YamlTokenReaderException>(() => read("a: 1\n  b: 2\n"));
 		Assert.Throws<YamlTokenReaderException>(() => read("plain\n"));
 	}
+
+	[Fact]
+	public void EscapedBackslashBeforeNStaysABackslashAndN()
+	{
+		var root = read("path: \"C:\\\\new\\n\"\nother: 'D:\\\\net'\n");
+		Assert.Equal("C:\\new\n", value(get(root, "path")));
+		Assert.Equal("D:\\net", value(get(root, "other")));
+	}
 }

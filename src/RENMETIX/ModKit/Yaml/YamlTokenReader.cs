@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace RENMETIX.ModKit.Yaml
 {
@@ -228,24 +229,22 @@ namespace RENMETIX.ModKit.Yaml
 		{
 			if (value.StartsWith("\"") && value.EndsWith("\""))
 			{
-				// Escapes are replaced in sequence rather than in one pass, so text like a
-				// backslash followed by n may decode differently than a literal backslash would.
-				return value.Substring(1, value.Length - 2)
-					.Replace("\\\"", "\"")
-					.Replace("\\n", "\n")
-					.Replace("\\r", "\r")
-					.Replace("\\\\", "\\");
+				// Escapes are decoded in one pass, so an escaped backslash followed by n stays a
+				// backslash and an n.
+				return Regex.Replace(value.Substring(1, value.Length - 2), "\\\\([\"nr\\\\])", UnescapeMatch);
 			}
 			if (value.StartsWith("'") && value.EndsWith("'"))
 			{
-				return value.Substring(1, value.Length - 2)
-						.Replace("\\'", "'")
-						.Replace("\\n", "\n")
-						.Replace("\\r", "\r")
-						.Replace("\\\\", "\\");
+				return Regex.Replace(value.Substring(1, value.Length - 2), "\\\\(['nr\\\\])", UnescapeMatch);
 			}
 
 			return value;
+		}
+
+		private static string UnescapeMatch(Match match)
+		{
+			string c = match.Groups[1].Value;
+			return c == "n" ? "\n" : c == "r" ? "\r" : c;
 		}
 
 		private int ReadSpaces()
