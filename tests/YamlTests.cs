@@ -59,4 +59,17 @@ public class YamlTests
 		Assert.Equal("C:\\new\n", value(get(root, "path")));
 		Assert.Equal("D:\\net", value(get(root, "other")));
 	}
+
+	[Fact]
+	public void DashAloneOnItsLineHoldsTheNestedContentBelowIt()
+	{
+		var root = read("items:\n  -\n    id: drill\n    cost: 3\n  -\n    id: pipe\nlast: x\n");
+		var items = Assert.IsType<YamlArray>(get(root, "items"));
+		Assert.Equal(2, items.Length);
+		var first = Assert.IsType<YamlObject>(items[0]);
+		Assert.Equal("drill", value(get(first, "id")));
+		Assert.Equal("3", value(get(first, "cost")));
+		Assert.Equal("pipe", value(get(Assert.IsType<YamlObject>(items[1]), "id")));
+		Assert.Equal("x", value(get(root, "last")));
+	}
 }

@@ -120,6 +120,10 @@ namespace RENMETIX.ModKit.Yaml
 						}
 						return;
 					}
+					// A dash alone on its line holds the deeper lines below it. A Null placeholder
+					// at the dash's indent takes them in, and the line end is consumed here.
+					Push(null, YamlToken.Null, arrayIndent);
+					ReadRestOfLine();
 					break;
 				case '-':
 					reader.Read();
