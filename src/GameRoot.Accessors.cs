@@ -905,7 +905,7 @@ public partial class GameRoot : MonoBehaviour
         {
             if (setSubState(GameSubState.None))
             {
-                exitCatchupAtNextFrame = false;
+                exitGameCleanupNextFrame = false;
                 if (exitGameDestination == GameExitDestination.Desktop)
                 {
                     Application.Quit();
