@@ -304,14 +304,11 @@ public class NarrativeQuestSystem
     }
 
     /// <summary>
-    /// Availability is refreshed before milestones are checked; both steps share
-    /// _list_tempHelperList, which refreshAvailableQuests clears before returning.
+    /// Availability is refreshed after milestones are moved to completed, so quests that depend on
+    /// them become available; both steps share _list_tempHelperList, which each clears when done.
     /// </summary>
     public void onResearchCompleteCallback()
     {
-        // refresh available quests...
-        refreshAvailableQuests();
-
         // validate milestones quests
         foreach (QuestTemplate mstQt in dict_openMilestoneQuests.Values)
         {
@@ -333,6 +330,9 @@ public class NarrativeQuestSystem
             NarrativeManager.queueNarrativeVoiceLine(mstQt.vlt_complete.identifier);
         }
         _list_tempHelperList.Clear();
+
+        // refresh available quests...
+        refreshAvailableQuests();
     }
 
     private void refreshAvailableQuests()
