@@ -1385,6 +1385,18 @@ public class CharacterTabletUsabilityManager
                                 AudioManager.playUISoundEffect(ResourceDB.resourceLinker.audioClip_recipeCopyTool_copy);
                             }
                         }
+                        else if (bot.type == BuildableObjectTemplate.BuildableObjectType.AutoProducer)
+                        {
+                            AutoProducerGO autoProducerGO = botGO as AutoProducerGO;
+                            if (autoProducerGO != null)
+                            {
+                                this.copiedConfigurationData.anyConfigSet = true;
+                                this.copiedConfigurationData.configType = BuildableObjectTemplate.BuildableObjectType.AutoProducer;
+                                DSF_AutoProducer.autoProducerEntity_modifyDSC(autoProducerGO.relatedEntityId, IOBool.iotrue, ref this.copiedConfigurationData.autoProducer_dcs);
+                                InfoMessageSystem.addSingleTextInfoMessage(PoMgr._po("CT_COPIED_DCS_SETTINGS", "Copied data system settings."));
+                                AudioManager.playUISoundEffect(ResourceDB.resourceLinker.audioClip_recipeCopyTool_copy);
+                            }
+                        }
                     }
                     else
                     {
@@ -1675,6 +1687,17 @@ public class CharacterTabletUsabilityManager
                                     AudioManager.playUISoundEffect(ResourceDB.resourceLinker.audioClip_recipeCopyTool_paste);
                                 }
                             }
+                            else if (bot.type == BuildableObjectTemplate.BuildableObjectType.AutoProducer && this.copiedConfigurationData.configType == BuildableObjectTemplate.BuildableObjectType.AutoProducer)
+                            {
+                                AutoProducerGO autoProducerGO = botGO as AutoProducerGO;
+                                if (autoProducerGO != null)
+                                {
+                                    byte[] encData_autoProducer_dcs = MessagePackSerializer.Serialize<AutoProducerDataSystemControls>(this.copiedConfigurationData.autoProducer_dcs, GlobalStateManager.msgp_options_fast);
+                                    GameRoot.addLockstepEvent(new SetDataSystemControlsEvent(autoProducerGO.relatedEntityId, BuildableObjectTemplate.BuildableObjectType.AutoProducer, encData_autoProducer_dcs, autoProducerGO.template.id));
+                                    InfoMessageSystem.addSingleTextInfoMessage(PoMgr._po("CT_DCS_SET", "Data system settings set."));
+                                    AudioManager.playUISoundEffect(ResourceDB.resourceLinker.audioClip_recipeCopyTool_paste);
+                                }
+                            }
                         }
                         else
                         {
@@ -1954,6 +1977,10 @@ public class CharacterTabletUsabilityManager
         else if (this.copiedConfigurationData.configType == BuildableObjectTemplate.BuildableObjectType.Transformer)
         {
             s += PoMgr._po("CT_QUICK_ACTIONS_TRANSFORMER", "Transformer: Data System Controls");
+        }
+        else if (this.copiedConfigurationData.configType == BuildableObjectTemplate.BuildableObjectType.AutoProducer)
+        {
+            s += PoMgr._po("CT_QUICK_ACTIONS_AUTO_PRODUCER", "Auto Producer: Data System Controls");
         }
         else
         {
