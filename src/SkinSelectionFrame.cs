@@ -155,11 +155,11 @@ public class SkinSelectionFrame : UIFrame
 
         //Select SkinEntry of clientcharacter
         SkinTemplate currentSkin = clientCharacter.getSkinTemplateForSkinGroup(singleton.currentlySelectedGroupButton.relatedSkinGroupTemplate);
-        uint colorVariantIndex = clientCharacter.getColorVariantForSkinTemplate(currentSkin);
 
         //Select the default Skin if the currently equiped is locked
         if (currentSkin.relatedEntitlement != null && currentSkin.relatedEntitlement.IsUnlocked() == false)
             currentSkin = currentSkin.relatedSkinGroupTemplate.defaultSkinTemplate;
+        uint colorVariantIndex = clientCharacter.getColorVariantForSkinTemplate(currentSkin);
 
 
         // If this skin is already selected, the call returns early and the colour row keeps its
