@@ -320,11 +320,11 @@ public class SkinSelectionFrame : UIFrame
         if (clientCharacter != null)
         {
             SkinTemplate currentSkin = clientCharacter.getSkinTemplateForSkinGroup(groupTemplate);
-            uint colorVariantIndex = clientCharacter.getColorVariantForSkinTemplate(currentSkin);
 
             //Select the default Skin if the currently equiped is locked
             if (currentSkin.relatedEntitlement != null && currentSkin.relatedEntitlement.IsUnlocked() == false)
                 currentSkin = currentSkin.relatedSkinGroupTemplate.defaultSkinTemplate;
+            uint colorVariantIndex = clientCharacter.getColorVariantForSkinTemplate(currentSkin);
 
 
             onSkinButtonClickCB(currentSkin, colorVariantIndex);

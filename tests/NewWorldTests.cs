@@ -31,6 +31,7 @@ public class NewWorldTests
 		Assert.True(float.Parse(forward.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) > 1f);
 		Assert.Contains("NEWWORLD: tablet mode 1 shown True, mode 0 shown False, mode 1 shown True, mode 0 shown False", output);
 		Assert.Contains("NEWWORLD: skin _base_skin_character_default colour RGBA(1.000, 0.500, 0.000, 1.000)", output);
+		Assert.Contains("NEWWORLD: locked skin opened _base_skin_character_default colour 1, group click _base_skin_character_default colour 1", output);
 		Assert.DoesNotContain("\nException: ", output.Substring(output.IndexOf("NEWWORLD: joined")));
 		Assert.Equal(0, exitCode);
 	}
@@ -135,6 +136,30 @@ public class NewWorldPlayer : MonoBehaviour
 			Character owner = GameRoot.getClientCharacter();
 			SkinTemplate skin = owner.getSkinTemplateForSkinGroup(ItemTemplateManager.getSkinGroupTemplate("_base_skin_group_character"));
 			Console.WriteLine("NEWWORLD: skin " + skin.identifier + " colour " + owner.getColorTintForSkinTemplate(skin));
+		}
+		if (frame == 500)
+		{
+			// worn: a skin whose entitlement is locked, in its third colour, which the default skin lacks; the frame opens, and the group is
+			// clicked, on the default skin in the colour chosen for it
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			SkinGroupTemplate group = ItemTemplateManager.getSkinGroupTemplate("_base_skin_group_character");
+			SkinTemplate locked = ScriptableObject.CreateInstance<SkinTemplate>();
+			locked.id = 99; locked.relatedSkinGroupTemplate = group; locked.relatedEntitlement = ScriptableObject.CreateInstance<Entitlement>(); locked.array_skinColorVariations = new SkinColorVariation[3];
+			((System.Collections.Generic.Dictionary<ulong, SkinTemplate>)typeof(ItemTemplateManager).GetField("dict_skins", flags).GetValue(null))[99] = locked;
+			((System.Collections.Generic.Dictionary<ulong, ulong>)typeof(Character).GetField("dict_selectedSkinPerSkinGroup", flags).GetValue(GameRoot.getClientCharacter()))[group.id] = 99;
+			((System.Collections.Generic.Dictionary<ulong, uint>)typeof(Character).GetField("dict_selectedSkinColorPerSkin", flags).GetValue(GameRoot.getClientCharacter()))[99] = 2;
+			var skinFrame = (SkinSelectionFrame)typeof(SkinSelectionFrame).GetField("singleton", flags).GetValue(null);
+			string shown = "";
+			foreach (bool groupClick in new[] { false, true })
+			{
+				SkinSelectionFrame.hideFrame();
+				typeof(SkinSelectionFrame).GetField("currentlySelectedSkinEntry", flags).SetValue(skinFrame, null);
+				if (groupClick) typeof(SkinSelectionFrame).GetField("currentlySelectedGroupButton", flags).SetValue(skinFrame, null);
+				if (groupClick) SkinSelectionFrame.onGroupButtonClickCB(group); else SkinSelectionFrame.showFrame();
+				var colour = (SkinColorVariationEntry)typeof(SkinSelectionFrame).GetField("currentlySelectedSkinColorEntry", flags).GetValue(skinFrame);
+				shown += (groupClick ? ", group click " : "opened ") + colour.relatedSkinTemplate.identifier + " colour " + colour.relatedColorVariationArrayIdx;
+			}
+			Console.WriteLine("NEWWORLD: locked skin " + shown);
 		}
 	}
 }
