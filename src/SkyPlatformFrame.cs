@@ -896,6 +896,7 @@ public class SkyPlatformFrame : UIFrame
 		}
 
 
+		if (amountConstructionDrones > 0)
 		{
 			int seconds = getConstructionTimeInSeconds(sput, amountConstructionDrones);
 			str_description += "\n\n" + PoMgr._po("SPF_UPGRADE_INFO_TIME", "<b>Expected time: {0}</b> (based on construction drones, doesn't include delivery times)", FormatDuration(seconds));
@@ -976,8 +977,8 @@ public class SkyPlatformFrame : UIFrame
 			amountItemsAccumulated += costData.amount * CONSTRUCTION_WORK_REQUIRED_PER_ITEM_FPM;
 		}
 
-		// amountConstructionDrones of zero throws a DivideByZeroException here; callers pass the
-		// value read from the native info call unchanged.
+		// amountConstructionDrones must be above zero; the caller leaves the expected time out
+		// while the platform has no construction drones.
 		long amountTicks = amountItemsAccumulated / (long)amountConstructionDrones;
 
 
