@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -5,6 +6,7 @@ using UnityEngine.SceneManagement;
 public class SkyPlatformTweaks : RENMETIX.SystemManager.System {
 	float dayVisiblity = 1.0f;
 	float scale = 1.0f;
+	Dictionary<SkyPlatformPrefab, Vector3> unscaledPositions = new Dictionary<SkyPlatformPrefab, Vector3>();
 
 	public override void DrawEditor(RENMETIX.EditorGUI gui) {
 		if (gui.Float("Day Visibility", ref dayVisiblity)) {
@@ -29,9 +31,13 @@ public class SkyPlatformTweaks : RENMETIX.SystemManager.System {
 			foreach (GameObject go in s.GetRootGameObjects()) {
 				SkyPlatformPrefab[] sppList = go.GetComponentsInChildren<SkyPlatformPrefab>();
 				foreach (SkyPlatformPrefab spp in sppList) {
-					// Position is multiplied by the current scale each time the field changes, so
-					// changes compound, for example 2 then 3 moves a platform six times outward.
-					spp.transform.localPosition *= scale;
+					// Position is the platform's unscaled position, kept when it is first scaled,
+					// times the current scale, so changes don't compound and a zero scale can be undone.
+					if (!unscaledPositions.TryGetValue(spp, out Vector3 unscaledPosition)) {
+						unscaledPosition = spp.transform.localPosition;
+						unscaledPositions.Add(spp, unscaledPosition);
+					}
+					spp.transform.localPosition = unscaledPosition * scale;
 					spp.transform.localScale = new Vector3(scale, scale, scale);
 				}
 			}
