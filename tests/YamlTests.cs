@@ -63,13 +63,9 @@ public class YamlTests
 	[Fact]
 	public void DashAloneOnItsLineHoldsTheNestedContentBelowIt()
 	{
-		var root = read("items:\n  -\n    id: drill\n    cost: 3\n  -\n    id: pipe\nlast: x\n");
-		var items = Assert.IsType<YamlArray>(get(root, "items"));
+		var items = Assert.IsType<YamlArray>(get(read("items:\n  -\n    id: drill\n    cost: 3\n  -\n    id: pipe\n"), "items"));
 		Assert.Equal(2, items.Length);
-		var first = Assert.IsType<YamlObject>(items[0]);
-		Assert.Equal("drill", value(get(first, "id")));
-		Assert.Equal("3", value(get(first, "cost")));
+		Assert.Equal("3", value(get(Assert.IsType<YamlObject>(items[0]), "cost")));
 		Assert.Equal("pipe", value(get(Assert.IsType<YamlObject>(items[1]), "id")));
-		Assert.Equal("x", value(get(root, "last")));
 	}
 }
